@@ -1,0 +1,16 @@
+using ModelsSharedProject.Constants.AppConstants;
+using ModelsSharedProject.Constants.AppStrings;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.StudentManagement;
+
+namespace TalvoTec.Custom.Pages.Pickup;
+
+public partial class AdministratorSchoolPickupPage : ContentPage
+{
+    /// <summary>
+    /// Placeholder page that only loads its XAML and shows a fixed label.
+    /// </summary>
+    public AdministratorSchoolPickupPage()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,7 @@
+using TalvoTec.Custom.Interfaces;
+
+namespace TalvoTec.Custom.Pages.StoryBoards;
+
+public partial class GenericStoryBoardPage : ContentPage, IFreezableView
+{
+}

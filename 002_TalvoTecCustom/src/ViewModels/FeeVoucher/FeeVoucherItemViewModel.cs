@@ -1,0 +1,43 @@
+using TalvoTec.Custom.AccountTemplates.ViewModels;
+using ModelsSharedProject.DataModels.Custom.Interfaces;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.Application;
+using System.ComponentModel;
+using System.Windows.Input;
+
+namespace TalvoTec.Custom.ViewModels.FeeVoucher
+{
+    /// <summary>
+    /// List-row wrapper around a fee voucher. It copies only id, name, date, student name and
+    /// status from the DTO.
+    /// </summary>
+    public class FeeVoucherItemViewModel : FeeVoucherItemDTO, INotifyPropertyChanged, IAnimatableModel
+    {
+        public ICommand Animate { get; set; }
+        private bool _StartAnimation;
+        public bool StartAnimation
+        {
+            get => _StartAnimation; set
+            {
+                _StartAnimation = value;
+                OnPropertyChanged(nameof(StartAnimation));
+            }
+        }
+        public FeeVoucherItemViewModel(FeeVoucherItemDTO la)
+        {
+            ModelId = la.ModelId;
+            Name = la.Name;
+            DateTime = la.DateTime;
+            StudentName = la.StudentName;
+            Status = la.Status;
+            // Setting true and then false in one step fires two change notifications, which lets
+            // the bound view replay the animation on every tap.
+            Animate = new Command(() =>
+            {
+                StartAnimation = true;
+                StartAnimation = false;
+            },
+            () => true);
+        }
+    }
+}

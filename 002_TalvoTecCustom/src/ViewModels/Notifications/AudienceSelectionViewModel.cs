@@ -1,0 +1,17 @@
+using TalvoTec.Custom.Enums;
+using TalvoTec.Custom.Services;
+using ModelsSharedProject.DataModels.Custom.Helpers;
+using static TalvoTec.Custom.Pages.Shared.Settings;
+
+namespace TalvoTec.Custom.ViewModels.Notifications
+{
+    /// <summary>
+    /// One selectable entry in the notification audience list, pairing a display title with a role.
+    /// </summary>
+    public class AudienceSelectionViewModel
+    {
+        public string Title { get; set; }
+        public string Role { get; set; }
+        public bool IsSelected { get; set; }
+    }
+}

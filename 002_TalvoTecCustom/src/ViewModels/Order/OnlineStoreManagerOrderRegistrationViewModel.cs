@@ -1,0 +1,22 @@
+using TalvoTec.Custom.Pages.Orders;
+using ModelsSharedProject.DataModels.Custom.Concrete.Messages;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.Order;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.ScanRequest;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.Scanner;
+
+namespace TalvoTec.Custom.ViewModels.Order
+{
+    /// <summary>
+    /// Uses the GetAllOrders endpoint with a "/-1" argument, giving the path
+    /// "Orders/GetAllOrders/-1".
+    /// </summary>
+    public class OnlineStoreManagerOrderRegistrationViewModel : OrderRegistrationViewModel
+    {
+        public OnlineStoreManagerOrderRegistrationViewModel()
+        {
+            OrderEndPoint = "GetAllOrders";
+            EndPointArgument = $"/{-1}";
+        }
+
+    }
+}

@@ -1,0 +1,1 @@
+using ModelsSharedProject.DataModels.Custom.Abstract;namespace ModelsSharedProject.DataModels.Custom.Concrete.AppModels;public class Author : StaticDataBaseModel { private string name; public string Name { get => name; set { name = value; OnPropertyChanged(nameof(Name)); } } public virtual ICollection<Book> Books { get; set; } }

@@ -1,0 +1,42 @@
+using System.ComponentModel.DataAnnotations;
+using Object = ModelsSharedProject.DataModels.Custom.Abstract.DataBaseModel;
+
+namespace ModelsSharedProject.DataModels.Custom.Concrete.AppModels
+{
+	/// <summary>
+	/// Represents a parent in the application.
+	/// </summary>
+	public class Parent : Object
+	{
+		private User user;
+
+		/// <summary>
+		/// Gets or sets the user ID associated with the parent.
+		/// </summary>
+		[Required]
+		public int UserId { get; set; }
+
+		/// <summary>
+		/// Gets or sets the user associated with the parent.
+		/// </summary>
+		public User User
+		{
+			get => user;
+			set
+			{
+				user = value;
+				OnPropertyChanged(nameof(User));
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets a collection of students associated with the parent.
+		/// </summary>
+		public virtual ICollection<Student> Students { get; set; }
+
+		/// <summary>
+		/// Gets or sets the collection of leave applications associated with the parent.
+		/// </summary>
+		public virtual ICollection<LeaveApplication> LeaveApplications { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+namespace ModelsSharedProject.DataModels.Custom.Concrete
+{
+    /// <summary>
+    /// Tracks whether an SMS record has been handled yet.
+    /// </summary>
+    public enum SmsStatus
+    {
+        New,
+        Processed
+    }
+}

@@ -1,0 +1,11 @@
+namespace ModelsSharedProject.DataModels.Custom.Enums
+{
+    /// <summary>
+    /// How subject rows are merged when a class result is built.
+    /// </summary>
+    public enum ClassResultSubjectConsolidationPolicies
+    {
+        Standard,
+        Verbatim,
+    }
+}

@@ -1,0 +1,11 @@
+namespace ModelsSharedProject.DataModels.Custom.Enums
+{
+    /// <summary>
+    /// Whether class test grades are numbers or letters.
+    /// </summary>
+    public enum ClassTestGradeScheme
+    {
+        Numeric,
+        Alphabetic
+    }
+}

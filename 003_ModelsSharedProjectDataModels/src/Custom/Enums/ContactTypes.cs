@@ -1,0 +1,17 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelsSharedProject.DataModels.Custom.Enums
+{
+    /// <summary>
+    /// Channel through which a contact value reaches a user.
+    /// </summary>
+    public enum ContactTypes
+    {
+        [Display(Name = "Email Address")]
+        Email,
+        [Display(Name = "Phone Number")]
+        PhoneNumber,
+        [Display(Name = "PSID")]
+        Psid,
+    }
+}

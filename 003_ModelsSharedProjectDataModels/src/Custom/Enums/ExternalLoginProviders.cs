@@ -1,0 +1,21 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelsSharedProject.DataModels.Custom.Enums
+{
+    /// <summary>
+    /// External sign-in providers, each labelled with its own name.
+    /// </summary>
+    public enum ExternalLoginProviders
+    {
+        [Display(Name = "Google")]
+        Google,
+        [Display(Name = "Facebook")]
+        Facebook,
+        [Display(Name = "Twitter")]
+        Twitter,
+        [Display(Name = "Microsoft")]
+        Microsoft,
+        [Display(Name = "Apple")]
+        Apple
+    }
+}

@@ -1,0 +1,11 @@
+namespace ModelsSharedProject.DataModels.Custom.Enums
+{
+    /// <summary>
+    /// Whether a lost-and-found post reports a lost item or a found one.
+    /// </summary>
+    public enum LostAndFoundItemType
+    {
+        Lost,
+        Found
+    }
+}

@@ -1,0 +1,13 @@
+namespace ModelsSharedProject.DataModels.Custom.Enums
+{
+    /// <summary>
+    /// Progress of a lost-and-found post, from Open to Resolved.
+    /// </summary>
+    public enum LostAndFoundStatus
+    {
+        Open,
+        Claimed,
+        Disputed,
+        Resolved
+    }
+}

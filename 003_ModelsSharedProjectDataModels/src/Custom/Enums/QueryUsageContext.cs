@@ -1,0 +1,13 @@
+namespace ModelsSharedProject.DataModels.Custom.Enums
+{
+    /// <summary>
+    /// Which kind of id a query is filtered by.
+    /// </summary>
+    public enum QueryUsageContext
+    {
+        GradeId,
+        StudentId,
+        TeacherId,
+        ParentId
+    }
+}

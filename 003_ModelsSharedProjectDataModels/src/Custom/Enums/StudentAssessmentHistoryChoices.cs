@@ -1,0 +1,19 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelsSharedProject.DataModels.Custom.Enums
+{
+
+    /// <summary>
+    /// Ways to filter a student's assessment history; ByTestCategory is shown as "By Assessment
+    /// Category".
+    /// </summary>
+    public enum StudentAssessmentHistoryChoices
+	{
+		[Display(Name = "By Subject")]
+		BySubject,
+		[Display(Name = "By Assessment Category")]
+		ByTestCategory,
+		AllAssessments,
+		AllAttendances
+	}
+}

@@ -1,0 +1,17 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace ModelsSharedProject.DataModels.Custom.Enums
+{ 
+
+	/// <summary>
+	/// Marking state of a student's class test; NotApplicable means no marking is expected.
+	/// </summary>
+	public enum StudentClassTestGradingStatus
+	{
+		Pending,
+		Marked,
+
+		[Display(Name="N/A")]
+		NotApplicable
+	}
+}

@@ -1,0 +1,15 @@
+using System.ComponentModel.DataAnnotations;
+using UtilitiesNET.Helpers;
+
+namespace ModelsSharedProject.DataModels.Custom.Enums
+{
+    /// <summary>
+    /// Client is shown as "Consumer".
+    /// </summary>
+    public enum UserType
+    {
+        [Display(Name = "Consumer")]
+        Client,
+        ClientAndProfessional
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using UtilitiesNETBinaries;
+using ModelsSharedProject.DataModels.Custom.Enums;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.Lifecycle;
+
+namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.Application
+{
+    /// <summary>
+    /// List row for a leave application, with derived date labels.
+    /// </summary>
+    public class LeaveApplicationItemDTO : ListItemDTO
+    {
+
+        public DateTime DateTime { get; set; }
+        public string Day
+        {
+            get
+            {
+                return DateTime.ToString("dd");
+            }
+        }
+
+        public string Month
+        {
+            get
+            {
+                return DateTime.ToString("MMM");
+            }
+        }
+
+        public string Year
+        {
+            get
+            {
+                return DateTime.ToString("yyyy");
+            }
+        }
+
+        public string StudentName { get; set; }
+        public string GradeName { get; set; }
+        public LeaveApplicationStatus Status { get; set; }
+    }
+
+    /// <summary>
+    /// Groups the applications under the staff grade they belong to.
+    /// </summary>
+    public class LeaveApplicationsPerGrade
+    {
+        public StaffGradeDTO StaffGradeDTO { get; set; }
+        public List<LeaveApplicationItemDTO> LeaveApplicationItemDTOs { get; set; }
+    }
+}
