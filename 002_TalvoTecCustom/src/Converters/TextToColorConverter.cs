@@ -11,8 +11,8 @@ namespace TalvoTec.Custom.Converters
         // ---- Named colors map from Microsoft.Maui.Graphics.Colors ----
         private static readonly Dictionary<string, Color> _named
             = typeof(Colors) // <- Generic "Colors" from Microsoft.Maui.Graphics
-                .GetProperties(BindingFlags.Public | BindingFlags.Static)
-                .Where(p => p.PropertyType == typeof(Color))
+                .GetFields(BindingFlags.Public | BindingFlags.Static)
+                .Where(p => p.FieldType == typeof(Color))
                 .ToDictionary(p => p.Name, p => (Color)p.GetValue(null)!, StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
