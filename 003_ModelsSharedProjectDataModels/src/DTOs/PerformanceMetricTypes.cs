@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Windows;
-using UtilitiesNET.Helpers;
-using UtilitiesNET.Interfaces;
 
 namespace ModelsSharedProject.DataModels.DTOs
 {

@@ -17,7 +17,7 @@ namespace ModelsSharedProject.DataModels.Interfaces
 		/// <summary>
 		/// add true adds the column and false removes it.
 		/// </summary>
-		void AddRemoveColumnNames(string ColumnName, bool add);
+		void AddRemoveColumnNames(string ColumnName, bool add = true);
 		void ReplaceColumnName(string ColumnName, string PropertyName);
 	}
 }

@@ -10,6 +10,12 @@ namespace ModelsSharedProject
         Basic,
         AppSecretOnly,
         JWTOnly,
-        AppSecretAndJWT
+        AppSecretAndJWT,
+        AppIDAndSecret = AppSecretOnly,
+        JWT = JWTOnly,
+        VirtualUserRegistrationCode = AppSecretAndJWT,
+        Client = AppSecretAndJWT,
+        Serialnumber = AppSecretAndJWT,
+        RecoveryToken = AppSecretAndJWT
     }
 }

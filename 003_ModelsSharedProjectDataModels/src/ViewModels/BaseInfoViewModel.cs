@@ -1,6 +1,5 @@
 using TalvoTec.Custom.AccountTemplates.Interfaces;
 using ModelsSharedProject.DataModels.Custom.Concrete.eCommerce;
-using ModelsSharedProject.DataModels.Custom.DTOs;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -99,7 +99,7 @@ namespace ModelsSharedProject.DataModels.ViewModels
             return retStr;
         }
 
-        public virtual void AddRemoveColumnNames(String ColumnName, bool add)
+        public virtual void AddRemoveColumnNames(String ColumnName, bool add = true)
         {
             if (add)
             {

@@ -1,4 +1,3 @@
-using UtilitiesNET.Helpers;
 
 namespace ModelsSharedProject.DataModels.Custom.Enums
 {

@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using UtilitiesNET.Helpers;
 
 namespace ModelsSharedProject.DataModels.Custom.Enums
 {

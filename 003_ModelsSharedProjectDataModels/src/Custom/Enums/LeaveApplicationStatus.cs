@@ -1,4 +1,3 @@
-using UtilitiesNET.Helpers;
 using System.ComponentModel.DataAnnotations;
 
 namespace ModelsSharedProject.DataModels.Custom.Enums

@@ -1,5 +1,4 @@
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.FeeProcessing;
-using ModelsSharedProject.General;
 using System;
 using System.Collections.Generic;
 using System.Linq;

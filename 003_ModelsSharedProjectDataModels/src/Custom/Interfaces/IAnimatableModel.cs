@@ -1,4 +1,3 @@
-using UtilitiesNET.Interfaces;
 
 namespace ModelsSharedProject.DataModels.Custom.Interfaces
 {

@@ -1,5 +1,4 @@
 using ModelsSharedProject.DataModels.Custom.Enums;
-using ModelsSharedProject.DataModels.DTOs.EntityDTOs;
 using ModelsSharedProject.DataModels.ViewModels;
 using System;
 

@@ -1,8 +1,5 @@
-using UtilitiesNETBinaries;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
-using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.StudentRelated;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Lifecycle;
 
 namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.Application
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using UtilitiesNETBinaries;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Lifecycle;
 
 namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.Application
 {

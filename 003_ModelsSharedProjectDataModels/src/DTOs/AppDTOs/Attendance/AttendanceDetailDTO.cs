@@ -62,7 +62,7 @@ namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.Attendance
             }
         }
         public List<StudentAttendanceInfoDTO> StudentAttendanceInfoDTOs { get; set; }
-        public DataModels.Concrete.GradeDTO GradeDTO { get; set; }
+        public GradeDTO GradeDTO { get; set; }
         private string _SchoolName;
         public string SchoolName
         {

@@ -1,4 +1,3 @@
-using ModelsSharedProject.DataModels.Concrete;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using System;
 

@@ -1,5 +1,3 @@
-using ModelsSharedProject.General;
-using ModelsSharedProject.ModelsShared;
 using Newtonsoft.Json;
 using System;
 

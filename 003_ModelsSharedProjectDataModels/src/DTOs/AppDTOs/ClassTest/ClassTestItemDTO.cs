@@ -1,5 +1,4 @@
 using System;
-using UtilitiesNETBinaries;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Result;

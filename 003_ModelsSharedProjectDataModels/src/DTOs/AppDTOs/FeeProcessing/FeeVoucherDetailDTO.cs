@@ -1,6 +1,4 @@
-using TalvoTec.Custom.ViewModels.FeeVoucher;
 using ModelsSharedProject.DataModels.Custom.Enums;
-using ModelsSharedProject.General;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UtilitiesNETBinaries;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 

@@ -1,4 +1,3 @@
-using UtilitiesNETBinaries;
 using ModelsSharedProject.DataModels.Custom.Concrete;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 

@@ -1,6 +1,4 @@
-using UtilitiesNETBinaries;
 using ModelsSharedProject.DataModels.Custom.Concrete;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Lifecycle;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 
 namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.SchoolPickup

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using UtilitiesNETBinaries;
 using ModelsSharedProject.DataModels.Custom.Concrete;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Lifecycle;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 
 namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.SchoolPickup

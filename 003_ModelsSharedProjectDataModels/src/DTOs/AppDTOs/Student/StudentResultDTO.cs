@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using static ModelsSharedProject.DataModels.Custom.Extensions.StaticExtensions;
 
 namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.Student
 {
@@ -98,6 +97,19 @@ namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.Student
             }
         }
         public string ShortSubjectName { get; set; }
+        private string _PercentageFraction;
+        /// <summary>
+        /// Text for the percentage column of class results.
+        /// </summary>
+        public string PercentageFraction
+        {
+            get => _PercentageFraction;
+            set
+            {
+                _PercentageFraction = value;
+                OnPropertyChanged(nameof(PercentageFraction));
+            }
+        }
         private double? _PositionAttained;
         [Display(Name = "Position")]
         public double? PositionAttained
@@ -218,6 +230,70 @@ namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.Student
 
             return Tuple.Create(assessmentTotalMarksAttained, assessmentTotalDenominator,
                 examTotalMarksAttained, examTotalDenominator, achievedPercentage, aggregatedMarks, aggregatedDenominator);
+        }
+
+        /// <summary>
+        /// Sum of TotalMarks over the counted non-TermExam results; null when none is counted.
+        /// </summary>
+        public static double? GetDenominatorForAssessment(List<StudentClassTestInfoDTO> studentGroupResults)
+        {
+            return SumTotalMarks(GetCountedResults(studentGroupResults, false));
+        }
+
+        /// <summary>
+        /// Sum of MarksAttained over the counted non-TermExam results; null when none is counted.
+        /// </summary>
+        public static double? GetNumeratorForAssessment(List<StudentClassTestInfoDTO> studentGroupResults)
+        {
+            return SumMarksAttained(GetCountedResults(studentGroupResults, false));
+        }
+
+        /// <summary>
+        /// Sum of TotalMarks over the counted TermExam results; null when none is counted.
+        /// </summary>
+        public static double? GetDenominatorForExamination(List<StudentClassTestInfoDTO> studentGroupResults)
+        {
+            return SumTotalMarks(GetCountedResults(studentGroupResults, true));
+        }
+
+        /// <summary>
+        /// Sum of MarksAttained over the counted TermExam results; null when none is counted.
+        /// </summary>
+        public static double? GetNumeratorForExamination(List<StudentClassTestInfoDTO> studentGroupResults)
+        {
+            return SumMarksAttained(GetCountedResults(studentGroupResults, true));
+        }
+
+        /// <summary>
+        /// A result counts when its marks are numeric and its attendance is not NotApplicable,
+        /// the same rows the percentage version uses, minus marks that cannot be added.
+        /// </summary>
+        private static List<StudentClassTestInfoDTO> GetCountedResults(List<StudentClassTestInfoDTO> studentGroupResults, bool termExams)
+        {
+            return studentGroupResults
+                .Where(s => s.IsNumeric() && s.AttendanceStatus != StudentAttendanceStatus.NotApplicable && (s.ClassTestCategory == ClassTestGeneralCategories.TermExam) == termExams)
+                .ToList();
+        }
+
+        private static double? SumMarksAttained(List<StudentClassTestInfoDTO> results)
+        {
+            if (results.Count == 0)
+            {
+                return null;
+            }
+            return results.Sum(s => Convert.ToDouble(s.MarksAttained));
+        }
+
+        /// <summary>
+        /// A TotalMarks that is not a number adds 0.
+        /// </summary>
+        private static double? SumTotalMarks(List<StudentClassTestInfoDTO> results)
+        {
+            if (results.Count == 0)
+            {
+                return null;
+            }
+            return results.Sum(s => double.TryParse(s.TotalMarks, out double total) ? total : 0);
         }
     }
 }

@@ -1,4 +1,3 @@
-using ModelsSharedProject.DataModels.Concrete;
 using System.Collections.Generic;
 
 namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.TimeTable

@@ -74,5 +74,13 @@ namespace ModelsSharedProject.DataModels.Custom.Concrete.AppModels.ClassTests
 
             return false;
         }
+
+        /// <summary>
+        /// Not implemented; any call throws NotImplementedException.
+        /// </summary>
+        public override object GetStudentResult(int studentId)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

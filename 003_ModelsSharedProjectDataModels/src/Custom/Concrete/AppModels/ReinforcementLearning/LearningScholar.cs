@@ -1,5 +1,4 @@
 using ModelsSharedProject.DataModels.Custom.Abstract;
-using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.News;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.Results;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.Tuition;
 using ModelsSharedProject.DataModels.Custom.Enums;

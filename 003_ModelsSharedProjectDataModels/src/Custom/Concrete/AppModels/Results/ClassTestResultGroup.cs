@@ -1,6 +1,5 @@
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.ClassTests;
-using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.Students;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
 

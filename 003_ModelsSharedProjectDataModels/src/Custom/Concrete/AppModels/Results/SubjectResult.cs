@@ -1,6 +1,5 @@
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.ClassResults;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.ClassTests;
-using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.Students;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Runtime.CompilerServices;

@@ -1,6 +1,5 @@
 using ModelsSharedProject.DataModels.Custom.Abstract;
 using ModelsSharedProject.DataModels.Custom.Enums;
-using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.Students;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Serialization;

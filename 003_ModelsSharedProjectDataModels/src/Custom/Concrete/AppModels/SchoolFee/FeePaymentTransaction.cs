@@ -1,5 +1,4 @@
 using ModelsSharedProject.DataModels.Custom.Abstract;
-using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.Students;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Serialization;

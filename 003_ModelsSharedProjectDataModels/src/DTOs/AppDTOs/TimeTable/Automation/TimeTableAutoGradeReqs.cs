@@ -1,6 +1,5 @@
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.ClassTest;
-using ModelsSharedProject.DataModels.DTOs.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,4 +1,3 @@
-using ModelsSharedProject.DataModels.DTOs.Interfaces;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

@@ -1,0 +1,660 @@
+// Stand-in for the school portal web API and its SignalR hub (not the real server).
+// It keeps what the app sends in memory and answers from it; it starts empty (no canned data)
+// and applies no business rules beyond storage. It is no AI: the AI routes are answered plainly
+// from the request received (see "AI" below). It listens on the loopback address only.
+//
+// Start:  dotnet run --project stubs/SchoolPortalServer -- --urls http://127.0.0.1:5080
+// In-process (tests):  var (app, address) = await SchoolPortalServer.Program.StartAsync("http://127.0.0.1:0");
+//                      ... await app.StopAsync();   (or Program.Build(url) and start it yourself)
+// The app's addresses: web API = <base>api/, web = <base> (stored files below it), hub = <base>GeneralHub.
+//
+// CREDENTIALS (checked on every /api request, from what the request carries):
+//   Authorization: Bearer <token>  -> must be a token this server issued and not expired, else 401.
+//   header "AppKey" (AppConfig.AppKey) -> its value must not be empty, else 401.
+//   consumer_key / consumer_secret query (Basic mode) -> both must be non-empty, else 401.
+//   None of these -> accepted: the app's other modes (VirtualUserRegistrationCode, Client, ...) send
+//   nothing, and RestService never sends a JWT-mode request without a token.
+//
+// ROUTES (path after api/ split on '/', empty segments dropped; segment 1 = collection, segment 2
+// = action unless it is an integer; "ids" = the integer segments after the collection):
+//   Account and token routes (special):
+//     GET  Authorize/CheckIfUsernameExists/{name}  200 when the name is FREE, 409 when registered
+//          (every caller in 002 treats true/200 as "username available").
+//     POST Account/Register (RegisterBindingModel) -> RegistrationDto {ApplicationUserId};
+//          a taken name answers 200 with ApplicationUserId null (what the callers check for).
+//     POST Authorize/ValidateUser, Authorize/ValidateVirtualUser (AuthorizeRequestDto)
+//          -> UserValidationDto, AccountValidationCode "Success" | "UserNameFailure" | "PasswordFailure";
+//          UserId = id of the "Users" record with that ApplicationUserId, or -1 when there is none.
+//     POST Authorize/RequestJWT {AppToken=username, AppSecret=password} -> TokenDto; 401 when the
+//          pair is not a registered account.
+//     GET  Authorize/ValidateToken  200 when the bearer token is one this server issued, else 401.
+//     POST Account/ResetPassword {Username, NewPassword}  sets the password; 404 for an unknown name.
+//     DELETE Users/DeleteAccount  removes the caller's (bearer) account and its tokens.
+//     Any other Authorize/... or Account/... route -> 404 (no SMS, e-mail, OTP or meeting service).
+//   Generic records (everything else):
+//     POST collection[/Post*|/Add*][/...] with a JSON object -> stored in the collection; the answer
+//          is the record's id as plain text (the app reads e.g. Users/AddUser's body as the new PK).
+//          Id / ModelId: a non-zero one is kept, zero/missing gets a fresh id (one counter for all).
+//     POST collection/<other action> with a JSON object -> stored the same way, but in the side
+//          collection "collection/action", so e.g. FeeVouchers/CollectPayment is kept without
+//          showing up in the FeeVouchers lists.
+//     POST collection/Get*... -> a query, nothing stored: the collection's records whose id is in
+//          the posted integer array, otherwise [].
+//     POST or PUT with a body that is not a JSON object (a number, string, array) -> nothing to
+//          store; 200 with the body echoed.
+//     GET  collection/{id}, or an action that contains "Detail", ends in "Dto", or is "Get" + the
+//          collection name without its "s" (Users/GetUser/{id}) -> the ONE record whose id is the
+//          first id in the route; 404 when there is none.
+//     GET  collection, collection/GetExisting*..., collection/GetAll*... -> ARRAY of all records of
+//          the collection (the route's other segments are filters of the real server; not applied).
+//     GET  collection/GetNew*... -> {} (a blank form: the stand-in has nothing to fill it with).
+//     GET  any other action -> [] (a computed view of the real server; nothing stored answers it).
+//     PUT  collection/{id} or collection/Update*/.../{id} -> replaces the record whose id is the
+//          LAST id in the route (404 when there is none); other actions upsert into their side
+//          collection "collection/action".  Answers the stored record.
+//     DELETE collection/.../{id} -> removes the record whose id is the LAST id in the route; 404
+//          when there is none.
+//     A record with "UploadIds" is answered with "Uploads": [{ModelId, Url}] for the uploads it names.
+//   Files (special):
+//     POST Helper/StreamedFileUpload (multipart, one part: name = folder, filename) -> stores the
+//          bytes at Uploads/<folder>/<uploadId>/<filename>; answers the upload id as plain text.
+//     POST Helper/RegisterUploadWithExistingFile (UploadDTO {Url}) -> a new upload id for a file
+//          already stored; 404 when no such file.
+//     POST Helper/CreateTempFile (TempLocationDTO {Data, FileExtension}) -> stores Data at
+//          Temp/<guid>.<ext>; answers {Data: "Temp/<guid>.<ext>", FileExtension}.
+//     GET  collection/GetRemoteDocs*/<a>/<b>... -> Urls (strings) of the uploads whose folder ends
+//          with <a>/<b>...
+//     GET  <any path of a stored file>, with or without api/ and extra slashes -> the bytes.
+//   Payments (the billing provider, AsaanBill, is not rebuilt: every payment is unpaid unless a test
+//   marks it paid through the test-only route below):
+//     GET  any route with a segment starting "Purchase" (the learning-credit purchase) -> records
+//          an unpaid payment for the caller; answers {Item1: paymentId, Item2: ""} (no amount known).
+//     GET  Users/GetPaymentsForUser -> the caller's payments as PaymentSummaryDto, Status "Pending"
+//          until a test marks one paid, then "Paid".
+//     TEST ONLY (no app calls these): GET /test/payments lists all payments;
+//          POST /test/payments/{id}/paid marks one paid (404 when unknown).
+//   AI (no AI here): any AI/... route is answered from the request itself:
+//     .../SpeechToTextRevision/... -> RevisionAnswerCheck {Score 0, no key points} (nothing graded);
+//     anything else -> {Text: "<what was received>", empty lists}, which fits SpellCheck,
+//          ExamAnalysis (VerbatimTextPoint3 = the same text) and RevisionAssistant.
+//   Hub: see GeneralHub.cs.
+
+using System.Security.Claims;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.StaticFiles;
+using Microsoft.AspNetCore.WebUtilities;
+using Microsoft.Net.Http.Headers;
+
+namespace SchoolPortalServer;
+
+public class Program
+{
+    public const string DefaultUrl = "http://127.0.0.1:5080";
+
+    public static async Task Main(string[] args)
+    {
+        string url = DefaultUrl;
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--urls" && i + 1 < args.Length) url = args[i + 1];
+            else if (args[i].StartsWith("--urls=")) url = args[i].Substring("--urls=".Length);
+        }
+        await Build(url).RunAsync();
+    }
+
+    /// <summary>
+    /// Builds a stand-in that will listen on <paramref name="url"/> (loopback only, e.g.
+    /// "http://127.0.0.1:0" for a free port). Each call has its own empty memory.
+    /// </summary>
+    public static WebApplication Build(string url)
+    {
+        if (!new Uri(url).IsLoopback)
+        {
+            throw new ArgumentException($"The stand-in listens on the loopback address only, not {url}.");
+        }
+
+        var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = Array.Empty<string>() });
+        builder.WebHost.UseUrls(url);
+        builder.Logging.SetMinimumLevel(LogLevel.Warning);
+        builder.Services.AddSingleton<PortalState>();
+        builder.Services.AddSignalR();
+
+        var app = builder.Build();
+        var state = app.Services.GetRequiredService<PortalState>();
+        var api = new PortalApi(state);
+
+        app.Use(async (ctx, next) =>
+        {
+            if (ctx.Request.Path.StartsWithSegments("/GeneralHub", StringComparison.OrdinalIgnoreCase))
+            {
+                string? token = PortalApi.BearerToken(ctx) ?? ctx.Request.Query["access_token"].FirstOrDefault();
+                if (!string.IsNullOrEmpty(token))
+                {
+                    Account? account;
+                    lock (state.Gate) account = state.AccountForToken(token);
+                    if (account is null)
+                    {
+                        ctx.Response.StatusCode = StatusCodes.Status401Unauthorized;
+                        return;
+                    }
+                    ctx.User = new ClaimsPrincipal(new ClaimsIdentity(new[]
+                    {
+                        new Claim(ClaimTypes.NameIdentifier, account.ApplicationUserId),
+                        new Claim(ClaimTypes.Name, account.Username),
+                    }, "StandInToken"));
+                }
+                await next();
+                return;
+            }
+            await api.Handle(ctx);
+        });
+        app.MapHub<GeneralHub>("/GeneralHub");
+        return app;
+    }
+
+    /// <summary>Builds and starts a stand-in; returns it with the address it actually listens on.</summary>
+    public static async Task<(WebApplication App, string Address)> StartAsync(string url = "http://127.0.0.1:0")
+    {
+        var app = Build(url);
+        await app.StartAsync();
+        return (app, app.Urls.First());
+    }
+}
+
+/// <summary>The web API and file serving of the stand-in (all of it but the hub).</summary>
+public class PortalApi
+{
+    private static readonly JsonDocumentOptions ParseOptions = new() { MaxDepth = 512, AllowTrailingCommas = true };
+    private static readonly FileExtensionContentTypeProvider ContentTypes = new();
+
+    private readonly PortalState state;
+
+    public PortalApi(PortalState state)
+    {
+        this.state = state;
+    }
+
+    public static string? BearerToken(HttpContext ctx)
+    {
+        string header = ctx.Request.Headers.Authorization.ToString();
+        return header.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? header.Substring(7).Trim() : null;
+    }
+
+    public async Task Handle(HttpContext ctx)
+    {
+        var segments = (ctx.Request.Path.Value ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries).ToList();
+        string method = ctx.Request.Method.ToUpperInvariant();
+
+        if (segments.Count > 0 && segments[0] == "test")
+        {
+            await TestRoutes(ctx, method, segments);
+            return;
+        }
+
+        bool isApi = segments.Count > 0 && segments[0].Equals("api", StringComparison.OrdinalIgnoreCase);
+        if (isApi) segments.RemoveAt(0);
+
+        if (method == "GET" && await ServeFile(ctx, string.Join('/', segments))) return;
+        if (!isApi || segments.Count == 0)
+        {
+            await WriteText(ctx, 404, "Not found on the stand-in.");
+            return;
+        }
+
+        Account? caller;
+        lock (state.Gate)
+        {
+            if (!CredentialsAccepted(ctx, out caller))
+            {
+                ctx.Response.StatusCode = StatusCodes.Status401Unauthorized;
+                return;
+            }
+        }
+
+        JsonNode? body = null;
+        if ((method == "POST" || method == "PUT") && !IsMultipart(ctx))
+        {
+            string text = await new StreamReader(ctx.Request.Body, Encoding.UTF8).ReadToEndAsync();
+            try
+            {
+                body = text.Trim().Length == 0 ? null : JsonNode.Parse(text, documentOptions: ParseOptions);
+            }
+            catch (JsonException)
+            {
+                await WriteText(ctx, 400, "The body is not JSON.");
+                return;
+            }
+        }
+
+        var route = new Route(segments);
+        if (route.Is("Helper", "StreamedFileUpload") && method == "POST")
+        {
+            await StreamedFileUpload(ctx);
+            return;
+        }
+
+        Reply reply;
+        lock (state.Gate) reply = Dispatch(ctx, method, route, body, caller);
+        if (reply.Text is not null) await WriteText(ctx, reply.Status, reply.Text);
+        else await WriteJson(ctx, reply.Status, reply.Json);
+    }
+
+    /// <summary>An answer: JSON, or plain text when Text is set.</summary>
+    private sealed record Reply(int Status, JsonNode? Json, string? Text);
+    private static Reply Ok(JsonNode? json) => new(200, json, null);
+    private static Reply Plain(int status, string text) => new(status, null, text);
+
+    /// <summary>Case-insensitive view of a route: collection, action and the integer segments.</summary>
+    private sealed class Route
+    {
+        public List<string> Segments { get; }
+        public string Collection => Segments[0];
+        public string? Action { get; }
+        public List<int> Ids { get; }
+        public string Path => string.Join('/', Segments);
+
+        public Route(List<string> segments)
+        {
+            Segments = segments;
+            Action = segments.Count > 1 && !int.TryParse(segments[1], out _) ? segments[1] : null;
+            Ids = segments.Skip(1).Where(s => int.TryParse(s, out _)).Select(int.Parse).ToList();
+        }
+
+        public bool Is(string collection, string? action = null)
+        {
+            return Collection.Equals(collection, StringComparison.OrdinalIgnoreCase)
+                && (action is null || string.Equals(Action, action, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public bool ActionStartsWith(string prefix) => Action?.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) == true;
+    }
+
+    private bool CredentialsAccepted(HttpContext ctx, out Account? caller)
+    {
+        caller = null;
+        string? bearer = BearerToken(ctx);
+        if (bearer is not null)
+        {
+            caller = state.AccountForToken(bearer);
+            return caller is not null;
+        }
+        if (ctx.Request.Headers.TryGetValue("AppKey", out var appKey)) return !string.IsNullOrWhiteSpace(appKey.ToString());
+        if (ctx.Request.Query.ContainsKey("consumer_key") || ctx.Request.Query.ContainsKey("consumer_secret"))
+        {
+            return !string.IsNullOrEmpty(ctx.Request.Query["consumer_key"]) && !string.IsNullOrEmpty(ctx.Request.Query["consumer_secret"]);
+        }
+        return true;
+    }
+
+    private Reply Dispatch(HttpContext ctx, string method, Route route, JsonNode? body, Account? caller)
+    {
+        if (route.Is("Authorize") || route.Is("Account"))
+            return AccountRoutes(ctx, method, route, body);
+        if (route.Is("Users", "DeleteAccount") && method == "DELETE")
+            return DeleteAccount(caller);
+        if (route.Is("AI"))
+            return AiReply(route, body);
+        if (route.Is("Helper", "RegisterUploadWithExistingFile") && method == "POST")
+            return RegisterUploadWithExistingFile(body);
+        if (route.Is("Helper", "CreateTempFile") && method == "POST")
+            return CreateTempFile(body);
+        if (method == "GET" && route.ActionStartsWith("GetRemoteDocs"))
+            return RemoteDocs(route);
+        if (method == "GET" && route.Is("Users", "GetPaymentsForUser"))
+            return PaymentsFor(caller);
+        if (method == "GET" && route.Segments.Any(s => s.StartsWith("Purchase", StringComparison.OrdinalIgnoreCase)))
+            return Purchase(route, caller);
+
+        return method switch
+        {
+            "GET" => GenericGet(route),
+            "POST" => GenericPost(route, body),
+            "PUT" => GenericPut(route, body),
+            "DELETE" => GenericDelete(route),
+            _ => Plain(405, "Method not allowed."),
+        };
+    }
+
+    // ---------------------------------------------------------------- generic records
+
+    private Reply GenericGet(Route route)
+    {
+        string? action = route.Action;
+        bool single = action is null
+            ? route.Ids.Count > 0
+            : action.Contains("Detail", StringComparison.OrdinalIgnoreCase)
+              || action.EndsWith("Dto", StringComparison.OrdinalIgnoreCase)
+              || action.Equals("Get" + route.Collection.TrimEnd('s', 'S'), StringComparison.OrdinalIgnoreCase);
+
+        if (route.ActionStartsWith("GetNew")) return Ok(new JsonObject());
+        if (single)
+        {
+            if (route.Ids.Count > 0 && state.Collection(route.Collection).TryGetValue(route.Ids[0], out var record)) return Ok(Answer(record));
+            return Plain(404, "No such record on the stand-in.");
+        }
+        if (action is null || route.ActionStartsWith("GetExisting") || route.ActionStartsWith("GetAll"))
+        {
+            return Ok(new JsonArray(state.Collection(route.Collection).Values.Select(r => (JsonNode?)Answer(r)).ToArray()));
+        }
+        return Ok(new JsonArray());
+    }
+
+    private Reply GenericPost(Route route, JsonNode? body)
+    {
+        if (route.ActionStartsWith("Get"))
+        {
+            var ids = body is JsonArray array ? array.Select(Json.Int).Where(i => i.HasValue).Select(i => i!.Value).ToHashSet() : new HashSet<int>();
+            var found = state.Collection(route.Collection).Where(p => ids.Contains(p.Key)).Select(p => (JsonNode?)Answer(p.Value));
+            return Ok(new JsonArray(found.ToArray()));
+        }
+        if (body is not JsonObject record) return Ok(body?.DeepClone());
+        bool main = route.Action is null || route.ActionStartsWith("Post") || route.ActionStartsWith("Add");
+        int id = state.Add(main ? route.Collection : route.Collection + "/" + route.Action, record);
+        return Plain(200, id.ToString());
+    }
+
+    private Reply GenericPut(Route route, JsonNode? body)
+    {
+        if (route.Ids.Count == 0) return Plain(404, "No record id in the route.");
+        if (body is not JsonObject record) return Ok(body?.DeepClone());
+        int id = route.Ids[^1];
+        bool main = route.Action is null || route.ActionStartsWith("Update");
+        if (main && !state.Collection(route.Collection).ContainsKey(id)) return Plain(404, "No such record on the stand-in.");
+        state.Put(main ? route.Collection : route.Collection + "/" + route.Action, id, record);
+        return Ok(Answer(record));
+    }
+
+    private Reply GenericDelete(Route route)
+    {
+        if (route.Ids.Count == 0 || !state.Collection(route.Collection).Remove(route.Ids[^1])) return Plain(404, "No such record on the stand-in.");
+        return Plain(200, "");
+    }
+
+    /// <summary>A copy of a stored record to send; a record naming UploadIds also gets their Uploads.</summary>
+    private JsonObject Answer(JsonObject record)
+    {
+        var copy = (JsonObject)record.DeepClone();
+        if (Json.Property(copy, "UploadIds") is JsonArray uploadIds
+            && Json.Property(copy, "Uploads") is not JsonArray { Count: > 0 })
+        {
+            var uploads = new JsonArray();
+            foreach (int? id in uploadIds.Select(Json.Int))
+            {
+                if (id.HasValue && state.Uploads.TryGetValue(id.Value, out var upload))
+                {
+                    uploads.Add(new JsonObject { ["ModelId"] = upload.Id, ["Url"] = upload.Url });
+                }
+            }
+            foreach (string key in copy.Select(p => p.Key).Where(k => k.Equals("Uploads", StringComparison.OrdinalIgnoreCase)).ToList())
+            {
+                copy.Remove(key);
+            }
+            copy["Uploads"] = uploads;
+        }
+        return copy;
+    }
+
+    // ---------------------------------------------------------------- accounts and tokens
+
+    private Reply AccountRoutes(HttpContext ctx, string method, Route route, JsonNode? body)
+    {
+        var dto = body as JsonObject;
+        if (method == "GET" && route.Is("Authorize", "CheckIfUsernameExists") && route.Segments.Count > 2)
+        {
+            string name = string.Join('/', route.Segments.Skip(2));
+            return state.Accounts.ContainsKey(name) ? Plain(409, "Registered.") : Plain(200, "Available.");
+        }
+        if (method == "GET" && route.Is("Authorize", "ValidateToken"))
+        {
+            string? token = BearerToken(ctx);
+            return token is not null && state.AccountForToken(token) is not null ? Plain(200, "Valid.") : Plain(401, "Not a token of this server.");
+        }
+        if (method == "POST" && route.Is("Account", "Register") && dto is not null) return Register(dto);
+        if (method == "POST" && route.Is("Authorize") && route.ActionStartsWith("Validate") && route.Action!.EndsWith("User", StringComparison.OrdinalIgnoreCase) && dto is not null)
+        {
+            return ValidateUser(dto);
+        }
+        if (method == "POST" && route.Is("Authorize", "RequestJWT") && dto is not null) return RequestJwt(dto);
+        if (method == "POST" && route.Is("Account", "ResetPassword") && dto is not null)
+        {
+            string? name = Json.String(dto, "Username");
+            string? password = Json.String(dto, "NewPassword");
+            if (name is null || string.IsNullOrEmpty(password) || !state.Accounts.TryGetValue(name, out var account))
+            {
+                return Plain(404, "No such account.");
+            }
+            account.Password = password;
+            return Plain(200, "");
+        }
+        return Plain(404, "The stand-in has no such account service (no SMS, e-mail, OTP or meetings).");
+    }
+
+    private Reply Register(JsonObject dto)
+    {
+        string? name = Json.String(dto, "Username");
+        string? password = Json.String(dto, "Password");
+        if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(password)) return Plain(400, "Username and Password are required.");
+        if (state.Accounts.ContainsKey(name))
+        {
+            return Ok(new JsonObject { ["ApplicationUserId"] = null });
+        }
+        bool isVirtual = Json.Property(dto, "IsVirtualUser") is JsonValue v && v.TryGetValue(out bool flag) && flag;
+        var account = new Account(name, Json.String(dto, "Email"), isVirtual, Guid.NewGuid().ToString()) { Password = password };
+        state.Accounts[name] = account;
+        return Ok(new JsonObject { ["ApplicationUserId"] = account.ApplicationUserId });
+    }
+
+    private Reply ValidateUser(JsonObject dto)
+    {
+        string name = Json.String(dto, "AppToken") ?? "";
+        string password = Json.String(dto, "AppSecret") ?? "";
+        var answer = new JsonObject { ["CloudNotificationTokens"] = new JsonArray(), ["UserRoles"] = new JsonArray() };
+        if (!state.Accounts.TryGetValue(name, out var account)) answer["AccountValidationCode"] = "UserNameFailure";
+        else if (account.Password != password) answer["AccountValidationCode"] = "PasswordFailure";
+        else
+        {
+            var user = state.Collection("Users").FirstOrDefault(p => Json.String(p.Value, "ApplicationUserId") == account.ApplicationUserId);
+            answer["AccountValidationCode"] = "Success";
+            answer["ApplicationUserId"] = account.ApplicationUserId;
+            answer["UserId"] = user.Value is null ? -1 : user.Key;
+        }
+        return Ok(answer);
+    }
+
+    private Reply RequestJwt(JsonObject dto)
+    {
+        string name = Json.String(dto, "AppToken") ?? "";
+        string password = Json.String(dto, "AppSecret") ?? "";
+        if (!state.Accounts.TryGetValue(name, out var account) || account.Password != password)
+        {
+            return Plain(401, "Unknown username or wrong password.");
+        }
+        string token = state.IssueToken(account, out DateTime expires);
+        return Ok(new JsonObject { ["Token"] = token, ["Expires"] = expires.ToString("o") });
+    }
+
+    private Reply DeleteAccount(Account? caller)
+    {
+        if (caller is null) return Plain(401, "Deleting an account needs its token.");
+        state.Accounts.Remove(caller.Username);
+        foreach (string token in state.Tokens.Where(t => t.Value.Account == caller).Select(t => t.Key).ToList()) state.Tokens.Remove(token);
+        return Plain(200, "");
+    }
+
+    // ---------------------------------------------------------------- files
+
+    private static bool IsMultipart(HttpContext ctx)
+    {
+        return ctx.Request.ContentType?.StartsWith("multipart/", StringComparison.OrdinalIgnoreCase) == true;
+    }
+
+    /// <summary>Reads the one file part itself: the app sends it as "attachment", which ASP.NET's form reader skips.</summary>
+    private async Task StreamedFileUpload(HttpContext ctx)
+    {
+        string? boundary = IsMultipart(ctx) && MediaTypeHeaderValue.TryParse(ctx.Request.ContentType, out var mediaType)
+            ? HeaderUtilities.RemoveQuotes(mediaType.Boundary).Value
+            : null;
+        if (string.IsNullOrEmpty(boundary))
+        {
+            await WriteText(ctx, 400, "Expected a multipart body.");
+            return;
+        }
+        var reader = new MultipartReader(boundary, ctx.Request.Body);
+        for (var section = await reader.ReadNextSectionAsync(); section is not null; section = await reader.ReadNextSectionAsync())
+        {
+            if (!ContentDispositionHeaderValue.TryParse(section.ContentDisposition, out var disposition)) continue;
+            string fileName = Path.GetFileName(HeaderUtilities.RemoveQuotes(disposition.FileNameStar.HasValue ? disposition.FileNameStar : disposition.FileName).Value ?? "");
+            if (fileName.Length == 0) continue;
+            string folder = string.Join('/', (HeaderUtilities.RemoveQuotes(disposition.Name).Value ?? "")
+                .Split('/', '\\').Where(s => s.Length > 0 && s != "." && s != ".."));
+            using var bytes = new MemoryStream();
+            await section.Body.CopyToAsync(bytes);
+            Upload upload;
+            lock (state.Gate) upload = state.AddUpload(folder.Length == 0 ? "Files" : folder, fileName, bytes.ToArray());
+            await WriteText(ctx, 200, upload.Id.ToString());
+            return;
+        }
+        await WriteText(ctx, 400, "No file part in the upload.");
+    }
+
+    private Reply RegisterUploadWithExistingFile(JsonNode? body)
+    {
+        string url = body is JsonObject dto ? Json.String(dto, "Url") ?? "" : "";
+        if (url.Contains("://")) url = new Uri(url).AbsolutePath;
+        var segments = Uri.UnescapeDataString(url).Split('/', StringSplitOptions.RemoveEmptyEntries).ToList();
+        if (segments.Count > 0 && segments[0].Equals("api", StringComparison.OrdinalIgnoreCase)) segments.RemoveAt(0);
+        string path = string.Join('/', segments);
+        if (!state.Files.ContainsKey(path)) return Plain(404, "No such file on the stand-in.");
+        var existing = state.Uploads.Values.FirstOrDefault(u => u.Url.Equals(path, StringComparison.OrdinalIgnoreCase));
+        var upload = new Upload(state.NextId(), existing?.Folder ?? Path.GetDirectoryName(path)!.Replace('\\', '/'), path);
+        state.Uploads[upload.Id] = upload;
+        return Plain(200, upload.Id.ToString());
+    }
+
+    private Reply CreateTempFile(JsonNode? body)
+    {
+        var dto = body as JsonObject;
+        string extension = (dto is null ? null : Json.String(dto, "FileExtension"))?.Trim('.') ?? "txt";
+        string path = $"Temp/{Guid.NewGuid():N}.{extension}";
+        state.Files[path] = new StoredFile(Encoding.UTF8.GetBytes((dto is null ? null : Json.String(dto, "Data")) ?? ""), Path.GetFileName(path));
+        return Ok(new JsonObject { ["Data"] = path, ["FileExtension"] = extension });
+    }
+
+    private Reply RemoteDocs(Route route)
+    {
+        string suffix = string.Join('/', route.Segments.Skip(2));
+        var urls = state.Uploads.Values
+            .Where(u => suffix.Length == 0 || u.Folder.Equals(suffix, StringComparison.OrdinalIgnoreCase) || u.Folder.EndsWith("/" + suffix, StringComparison.OrdinalIgnoreCase))
+            .Select(u => u.Url).Distinct().Select(u => (JsonNode?)u);
+        return Ok(new JsonArray(urls.ToArray()));
+    }
+
+    private async Task<bool> ServeFile(HttpContext ctx, string path)
+    {
+        StoredFile? file;
+        lock (state.Gate) state.Files.TryGetValue(path, out file);
+        if (file is null) return false;
+        ctx.Response.ContentType = ContentTypes.TryGetContentType(file.FileName, out var type) ? type : "application/octet-stream";
+        await ctx.Response.Body.WriteAsync(file.Bytes);
+        return true;
+    }
+
+    // ---------------------------------------------------------------- payments
+
+    private Reply Purchase(Route route, Account? caller)
+    {
+        var payment = new Payment(state.NextId(), caller?.ApplicationUserId, route.Path);
+        state.Payments.Add(payment);
+        return Ok(new JsonObject { ["Item1"] = payment.Id.ToString(), ["Item2"] = "" });
+    }
+
+    private Reply PaymentsFor(Account? caller)
+    {
+        var list = state.Payments.Where(p => caller is not null && p.ApplicationUserId == caller.ApplicationUserId);
+        return Ok(new JsonArray(list.Select(p => (JsonNode?)PaymentSummary(p)).ToArray()));
+    }
+
+    private static JsonObject PaymentSummary(Payment p) => new()
+    {
+        ["PaymentId"] = p.Id.ToString(),
+        ["PaymentProvider"] = "AsaanBill",
+        ["Title"] = p.Title,
+        ["GroupId"] = "Payments",
+        ["GroupTitle"] = "Payments",
+        ["Amount"] = null,
+        ["AmountAfterDueDate"] = null,
+        ["DueDate"] = null,
+        ["Status"] = p.Paid ? "Paid" : "Pending",
+    };
+
+    /// <summary>TEST ONLY: GET /test/payments, POST /test/payments/{id}/paid. The app never calls these.</summary>
+    private async Task TestRoutes(HttpContext ctx, string method, List<string> segments)
+    {
+        JsonNode? answer = null;
+        int status = 404;
+        lock (state.Gate)
+        {
+            if (method == "GET" && segments.Count == 2 && segments[1] == "payments")
+            {
+                answer = new JsonArray(state.Payments.Select(p => (JsonNode?)PaymentSummary(p)).ToArray());
+                status = 200;
+            }
+            else if (method == "POST" && segments.Count == 4 && segments[1] == "payments" && segments[3] == "paid"
+                     && state.Payments.FirstOrDefault(p => p.Id.ToString() == segments[2]) is { } payment)
+            {
+                payment.Paid = true;
+                answer = PaymentSummary(payment);
+                status = 200;
+            }
+        }
+        await WriteJson(ctx, status, answer);
+    }
+
+    // ---------------------------------------------------------------- AI (there is none)
+
+    private Reply AiReply(Route route, JsonNode? body)
+    {
+        if (route.Segments.Any(s => s.Equals("SpeechToTextRevision", StringComparison.OrdinalIgnoreCase)))
+        {
+            return Ok(new JsonObject { ["Score"] = 0, ["KeyPointsCovered"] = new JsonArray(), ["KeyPointsMissed"] = new JsonArray() });
+        }
+        var received = new List<string>();
+        if (body is JsonArray ids)
+        {
+            foreach (int? id in ids.Select(Json.Int))
+            {
+                received.Add(id.HasValue && state.Uploads.TryGetValue(id.Value, out var upload) ? upload.Url : $"upload {id} (unknown)");
+            }
+        }
+        else if (body is not null) received.Add(body.ToJsonString());
+        string text = $"Stand-in reply, no AI. Route: {route.Path}. Received: {(received.Count == 0 ? "nothing" : string.Join(", ", received))}.";
+        return Ok(new JsonObject
+        {
+            ["Text"] = text,
+            ["VerbatimTextPoint3"] = text,
+            ["SpellingErrors"] = new JsonArray(),
+            ["GrammarErrors"] = new JsonArray(),
+            ["Questions"] = new JsonArray(),
+            ["Answers"] = new JsonArray(),
+            ["Hints"] = new JsonArray(),
+        });
+    }
+
+    // ---------------------------------------------------------------- writing answers
+
+    private static async Task WriteJson(HttpContext ctx, int status, JsonNode? answer)
+    {
+        ctx.Response.StatusCode = status;
+        ctx.Response.ContentType = "application/json; charset=utf-8";
+        await ctx.Response.WriteAsync(answer?.ToJsonString() ?? "null");
+    }
+
+    private static async Task WriteText(HttpContext ctx, int status, string text)
+    {
+        ctx.Response.StatusCode = status;
+        ctx.Response.ContentType = "text/plain; charset=utf-8";
+        await ctx.Response.WriteAsync(text);
+    }
+}
