@@ -26,5 +26,7 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         Books,
         [Display(Name = "Only Note Books")]
         NoteBooks,
+        [Display(Name = "Entire Class")]
+        EntireClass,
     }
 }

@@ -7,5 +7,10 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
     {
         Standard,
         Verbatim,
+
+        // Names the callers use for the members above.
+        DisplaySubjectWeightageIrregardlessOfNumberOfAssessments = Standard,
+        NoConsolidation = Verbatim,
+        ReportAllSubjects = Verbatim,
     }
 }

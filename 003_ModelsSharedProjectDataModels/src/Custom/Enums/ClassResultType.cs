@@ -8,6 +8,9 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         [System.ComponentModel.DataAnnotations.Display(Name = "Interim Result")]
         Term,
         [System.ComponentModel.DataAnnotations.Display(Name = "Final Result")]
-        Final
+        Final,
+
+        // Name the callers use for the member above.
+        Individual = Term
     }
 }

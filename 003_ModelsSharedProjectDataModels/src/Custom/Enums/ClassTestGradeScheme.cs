@@ -6,6 +6,12 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
     public enum ClassTestGradeScheme
     {
         Numeric,
-        Alphabetic
+        Alphabetic,
+        MarksRecording,
+
+        // Names the callers use for the members above.
+        GradedOutOf = Numeric,
+        PercentageGraded = Numeric,
+        ClassLevels = Alphabetic
     }
 }

@@ -6,6 +6,11 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
     public enum ContentControlModes
     {
         GeneralEnabling,
-        AssigmentModuleCompliment
+        AssigmentModuleCompliment,
+
+        // Names the callers use for the members above.
+        AddFromApp = GeneralEnabling,
+        Assignment = AssigmentModuleCompliment,
+        SelectedAssignment_QuestionCreator = AssigmentModuleCompliment
     }
 }

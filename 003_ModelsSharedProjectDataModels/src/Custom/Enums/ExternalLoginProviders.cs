@@ -16,6 +16,9 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         [Display(Name = "Microsoft")]
         Microsoft,
         [Display(Name = "Apple")]
-        Apple
+        Apple,
+
+        // Name the callers use for the member above.
+        Outlook = Microsoft
     }
 }

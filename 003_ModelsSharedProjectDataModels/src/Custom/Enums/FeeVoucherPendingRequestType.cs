@@ -7,6 +7,9 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
     {
         Creation,
         Deletion,
-        NA
+        NA,
+
+        // Name the callers use for the member above.
+        Generation = Creation
     }
 }

@@ -13,6 +13,9 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
 		Unpaid,
 		Paid,
 		[Display(Name = "Partially Paid")]
-		PartiallyPaid
+		PartiallyPaid,
+
+		// Name the callers use for the member above.
+		Pending = Unpaid
 	}
 }

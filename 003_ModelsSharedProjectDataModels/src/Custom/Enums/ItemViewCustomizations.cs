@@ -9,6 +9,17 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         ImageDescriptionStatus,
         ImageDescription,
         ButtonDescription,
-        ButtonDescriptionSwitch
+        ButtonDescriptionSwitch,
+        ShowSwitch,
+        ImageFirst,
+        Grid,
+        ColoredText,
+
+        // Names the callers use for the members above.
+        Default = None,
+        Image_Button_Description_CV = ImageDescriptionStatus,
+        Image_Description_CV = ImageDescription,
+        Button_Status = ButtonDescription,
+        Description_Button_SW = ButtonDescriptionSwitch
     }
 }

@@ -12,6 +12,14 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         Chapter,
         Series,
         Tutorial,
-        Slide
+        Slide,
+
+        // Names the callers use for the members above.
+        LEARNING_GRADE = Grade,
+        LEARNING_SUBJECT = Subject,
+        LEARNING_CHAPTER = Chapter,
+        LEARNING_SERIES = Series,
+        LEARNING_TUTORIAL = Tutorial,
+        LEARNING_SLIDE = Slide
     }
 }

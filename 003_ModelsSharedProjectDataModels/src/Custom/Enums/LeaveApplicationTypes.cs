@@ -8,6 +8,11 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
     public enum LeaveApplicationTypes
     {
         Personal,
-        Staff
+        Staff,
+        None,
+
+        // Names the callers use for the members above.
+        AdminOrTeacherLeaveApplication = Personal,
+        StaffMemberLeaveApplication = Staff
     }
 }

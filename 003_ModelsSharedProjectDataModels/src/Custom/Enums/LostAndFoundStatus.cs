@@ -8,6 +8,16 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         Open,
         Claimed,
         Disputed,
-        Resolved
+        Resolved,
+        EnRoute,
+        Arrived,
+        UnderReview,
+        Approved,
+        Invalid,
+
+        // Names the callers use for the members above.
+        PendingApproval = Open,
+        ClaimSubmitted = Claimed,
+        Returned = Resolved
     }
 }

@@ -16,6 +16,18 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         [Display(Name = "P.E")]
         PE,
         [Display(Name = "Library")]
-        Library
+        Library,
+        [Display(Name = "Custom")]
+        Custom,
+        [Display(Name = "Holding Block")]
+        HoldingBlock,
+        [Display(Name = "Limbo")]
+        Limbo,
+
+        // Names the callers use for the members above.
+        Normal = Regular,
+        Class = Regular,
+        Break = Recess,
+        FreePeriod = Free
     }
 }

@@ -8,6 +8,13 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         NoTemplate,
         StudentResult,
         ClassResult,
-        Simple
+        Simple,
+        PrintResultTemplateForSelected,
+        StudentStudybook,
+
+        // Names the callers use for the members above.
+        Default = NoTemplate,
+        PrintResultTemplateForIndividual = StudentResult,
+        PrintResultTemplateForAll = ClassResult
     }
 }

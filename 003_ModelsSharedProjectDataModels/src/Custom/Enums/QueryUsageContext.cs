@@ -8,6 +8,9 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         GradeId,
         StudentId,
         TeacherId,
-        ParentId
+        ParentId,
+
+        // Name the callers use for the member above.
+        Grade = GradeId
     }
 }

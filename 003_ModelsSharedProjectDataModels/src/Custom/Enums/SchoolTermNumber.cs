@@ -10,6 +10,9 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         [System.ComponentModel.DataAnnotations.Display(Name = "Term 2")]
         Term2,
         [System.ComponentModel.DataAnnotations.Display(Name = "Term 3")]
-        Term3
+        Term3,
+
+        // Name the callers use for the member above.
+        FirstTerm = Term1
     }
 }

@@ -15,6 +15,19 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         [System.ComponentModel.DataAnnotations.Display(Name = "Domestic Staff")]
         DomesticStaff,
         [System.ComponentModel.DataAnnotations.Display(Name = "Campus Details")]
-        Campus
+        Campus,
+        [System.ComponentModel.DataAnnotations.Display(Name = "Admins")]
+        Admin,
+        [System.ComponentModel.DataAnnotations.Display(Name = "Coordinators")]
+        Coordinator,
+        [System.ComponentModel.DataAnnotations.Display(Name = "Principals")]
+        Principal,
+
+        // Names the callers use for the members above.
+        CampusHead = Head,
+        Faculty = Teacher,
+        BranchStaff = DomesticStaff,
+        SUBSIDIARY = Campus,
+        Personnel = Campus
     }
 }

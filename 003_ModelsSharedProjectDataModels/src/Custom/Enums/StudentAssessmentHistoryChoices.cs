@@ -14,6 +14,16 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
 		[Display(Name = "By Assessment Category")]
 		ByTestCategory,
 		AllAssessments,
-		AllAttendances
+		AllAttendances,
+		ManualAssessments,
+
+		// Names the callers use for the members above.
+		Subject = BySubject,
+		Category = ByTestCategory,
+		All = AllAssessments,
+		OverallAssessment = AllAssessments,
+		Attendance = AllAttendances,
+		AttendanceReport = AllAttendances,
+		Assessments = ManualAssessments
 	}
 }

@@ -12,6 +12,13 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
 		Marked,
 
 		[Display(Name="N/A")]
-		NotApplicable
+		NotApplicable,
+
+		// Names the callers use for the members above.
+		PendingGrading = Pending,
+		Graded = Marked,
+		AllStudentsGraded = Marked,
+		Completed = Marked,
+		NA = NotApplicable
 	}
 }

@@ -8,6 +8,10 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         Unknown,
         Graduating,
         Leaving,
-        WrongEntry
+        WrongEntry,
+
+        // Names the callers use for the members above.
+        Graduated = Graduating,
+        DataEntry = WrongEntry
     }
 }

@@ -15,6 +15,13 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         [Display(Name = "My Schedule")]
         TeachersPersonalClassView,
         [Display(Name = "Teachers' Schedule")]
-        TeachersPersonalClassViewForAdmins
+        TeachersPersonalClassViewForAdmins,
+
+        // Names the callers use for the members above.
+        All = AssignedTeacherView,
+        ByDayNumber = AssignedSubjectView,
+        OnlyByMySchedule = TeachersPersonalClassView,
+        ByTeacher = TeachersPersonalClassViewForAdmins,
+        TeacherTimetable = TeachersPersonalClassViewForAdmins
     }
 }

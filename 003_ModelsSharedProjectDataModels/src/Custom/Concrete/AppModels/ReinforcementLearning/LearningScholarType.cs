@@ -6,6 +6,7 @@ namespace ModelsSharedProject.DataModels.Custom.Concrete.AppModels.Reinforcement
     public enum LearningScholarType
     {
         Self,
-        OnBehalf
+        OnBehalf,
+        Student = OnBehalf
     }
 }
