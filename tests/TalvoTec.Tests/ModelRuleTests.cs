@@ -55,4 +55,14 @@ public class ModelRuleTests
         Assert.Equal(ClassTestGeneralCategories.TermExam, copy.GetEnumFromInfo());
         Assert.Equal("Term Exam", copy.EnumDisplayName);
     }
+
+    [Fact]
+    public void NamesTheCallersUseMeanTheSameValuesAndShowTheOriginalNames()
+    {
+        Assert.Equal(StudentAttendanceStatus.OnLeave, StudentAttendanceStatus.Leave);
+        Assert.Equal("On Leave", StudentAttendanceStatus.L.GetDisplayName());
+        Assert.Equal("Grade", LearningContentNodeTypes.LEARNING_GRADE.ToString());
+        Assert.Equal(StudentClassTestGradingStatus.Marked, StudentClassTestGradingStatus.Graded);
+        Assert.Single(AppEnums.GetEnumDisplayNameDictionary(typeof(StudentAttendanceStatus)), p => p.Key == "On Leave");
+    }
 }
