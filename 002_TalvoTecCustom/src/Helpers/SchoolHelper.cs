@@ -5,6 +5,7 @@ using TalvoTec.Custom.AccountTemplates;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Shopping;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
+using MauiColor = Microsoft.Maui.Graphics.Color;
 
 namespace TalvoTec.Custom.Helpers
 {
@@ -26,7 +27,7 @@ namespace TalvoTec.Custom.Helpers
                 selecterSchools.Add(grades.Select(g => g.Branch.School).Where(s => s.Id == schoolID).First());
             }
 
-            AppHelper.RefreshCollection(schoolCollection, selecterSchools, recreateViewCells: true);
+            AppHelper.RefreshCollection(schoolCollection, selecterSchools, clearBeforeAdding: true);
         }
 
         public static void GetDistinctBranches(ObservableCollection<Branch> branchCollection, List<Grade> grades)
@@ -38,7 +39,7 @@ namespace TalvoTec.Custom.Helpers
                 selecterBranches.Add(grades.Select(g => g.Branch).Where(b => b.Id == branchID).First());
             }
 
-            AppHelper.RefreshCollection(branchCollection, selecterBranches, recreateViewCells: true);
+            AppHelper.RefreshCollection(branchCollection, selecterBranches, clearBeforeAdding: true);
         }
 
         public static string ConditionSchoolName(string nameIn)

@@ -97,14 +97,14 @@ public class StudentHelper
              .OrderBy(x => x.Description)
              .ToList();
 
-            await modelsCollection.RefreshCollection(list!);
+            await AppHelper.RefreshCollection(modelsCollection, list!);
         }
     }
 
     public static async Task SendAuthCodeViaSmsToParent(string contactNumber, string studentName, string authCode)
     {
         // An invalid number is skipped silently, with no SMS and no alert.
-        if (!contactNumber.IsValidPhoneNumber()) return;
+        if (!AppHelper.IsValidPhoneNumber(contactNumber)) return;
         await AuthenticationHelper.SendMessageToDestination(
             $"Your {AppConfig.AppDisplayName} student Number for {studentName} is {authCode}", contactNumber
         );
@@ -206,8 +206,9 @@ public class StudentHelper
         contentPage = new StudentClassTestGradingReadOnlyPage(
                 pageTitle: $"Assessment History" + (postfix == null ? "" : $"\n{postfix}"),
                 dataTemplate,
-                htmlDisplayEntity: htmlDisplayEntity,
-                header: header!
+                displayView: htmlDisplayEntity,
+                header: header!,
+                gradeMapping: null
             );
 
         (contentPage as StudentClassTestGradingReadOnlyPage)!.InitializeUI(displayableModels);

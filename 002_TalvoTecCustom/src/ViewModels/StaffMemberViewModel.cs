@@ -1,16 +1,13 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using TalvoTec.Custom.AccountTemplates;
-using TalvoTec.Custom.DTOs.DTOBuilders;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.ModelViews;
 using TalvoTec.Custom.Pages;
 using TalvoTec.Custom.Pages.Registration;
 using TalvoTec.Custom.Pages.SubViews;
-using TalvoTec.Custom.Platforms;
 using TalvoTec.Custom.ViewModels.StaffViewModels;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
-using ModelsSharedProject.DataModels.DTOs.BaseDTOs;
 
 namespace TalvoTec.Custom.ViewModels
 {

@@ -1,6 +1,5 @@
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.Pages.SubViews;
-using TalvoTec.Custom.Services;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using System.Linq;
 

@@ -1,7 +1,4 @@
-using TalvoTec.Custom.Common;
 using TalvoTec.Custom.ModelViews;
-using TalvoTec.Custom.Views.Control_Modifiers;
-using TalvoTec.MComms;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using System.Threading.Tasks;

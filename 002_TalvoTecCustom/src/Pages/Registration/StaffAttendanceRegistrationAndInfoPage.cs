@@ -1,9 +1,6 @@
-using ClientLibrariesNET.Core;
 using TalvoTec.Custom.ViewModels;
 using TalvoTec.Custom.ViewModels.Attendance;
 using UtilitiesNET;
-using UtilitiesNET.Components;
-using UtilitiesNET.Components.Collections;
 
 namespace TalvoTec.Custom.Pages.Registration;
 

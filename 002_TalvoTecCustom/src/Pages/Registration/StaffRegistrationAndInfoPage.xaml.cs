@@ -3,7 +3,6 @@ using TalvoTec.Custom.AccountTemplates.Helpers;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.ModelViews;
-using TalvoTec.Custom.Pages.Messaging;
 using TalvoTec.Custom.ViewModels.StaffViewModels;
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;

@@ -1,7 +1,6 @@
 using ClientLibrariesNET;
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
-using TalvoTec.Custom.AccountTemplates.Views.Images.ShapeViews;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.ModelViews;
 using TalvoTec.Custom.ViewModels.StaffViewModels;

@@ -6,19 +6,13 @@ using ModelsSharedProject.DataModels.Custom;
 using ModelsSharedProject.DataModels.Custom.Abstract;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.Custom.Enums;
-using ModelsSharedProject.DataModels.DB;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.SubjectResult;
-using ModelsSharedProject.DataModels.DTOs.AppIdentityDTOs;
 using ModelsSharedProject.DataModels.ViewModels;
-using ModelsSharedProject.DataModels.ViewModels.Enums;
 using System;
 using System.Text.Json;
 using System.Threading.Tasks;
-using UtilitiesNET.CollectionExtensions;
-using UtilitiesNET.Enums;
-using UtilitiesNET.ExceptionHandling;
 namespace TalvoTec.Custom.Pages.Registration
 {
     /// <summary>

@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
+using TalvoTec.Custom.AccountTemplates;
 using ClientLibrariesNET;
-using TalvoTec.Custom.AccountTemplates.StaticReferences;
 using TalvoTec.Custom.ModelViews;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.DTOs;
@@ -104,7 +104,7 @@ public partial class GradeMappingPage : ContentPage
         // With no labelled rows, validation is skipped and an empty list is posted.
         GradeDTO.GradeMaps = validGradeMaps;
         
-        if((await StaticReferences.HttpCommsObject.PostEntity(GradeDTO,PostEndPoint,jwt:StaticReferences.DataBase.MainUserInfoAccount.JWTToken)).IsSuccessStatusCode)
+        if((await StaticReferences.HttpCommsObject.PostEntity(GradeDTO,PostEndPoint,Token: StaticReferences.DataBase.MainUserInfoAccount.JWTToken)).IsSuccessStatusCode)
         {
             await Shell.Current.DisplayAlert("Success","Grade Mappings have been updated successfully.","Ok");
             GradeDTO.RaiseGradeMapUpdatedEvent();
@@ -207,7 +207,7 @@ public partial class GradeMappingPage : ContentPage
         // modelId is appended to the endpoint as text, so a null modelId requests the bare
         // endpoint.
         var res = await StaticReferences.HttpCommsObject.GetEntity<GradeDTO>(getEndPoint+modelId,
-            jwt: StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
+            Token: StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
         var enableConfirmationButton = true;
         if (res.Object is not null)
         {
@@ -218,7 +218,7 @@ public partial class GradeMappingPage : ContentPage
             {
                 var backupModelId = res.Object.ModelId;
                 res = await StaticReferences.HttpCommsObject.GetEntity<GradeDTO>(
-                    "Grades/GetGradeMapping/" + gradeId, jwt: StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
+                    "Grades/GetGradeMapping/" + gradeId, Token: StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
                 res.Object.ModelId = backupModelId;
             }
 

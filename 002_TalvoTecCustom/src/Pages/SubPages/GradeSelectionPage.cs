@@ -2,9 +2,6 @@ using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.Registration;
 using ModelsSharedProject.DataModels.DTOs;
-using ModelsSharedProject.DataModels.ViewModels.Platform;
-using ModelsSharedProject.DataModels.ViewModels.Schools;
-using TalvoTec.Custom.StandAlonePagesOrPageShells;
 
 namespace TalvoTec.Custom.Pages.SubPages;
 /// <summary>

@@ -3,14 +3,9 @@ using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.StoryBoards;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs;
-using ModelsSharedProject.DataModels.ViewModels.Schools;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
-using static TalvoTec.Custom.Pages.StoryBoards.ShoppingBundleStoriesPageNavigationManager;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Shopping;
 using TalvoTec.Custom.Helpers;
-using ModelsSharedProject.DataModels.DTOs.BookDTOs;
-using ModelsSharedProject.DataModels.TableModels.Subject;
-using static ModelsSharedProject.DataModels.AppDTOs.LocationHelperDTOs;
 namespace TalvoTec.Custom.Pages.SubPages;
 /// <summary>
 /// Storyboard step for picking the grades to order books for; each grade picked opens a bundle type

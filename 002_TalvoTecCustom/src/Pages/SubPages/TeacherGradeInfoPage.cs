@@ -19,6 +19,8 @@ using Microsoft.Maui.Animations;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Controls.Internals;
 using TalvoTec.Custom.Interfaces;
+using TalvoTec.Custom.ViewModels.Grades;
+using ModelsSharedProject.DataModels;
 namespace TalvoTec.Custom.Pages.SubPages
 {
     public partial class TeacherGradeInfoPage : ContentPage, IFreezableView

@@ -4,7 +4,6 @@ using TalvoTec.Custom.AccountTemplates.Views.Common;
 using TalvoTec.Custom.ModelViews;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
-using ModelsSharedProject.DataModels.Enums;
 using System.Collections.ObjectModel;
 using System.Net;
 

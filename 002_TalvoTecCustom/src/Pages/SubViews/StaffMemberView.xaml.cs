@@ -4,7 +4,6 @@ namespace TalvoTec.Custom.Pages.SubViews;
 
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using TalvoTec.Custom.Interfaces;
-using TalvoTec.Custom.Models;
 using TalvoTec.Custom.ViewModels.StaffViewModels;
 
 using Microsoft.Maui.Controls;

@@ -1,8 +1,6 @@
 using TalvoTec.Custom.Interfaces;
-using TalvoTec.Custom.Pages.Main;
 using ModelsSharedProject.DataModels.Custom.Abstract;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
-using ModelsSharedProject.DataModels.Custom.Concrete.Flags;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using System.Collections.ObjectModel;
 

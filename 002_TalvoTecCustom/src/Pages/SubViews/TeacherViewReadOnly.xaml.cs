@@ -1,5 +1,5 @@
 using System.Collections.ObjectModel;
-using TalvoTec.Custom.AccountTemplates.StaticReferences;
+using static TalvoTec.Custom.AccountTemplates.StaticReferences;
 using TalvoTec.Custom.AccountTemplates.ViewModels;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Pages.SubPages;

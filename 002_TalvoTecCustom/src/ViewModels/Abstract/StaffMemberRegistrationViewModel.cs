@@ -11,7 +11,6 @@ using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
-using PageData;
 
 namespace TalvoTec.Custom.ViewModels.Abstract
 {

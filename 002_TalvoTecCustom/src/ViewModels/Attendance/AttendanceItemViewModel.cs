@@ -7,15 +7,11 @@ using ModelsSharedProject;
 using ModelsSharedProject.DataModels;
 using TalvoTec.Custom.AccountTemplates.Views.SubViews;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Attendance;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Client;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Common;
 using ModelsSharedProject.DataModels.ViewModels;
 using TalvoTec.Custom.AccountTemplates;
-using ClientLibrariesNET.Services;
 using TalvoTec.Custom.Helpers;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.Custom.Interfaces;
-using ClientLibrariesNET.Services.DTOs;
 
 namespace TalvoTec.Custom.ViewModels.Attendance
 {
@@ -115,7 +111,7 @@ namespace TalvoTec.Custom.ViewModels.Attendance
 
                     IsBusy = true;
                     var iMonthYear = AttendanceInfoViewModels[0].DateTime;
-                    var iGradingPage = new Pages.SubPages.StudentClassTestGradingReadOnlyPage($"Time Logs - {iMonthYear.ToString(AppConfig.MonthYearFormat)}\n( {StudentName} )", "AttendanceTimeLogMonthlyAnalyticsDataTemplate", new AttendanceTimeLogMonthlyAnalyticsItemSubView(), new AttendanceTimeLogMonthlyAnalyticsHeaderView());
+                    var iGradingPage = new Pages.SubPages.StudentClassTestGradingReadOnlyPage($"Time Logs - {iMonthYear.ToString(AppConfig.MonthYearFormat)}\n( {StudentName} )", "AttendanceTimeLogMonthlyAnalyticsDataTemplate", new AttendanceTimeLogMonthlyAnalyticsItemSubView(), new AttendanceTimeLogMonthlyAnalyticsHeaderView(), null);
                     iGradingPage.UpdateUI(AttendanceInfoViewModels.OrderBy(s => s.DateTime).Cast<object>().ToList());
                     await Shell.Current.Navigation.PushModalAsync(iGradingPage);
                     IsBusy = false;
@@ -125,7 +121,7 @@ namespace TalvoTec.Custom.ViewModels.Attendance
                     IsBusy = true;
                     // The attendance status's display name goes in MarksAttained so the shared
                     // assessment-history view can show attendance.
-                    await StudentHelper.PresentCategoriesAndDisplayPerformanceHistory(AttendanceInfoViewModels.Select(a=>new ModelsSharedProject.DataModels.DTOs.AppDTOs.Student.StudentClassTestInfoDTO() { DateTime=a.DateTime,MarksAttained=a.AttendanceStatus.GetDisplayName()}).ToList(), ModelsSharedProject.DataModels.Custom.Enums.StudentAssessmentHistoryChoices.Attendance, StudentName);
+                    await StudentHelper.PresentCategoriesAndDisplayPerformanceHistory(AttendanceInfoViewModels.Select(a=>new ModelsSharedProject.DataModels.DTOs.AppDTOs.Student.StudentClassTestInfoDTO() { DateTime=a.DateTime,MarksAttained=a.AttendanceStatus.GetDisplayNameFromEnumValue()}).ToList(), ModelsSharedProject.DataModels.Custom.Enums.StudentAssessmentHistoryChoices.Attendance, StudentName);
                     IsBusy = false;
                 }
             }, () => { return true; });

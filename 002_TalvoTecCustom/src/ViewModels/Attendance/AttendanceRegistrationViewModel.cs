@@ -1,5 +1,3 @@
-using ClientLibrariesNET.Services;
-using ClientLibrariesNET.Services.DTOs;
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.ViewModels;
 using ModelsSharedProject;
@@ -8,7 +6,6 @@ using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Attendance;
-using ModelsSharedProject.DataModels.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,7 +34,7 @@ namespace TalvoTec.Custom.ViewModels.Attendance
                     return new ListInfoAppViewModel() { Model = iDto, ModelId = iDto.ModelId, IsAnimatableModel = true };
                 }).ToList();
                 
-                await ModelsCollection.RefreshCollection(iList, true);
+                await AppHelper.RefreshCollection(ModelsCollection, iList, true);
                 
                 // The base fetch runs only after the local collection has been refreshed.
                 return await base.GetCollectionDataFromServer();

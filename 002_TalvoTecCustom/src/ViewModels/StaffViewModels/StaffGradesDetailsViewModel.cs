@@ -1,19 +1,12 @@
-using ModelsSharedProject.DataModels.AttendanceRecords;
 using ModelsSharedProject.DataModels.Custom.Abstract;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
-using ModelsSharedProject.DataModels.Custom.Concrete.Authorization;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.Custom.Interfaces;
-using ModelsSharedProject.DataModels.Custom.LocatedFiles;
 using ModelsSharedProject.DataModels.DTOs;
 using Microsoft.Maui.Controls.PlatformConfiguration;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
-using ModelsSharedProject.DataModels.DTOs.Attendance;
-using ModelsSharedProject.DataModels.DTOs.Pagination;
-using TalvoTec.Custom.AccountTemplates.EmailUtilities.Abstract;
 using ModelsSharedProject.DataModels.ViewModels;
 using System.Collections.ObjectModel;
-using ClientsLibraryMAUI.SignalR;
 
 namespace TalvoTec.Custom.ViewModels.StaffViewModels;
 

@@ -1,5 +1,3 @@
-using ClientsLibraryMAUI.MAUIFileUpload;
-using TalvoTec.Custom.AccountTemplates.EmailUtilities.Abstract;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.Custom.Interfaces;
 

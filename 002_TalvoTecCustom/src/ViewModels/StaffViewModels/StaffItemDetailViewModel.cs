@@ -2,12 +2,10 @@ using ModelsSharedProject.DataModels.Custom.Abstract;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.Custom.Interfaces;
-using ModelsSharedProject.DataModels.Custom.LocatedFiles;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 
 using TalvoTec.Custom.AccountTemplates;
-using TalvoTec.Custom.AccountTemplates.EmailUtilities.Abstract;
 using TalvoTec.Custom.AccountTemplates.Views.StoryBoards.FirstUse;
 using TalvoTec.Custom.Pages.SubViews;
 

@@ -2,7 +2,6 @@ using ModelsSharedProject.DataModels.Custom.Abstract;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.Custom.Interfaces;
-using ModelsSharedProject.DataModels.Custom.LocatedFiles;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 

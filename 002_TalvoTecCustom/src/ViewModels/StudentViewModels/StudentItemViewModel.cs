@@ -1,7 +1,6 @@
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using TalvoTec.Custom.AccountTemplates;
 using ModelsSharedProject.DataModels.Custom.Interfaces;
-using ModelsSharedProject.DataModels.Custom.LocatedFiles;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 
 using ModelsSharedProject.DataModels.ViewModels;
@@ -44,7 +43,7 @@ public class StudentItemViewModel : BaseInfoViewModel, IAnimatableModel
 		IsFatherInfoMissing = isFatherInfoMissing;
 
 		// AnimateContainer Initialization
-        Animate = new Command(action: () =>
+        Animate = new Command(execute: () =>
 		{
 			// Setting true then false raises two change notifications, so a bound trigger sees a
 			// rising edge on each execute even though the flag ends false.

@@ -1,4 +1,3 @@
-using ClientLibrariesNET.ViewModels.Attendances;
 using Microsoft.Maui.Controls.Shapes;
 using ModelsSharedProject.DataModels.Interfaces;
 

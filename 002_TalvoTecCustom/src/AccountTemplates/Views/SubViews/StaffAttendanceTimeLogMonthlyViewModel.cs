@@ -1,4 +1,3 @@
-using TalvoTec.ViewModels.Models;
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels.Interfaces;
 using System;
