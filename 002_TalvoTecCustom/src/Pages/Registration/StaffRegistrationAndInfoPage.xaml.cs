@@ -3,7 +3,6 @@ using TalvoTec.Custom.AccountTemplates.Helpers;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.ModelViews;
-using TalvoTec.Custom.Pages.Messaging;
 using TalvoTec.Custom.ViewModels.StaffViewModels;
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
@@ -296,7 +295,9 @@ public partial class StaffRegistrationAndInfoPage : ContentPage
         var result = await Shell.Current.DisplayAlert("Staff Data Validation Summary", printStr, "Copy", "Return");
         if (result)
         {
+#if WINDOWS
             await Clipboard.Default.SetTextAsync(printStr);
+#endif
             await Shell.Current.DisplayAlert("Confirmation", "Report Copied! You can now paste it.", "Ok");
         }
     }

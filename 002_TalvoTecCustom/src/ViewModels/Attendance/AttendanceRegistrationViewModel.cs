@@ -1,5 +1,3 @@
-using ClientLibrariesNET.Services;
-using ClientLibrariesNET.Services.DTOs;
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.ViewModels;
 using ModelsSharedProject;
@@ -8,7 +6,6 @@ using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Attendance;
-using ModelsSharedProject.DataModels.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,7 +34,7 @@ namespace TalvoTec.Custom.ViewModels.Attendance
                     return new ListInfoAppViewModel() { Model = iDto, ModelId = iDto.ModelId, IsAnimatableModel = true };
                 }).ToList();
                 
-                await ModelsCollection.RefreshCollection(iList, true);
+                await AppHelper.RefreshCollection(ModelsCollection, iList, true);
                 
                 // The base fetch runs only after the local collection has been refreshed.
                 return await base.GetCollectionDataFromServer();
@@ -48,5 +45,21 @@ namespace TalvoTec.Custom.ViewModels.Attendance
 
 
         protected int _historyRequired = AppConfig.FetchHistoryInDays;
+    }
+
+    /// <summary>
+    /// Lists a branch's staff attendances. The branch stands in for the grade: GradeDTO carries
+    /// the branch name and id, as the teacher home page sets it.
+    /// </summary>
+    public class StaffAttendanceRegistrationViewModel : AttendanceRegistrationViewModel
+    {
+        public int BranchId { get; set; }
+
+        public StaffAttendanceRegistrationViewModel(int branchId)
+        {
+            BranchId = branchId;
+        }
+
+        protected override string ExistingAttendancesEndPoint => $"Attendances/GetExistingStaffAttendances/{_historyRequired}/{BranchId}/{StaticReferences.CurrentRole}";
     }
 }
