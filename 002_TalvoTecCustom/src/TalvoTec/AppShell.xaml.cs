@@ -53,5 +53,10 @@ namespace TalvoTec
                 return grid;
             });
         }
+
+        // Routes of the first-use pages (the ShellContent routes of FirstTimeFlyoutItems).
+        public const string WelcomePageRoute = "//WelcomePage";
+        public const string InitialStartupAccountQueryPage = "//StartupAccountQueryPage";
+        public const string InitialStoryBoardPageRoute = "//SimpleStartupStoryBoardPage";
     }
 }

@@ -1,6 +1,5 @@
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.Helpers;
-using ModelsSharedProject.DataModels.Lite;
 
 namespace TalvoTec.Custom.ViewModels
 {

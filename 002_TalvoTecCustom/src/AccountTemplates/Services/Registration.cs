@@ -1,9 +1,7 @@
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels;
-using ModelsSharedProject.DataModels.Custom.Concrete.DTOs;
 using ModelsSharedProject.DataModels.DTOs;
 using TalvoTec.Custom.AccountTemplates.Models;
-using TalvoTec.Custom.AccountTemplates.Data;
 
 using System;
 using System.Threading.Tasks;

@@ -3,7 +3,6 @@ using TalvoTec.Custom.Pages.StoryBoards;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
-using ModelsSharedProject.DataModels.DTOs.Subjects;
 using System;
 using System.Threading.Tasks;
 

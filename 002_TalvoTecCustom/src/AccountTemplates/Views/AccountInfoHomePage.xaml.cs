@@ -1,11 +1,9 @@
-using ClientLibrariesNET.CustomObjectTypes;
 using TalvoTec.Custom.AccountTemplates.Views.Pages;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.Authentication;
 using TalvoTec.Custom.Pages.Registration;
 using TalvoTec.Custom.Pages.StoryBoards;
 using TalvoTec.Custom.Pages.SubPages.Payments;
-using TalvoTec.Custom.Resources;
 using TalvoTec.Custom.ViewModels.Order;
 using ModelsSharedProject;
 

@@ -4,18 +4,16 @@ using TalvoTec.Custom.AccountTemplates.Services;
 
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using TalvoTec.Custom.AccountTemplates.Views.SubViews;
-using TalvoTec.Custom.Enums;
-using TalvoTec.Custom.HelperClasses;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.Authentication;
 using ModelsSharedProject;
+using ModelsSharedProject.DataModels;
 using ModelsSharedProject.DataModels.Custom.Concrete;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.DTOs;
-using ModelsSharedProject.Helpers;
 using System.Diagnostics.CodeAnalysis;
 using System.Net.Http;
 
@@ -149,7 +147,7 @@ public partial class LoginPage : ContentPage, IStandAloneAndStoryBoardPage
             }
         }
         string emailOrPhoneNumber = registrationSubView.RegistrationUserNameEntry.Text, emailOrPhoneNumber2 = emailOrPhoneNumber;
-        if (emailOrPhoneNumber2.IsValidPhoneNumber() && !IsAttemptingExternalLogin)
+        if (AppHelper.IsValidPhoneNumber(emailOrPhoneNumber2) && !IsAttemptingExternalLogin)
         {
             emailOrPhoneNumber2 = $"{emailOrPhoneNumber2}@{AppConfig.VirtualDomainName}.com";
         }
@@ -210,7 +208,7 @@ public partial class LoginPage : ContentPage, IStandAloneAndStoryBoardPage
     {
         bool result = false;
         bool IsUsernameAnEmailAddress = false;
-        if (emailOrPhoneNumber.IsValidEmailAddress())
+        if (AppHelper.IsValidEmailAddress(emailOrPhoneNumber))
         {
             result = await AuthenticationHelper.SendOtpViaSmsOrEmail(DisplayHelper!, ActivityIndicatorHelper!, "Email", emailOrPhoneNumber);
             if (result)
@@ -219,7 +217,7 @@ public partial class LoginPage : ContentPage, IStandAloneAndStoryBoardPage
                 IsUsernameAnEmailAddress = true;
             }
         }
-        else if (emailOrPhoneNumber.IsValidPhoneNumber())
+        else if (AppHelper.IsValidPhoneNumber(emailOrPhoneNumber))
         {
             result = await AuthenticationHelper.SendOtpViaSmsOrEmail(DisplayHelper!, ActivityIndicatorHelper!, "Sms", emailOrPhoneNumber);
             if (result)
@@ -288,7 +286,7 @@ public partial class LoginPage : ContentPage, IStandAloneAndStoryBoardPage
                 ExternalLoginProvider = SelectedLoginProvider
             };
 
-            if (refUserInfo.UserName.IsValidEmailAddress())
+            if (AppHelper.IsValidEmailAddress(refUserInfo.UserName))
             {
                 userToAdd.PersonalDetail.EmailAddress = refUserInfo.UserName;
             }
@@ -366,7 +364,7 @@ public partial class LoginPage : ContentPage, IStandAloneAndStoryBoardPage
         {
             UserAccountInfo refUserInfo = StaticReferences.DataBase!.MainUserInfoAccount;
 
-            if (logInSubView.LoginUserNameEntry.Text.IsValidEmailAddress())
+            if (AppHelper.IsValidEmailAddress(logInSubView.LoginUserNameEntry.Text))
             {
                 refUserInfo.HasEmailBeenVerified = true;
                 refUserInfo.EmailAddress = logInSubView.LoginUserNameEntry.Text;
@@ -403,11 +401,11 @@ public partial class LoginPage : ContentPage, IStandAloneAndStoryBoardPage
 
     public static async Task<bool> RunLogInSequence(string username, string password, bool raiseLoginCompleteEvent = true, bool _IsAttemptingExternalLogin = false, bool isInitialActivationPhase = false, string? externalProviderName = null)
     {
-        UserValidationDto? testResult = await StaticReferences.HttpCommsObject.ValidateUser(new AuthorizeRequestDto { AppToken = username, AppSecret = password, IsExternallyLoggingIn = _IsAttemptingExternalLogin, ExternalProvider = externalProviderName }, useEndPoint: "ValidateUser");
+        UserValidationDto? testResult = await StaticReferences.HttpCommsObject.ValidateUser(new AuthorizeRequestDto { AppToken = username, AppSecret = password, IsExternallyLoggingIn = _IsAttemptingExternalLogin, ExternalProvider = externalProviderName }, endpoint: "ValidateUser");
 
         if (testResult?.AccountValidationCode == AccountValidationCodes.Success)
         {
-            StaticReferences.DataBase!.SetUserInfo(testResult.ApplicationUserId, loadProductRatings: false);
+            StaticReferences.DataBase!.SetUserInfo(testResult.ApplicationUserId);
             UserAccountInfo refUserInfo = StaticReferences.DataBase.MainUserInfoAccount;
             refUserInfo.UserName = username;
             refUserInfo.Password = password;
@@ -421,7 +419,7 @@ public partial class LoginPage : ContentPage, IStandAloneAndStoryBoardPage
             }
             await StaticReferences.DataBase.UpdateUserInfoAsync(refUserInfo);
 
-            await Registration.RunUserJWTSequenceAsync(StaticReferences.DataBase.MainUserInfoAccount, raiseJWTRefreshedEvent: true);
+            await Registration.RunUserJWTSequenceAsync(StaticReferences.DataBase.MainUserInfoAccount, forceNewToken: true);
 
             await Registration.SyncUserCloudNotificationTokens();
 

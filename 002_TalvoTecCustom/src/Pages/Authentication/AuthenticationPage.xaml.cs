@@ -1,11 +1,9 @@
 using TalvoTec.Custom.AccountTemplates.Helpers;
-using TalvoTec.Custom.AccountTemplates.Pages;
-using TalvoTec.Custom.AccountTemplates.StaticReferences;
+using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Interfaces;
 using System.Net.Http.Json;
 
-using UtilitiesSharedProject.Helpers;
 
 namespace TalvoTec.Custom.Pages.Authentication;
 

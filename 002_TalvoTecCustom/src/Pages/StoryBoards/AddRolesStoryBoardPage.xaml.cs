@@ -1,5 +1,4 @@
 using TalvoTec.Custom.Pages.SubPages;
-using TalvoTec.Custom.Pages.AiReportPages;
 using Microsoft.Maui.Controls;
 using System.Collections.ObjectModel;
 

@@ -3,8 +3,6 @@ using TalvoTec.Custom.AccountTemplates.Models;
 using TalvoTec.Custom.AccountTemplates.Views;
 using TalvoTec.Custom.AccountTemplates.Views.StoryBoards.FirstUse;
 using TalvoTec.Custom.Interfaces;
-using TalvoTec.MComms;
-using TalvoTec.VLocal.Models;
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels;
 using ModelsSharedProject.DataModels.Custom.Concrete;
@@ -15,7 +13,6 @@ using ModelsSharedProject.DataModels.DTOs;
 using System.Collections.ObjectModel;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using System.Net;
-using TalvoTec.VP;
 using TalvoTec.Custom.Helpers;
 
 namespace TalvoTec.Custom.Pages.StoryBoards;

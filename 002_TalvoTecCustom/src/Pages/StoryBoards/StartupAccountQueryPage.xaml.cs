@@ -1,8 +1,6 @@
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using ModelsSharedProject;
-using ModelsSharedProject.DataModels.API.Requests.Bodies;
-using ModelsSharedProject.DataModels.API.Responses;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using System;
 using Microsoft.Maui.Controls;

@@ -3,7 +3,6 @@ using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.ViewModels;
 using TalvoTec.Custom.Pages.StoryBoards;
 using TalvoTec.Custom.Helpers;
-using ModelsSharedProject.DataModels.Templates.Custom;
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.Interfaces;
 
@@ -112,7 +111,7 @@ public class SchoolSelectionPage: GenericModelSelectionPage, IStandAloneAndStory
 
     #region Constructor
 
-    public SchoolSelectionPage() : base()
+    public SchoolSelectionPage() : base(0, 0, null)
 
     {
         ModelsListView.EmptyView = "No Schools Found...";

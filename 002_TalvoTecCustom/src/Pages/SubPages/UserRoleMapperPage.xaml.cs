@@ -1,11 +1,10 @@
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.DTOs;
 using TalvoTec.Custom.AccountTemplates.Models;
-using TalvoTec.Custom.AccountTemplates.StaticReferences;
+using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.StoryBoards;
-using TalvoTec.Pages.Chat;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using static TalvoTec.GlobalsDeclaration;
 using System.Runtime.CompilerServices;
 
 using Microsoft.Maui.Controls;
@@ -10,7 +9,6 @@ using Microsoft.Maui;
 
 
 using System.Linq;
-using ClientLibraries;
 
 using TalvoTec;
 

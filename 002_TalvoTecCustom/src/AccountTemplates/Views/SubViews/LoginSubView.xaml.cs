@@ -47,6 +47,6 @@ public partial class LoginSubView : ContentView
     /// </summary>
     private async void ForgotPasswordTapped(object? sender, TappedEventArgs e)
     {
-        await Shell.Current.Navigation.PushAsync(new Pages.StoryBoards.LoginRecoveryStoryBoard());
+        await Shell.Current.Navigation.PushAsync(new TalvoTec.Custom.Pages.StoryBoards.LoginRecoveryStoryBoard());
     }
 }

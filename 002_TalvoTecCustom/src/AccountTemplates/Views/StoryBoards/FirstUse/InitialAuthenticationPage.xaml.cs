@@ -1,9 +1,7 @@
 using TalvoTec;
 using System.Threading.Tasks;
-using TalvoTec.Custom.Classes;
 using TalvoTec.Custom.Pages.Authentication;
 using UtilitiesNET;
-using UtilitiesNET.Custom;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.StoryBoards.FirstUse
 {

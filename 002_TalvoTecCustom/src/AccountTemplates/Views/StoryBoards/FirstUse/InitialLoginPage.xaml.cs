@@ -6,7 +6,6 @@ namespace TalvoTec.Custom.AccountTemplates.Views.StoryBoards.FirstUse
     using TalvoTec.Custom.Pages.StoryBoards;
     using Microsoft.Maui.Controls;
     using System.Threading.Tasks;
-    using UtilitiesNET.Custom;
 
     public class InitialLoginPage : LoginPage, IStoryBoardPage
     {

@@ -3,7 +3,6 @@ using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.Authentication;
 using TalvoTec.Custom.Pages.StoryBoards;
 using TalvoTec.Custom.ViewModels;
-using TalvoTec.Resources.Strings;
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels.Custom.Concrete;
 using Newtonsoft.Json;

@@ -1,7 +1,6 @@
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.Authentication;
 using TalvoTec.Custom.Pages.StoryBoards;
-using TalvoTec.Resources.Strings;
 using ModelsSharedProject;
 using Newtonsoft.Json;
 using System;

@@ -393,3 +393,61 @@ public partial class ProfessionalAccountPage : ContentPage
         }
     }
 }
+
+/// <summary>
+/// Shows the professional profile entered on ProfessionalAccountPage; Confirm (shown when asked for)
+/// sends it to the server and raises ProfessionalAccountCreated, Cancel goes back to editing.
+/// </summary>
+public class ProfessionalAccountConfirmationPage : ContentPage
+{
+    public static event EventHandler ProfessionalAccountCreated;
+
+    private readonly Professional Model;
+    private readonly ActivityIndicator mainActivityIndicator = new();
+
+    public ProfessionalAccountConfirmationPage(Professional model, Profession profession, ImageSource personalPhoto, ImageSource idPhoto,
+        byte[] personalPhotoBytes, byte[] idPhotoBytes, bool showConfirmButton)
+    {
+        Model = model;
+        Title = "Confirm Profile";
+
+        var confirmButton = new Button { Text = "Confirm", StyleId = "ConfirmButton", IsVisible = showConfirmButton };
+        confirmButton.Clicked += ConfirmButton_Clicked;
+        var cancelButton = new Button { Text = "Cancel", StyleId = "CancelButton" };
+        cancelButton.Clicked += async (s, e) => await Navigation.PopModalAsync();
+
+        var layout = new VerticalStackLayout { Margin = 10, Spacing = 5 };
+        layout.Add(mainActivityIndicator);
+        layout.Add(new Label { Text = "Profession: " + profession?.ProfessionType });
+        foreach (var acquired in model.AcquiredQualifications ?? Enumerable.Empty<AcquiredQualification>())
+        {
+            layout.Add(new Label { Text = $"{acquired.Qualification?.Name} ({acquired.Granted:d})" });
+        }
+        layout.Add(new Label { Text = "Years Of Experience: " + model.YearsOfExperience });
+        layout.Add(new Label { Text = "Rate: " + model.Rate });
+        layout.Add(new Label { Text = "ID Number: " + model.SecurityNumber });
+        layout.Add(new Image { Source = personalPhoto, HeightRequest = 150 });
+        layout.Add(new Image { Source = idPhoto, HeightRequest = 150 });
+        layout.Add(confirmButton);
+        layout.Add(cancelButton);
+        Content = new ScrollView { Content = layout };
+    }
+
+    private async void ConfirmButton_Clicked(object sender, EventArgs e)
+    {
+        mainActivityIndicator.IsRunning = true;
+        var userInfo = StaticReferences.DataBase.MainUserInfoAccount;
+        var response = await StaticReferences.HttpCommsObject.PostEntity(Model, "Professionals/AddProfessional", userInfo.JWTToken);
+        mainActivityIndicator.IsRunning = false;
+
+        if (response == null || !response.IsSuccessStatusCode)
+        {
+            await DisplayAlert("Submission Failed", "Could not save the professional profile. Please try again later.", "OK");
+            return;
+        }
+        userInfo.ProfessionalTablePK = await response.Content.ReadAsStringAsync();
+        await StaticReferences.DataBase.UpdateUserInfoAsync(userInfo);
+        await Navigation.PopModalAsync();
+        ProfessionalAccountCreated?.Invoke(this, null);
+    }
+}
