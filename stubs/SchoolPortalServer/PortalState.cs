@@ -44,6 +44,12 @@ public class PortalState
     public Dictionary<int, Upload> Uploads { get; } = new();
     public List<Payment> Payments { get; } = new();
 
+    /// <summary>PIN codes sent, by the auth guid handed back with them.</summary>
+    public Dictionary<string, string> Otps { get; } = new();
+
+    /// <summary>SMS and e-mail messages "sent" (there is no gateway): destination and text.</summary>
+    public List<JsonObject> Outbox { get; } = new();
+
     /// <summary>One counter for every id this server hands out, so ids never repeat across collections.</summary>
     public int NextId() => ++lastId;
 

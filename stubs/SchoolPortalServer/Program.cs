@@ -30,7 +30,13 @@
 //     GET  Authorize/ValidateToken  200 when the bearer token is one this server issued, else 401.
 //     POST Account/ResetPassword {Username, NewPassword}  sets the password; 404 for an unknown name.
 //     DELETE Users/DeleteAccount  removes the caller's (bearer) account and its tokens.
-//     Any other Authorize/... or Account/... route -> 404 (no SMS, e-mail, OTP or meeting service).
+//     GET  Authorize/GenerateAndSendOtpToDestination/{dest} (also ...ToRegisteredUser/{user}/{mode},
+//          RecoverUsernameViaEmail/{email}) -> a 6-digit PIN kept under a new auth guid (the answer);
+//     POST Authorize/ValidateOTP (TwoFADto {AuthGuid, OTP}) -> 200 for the right PIN, else 400.
+//     GET  Authorize/SendSmsOrEmail/{dest}/{message}, SendSmsOrEmailToDestination/{message}/{dest}.
+//          There is no SMS or e-mail gateway: each message goes to the outbox, written to the
+//          console ("[outbox] to ...") and listed at GET /test/outbox (tests only).
+//     Any other Authorize/... or Account/... route -> 404 (no meeting service).
 //   Generic records (everything else):
 //     POST collection[/Post*|/Add*][/...] with a JSON object -> stored in the collection; the answer
 //          is the record's id as plain text (the app reads e.g. Users/AddUser's body as the new PK).
@@ -80,6 +86,7 @@
 //   Hub: see GeneralHub.cs.
 
 using System.Security.Claims;
+using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -428,7 +435,43 @@ public class PortalApi
             account.Password = password;
             return Plain(200, "");
         }
-        return Plain(404, "The stand-in has no such account service (no SMS, e-mail, OTP or meetings).");
+        if (method == "GET" && route.Is("Authorize") && route.Segments.Count > 2 && (route.Action == "GenerateAndSendOtpToDestination"
+            || route.Action == "GenerateAndSendOtpToRegisteredUser" || route.Action == "RecoverUsernameViaEmail"))
+        {
+            string destination = string.Join('/', route.Segments.Skip(2));
+            string otp = string.Concat(Enumerable.Range(0, 6).Select(_ => RandomNumberGenerator.GetInt32(10)));
+            string authGuid = Guid.NewGuid().ToString();
+            state.Otps[authGuid] = otp;
+            Send(destination, "Your PIN code is " + otp);
+            return Plain(200, authGuid);
+        }
+        if (method == "POST" && route.Is("Authorize", "ValidateOTP") && dto is not null)
+        {
+            string authGuid = Json.String(dto, "AuthGuid") ?? "";
+            return state.Otps.TryGetValue(authGuid, out var otp) && otp == Json.String(dto, "OTP") && state.Otps.Remove(authGuid)
+                ? Plain(200, "Verified.") : Plain(400, "Wrong or unknown PIN code.");
+        }
+        if (method == "GET" && route.Is("Authorize", "SendSmsOrEmail") && route.Segments.Count > 3)
+        {
+            Send(route.Segments[2], string.Join('/', route.Segments.Skip(3)));
+            return Plain(200, "Sent.");
+        }
+        if (method == "GET" && route.Is("Authorize", "SendSmsOrEmailToDestination") && route.Segments.Count > 3)
+        {
+            Send(route.Segments[^1], string.Join('/', route.Segments.Skip(2).SkipLast(1)));
+            return Plain(200, "Sent.");
+        }
+        return Plain(404, "The stand-in has no such account service (no meetings).");
+    }
+
+    /// <summary>
+    /// There is no SMS or e-mail gateway here: a message is kept in the outbox and written to the
+    /// console, where the person trying the app reads it (and tests read GET /test/outbox).
+    /// </summary>
+    private void Send(string destination, string message)
+    {
+        state.Outbox.Add(new JsonObject { ["Destination"] = destination, ["Message"] = message });
+        Console.WriteLine($"[outbox] to {destination}: {message}");
     }
 
     private Reply Register(JsonObject dto)
@@ -596,7 +639,12 @@ public class PortalApi
         int status = 404;
         lock (state.Gate)
         {
-            if (method == "GET" && segments.Count == 2 && segments[1] == "payments")
+            if (method == "GET" && segments.Count == 2 && segments[1] == "outbox")
+            {
+                answer = new JsonArray(state.Outbox.Select(m => (JsonNode)m.DeepClone()).ToArray());
+                status = 200;
+            }
+            else if (method == "GET" && segments.Count == 2 && segments[1] == "payments")
             {
                 answer = new JsonArray(state.Payments.Select(p => (JsonNode?)PaymentSummary(p)).ToArray());
                 status = 200;
