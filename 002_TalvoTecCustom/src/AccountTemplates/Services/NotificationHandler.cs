@@ -1,6 +1,7 @@
 using TalvoTec.Custom.AccountTemplates.Models;
 using Microsoft.Maui.Storage;
 using ModelsSharedProject.DataModels.Custom.Concrete;
+using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Notification;
 using Newtonsoft.Json;
@@ -198,7 +199,7 @@ namespace TalvoTec.Custom.AccountTemplates.Services
                             if (notification.AppNotificationType != AppNotificationType.PickupReminder)
                             {
 
-                                LocalDBNotification localDBNotification = new LocalDBNotification(notification, SeenStatus: seenStatus);
+                                LocalDBNotification localDBNotification = new LocalDBNotification(notification, seenStatus: seenStatus);
                                 
                                 // Not awaited, so the uploads below can be inserted before the
                                 // notification row itself.

@@ -1,10 +1,7 @@
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels.Custom.Concrete;
+using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Notification;
-using ModelsSharedProject.DataModels.DTOs.UsersContainingDTO;
-using ModelsSharedProject.DataModels.Grades;
-using ModelsSharedProject.DataModels.UsersPartition;
-using ModelsSharedProject.Enumerations;
 using TalvoTec.Custom.AccountTemplates.Services;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using TalvoTec.Custom.Helpers;

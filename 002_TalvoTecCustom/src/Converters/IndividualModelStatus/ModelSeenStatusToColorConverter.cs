@@ -1,6 +1,5 @@
 using System.Globalization;
 using ModelsSharedProject.DataModels.Custom.Enums;
-using ModelsSharedProject.DataModels.DataModelObjects;
 
 namespace TalvoTec.Custom.Converters.IndividualModelStatus
 {

@@ -14,7 +14,6 @@ using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.SchoolFee;
 using Microsoft.AspNetCore.SignalR.Client;
 using TalvoTec.Custom.ViewModels.FeeVoucher;
 using TalvoTec.Custom.ModelViews;
-using TalvoTec.Custom.AccountTemplates.DataAccessObjects;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using System.Collections.ObjectModel;
 using ModelsSharedProject.DataModels.Custom.Enums;

@@ -13,27 +13,23 @@ using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Analytics;
 using ModelsSharedProject.DataModels.Interfaces;
 using ClientLibrariesNET;
-using ClientLibrariesNET.Custom.Helpers;
 using TalvoTec.Custom.AccountTemplates.Views.SubViews;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.ModelViews;
 using TalvoTec.Custom.Pages.Pickup;
 using TalvoTec.Custom.Pages.Pickup.TestCases;
 using TalvoTec.Custom.Pages.Registration;
-using TalvoTec.Custom.Pages.Registration.FormViews;
 using TalvoTec.Custom.Pages.SubPages;
 using TalvoTec.Custom.Pages.SubPages.TimeTable;
 using TalvoTec.Custom.ViewModels.Analytics;
 using TalvoTec.Custom.ViewModels.Attendance;
 using TalvoTec.Custom.ViewModels.LeaveApplication;
 using TalvoTec.Custom.ViewModels.TimeTable;
-using ModelsSharedProject.AppsDataModelBridge;
 using ModelsSharedProject.DataModels.Custom.Abstract;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Application;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Attendance;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Student;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.TimeTable;
-using ModelsSharedProject.DataModels.Custom.Concrete.AppModules;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -177,7 +173,7 @@ public partial class AdministratorHomePage : ContentPage, INotificationStatusHom
 
     private void  AssignmentItemsView_Tapped(object? sender, EventArgs e)
     {
-        TeacherHomePage.DisplayAssignmentPage((CustomImageButton)sender, StaticReferences.CurrentRole);
+        TeacherHomePage.DisplayAssignmentPage((CustomImageButton)sender, StaticReferences.CurrentRole, true);
     }
 
     private async void GradeMapper_Tapped(object? sender, EventArgs e)
@@ -305,10 +301,10 @@ public partial class AdministratorHomePage : ContentPage, INotificationStatusHom
                 }
 
                 var groupToDelete = groupDictionary[groupChoice].Item1;
-                var res = await Shell.Current.DisplayAlert("Confirm Deletion",
+                var deleteConfirmed = await Shell.Current.DisplayAlert("Confirm Deletion",
                     $"Proceed with deleting this TimeTable?", "yes", "no");
                     
-                if (res)
+                if (deleteConfirmed)
                 {
                     var deletionResponse = await StaticReferences.HttpCommsObject
                         .DeleteEntity($"TimeTables/DeleteTimeTableGroup/{groupToDelete}",
@@ -415,7 +411,7 @@ public partial class AdministratorHomePage : ContentPage, INotificationStatusHom
         }
         else if (timeTableViewChoice == TimeTableView.ByTeacher)
         {
-            var staffDto = await StaffRegistrationHelper.PresentStaffMemberOptions(branchId, StaffType.Teacher.ToString());
+            var staffDto = await StaffRegistrationHelper.PresentStaffMemberOptions(branchId, UserRoleCodeType.Teacher.ToString());
             if (staffDto == null) return;
             
             endpoint = $"TimeTables/GetExistingTeacherTimeTableViewForAdmin/{timeTableViewChoice}/{staffDto.ModelId}";
@@ -791,7 +787,8 @@ public partial class AdministratorHomePage : ContentPage, INotificationStatusHom
             title,
             "AttendanceMonthlyAnalyticsDataTemplate",
             new AttendanceMonthlyAnalyticsItemSubView(),
-            new AttendanceMonthlyAnalyticsHeaderView());
+            new AttendanceMonthlyAnalyticsHeaderView(),
+            null);
 
         studentClassTestGradingReadOnlyPage.UpdateUI(
             attendanceMonthlyAnalyticsViewModels

@@ -1,8 +1,6 @@
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Models;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
-using TalvoTec.Custom.Pages.Ecommerce;
-using TalvoTec.Custom.Pages.Messaging;
 using System.Timers;
 
 namespace TalvoTec.Custom.Pages.Home;
@@ -17,6 +15,6 @@ public class AuditorHomePage : AccountantHomePage
     {
         // Filters the grid by the auditor role instead of the parent role used on the general user
         // page.
-        AdministratorHomePage.RemoveUnusedModules(mainGrid, userType: "Auditor");
+        AdministratorHomePage.RemoveUnusedModules(mainGrid, targetRole: "Auditor");
     }
 }

@@ -3,15 +3,10 @@ using System.Net.Mail;
 using System.Threading;
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Models;
-using TalvoTec.Custom.AccountTemplates.Models.Ecommerce.Addresses;
-using TalvoTec.Custom.AccountTemplates.Models.Ecommerce.Products;
 using TalvoTec.Custom.AccountTemplates.ViewModels;
 using TalvoTec.Custom.AccountTemplates.Views;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
-using TalvoTec.Custom.Exceptions;
 using TalvoTec.Custom.Interfaces;
-using TalvoTec.Custom.Pages.Common;
-using TalvoTec.Custom.Pages.Ecommerce;
 
 namespace TalvoTec.Custom.Pages.Home;
 
@@ -63,7 +58,7 @@ public partial class GeneralUserHomePage : ContentPage, INotificationStatusHomeP
 
     async void OrderBooksImage_Tapped(object? sender, EventArgs e)
     {
-        StaticReferences.UpdateCurrentBranchInfo();
+        StaticReferences.UpdateCurrentBranchInfo(null);
         (sender as CustomImageButton)!.StartAnimation();
         await Shell.Current.GoToAsync(AppShell.EcommerceModeSelectionPageRoute);
         (sender as CustomImageButton)!.StopAnimation();
@@ -123,7 +118,7 @@ public partial class GeneralUserHomePage : ContentPage, INotificationStatusHomeP
 
     public void UpdateUIModulesAccordingToPolicy()
     {
-        AdministratorHomePage.RemoveUnusedModules(mainGrid, userType:"Parent");
+        AdministratorHomePage.RemoveUnusedModules(mainGrid, targetRole:"Parent");
     }
 
     private async void TutorSearchImage_Tapped(object sender, EventArgs e)

@@ -1,10 +1,4 @@
 using TalvoTec.Custom.AccountTemplates;
-using TalvoTec.Custom.AccountTemplates.Models.Ecommerce.Billing;
-using TalvoTec.Custom.AccountTemplates.Models.Ecommerce.Products;
-using TalvoTec.Custom.AccountTemplates.Models.Messengers;
-using TalvoTec.Custom.ChessRoom;
-using TalvoTec.Custom.Database;
-using TalvoTec.Custom.SelfMade;
 using Microsoft.AspNetCore.SignalR.Client;
 
 namespace TalvoTec.Custom.Pages.Home;

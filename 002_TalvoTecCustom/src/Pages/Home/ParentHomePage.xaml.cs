@@ -5,16 +5,13 @@ using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.Pickup;
 using TalvoTec.Custom.Pages.Registration;
 using TalvoTec.Custom.Pages.SubPages;
-using TalvoTec.Custom.Platforms.Windows;
 using TalvoTec.Custom.ViewModels;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
-using ModelsSharedProject.DataModels.ViewModels.Examinations;
 using ModelsSharedProject.Utilities.DataValidation;
 using Newtonsoft.Json;
-using WinRT;
 using static TalvoTec.Custom.Pages.Registration.StaffRegistrationHelper;
 
 #if ANDROID || IOS
@@ -49,7 +46,7 @@ public partial class ParentHomePage : ContentPage, INotificationStatusHomePage, 
 
     private async void SchoolPickUpImage_Tapped(object sender, EventArgs e)
     {
-        StaticReferences.UpdateCurrentBranchInfo();
+        StaticReferences.UpdateCurrentBranchInfo(null);
 		ParentSchoolPickupPage parentSchoolPickupPage = new ParentSchoolPickupPage();
 		(sender as CustomImageButton).StartAnimation();
         var canLink = await parentSchoolPickupPage.PreLoadData();
@@ -64,7 +61,7 @@ public partial class ParentHomePage : ContentPage, INotificationStatusHomePage, 
 
     private async void OrderBooksImage_Tapped(object sender, EventArgs e)
     {
-        StaticReferences.UpdateCurrentBranchInfo();
+        StaticReferences.UpdateCurrentBranchInfo(null);
         (sender as CustomImageButton).StartAnimation();
         await Shell.Current.GoToAsync(AppShell.EcommerceModeSelectionPageRoute);
         (sender as CustomImageButton).StopAnimation();
@@ -72,7 +69,7 @@ public partial class ParentHomePage : ContentPage, INotificationStatusHomePage, 
 
     private async void LostAndFoundImage_Tapped(object sender, EventArgs e)
     {
-        StaticReferences.UpdateCurrentBranchInfo();
+        StaticReferences.UpdateCurrentBranchInfo(null);
         (sender as CustomImageButton).StartAnimation();
         LostAndFoundViewSelectionPage lostAndFoundViewSelectionPage = new LostAndFoundViewSelectionPage();
         await Shell.Current.Navigation.PushModalAsync(lostAndFoundViewSelectionPage);
@@ -82,7 +79,7 @@ public partial class ParentHomePage : ContentPage, INotificationStatusHomePage, 
 
     private async void StudentInfoLabel_Tapped(object sender, EventArgs e)
     {
-        StaticReferences.UpdateCurrentBranchInfo();
+        StaticReferences.UpdateCurrentBranchInfo(null);
         (sender as CustomImageButton).StartAnimation();
         await DisplayStudentInfoPage(-1, "", -1);
         (sender as CustomImageButton).StopAnimation();
@@ -126,7 +123,7 @@ public partial class ParentHomePage : ContentPage, INotificationStatusHomePage, 
     }
     private async void AssignmentItemsView_Tapped(object sender, EventArgs e)
     {
-        StaticReferences.UpdateCurrentBranchInfo();
+        StaticReferences.UpdateCurrentBranchInfo(null);
         (sender as CustomImageButton).StartAnimation();
         await DisplayAssignmentsView(sender);
         (sender as CustomImageButton).StopAnimation();
@@ -143,7 +140,7 @@ public partial class ParentHomePage : ContentPage, INotificationStatusHomePage, 
 
     private async void Analytics_Tapped(object sender, EventArgs e)
     {
-        StaticReferences.UpdateCurrentBranchInfo();
+        StaticReferences.UpdateCurrentBranchInfo(null);
         (sender as CustomImageButton).StartAnimation();
         await AdministratorHomePage.DisplayStudentAnalyticsPageForParent();
         (sender as CustomImageButton).StopAnimation();
@@ -151,7 +148,7 @@ public partial class ParentHomePage : ContentPage, INotificationStatusHomePage, 
 
     private async void LeaveApplication_Tapped(object sender, EventArgs e)
     {
-        StaticReferences.UpdateCurrentBranchInfo();
+        StaticReferences.UpdateCurrentBranchInfo(null);
         (sender as CustomImageButton).StartAnimation();
         await AdministratorHomePage.DisplayLeaveApplicationsPage(-1, "", -1);
         (sender as CustomImageButton).StopAnimation();
@@ -160,7 +157,7 @@ public partial class ParentHomePage : ContentPage, INotificationStatusHomePage, 
 
     private async void ResultMaker_Tapped(object sender, EventArgs e)
     {
-        StaticReferences.UpdateCurrentBranchInfo();
+        StaticReferences.UpdateCurrentBranchInfo(null);
         (sender as CustomImageButton).StartAnimation();
         await TeacherHomePage.DisplayClassResultPage(-1, null, 0);
         (sender as CustomImageButton).StopAnimation();
@@ -169,7 +166,7 @@ public partial class ParentHomePage : ContentPage, INotificationStatusHomePage, 
     private async void TimeTableGenerator_Tapped(object sender, EventArgs e)
     {
         (sender as CustomImageButton).StartAnimation();
-        StaticReferences.UpdateCurrentBranchInfo();
+        StaticReferences.UpdateCurrentBranchInfo(null);
         var tuple = await StudentHelper.GetStudentAndTermOptionForSchoolResult(true);
         if (tuple == null)
         {

@@ -16,6 +16,7 @@ using TalvoTec.Custom.ViewModels.BehaviourTracking;
 using TalvoTec.Custom.ViewModels.ClassTest;
 using TalvoTec.Custom.ViewModels.Safeguarding;
 using TalvoTec.Custom.ViewModels.SubjectResult;
+using ModelsSharedProject.DataModels;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs;
@@ -130,7 +131,7 @@ public partial class TeacherHomePage : ContentPage, INotificationStatusHomePage,
 
     private void AssignmentItemsView_Tapped(object sender, EventArgs e)
     {
-        DisplayAssignmentPage(sender, StaticReferences.TeacherRole, isStaffOnly: true);
+        DisplayAssignmentPage(sender, AuthorizedAppRoles.Teacher, isStaffOnly: true);
     }
 
     public static void DisplayAssignmentPage(object sender, string role, bool isStaffOnly)
@@ -164,7 +165,7 @@ public partial class TeacherHomePage : ContentPage, INotificationStatusHomePage,
                 return;
             }
 
-            var assignmentRegistrationPage = new AssignmentRegistrationAndInfoPage(isStaffOnly: isStaffOnly, role: role, targetGradeId: targetGradeId, branchId: branchId, imageButton: (CustomImageButton)sender);
+            var assignmentRegistrationPage = new AssignmentRegistrationAndInfoPage(isStaffOnly: isStaffOnly, staffRole: role, gradeId: targetGradeId, branchId: branchId, assignmentModuleImageButton: (CustomImageButton)sender);
 
             (sender as CustomImageButton).StartAnimation();
 
@@ -657,11 +658,11 @@ public partial class TeacherHomePage : ContentPage, INotificationStatusHomePage,
 
             if (resultTypeOptions is null || ((ClassResultType)resultTypeOptions) == ClassResultType.Individual)
             {
-                termAndGradeTuple = await StudentHelper.GetStudentAndTermOptionForSchoolResult(isIndividual: false);
+                termAndGradeTuple = await StudentHelper.GetStudentAndTermOptionForSchoolResult(returnStudentOptionsOnly: false);
             }
             else
             {
-                termAndGradeTuple = await StudentHelper.GetStudentAndTermOptionForSchoolResult(isIndividual: true);
+                termAndGradeTuple = await StudentHelper.GetStudentAndTermOptionForSchoolResult(returnStudentOptionsOnly: true);
             }
             if (termAndGradeTuple is null)
             {
@@ -688,7 +689,7 @@ public partial class TeacherHomePage : ContentPage, INotificationStatusHomePage,
             if (resultTypeOptions is null || ((ClassResultType)resultTypeOptions) == ClassResultType.Individual)
             {
                 Tuple<SchoolTermNumber?, GradeDTO> termAndGradeTuple = null;
-                termAndGradeTuple = await StaffRegistrationHelper.GetTermAndGradeOptionForSchoolResult(branchId);
+                termAndGradeTuple = await StaffRegistrationHelper.GetTermAndGradeOptionForSchoolResult(branchId, 0);
                 if (termAndGradeTuple is null)
                 {
                     return;
@@ -802,13 +803,13 @@ public partial class TeacherHomePage : ContentPage, INotificationStatusHomePage,
     {
         // Class tests need a term and grade, then a subject from that term. Cancelling either step
         // ends the flow.
-        var termGradeTuple = await StaffRegistrationHelper.GetTermAndGradeOptionForSchoolResult(branchId);
+        var termGradeTuple = await StaffRegistrationHelper.GetTermAndGradeOptionForSchoolResult(branchId, 0);
         if (termGradeTuple is null)
         {
             return;
         }
 
-        var subjectNameAndId = await StaffRegistrationHelper.PresentSubjectOptionsForTermResult(termGradeTuple.Item2.ModelId, termGradeTuple.Item1);
+        var subjectNameAndId = await StaffRegistrationHelper.PresentSubjectOptionsForTermResult(termGradeTuple.Item2.ModelId, termGradeTuple.Item1, 0);
         if (subjectNameAndId is null)
         {
             return;
@@ -839,9 +840,9 @@ public partial class TeacherHomePage : ContentPage, INotificationStatusHomePage,
     /// </summary>
     public async void UpdateLocalNotificationStatus()
     {
-        await NotificationHelper.GetNotificationStatus<LostAndFound>(StaticReferences.TeacherRole, LostAndFoundCustomButton);
-        await NotificationHelper.GetNotificationStatus<Assignment>(StaticReferences.TeacherRole, AssignmentsCustomButton);
-        await NotificationHelper.GetNotificationStatus<LeaveApplication>(StaticReferences.TeacherRole, LeaveApplicationCustomButton);
+        await NotificationHelper.GetNotificationStatus<LostAndFound>(AuthorizedAppRoles.Teacher, LostAndFoundCustomButton);
+        await NotificationHelper.GetNotificationStatus<Assignment>(AuthorizedAppRoles.Teacher, AssignmentsCustomButton);
+        await NotificationHelper.GetNotificationStatus<LeaveApplication>(AuthorizedAppRoles.Teacher, LeaveApplicationCustomButton);
     }
 
     public void ActionOnTimerTick(object? timer)
@@ -881,6 +882,6 @@ public partial class TeacherHomePage : ContentPage, INotificationStatusHomePage,
     
     public void UpdateUIModulesAccordingToPolicy()
     {
-        AdministratorHomePage.RemoveUnusedModules(mainGrid, StaticReferences.TeacherRole);
+        AdministratorHomePage.RemoveUnusedModules(mainGrid, AuthorizedAppRoles.Teacher);
     }
 }

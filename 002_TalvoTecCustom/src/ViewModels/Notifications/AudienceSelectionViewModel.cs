@@ -1,7 +1,4 @@
-using TalvoTec.Custom.Enums;
-using TalvoTec.Custom.Services;
 using ModelsSharedProject.DataModels.Custom.Helpers;
-using static TalvoTec.Custom.Pages.Shared.Settings;
 
 namespace TalvoTec.Custom.ViewModels.Notifications
 {

@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls;
 using TalvoTec.Custom.AccountTemplates.Helpers;
-using TalvoTec.Custom.AccountTemplates.ViewModels.ModuleViews;
 
 
 

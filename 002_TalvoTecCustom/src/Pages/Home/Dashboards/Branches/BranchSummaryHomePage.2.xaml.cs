@@ -1,12 +1,9 @@
-using TalvoTec.Custom.Shells;
 using TalvoTec.Custom.ViewModels.Dashboards.Branches;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.AccountTemplates.Helpers;
 
 namespace TalvoTec.Custom.Pages.Home.Dashboards.Branches;
 
-using Mocks;
-using Models;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs;
 

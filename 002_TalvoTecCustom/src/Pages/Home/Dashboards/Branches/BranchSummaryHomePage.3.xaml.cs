@@ -6,15 +6,12 @@ using TalvoTec.Custom.AccountTemplates.Views.SubViews.Widgets;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.Registration.Dashboards.Branches;
 using TalvoTec.Custom.Pages.SubViews.Common;
-using TalvoTec.Custom.Utilities.HTTP;
 using TalvoTec.Custom.ViewModels.Dashboards.Branches;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Layouts;
 using ModelsSharedProject.DataModels.Custom.Enums;
-using ModelsSharedProject.DataModels.DataTransferObjects.LoginResponse;
 using ModelsSharedProject.DataModels.DTOs;
 using static ModelsSharedProject.DataModels.Custom.Enums.AppEnums;
-using ModelsSharedProject.DataModels.Custom.ResponseData;
 
 namespace TalvoTec.Custom.Pages.Home.Dashboards.Branches;
 /// <summary>
@@ -50,7 +47,7 @@ public partial class BranchSummaryHomePage : ContentPage, INotificationStatusHom
     private async void Gauge_Tapped(object sender, TappedEventArgs e)
     {
         await Animator.SpongeEffect(sender);
-        if (BranchDashboardType == BranchDashboardType.Default)
+        if (BranchDashboardType == BranchDashboardType.Overall)
         {
             List<String> options = new() { "See Detailed metrics", "Compare with other Campuses", "Inspect teachers, students etc" };
 

@@ -3,18 +3,11 @@ using System.Collections.Generic;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using TalvoTec.Custom.Interfaces;
-using UtilitiesNET.Tools;
 using Microsoft.Maui.ApplicationModel;
-using ClientLibrariesNET.Clients.Registrations;
-using ClientLibrariesNET.Responses;
 using ModelsSharedProject.DataModels.DTOs;
-using ModelsSharedProject.DataModels.Enums;
 
-using TalvoTec.Custom.Pages.Home.Dashboards.Staff;
 using TalvoTec.Custom.ViewModels.Dashboards.Branches;
-using TalvoTec.Custom.UI.CustomComponents.UIComponents.Cards;
 
-using IUsersDashboardPageModel = TalvoTec.Custom.Pages.Home.Dashboards.Users.UsersDashboardPage;
 
 namespace TalvoTec.Custom.Pages.Home.Dashboards.Branches;
 

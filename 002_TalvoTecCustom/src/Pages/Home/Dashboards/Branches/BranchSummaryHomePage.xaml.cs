@@ -1,26 +1,14 @@
-using ClientLibrariesNET.AppServices.Custom;
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.Interfaces;
-using TalvoTec.Custom.Pages.Components.DynamicDetailView;
-using TalvoTec.Custom.Pages.Components.GridLists;
-using TalvoTec.Custom.Pages.Components;
-using TalvoTec.Custom.Pages.Home.Dashboards.Students;
 using TalvoTec.Custom.Pages.SubViews.Common;
-using TalvoTec.Custom.TemplateMethods;
 using TalvoTec.Custom.ViewModels.Dashboards.Branches;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels;
 using System.Collections.ObjectModel;
-using UtilitiesNET.Helpers.UtilityClasses.Custom;
-using UtilitiesNET.Helpers.UtilityClasses;
 using System.Linq;
 using System.Collections.Generic;
 using System;
-using TalvoTec.Custom.Pages.Dashboard;
-using TalvoTec.Custom.Pages.Home.Common;
-using TalvoTec.Custom.Pages.Home.Dashboards.Campus;
-using TalvoTec.Custom.Pages.Home.Dashboards.Classes;
 
 namespace TalvoTec.Custom.Pages.Home.Dashboards.Branches;
 
@@ -110,6 +98,7 @@ public partial class BranchSummaryHomePage : ContentPage, INotificationStatusHom
         InitializeTitle("Overall Health of","", "Campuses"); // "Campus/" would be replaced with campus-name/KPI-name when putting this page in that context
 
         mainGaugeCollectionView.ItemsSource = branchModelCollection;
+        mainGaugeCollectionView.ItemTemplate = CreateGaugeTemplate();
         // Binds the sliders to this page's Threshold properties, so moving a slider runs the
         // setters and re-colours the gauges.
         ThresholdsScrollView.BindingContext = this;
@@ -145,7 +134,7 @@ public partial class BranchSummaryHomePage : ContentPage, INotificationStatusHom
             firstLoad = false;
             // Only the all-campuses view fetches data and starts the notification timer; the
             // campus and KPI views do neither here.
-            if (BranchDashboardType == BranchDashboardType.AllBranches)
+            if (BranchDashboardType == BranchDashboardType.Overall)
             {
                 FetchDataFromServer();
                 NotificationCheckingTimer.Change(NotificationCheckTimerInterval, NotificationCheckTimerInterval);
@@ -451,6 +440,45 @@ public partial class BranchSummaryHomePage : ContentPage, INotificationStatusHom
             else
             {
                 stakeholder.Score = "N/A";
+            }
+        }
+    }
+    /// <summary>
+    /// One factor per campus, drawn once (0.7 to 1.0) and kept in campusHealthFactors, so a
+    /// campus keeps its health across refreshes.
+    /// </summary>
+    private static double GetCampusHealthFactor(string campus, Random random)
+    {
+        if (!campusHealthFactors.TryGetValue(campus, out double factor))
+        {
+            factor = 0.7 + random.NextDouble() * 0.3;
+            campusHealthFactors[campus] = factor;
+        }
+        return factor;
+    }
+
+    /// <summary>
+    /// Randomizes the campus metrics, then sets each metric that the campus's stakeholders report
+    /// (matched by the metric type's display name) to the average of their percentage scores.
+    /// </summary>
+    private void ComputeBranchMetricsFromStakeholders()
+    {
+        RandomizeDataAccrossCampuses();
+        foreach (var campus in branchData.Keys.ToList())
+        {
+            if (stakeholderData == null || !stakeholderData.TryGetValue(campus, out var stakeholders)) continue;
+            var campusMetrics = stakeholders.SelectMany(s => s.PerformanceMetrics ?? new List<PerformanceMetricDto>()).ToList();
+            foreach (var metricVM in branchData[campus])
+            {
+                var values = campusMetrics
+                    .Where(pm => pm.PerformanceMetricType != null && pm.PerformanceMetricType.GetDisplayNameFromEnumValue() == metricVM.MetricName
+                        && pm.Score != null && pm.Score.Contains("%"))
+                    .Select(pm => double.TryParse(pm.Score.Replace("%", "").Trim(), out double v) ? (double?)v : null)
+                    .Where(v => v.HasValue)
+                    .Select(v => v.Value)
+                    .ToList();
+                if (values.Any())
+                    metricVM.MetricValue = $"{Math.Round(values.Average())}%";
             }
         }
     }

@@ -4,7 +4,6 @@ using TalvoTec.Custom.Pages.Home.Dashboards.Branches;
 using TalvoTec.Custom.Pages.SubViews.Common;
 using TalvoTec.Custom.ViewModels.Dashboards.Branches;
 using ModelsSharedProject.DataModels.Custom.Helpers;
-using ModelsSharedProject.DataModels.Custom.DTOs.Dashboards;
 using ModelsSharedProject.DataModels.DTOs;
 using System.Collections.ObjectModel;
 using System.Data;
@@ -74,7 +73,7 @@ public partial class PersonnelDetailsPage : ContentPage
         List<PerformanceMetricViewModel>? response = null;
 
         if (BranchSummaryHomePage.UseMockup)
-            response = FetchPersonSpecificData()?.Select(m => (PerformanceMetricViewModel)m.CreateInstance<PerformanceMetricViewModel>()!.Initialize()!)?.Cast<PerformanceMetricViewModel>().ToList();
+            response = FetchPersonSpecificData()?.Select(m => ((PerformanceMetricViewModel)m.CreateInstance<PerformanceMetricViewModel>()!).Initialize()!)?.Cast<PerformanceMetricViewModel>().ToList();
 
         if (response != null)
             AppHelper.RefreshCollection(elements, response);
