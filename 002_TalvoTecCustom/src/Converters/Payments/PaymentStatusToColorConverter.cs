@@ -1,12 +1,9 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using Maui.BindableProperty.Generator.Core;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using ModelsSharedProject.DataModels.DataModelObjects;
-using ModelsSharedProject.DataModels.DataModelObjects.VouchersAccounting;
 
 namespace TalvoTec.Custom.Converters.Payments
 {

@@ -3,7 +3,6 @@ using System.Globalization;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using ModelsSharedProject.DataModels.Custom.Enums;
-using ModelsSharedProject.DataModels.DataModelObjects;
 
 namespace TalvoTec.Custom.Converters.Results
 {

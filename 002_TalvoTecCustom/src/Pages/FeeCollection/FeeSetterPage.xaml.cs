@@ -1,5 +1,4 @@
 using TalvoTec.Custom.AccountTemplates.Views.Common;
-using TalvoTec.Custom.Database.Converters;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.ViewModels.FeeCollection;
 using ModelsSharedProject.DataModels.ViewModels;

@@ -9,7 +9,6 @@ using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.ClassTest;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.SubjectResult;
-using ModelsSharedProject.DataModels.ViewModels.Enums;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

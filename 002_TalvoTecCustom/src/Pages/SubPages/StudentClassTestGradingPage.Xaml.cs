@@ -3,14 +3,12 @@ using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.ModelViews;
 using TalvoTec.Custom.ViewModels.ClassTest;
-using TalvoTec.Localization;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.ClassTest;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Student;
 using ModelsSharedProject.DataModels.Interfaces;
-using static TalvoTec.Custom.AccountTemplates.Views.TextStack;
 using System.Collections.ObjectModel;
 
 namespace TalvoTec.Custom.Pages.SubPages;

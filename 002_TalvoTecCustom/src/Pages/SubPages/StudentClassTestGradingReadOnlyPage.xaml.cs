@@ -6,7 +6,6 @@ using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Student;
 using TalvoTec.Custom.AccountTemplates;
 using ModelsSharedProject.DataModels.Custom.Enums;
-using ModelsSharedProject.DataModels.PlatformSpecific;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using TalvoTec.Custom.AccountTemplates.Views.SubViews;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Result;

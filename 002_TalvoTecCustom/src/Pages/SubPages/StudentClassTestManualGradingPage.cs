@@ -1,6 +1,5 @@
 namespace TalvoTec.Custom.Pages.SubPages;
 
-using TalvoTec.Custom.Events;
 using TalvoTec.Custom.ViewModels.ClassTest;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.ClassTest;

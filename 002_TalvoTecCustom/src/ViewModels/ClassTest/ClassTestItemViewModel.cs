@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.ComponentModel;
 using ModelsSharedProject.DataModels.Custom.Interfaces;
 using System.Windows.Input;
-using ModelsSharedProject.DataModels.DTOs.GroupsDTOs;
 
 namespace TalvoTec.Custom.ViewModels.ClassTest
 {

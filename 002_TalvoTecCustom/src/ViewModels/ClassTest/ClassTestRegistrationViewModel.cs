@@ -1,11 +1,9 @@
 using ModelsSharedProject.DataModels.ViewModels;
 using TalvoTec.Custom.AccountTemplates;
-using TalvoTec.Custom.Pages.SubViews.GroupModule;
 using TalvoTec.Custom.AccountTemplates.ViewModels;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.ClassTest;
 using ModelsSharedProject.DataModels.Custom.Helpers;
-using ModelsSharedProject.DataModels.DTOs.GroupsDTOs;
 using System.Net.Http.Headers;
 using System.Web;
 

@@ -3,12 +3,9 @@ using ModelsSharedProject.DataModels.DTOs.AppDTOs.ClassTest;
 using TalvoTec.Custom.AccountTemplates;
 using Newtonsoft.Json;
 using TalvoTec.Custom.AccountTemplates.ViewModels;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.BookletManagement;
 using Microsoft.Maui.Storage;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using ModelsSharedProject.DataModels.DTOs.PublicUserProfiles;
-using ModelsSharedProject.DataModels.SharedModels;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.ViewModels;
 

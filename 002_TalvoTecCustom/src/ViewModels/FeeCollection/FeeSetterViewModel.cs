@@ -1,10 +1,6 @@
 using ModelsSharedProject.DataModels.ViewModels;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.FeeProcessing;
 using TalvoTec.Custom.AccountTemplates;
-using ModelsSharedProject.DataModels.SharedModels;
-using ModelsSharedProject.DataModels.DTOs.GroupsDTOs;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Timetable;
-using TalvoTec.Custom.Pages.SubViews.GroupModule;
 using System.Windows.Input;
 using System.Linq;
 

@@ -1,14 +1,11 @@
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Helpers;
 using TalvoTec.Custom.AccountTemplates.ViewModels;
-using TalvoTec.Custom.Pages.SubViews.ExamResults;
 using TalvoTec.Custom.Pages.SubViews.SubjectResults;
 using ModelsSharedProject;
-using ModelsSharedProject.DataModels.ContentDB.TutoringContent;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.DTOs;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.ExamResult;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.SubjectResult;
 using Newtonsoft.Json;
 using System.Globalization;

@@ -1,6 +1,6 @@
+using TalvoTec.Custom.ViewModels.Analytics;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using TalvoTec.Custom.Pages.Home;
-using TalvoTec.Custom.ViewModels.Analytics;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.SubViews;
 

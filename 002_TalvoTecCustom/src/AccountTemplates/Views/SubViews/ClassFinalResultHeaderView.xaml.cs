@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using ModelsSharedProject.DataModels.Interfaces;
 using Microsoft.Maui.Controls;
-using TalvoTec.Custom.WhatsAppServices;
 using System.Runtime.CompilerServices;
 using UtilitiesNET;
 

@@ -1,4 +1,3 @@
-using TalvoTec.Custom.ClassResults.Events;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Student;
 using ModelsSharedProject.DataModels.Interfaces;

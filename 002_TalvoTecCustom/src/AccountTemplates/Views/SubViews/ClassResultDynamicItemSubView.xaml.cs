@@ -1,8 +1,5 @@
 using Microsoft.Extensions.Logging;
 using ModelsSharedProject.DataModels.Interfaces;
-using ModelsSharedProject.DataModels.ServerSideOnly;
-using UIPlatformAdapter;
-using UIPlatformAdapter.PlatformContracts;
 using UtilitiesNET;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.SubViews;

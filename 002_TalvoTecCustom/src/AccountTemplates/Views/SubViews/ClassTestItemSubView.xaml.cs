@@ -1,5 +1,3 @@
-using TalvoTec.Custom.AccountTemplates.Views.MainViews;
-using TalvoTec.Custom.Bases;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.SubViews;
 

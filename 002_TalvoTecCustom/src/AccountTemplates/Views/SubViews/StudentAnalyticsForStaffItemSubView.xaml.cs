@@ -1,14 +1,12 @@
-using TalvoTec.Custom.ViewModels.Analytics;
 using Microsoft.Maui.Platform;
-using Microsoft.UI.Xaml.Media.Imaging;
+using TalvoTec.Custom.ViewModels.Analytics;
+using TalvoTec.Custom.AccountTemplates.Views.Common;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Student;
 using ModelsSharedProject.DataModels.Interfaces;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.SubViews;
 
-using AccountTemplates.Views.Common;
-using ViewModels.Analytics;
 
 public partial class StudentAnalyticsForStaffItemSubView : ContentView, IHtmlDisplayEntity
 {

@@ -1,14 +1,6 @@
 using System.Collections.Generic;
-using TalvoTec.Model;
-using ModelsSharedProject.Model;
-using ModelsSharedProject.Database;
-using ModelsSharedProject.DataModels.Extensions;
 using ModelsSharedProject.DataModels.Interfaces;
-using ModelsSharedProject.AppModels.InformationModels.ResponseModels;
-using ModelsSharedProject.AppExtensions;
-using ModelsSharedProject.Database.Statics;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Student;
-using ModelsSharedProject.DataModels.Models.Common;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.SubViews;
 

@@ -1,6 +1,5 @@
 using Microsoft.Maui.Graphics;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Student;
-using ModelsSharedProject.DataModels.DTOs.GeneralDTOs;
 using ModelsSharedProject.DataModels.Interfaces;
 using static TalvoTec.Custom.AccountTemplates.Views.Common.CustomGrid;
 

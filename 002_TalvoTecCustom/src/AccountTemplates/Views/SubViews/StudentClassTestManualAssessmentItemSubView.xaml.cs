@@ -1,8 +1,7 @@
+using ModelsSharedProject.DataModels.DTOs.GeneralDTOs;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Student;
-using ModelsSharedProject.DataModels.DTOs.GeneralDTOs;
 using ModelsSharedProject.DataModels.Interfaces;
-using Utilities.MAUI;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.SubViews;
 

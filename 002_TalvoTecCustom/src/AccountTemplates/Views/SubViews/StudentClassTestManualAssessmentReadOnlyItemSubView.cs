@@ -1,7 +1,5 @@
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Student;
-using ModelsSharedProject.DataModels.DTOs.GeneralDTOs;
 using ModelsSharedProject.DataModels.Interfaces;
-using Utilities.MAUI;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.SubViews;
 

@@ -2,12 +2,10 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Student;
 using ModelsSharedProject.DataModels.Interfaces;
-using ModelsSharedProject.DataModels.ViewModels.SubjectResult;
 using System.Collections.Generic;
 using System.Linq;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.ViewModels.SubjectResult;
-using SharedProject.ViewModels.SubjectResult;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.SubViews;
 

@@ -6,7 +6,6 @@ using ModelsSharedProject.DataModels.Interfaces;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using static ModelsSharedProject.DataModels.Custom.Constants.Constants;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.SubViews;
 
@@ -46,7 +45,7 @@ public partial class StudentSubjectResultItemSubView : IHtmlDisplayEntity
 
 		// Flattens every group's class tests into one list so the history covers the whole
 		// subject, titled with the subject name.
-		await viewModel.ClassTestGroupDTOs.SelectMany(c => c.ClassTestDTOs).ToList().PresentCategoriesAndDisplayPerformanceHistory(StudentAssessmentHistoryChoices.Subject, viewModel.Name);
+		await Custom.Helpers.StudentHelper.PresentCategoriesAndDisplayPerformanceHistory(viewModel.ClassTestGroupDTOs.SelectMany(c => c.ClassTestDTOs).ToList(), StudentAssessmentHistoryChoices.Subject, viewModel.Name);
 
         mainActivityIndicator.IsRunning = false;
 	}

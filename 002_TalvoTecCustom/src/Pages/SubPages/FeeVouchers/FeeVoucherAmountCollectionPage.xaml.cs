@@ -1,6 +1,5 @@
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Views;
-using TalvoTec.Custom.AccountTemplates.Views.ToolBarItems;
 using TalvoTec.Custom.Interfaces;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Application;
 

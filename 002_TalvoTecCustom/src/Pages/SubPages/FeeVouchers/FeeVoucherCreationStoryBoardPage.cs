@@ -1,10 +1,7 @@
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.StoryBoards;
-using TalvoTec.Custom.Pages.SubPages.Registration;
 using TalvoTec.Custom.ViewModels.FeeVoucher;
-using TalvoTec.Custom.ViewModels.Registration;
 using System.Collections.ObjectModel;
-using static TalvoTec.Custom.Pages.Sync.SyncManager;
 
 namespace TalvoTec.Custom.Pages.SubPages.FeeVouchers;
 

@@ -5,11 +5,7 @@ using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.Registration;
 using TalvoTec.Custom.Pages.SubPages;
-using TalvoTec.Custom.Pages.SubPages.GeneralPages;
-using TalvoTec.Custom.Pages.SubPages.Registration;
-using TalvoTec.Custom.Pages.SubPages.SchoolFee;
 using TalvoTec.Custom.ViewModels.FeeVoucher;
-using TalvoTec.Custom.ViewModels.Registration;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.DTOs;
 

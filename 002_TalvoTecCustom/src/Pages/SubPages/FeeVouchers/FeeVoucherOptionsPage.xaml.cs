@@ -1,14 +1,11 @@
-using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.ClassesName;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.SchoolFee;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.ViewModels;
-using ModelsSharedProject.Extensions;
 
 
 
 
 using TalvoTec.Custom.AccountTemplates;
-using TalvoTec.Custom.AccountTemplates.Converters;
 using TalvoTec.Custom.AccountTemplates.ViewModels;
 using TalvoTec.Custom.ViewModels.FeeVoucher;
 

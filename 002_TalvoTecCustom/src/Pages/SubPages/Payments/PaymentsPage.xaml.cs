@@ -1,6 +1,5 @@
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
-using TalvoTec.Custom.Runtime;
 using ModelsSharedProject.DataModels.DTOs.Payments;
 using System.Collections.ObjectModel;
 using static TalvoTec.Custom.AccountTemplates.StaticReferences;

@@ -4,7 +4,6 @@ using TalvoTec.Custom.Converters;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.ModelViews;
 using TalvoTec.Custom.Pages.SubPages;
-using TalvoTec.Extensions;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.ClassTest;
 

@@ -10,6 +10,13 @@ namespace TalvoTec.Custom.Pages.SubViews.FeeVouchers
 {
     public partial class FeeVoucherViewReadOnly : ContentView
     {
+        private Label mainIssueDateLabel;
+        private Label mainDateLabel;
+        private Label StudentNameEntry;
+        private CustomAttachmentsPanel mainAttachmentsPanel;
+        private Label commentsLabel;
+        private Label ReasonEntry;
+
         /// <summary>
         /// Builds the voucher layout in code and registers the converters as resources. The
         /// MemberNotNull attributes promise these six fields are set on return, so callers after
@@ -90,7 +97,7 @@ namespace TalvoTec.Custom.Pages.SubViews.FeeVouchers
             Resources.Add("receivableToMessageConverter", receivableToMessageConverter);
             Resources.Add("receivableToSignConverter", receivableToSignConverter);
             Resources.Add("currencyHighlighterConverter", currencyHighlighterConverter);
-            grid.SetValue(Grid.RowDefinitionsProperty, (Microsoft.Maui.Controls.RowDefinitionCollection)[
+            grid.SetValue(Grid.RowDefinitionsProperty, new Microsoft.Maui.Controls.RowDefinitionCollection(
         new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Auto)),
         new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Auto)),
         new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Auto)),
@@ -99,7 +106,7 @@ namespace TalvoTec.Custom.Pages.SubViews.FeeVouchers
         new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Auto)),
         new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Auto)),
         new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Auto))
-    ]);
+    ));
             // Begin Children
             mainIssueDateLabel.SetValue(Grid.RowProperty, 0);
             mainIssueDateLabel.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
@@ -149,13 +156,13 @@ namespace TalvoTec.Custom.Pages.SubViews.FeeVouchers
             ((global::Microsoft.Maui.Controls.BindableObject)fgrid).SetValue(global::Microsoft.Maui.Controls.Grid.RowProperty, 5);
             ((global::Microsoft.Maui.Controls.BindableObject)fgrid).SetValue(View.MarginProperty,
                                                       new global::Microsoft.Maui.Thickness(10));
-            ((global::Microsoft.Maui.Controls.BindableObject)fgrid).SetValue(Grid.ColumnDefinitionsProperty, (Microsoft.Maui.Controls.ColumnDefinitionCollection)[
+            ((global::Microsoft.Maui.Controls.BindableObject)fgrid).SetValue(Grid.ColumnDefinitionsProperty, new Microsoft.Maui.Controls.ColumnDefinitionCollection(
         new Microsoft.Maui.Controls.ColumnDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)),
         new Microsoft.Maui.Controls.ColumnDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Auto)),
         new Microsoft.Maui.Controls.ColumnDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)),
         new Microsoft.Maui.Controls.ColumnDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)),
         new Microsoft.Maui.Controls.ColumnDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Auto))
-    ]);
+    ));
             ((global::Microsoft.Maui.Controls.BindableObject)fgrid).SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
             fgrid.SetValue(VisualElement.BackgroundColorProperty, lightGoldRodYellow);
             ((global::Microsoft.Maui.Controls.BindableObject)mainAttachmentsPanel).SetValue(global::Microsoft.Maui.Controls.Grid.ColumnProperty, 0);
@@ -240,8 +247,8 @@ namespace TalvoTec.Custom.Pages.SubViews.FeeVouchers
                                         new global::Microsoft.Maui.Thickness(10));
             ((global::Microsoft.Maui.Controls.BindableObject)scrollView).SetValue(VisualElement.HeightRequestProperty, double.NaN);
             detailsGrid.SetValue(VisualElement.BackgroundColorProperty, lightGoldRodYellow);
-            detailsGrid.SetValue(Grid.ColumnDefinitionsProperty, (Microsoft.Maui.Controls.ColumnDefinitionCollection)[new Microsoft.Maui.Controls.ColumnDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)), new Microsoft.Maui.Controls.ColumnDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star))]);
-            detailsGrid.SetValue(Grid.RowDefinitionsProperty, (Microsoft.Maui.Controls.RowDefinitionCollection)[new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)), new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)), new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)), new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)), new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star))]);
+            detailsGrid.SetValue(Grid.ColumnDefinitionsProperty, new Microsoft.Maui.Controls.ColumnDefinitionCollection(new Microsoft.Maui.Controls.ColumnDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)), new Microsoft.Maui.Controls.ColumnDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star))));
+            detailsGrid.SetValue(Grid.RowDefinitionsProperty, new Microsoft.Maui.Controls.RowDefinitionCollection(new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)), new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)), new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)), new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)), new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star))));
             feeAmountStack.SetValue(global::Microsoft.Maui.Controls.Grid.RowProperty, 0);
             feeAmountStack.SetValue(global::Microsoft.Maui.Controls.Grid.ColumnProperty, 0);
             customerHeading.SetValue(View.MarginProperty, new global::Microsoft.Maui.Thickness(2));
@@ -281,8 +288,8 @@ namespace TalvoTec.Custom.Pages.SubViews.FeeVouchers
             voucherAmountHeading.SetValue(Label.TextColorProperty, primary);
             voucherAmountHeading.SetValue(Label.TextProperty, "Voucher\nReceivable Amount");
             voucherAmountStack.Children.Add(voucherAmountHeading);
-            receivableGrid.SetValue(Grid.ColumnDefinitionsProperty, (Microsoft.Maui.Controls.ColumnDefinitionCollection)[new Microsoft.Maui.Controls.ColumnDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)), new Microsoft.Maui.Controls.ColumnDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star))]);
-            receivableGrid.SetValue(Grid.RowDefinitionsProperty, (Microsoft.Maui.Controls.RowDefinitionCollection)[new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)), new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star))]);
+            receivableGrid.SetValue(Grid.ColumnDefinitionsProperty, new Microsoft.Maui.Controls.ColumnDefinitionCollection(new Microsoft.Maui.Controls.ColumnDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)), new Microsoft.Maui.Controls.ColumnDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star))));
+            receivableGrid.SetValue(Grid.RowDefinitionsProperty, new Microsoft.Maui.Controls.RowDefinitionCollection(new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star)), new Microsoft.Maui.Controls.RowDefinition(new Microsoft.Maui.GridLength(1.0, global::Microsoft.Maui.GridUnitType.Star))));
             ReceivableBeforeDueDateHeading.SetValue(Grid.RowProperty, 0);
             ReceivableBeforeDueDateHeading.SetValue(Grid.ColumnProperty, 0);
             ReceivableBeforeDueDateHeading.SetValue(View.MarginProperty, new global::Microsoft.Maui.Thickness(2));
@@ -340,7 +347,7 @@ namespace TalvoTec.Custom.Pages.SubViews.FeeVouchers
             FeeChargesCollectionView.SetBinding(ItemsView.ItemsSourceProperty, new Binding("AdditionalFeeCharges"));
             FeeChargesCollectionView.SetValue(VisualElement.MaximumHeightRequestProperty, 300d);
             FeeChargesCollectionView.SetValue(ItemsView.EmptyViewProperty, "No additional charges added...");
-            additionalChargeTemplate.LoadTemplate = LoadDataTemplate;
+            additionalChargeTemplate.LoadTemplate = new ms { parentValues = new object[] { this } }.LoadDataTemplate;
             FeeChargesCollectionView.SetValue(ItemsView.ItemTemplateProperty, additionalChargeTemplate);
             detailsGrid.Children.Add(FeeChargesCollectionView);
             historyStack.SetValue(Grid.RowProperty, 4);

@@ -6,6 +6,8 @@ public partial class FeeVoucherViewReadOnly : global::Microsoft.Maui.Controls.Co
 {
 	private sealed partial class ms
 	{
+		internal object[] parentValues;
+
 		/// <summary>
 		/// Builds one row with the charge type in column 0 and the amount in column 1, each in its
 		/// own bordered cell. Both columns are 1*, so each cell takes half the row width.

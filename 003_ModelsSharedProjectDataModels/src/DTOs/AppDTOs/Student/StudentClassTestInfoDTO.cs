@@ -248,5 +248,10 @@ namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.Student
         {
             return double.TryParse(MarksAttained, out _);
         }
+    
+        /// <summary>
+        /// The grade the student sat the test in; the all-grades analytics open a grade by it.
+        /// </summary>
+        public int? GradeId { get; set; }
     }
 }

@@ -1,6 +1,4 @@
 using TalvoTec;
-using TalvoTec.Custom.Classes;
-using UtilitiesNET.Custom;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.SubViews.FeeVouchers
 {

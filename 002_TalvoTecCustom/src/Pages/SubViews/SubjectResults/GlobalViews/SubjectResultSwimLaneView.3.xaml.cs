@@ -1,6 +1,5 @@
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using TalvoTec.Custom.Interfaces;
-using TalvoTec.DatabaseAccess.Models;
 using Microsoft.Maui.Controls.Shapes;
 
 namespace TalvoTec.Custom.Pages.SubViews.SubjectResults.GlobalViews;

@@ -1,13 +1,6 @@
-using TalvoTec.Custom.AccountTemplates.Models.Subject;
-using TalvoTec.Custom.AccountTemplates.Models.Task;
-using TalvoTec.Custom.AccountTemplates.ViewModels.Xaml.Task;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
-using TalvoTec.Custom.AccountTemplates.Views.MasterViews.SubjectResults;
 using TalvoTec.Custom.Converters.Results;
-using TalvoTec.Custom.Global;
 using TalvoTec.Custom.Interfaces;
-using TalvoTec.Custom.Pages.Controls;
-using TalvoTec.Custom.Views.Common;
 using Microsoft.Maui.Animations;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
