@@ -71,4 +71,11 @@ public partial class ClassResultDynamicHeaderView : IHtmlHeaderDisplayEntity
     {
         HeaderCollectionView.ItemsSource = dynamicEntries;
     }
+
+    /// <summary>
+    /// Does nothing, so these header labels keep their fixed texts.
+    /// </summary>
+    public void UpdateHeaderLabels(string? label1 = null, string? label2 = null)
+    {
+    }
 }

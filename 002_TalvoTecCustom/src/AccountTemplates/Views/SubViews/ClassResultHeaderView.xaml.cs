@@ -18,4 +18,11 @@ public partial class ClassResultHeaderView : ContentView, IHtmlHeaderDisplayEnti
     {
         return new List<string>() { NameLabel.Text, PercentageLabel.Text, PositionLabel.Text };
     }
+
+    /// <summary>
+    /// Does nothing, so these header labels keep their fixed texts.
+    /// </summary>
+    public void UpdateHeaderLabels(string? label1 = null, string? label2 = null)
+    {
+    }
 }

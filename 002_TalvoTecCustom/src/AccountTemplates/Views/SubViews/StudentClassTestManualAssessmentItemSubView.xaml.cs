@@ -41,7 +41,7 @@ public partial class StudentClassTestManualAssessmentItemSubView : ContentView, 
             // role; it assumes the tapped sender is a CustomLabel carrying a
             // StudentClassTestInfoDTO.
             GenericEntityDto<StudentAssessmentHistoryDTO> result = await StaticReferences.HttpCommsObject.GetEntity<StudentAssessmentHistoryDTO>(
-                            "ClassTests/GetStudentAssessmentHistory/" + vm!.SubjectId + "/" + Pages.SubPages.StudentClassTestManualGradingPage.SchoolTerm + "/" + vm.StudentId + "/" + StaticReferences.CurrentRole
+                            "ClassTests/GetStudentAssessmentHistory/" + vm!.SubjectId + "/" + Custom.Pages.SubPages.StudentClassTestManualGradingPage.SchoolTerm + "/" + vm.StudentId + "/" + StaticReferences.CurrentRole
                             , StaticReferences.DataBase.MainUserInfoAccount!.JWTToken);
             if (result.Object != null)
             {

@@ -1,3 +1,4 @@
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.FeeProcessing;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.StoryBoards;
 using TalvoTec.Custom.ViewModels.FeeVoucher;

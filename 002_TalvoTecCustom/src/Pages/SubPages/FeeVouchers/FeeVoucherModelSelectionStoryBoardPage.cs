@@ -1,3 +1,5 @@
+using TalvoTec.Custom.Pages.StoryBoards;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.FeeProcessing;
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Views.SubViews.FeeVouchers;
 using TalvoTec.Custom.Converters;

@@ -1,3 +1,4 @@
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.FeeProcessing;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.SchoolFee;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.ViewModels;

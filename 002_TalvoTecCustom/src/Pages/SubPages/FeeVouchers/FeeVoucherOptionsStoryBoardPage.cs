@@ -1,3 +1,4 @@
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.FeeProcessing;
 using System;
 using System.Threading.Tasks;
 using TalvoTec.Custom.Interfaces;

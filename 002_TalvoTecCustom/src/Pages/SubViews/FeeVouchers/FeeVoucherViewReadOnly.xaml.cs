@@ -88,7 +88,7 @@ public partial class FeeVoucherViewReadOnly : ContentView
         { return; }
         string route = $"FeeVouchers/UpdateFeeVoucherComments/";
 
-        var result = await StaticReferences.HttpCommsObject.PutEntity(data: sender as string, $"{route}{this.ViewModel.ModelId.ToString()}", jwtToken:StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
+        var result = await StaticReferences.HttpCommsObject.PutEntity(sender as string, $"{route}{this.ViewModel.ModelId.ToString()}", StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
         if (result.IsSuccessStatusCode)
         { this.ViewModel.StaffComments = sender as string; }
         else
