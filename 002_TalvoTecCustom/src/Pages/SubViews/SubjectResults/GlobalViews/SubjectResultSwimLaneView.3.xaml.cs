@@ -9,11 +9,6 @@ namespace TalvoTec.Custom.Pages.SubViews.SubjectResults.GlobalViews;
 /// </summary>
 public partial class SubjectResultSwimLaneView : ContentView, IFreezableView
 {
-    public SubjectResultSwimLaneView()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds the card template that shows one group of tests.
     /// </summary>

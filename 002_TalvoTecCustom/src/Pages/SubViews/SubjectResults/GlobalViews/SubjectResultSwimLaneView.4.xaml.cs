@@ -10,6 +10,8 @@ public partial class SubjectResultSwimLaneView : ContentView, IFreezableView
 {
     private sealed partial class SwimLaneItemTemplate
     {
+        internal SubjectResultSwimLaneView root;
+
         /// <summary>
         /// Builds one card per item; every binding resolves against the item's BindingContext, so
         /// the item must expose Name, SelfRef, Day, Month, DateTime, ClassAverageMarks and

@@ -27,13 +27,15 @@ public partial class SubjectResultSwimLaneView : ContentView, IFreezableView
     public SubjectResultSwimLaneView()
     {
         InitializeComponent();
+        BuildLayout();
     }
 
     /// <summary>
     /// Builds the whole layout in code: row 0 holds the header, row 1 holds the assessments list on
-    /// the left and the groups list on the right.
+    /// the left and the groups list on the right. The XAML part only adds the assessment card
+    /// template to the resources.
     /// </summary>
-    private void InitializeComponent()
+    private void BuildLayout()
     {
         var enableStatusToBGConverter = new EnableStatusToBackgroundConverter();
         this.Resources.Add("enableStatusToBGConverter", enableStatusToBGConverter);
