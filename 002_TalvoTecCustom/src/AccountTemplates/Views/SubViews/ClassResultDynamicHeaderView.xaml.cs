@@ -1,4 +1,3 @@
-using TalvoTec.Custom.ClassResults.Events;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Student;
 using ModelsSharedProject.DataModels.Interfaces;
@@ -71,5 +70,12 @@ public partial class ClassResultDynamicHeaderView : IHtmlHeaderDisplayEntity
     public void AddDynamicColumns(List<object> dynamicEntries)
     {
         HeaderCollectionView.ItemsSource = dynamicEntries;
+    }
+
+    /// <summary>
+    /// Does nothing, so these header labels keep their fixed texts.
+    /// </summary>
+    public void UpdateHeaderLabels(string? label1 = null, string? label2 = null)
+    {
     }
 }

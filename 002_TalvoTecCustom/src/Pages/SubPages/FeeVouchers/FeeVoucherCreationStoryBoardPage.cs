@@ -1,10 +1,8 @@
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.FeeProcessing;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.StoryBoards;
-using TalvoTec.Custom.Pages.SubPages.Registration;
 using TalvoTec.Custom.ViewModels.FeeVoucher;
-using TalvoTec.Custom.ViewModels.Registration;
 using System.Collections.ObjectModel;
-using static TalvoTec.Custom.Pages.Sync.SyncManager;
 
 namespace TalvoTec.Custom.Pages.SubPages.FeeVouchers;
 

@@ -1,3 +1,5 @@
+using TalvoTec.Custom.Pages.StoryBoards;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.FeeProcessing;
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Views.SubViews.FeeVouchers;
 using TalvoTec.Custom.Converters;
@@ -5,11 +7,7 @@ using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.Registration;
 using TalvoTec.Custom.Pages.SubPages;
-using TalvoTec.Custom.Pages.SubPages.GeneralPages;
-using TalvoTec.Custom.Pages.SubPages.Registration;
-using TalvoTec.Custom.Pages.SubPages.SchoolFee;
 using TalvoTec.Custom.ViewModels.FeeVoucher;
-using TalvoTec.Custom.ViewModels.Registration;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.DTOs;
 

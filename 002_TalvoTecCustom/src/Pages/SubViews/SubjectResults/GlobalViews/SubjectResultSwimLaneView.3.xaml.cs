@@ -1,6 +1,5 @@
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using TalvoTec.Custom.Interfaces;
-using TalvoTec.DatabaseAccess.Models;
 using Microsoft.Maui.Controls.Shapes;
 
 namespace TalvoTec.Custom.Pages.SubViews.SubjectResults.GlobalViews;
@@ -10,11 +9,6 @@ namespace TalvoTec.Custom.Pages.SubViews.SubjectResults.GlobalViews;
 /// </summary>
 public partial class SubjectResultSwimLaneView : ContentView, IFreezableView
 {
-    public SubjectResultSwimLaneView()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds the card template that shows one group of tests.
     /// </summary>
