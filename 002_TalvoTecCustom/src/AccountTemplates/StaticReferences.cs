@@ -4,7 +4,7 @@ using TalvoTec.Custom.Interfaces;
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.DTOs;
-using ModelsSharedProject.DataModels.Native;
+using ModelsSharedProject.DataModels;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,6 @@
 using System.Globalization;
-using TalvoTec.Abstract.ViewModels;
 using TalvoTec.Custom.AccountTemplates;
 using ModelsSharedProject.DataModels.Custom.Enums;
-using ModelsSharedProject.DataModels.DataModelObjects;
-using ModelsSharedProject.DataResponseModels.Miscellaneous;
 
 namespace TalvoTec.Custom.Converters
 {

@@ -1,5 +1,4 @@
 using System.Globalization;
-using Maui.BindableProperty.Generator.Core;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 

@@ -32,7 +32,7 @@ namespace TalvoTec
         }
         byte[] PersonalPicture;
         byte[] IDPicture;
-        ProfessionalAccountDetailsPage professionalDetailsPage;
+        ProfessionalAccountPage professionalDetailsPage;
 
         private void InitializeHandlers()
         {
@@ -50,6 +50,7 @@ namespace TalvoTec
         public App()
         {
             InitializeComponent();
+            UseServerFromEnvironment();
             InitializeHandlers();
 
             CurrentPlatform = GetDevice();
@@ -57,6 +58,7 @@ namespace TalvoTec
 
             HttpCommsObject = new HttpComms(Resources["ServerWebApiUri"].ToString(), ModelsSharedProject.AuthenticationTypes.VirtualUserRegistrationCode);
 
+#if WINDOWS
             // Blocks on the async permission check with .Result because a constructor cannot
             // await.
             if (Permissions.CheckStatusAsync<Permissions.StorageWrite>().Result !=
@@ -75,6 +77,7 @@ namespace TalvoTec
             // These values are read but not used later in the constructor.
             PermissionStatus writeStatus = Permissions.CheckStatusAsync<Permissions.StorageWrite>().Result;
             PermissionStatus readStatus = Permissions.CheckStatusAsync<Permissions.StorageRead>().Result;
+#endif
 
             CurrentPlatform.CleanUpTempFiles();
             string DBSuffix = CurrentPlatform.GetLocalDBSuffix();
@@ -109,6 +112,27 @@ namespace TalvoTec
             Custom.AccountTemplates.Services.NotificationHandler.SyncNotificationsFromServer("-1", true);
             Custom.AccountTemplates.Views.NotificationsPage.LoadNotifications();
         }
+        /// <summary>
+        /// When the environment variable TALVOTEC_SERVER names a server (for example
+        /// "http://127.0.0.1:5080/"), the app's web API, web and hub addresses point at it instead
+        /// of the ones App.xaml names.
+        /// </summary>
+        private void UseServerFromEnvironment()
+        {
+            string server = Environment.GetEnvironmentVariable("TALVOTEC_SERVER");
+            if (string.IsNullOrWhiteSpace(server))
+            {
+                return;
+            }
+            if (!server.EndsWith("/"))
+            {
+                server += "/";
+            }
+            Resources["ServerWebApiUri"] = new Uri(server + "api/");
+            Resources["ServerWebUri"] = new Uri(server);
+            Resources["ServerWebHubUri"] = new Uri(server + "GeneralHub");
+        }
+
         protected override Window CreateWindow(IActivationState activationState)
         {
             return new Window(_StartingPage);
@@ -165,6 +189,23 @@ namespace TalvoTec
             Custom.AccountTemplates.StaticReferences.UpdateAppStartingPageSettings();
             (MainPage as AppShell).UpdateShellView();
         }
+
+        #region Item Template Handlers
+        // Handlers named by the score and remarks templates in App.xaml. Their entries and editors
+        // bind Score, Grade and the remarks two-way, so the typed value reaches the item without
+        // more work here.
+        private void OnScoreTextChanged(object sender, TextChangedEventArgs e)
+        {
+        }
+
+        private void OnScoreTapped(object sender, TappedEventArgs e)
+        {
+        }
+
+        private void Editor_TextChanged(object sender, TextChangedEventArgs e)
+        {
+        }
+        #endregion
 
         #region Application Lifecycle
         

@@ -9,6 +9,29 @@ namespace TalvoTec;
 
 public partial class AppShell : global::Microsoft.Maui.Controls.Shell
 {
+    private global::TalvoTec.AppShell MainShell;
+    private FlyoutItem FirstTimeFlyoutItems;
+    private ShellContent WelcomeShellContent;
+    private FlyoutItem SteadyStateFlyoutItems;
+    private Tab HomePagesTabItem;
+    private ShellContent ParentHomePageShell;
+    private ShellContent BranchSummaryHomePageShell;
+    private ShellContent GeneralUserHomePageShell;
+    private ShellContent TeacherHomePageShell;
+    private ShellContent AdministratorHomePageShell;
+    private ShellContent AccountantHomePageShell;
+    private ShellContent eCommShoppingModeShellContent;
+    private ShellContent NotificationsShellContent;
+    private ShellContent LearningShellContent;
+    private ShellContent TuitionsShellContent;
+    private ShellContent CheckoutShellContent;
+    private FlyoutItem LoginFlyoutItems;
+    private ShellContent LoginPageShell;
+    private FlyoutItem InterimFlyoutItems;
+    private ShellContent InterimPageShell;
+    private MenuItem SwitchRoleMenuItem;
+    private MenuItem OrdersMenuItem;
+
     /// <summary>
     /// Builds the whole shell: a first-run wizard, a steady-state set of tabs, login and interim
     /// startup items, and four menu entries, each added to Items in that order. Every item except
@@ -51,7 +74,7 @@ public partial class AppShell : global::Microsoft.Maui.Controls.Shell
 
         void RegisterElementName(string name, Element element)
         {
-            nameScope.RegisterName(name, element);
+            ((global::Microsoft.Maui.Controls.Internals.INameScope)nameScope).RegisterName(name, element);
             if (element.StyleId == null)
                 element.StyleId = name;
         }

@@ -1,9 +1,9 @@
+#if WINDOWS
 using UiElement = Microsoft.UI.Xaml.UIElement;
 using KeyEventHandler = Microsoft.UI.Xaml.Input.KeyEventHandler;
 using KeyRoutedEventArgs = Microsoft.UI.Xaml.Input.KeyRoutedEventArgs;
 using TextBox = Microsoft.UI.Xaml.Controls.TextBox;
 using VirtualKey = Windows.System.VirtualKey;
-using EntryHandler = Microsoft.Maui.Handlers.EntryHandler;
 using Microsoft.UI.Windowing;
 using Microsoft.UI.Xaml.Media;
 using static Microsoft.Maui.LifecycleEvents.WindowsLifecycleExtensions;
@@ -11,17 +11,21 @@ using static Microsoft.Maui.LifecycleEvents.WindowsLifecycleBuilderExtensions;
 using Microsoft.UI;
 using WinRT.Interop;
 using Microsoft.UI.Xaml;
+#endif
+using EntryHandler = Microsoft.Maui.Handlers.EntryHandler;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 
 namespace TalvoTec;
 
 public static class MauiProgram
 {
+#if WINDOWS
 	/// <summary>
 	/// Holds whichever Shift key is down, shared by every CustomEntry; a non-null value turns the
 	/// next Tab into Shift+Tab.
 	/// </summary>
 	static VirtualKey? lastWinShiftKeyPressed;			
+#endif
 
 	public static MauiApp CreateMauiApp()
 	{
@@ -29,6 +33,7 @@ public static class MauiProgram
 
 		builder
 			.UseMauiApp<App>()
+#if WINDOWS
 			.ConfigureLifecycleEvents(events =>
 			{
 				events.AddWindows(
@@ -63,6 +68,7 @@ public static class MauiProgram
 						})
 				);
 			})
+#endif
 			.ConfigureFonts(fonts =>
 			{
 				fonts.AddFont("OpenSans-Regular.ttf", "OpenSansRegular");
@@ -74,6 +80,7 @@ public static class MauiProgram
 			{
 				handlers.AddHandler<Custom.AccountTemplates.Views.Common.CustomEntry, EntryHandler>();
 
+#if WINDOWS
 				// Append the tab-aware handler functionality to the `EntryHandler` mapping
 				EntryHandler.Mapper.AppendToMapping("CustomEntry", (handler, view) =>
 				{
@@ -119,6 +126,7 @@ public static class MauiProgram
 						};
 					}
 				});
+#endif
 			});
 		return builder.Build();
 	}

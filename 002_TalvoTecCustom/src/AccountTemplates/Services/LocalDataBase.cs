@@ -2,7 +2,6 @@ using TalvoTec.Custom.AccountTemplates.Models;
 using TalvoTec.Custom.Interfaces;
 using Microsoft.VisualBasic;
 using ModelsSharedProject.DataModels.DTOs;
-using ModelsSharedProject.DataModels.DTOs.ASTrackerMediaDTOs;
 using Newtonsoft.Json;
 using SQLite;
 using System;

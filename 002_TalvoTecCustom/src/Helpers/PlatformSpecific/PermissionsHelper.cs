@@ -1,4 +1,3 @@
-using ClientLibrariesNET.Interfaces;
 
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;

@@ -1,4 +1,3 @@
-using ClientLibrariesNET.Interfaces;
 using System.Diagnostics;
 using System.Reflection.Metadata;
 using System.Reflection.Metadata.Ecma335;

@@ -1,5 +1,3 @@
-using UtilitiesAndExtensionsMAUI.Code.Models;
-
 namespace TalvoTec.Custom.AccountTemplates.Models.DontCare;
 
 /// <summary>

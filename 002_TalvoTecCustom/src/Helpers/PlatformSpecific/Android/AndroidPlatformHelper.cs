@@ -1,4 +1,3 @@
-using ClientLibrariesNET.Interfaces;
 using TalvoTec.Custom.Interfaces;
 
 

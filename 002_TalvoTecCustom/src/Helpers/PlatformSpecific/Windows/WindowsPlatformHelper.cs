@@ -1,10 +1,7 @@
-using ClientLibrariesNET.Infrastructure;
-using ClientLibrariesNET.Interfaces;
 using System.Net.NetworkInformation;
 using TalvoTec.Platforms.Windows.Helpers.Audio;
 using TalvoTec.Custom.Interfaces;
 using Microsoft.Maui.Storage;
-using ClientLibrariesNET.Helpers;
 using System.IO.Pipelines;
 
 namespace TalvoTec.Custom.Helpers.PlatformSpecific.Windows;
@@ -36,5 +33,14 @@ public class WindowsPlatformHelper : PlatformHelper {
 
     public override IAudioPlayer GetNewAudioPlayer() {
         return null;
+    }
+
+    /// <summary>
+    /// The app's own folder under the user's local application data, made when missing.
+    /// </summary>
+    public override string GetLocalFolder() {
+        string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "TalvoTec");
+        System.IO.Directory.CreateDirectory(folder);
+        return folder;
     }
 }
