@@ -334,5 +334,7 @@ public class StaticReferences
     //this changes the underlying code UI in the attendance view to be cards
     public static bool UseNewSubjectResultView { get; set; } = true;
 
+    public static string TeacherRole => AuthorizedAppRoles.Teacher;
+
     #endregion
 }
