@@ -4,7 +4,7 @@ using TalvoTec.Custom.Interfaces;
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.DTOs;
-using ModelsSharedProject.DataModels.Native;
+using ModelsSharedProject.DataModels;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -333,6 +333,8 @@ public class StaticReferences
 
     //this changes the underlying code UI in the attendance view to be cards
     public static bool UseNewSubjectResultView { get; set; } = true;
+
+    public static string TeacherRole => AuthorizedAppRoles.Teacher;
 
     #endregion
 }
