@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls.Xaml;
 
-using ModelsSharedProject.DataModels.EF.RolePermissionTables;
 
 
 namespace TalvoTec.Custom.ModelViews

@@ -6,8 +6,6 @@ using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.ModelControllers;
 using TalvoTec.Custom.ModelViews;
 using TalvoTec.Custom.Pages;
-using TalvoTec.Modules.Auth;
-using TalvoTec.Platforms;
 using ModelsSharedProject.DataModels.Custom.Interfaces;
 using System;
 using System.ComponentModel;

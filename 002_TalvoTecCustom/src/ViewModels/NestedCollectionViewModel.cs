@@ -3,7 +3,6 @@ using System.Windows.Input;
 using TalvoTec.Custom.AccountTemplates.Models;
 using ModelsSharedProject.DataModels.Interfaces;
 using ModelsSharedProject.DataModels.ViewModels;
-using ModelsSharedProject.DataModels.Lite;
 
 namespace TalvoTec.Custom.ViewModels
 {

@@ -1,5 +1,4 @@
 using Microsoft.Maui.Controls;
-using TalvoTec.Custom.Models;
 using ModelsSharedProject.DataModels.Custom.Abstract;
 
 namespace TalvoTec.Custom.AccountTemplates.Helpers

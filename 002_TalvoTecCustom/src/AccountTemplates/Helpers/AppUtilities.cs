@@ -1,5 +1,4 @@
 using ModelsSharedProject.DataModels.Custom.Concrete;
-using ModelsSharedProject.DataModels.Custom.Concrete.DTOs;
 using TalvoTec.Custom.AccountTemplates.Models;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Helpers.SubPages;

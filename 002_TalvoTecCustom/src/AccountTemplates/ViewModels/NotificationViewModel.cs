@@ -1,5 +1,6 @@
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels.Custom.Concrete;
+using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.ViewModels;
 using System.Linq;
 using System.Windows.Input;

@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Storage;
-using TalvoTec.Custom.Static;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using MetadataExtractor.Formats.Exif;
 

@@ -85,7 +85,7 @@ namespace TalvoTec.Custom.AccountTemplates.Views.Common
             foreach (Enum enumValue in Enum.GetValues(enumType))
             {
                 string displayName = enumValue.GetDisplayNameFromEnumValue();
-                string currentDisplayName = currentValue.GetDisplayNameFromEnumValue();
+                string currentDisplayName = ((Enum)currentValue).GetDisplayNameFromEnumValue();
                 
                 EnumDisplayNameDictionary.Add(enumValue, displayName);
 

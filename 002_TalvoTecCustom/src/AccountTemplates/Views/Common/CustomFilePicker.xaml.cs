@@ -3,7 +3,6 @@ using TalvoTec.Custom.AccountTemplates.Helpers;
 using TalvoTec.Custom.AccountTemplates.Interfaces;
 using TalvoTec.Custom.AccountTemplates.Views.Common.FileLocationOptions;
 using TalvoTec.Custom.Helpers;
-using TalvoTec.Custom.Helpers.Interfaces;
 using TalvoTec.Custom.Helpers.SubPages;
 using TalvoTec.Custom.ViewModels;
 using Microsoft.Maui.Storage;

@@ -1,7 +1,4 @@
 using TalvoTec.Custom.AccountTemplates.Helpers;
-using TalvoTec.Custom.Pages.AccountTemplates;
-using TalvoTec.Custom.Pages.SubPages.ControlPanelPages.InstitutionSideControlPanel.StandardControlPanelPages.BatchStudentUserRegistration;
-using TalvoTec.Custom.Pages.SubPages.ControlPanelPages.InstitutionSideControlPanel.StandardControlPanelPages.StudentProfileMaintenance;
 using TalvoTec.Custom.Pages.SubPages.Media;
 using ModelsSharedProject.DataModels.Custom.Concrete;
 using ModelsSharedProject.DataModels.DTOs;

@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls;
 using TalvoTec.Custom.AccountTemplates.ViewModels;
-using ModelsSharedProject.DataModels.Custom.Extentions;
 using TalvoTec.Custom.AccountTemplates.Helpers;
 using System.Collections.ObjectModel;
 using ModelsSharedProject.DataModels.Custom.Helpers;

@@ -77,7 +77,7 @@ public partial class CustomStatusViewer : ContentView
                 // The items are passed as plain objects and displayed using Header and
                 // ItemsTemplate under a fixed title.
                 await Shell.Current.Navigation.PushModalAsync
-                    (new Pages.SubPages.GenericModelDisplayPage
+                    (new Custom.Pages.SubPages.GenericModelDisplayPage
                     (
                         response.Object.Cast<object>().ToList(),
                         Header, ItemsTemplate, "Message Delivery Status"

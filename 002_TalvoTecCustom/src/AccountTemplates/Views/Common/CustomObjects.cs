@@ -1,14 +1,9 @@
 using Microsoft.Maui.Controls.Shapes;
 using System;
 using System.Threading.Tasks;
-using TalvoTec.MauiMessenger;
 using TalvoTec.Custom.AccountTemplates;
-using ABI.System;
 using Microsoft.Maui.Controls;
-using UtilitiesNET.Methods.General;
 using ModelsSharedProject.DataModels.ViewModels;
-using TalvoTec.Custom.AccountTemplates.Views.Panels;
-using TalvoTec.Custom.AccountTemplates.Templates;
 using TalvoTec.Custom.AccountTemplates.Helpers;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.Common

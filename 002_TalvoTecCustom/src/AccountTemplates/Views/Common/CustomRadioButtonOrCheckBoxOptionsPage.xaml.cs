@@ -1,6 +1,4 @@
-using ClientLibrariesNET.Controllers;
 using ModelsSharedProject.DataModels.DTOs;
-using ModelsSharedProject.DataModels.Enums;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.Common;
 

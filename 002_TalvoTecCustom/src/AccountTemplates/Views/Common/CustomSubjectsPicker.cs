@@ -1,4 +1,3 @@
-using TalvoTec.Custom.AccountTemplates.ViewModels.ExtraPageViewModels;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.Common;

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using TalvoTec.Custom.AccountTemplates.Helpers;
-using ModelsSharedProject.Custom.Helpers;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 namespace TalvoTec.Custom.Pages.SubViews.Common;
 
