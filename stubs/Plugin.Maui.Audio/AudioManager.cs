@@ -1,5 +1,5 @@
 // Stand-in for the Plugin.Maui.Audio library (not served by any package registry): only what the
-// app calls, AudioManager.Current.CreatePlayer(stream) and the player's Play and Dispose. There is
+// app calls, AudioManager.Current.CreatePlayer(stream) and the player's Play, Pause and Dispose. There is
 // no sound device here, so the player reads the stream and plays nothing.
 using System;
 using System.IO;
@@ -22,6 +22,8 @@ namespace Plugin.Maui.Audio
         public bool IsPlaying { get; private set; }
 
         public void Play() => IsPlaying = true;
+
+        public void Pause() => IsPlaying = false;
 
         public void Dispose()
         {

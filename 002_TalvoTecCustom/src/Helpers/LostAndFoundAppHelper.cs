@@ -1,3 +1,4 @@
+using MauiColor = Microsoft.Maui.Graphics.Color;
 using ModelsSharedProject.DataModels.Custom.Enums;
 
 namespace TalvoTec.Custom.Helpers

@@ -1,8 +1,6 @@
 using TalvoTec.Custom.ViewModels.LostAndFound;
 
-using ModelsSharedProject.AddOnLib.ClassModels;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.LostAndFound;
-using ModelsSharedProject.DataModels.EF.LostAndFoundTables;
 
 namespace TalvoTec.Custom.ModelViews
 {

@@ -1,11 +1,9 @@
 using System;
 using System.Globalization;
-using Maui.BindableProperty.Generator.Core;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using ModelsSharedProject.DataModels.Custom.Enums;
-using ModelsSharedProject.DataModels.DataModelObjects;
 
 namespace TalvoTec.Custom.Converters.LeaveApplications
 {

@@ -1,11 +1,8 @@
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using TalvoTec.Custom.Pages.General;
-using TalvoTec.Custom.Pages.Chat;
 using TalvoTec.Custom.ViewModels;
-using TalvoTec.Database.Tables;
 using System.Collections.ObjectModel;
 using Microsoft.Maui.ApplicationModel;
-using static TalvoTec.Custom.AccountTemplates.Views.ImageCarouselView;
 
 using Application = Microsoft.Maui.Controls.Application;
 

@@ -1,6 +1,3 @@
-using ModelsSharedProject.Constants.AppConstants;
-using ModelsSharedProject.Constants.AppStrings;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.StudentManagement;
 
 namespace TalvoTec.Custom.Pages.Pickup;
 

@@ -2,10 +2,7 @@ using ClientLibrariesNET;
 using TalvoTec.Custom.AccountTemplates.ViewModels;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Pages.SubViews;
-using ModelsSharedProject.Constants.AppConstants;
-using ModelsSharedProject.Constants.AppStrings;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.SchoolPickup;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.StudentManagement;
 using System.Net.Http.Json;
 
 using static TalvoTec.Custom.AccountTemplates.StaticReferences;

@@ -1,4 +1,3 @@
-using ActionViewModel = ModelsSharedProject.ModelDataViews.Action;
 
 using ClientLibrariesNET;
 using TalvoTec.Custom.AccountTemplates.ViewModels;
@@ -6,8 +5,6 @@ using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Pages.SubViews;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Maui.Devices.Sensors;
-using ModelsSharedProject.Constants.AppConstants;
-using ModelsSharedProject.Constants.AppStrings;
 using System.Collections.ObjectModel;
         
 

@@ -3,6 +3,7 @@ using TalvoTec.Custom.AccountTemplates.ViewModels;
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Pages.SubViews;
+using ModelsSharedProject.DataModels;
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels.DTOs;
 

@@ -1,8 +1,7 @@
 namespace TalvoTec.Custom.Pages.Registration;
 
 using TalvoTec.Custom.AccountTemplates.Helpers;
-using TalvoTec.Custom.AccountTemplates.IO;
-using TalvoTec.Custom.AccountTemplates.StaticReferences;
+using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using TalvoTec.Custom.AccountTemplates.Views.Common.NestedCollectionViews;
 using TalvoTec.Custom.Interfaces;
@@ -13,7 +12,6 @@ using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 using ModelsSharedProject.DataModels.Interfaces;
-using ModelsSharedProject.Utility.ExtensionMethods;
 using Plugin.Maui.Audio;
 using System.Collections.ObjectModel;
 

@@ -1,13 +1,9 @@
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
-using ModelsSharedProject.DataModels.ViewModels.Schools;
-using ModelsSharedProject.DataModels.ViewModels.Application;
 using TalvoTec.Custom.ViewModels.Grades;
 using TalvoTec.Custom.Pages.Registration;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Application;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.ModelViews;
-using TalvoTec.Custom.ModelViews.Application;
-using ModelsSharedProject.DataModels.TableModels.Subject;
 using ModelsSharedProject.DataModels.DTOs;
 
 namespace TalvoTec.Custom.Pages.SubPages;

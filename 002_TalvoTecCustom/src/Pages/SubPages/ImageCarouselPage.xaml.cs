@@ -1,14 +1,12 @@
 using Microsoft.Maui.Media;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.DTOs;
-using ModelsSharedProject.DataModels.Shared;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using TalvoTec.Custom.AccountTemplates.Helpers;
-using TalvoTec.Custom.Models;
 using TalvoTec.Custom.AccountTemplates;
 using System.Text.RegularExpressions;
 using Microsoft.Maui.Platform;

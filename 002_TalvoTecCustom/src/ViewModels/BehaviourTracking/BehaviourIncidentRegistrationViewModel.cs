@@ -1,4 +1,3 @@
-using ClientLibrariesNET.Services;
 using TalvoTec.Custom.AccountTemplates;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.BehaviourTracking;

@@ -6,12 +6,6 @@ using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Application;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.LeaveApplication;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Parameters;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Parameters.Event;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Parameters.Note;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Parameters.TimeTable;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Parameters.Vocabulary;
-using ModelsSharedProject.DataModels.Identity;
 using Newtonsoft.Json;
 using System.Globalization;
 

@@ -1,11 +1,9 @@
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.ViewModels;
-using TalvoTec.Custom.Enums;
 using TalvoTec.Custom.Helpers;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Classroom;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.LostAndFound;
 
 namespace TalvoTec.Custom.ViewModels.LostAndFound

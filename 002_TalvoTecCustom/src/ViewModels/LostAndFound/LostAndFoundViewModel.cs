@@ -5,12 +5,6 @@ using ModelsSharedProject;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.LostAndFound;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Parameters;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Parameters.Event;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Parameters.Note;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Parameters.TimeTable;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Parameters.Vocabulary;
-using ModelsSharedProject.DataModels.Identity;
 using Newtonsoft.Json;
 using System.Globalization;
 

@@ -1,5 +1,4 @@
 using TalvoTec.Custom.AccountTemplates;
-using TalvoTec.Custom.AccountTemplates.Pages;
 using TalvoTec.Custom.AccountTemplates.ViewModels;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Safeguarding;
 using ModelsSharedProject.DataModels.ViewModels;

@@ -8,7 +8,7 @@ namespace ModelsSharedProject.DataModels.Custom.Helpers
         /// Lost maps to 1 and every other value to 2; the reverse method maps 1 back to Lost and
         /// every other index to Found.
         /// </summary>
-        public static int GetIndexFromItemType(LostAndFoundItemType lostAndFoundItemType)
+        public static int GetIndexFromItemType(this LostAndFoundItemType lostAndFoundItemType)
         {
             switch (lostAndFoundItemType)
             {

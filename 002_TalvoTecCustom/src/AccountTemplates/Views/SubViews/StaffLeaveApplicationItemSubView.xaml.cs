@@ -1,4 +1,3 @@
-using TalvoTec.ViewModels.Models;
 
 namespace TalvoTec.Custom.AccountTemplates.Views.SubViews;
 

@@ -1,8 +1,6 @@
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Helpers;
-using TalvoTec.Custom.AccountTemplates.StatusChange;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
-using TalvoTec.Custom.Pages.UIWithBackendCommunications.Registration.StudentRelated;
 using TalvoTec.Custom.ViewModels.BehaviourTracking;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;

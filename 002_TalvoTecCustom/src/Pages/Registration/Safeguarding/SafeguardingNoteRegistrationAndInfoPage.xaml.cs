@@ -1,8 +1,5 @@
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Helpers;
-using TalvoTec.Custom.AccountTemplates.Models.Safeguarding;
-using TalvoTec.Custom.AccountTemplates.Views.Safeguarding;
-using TalvoTec.Custom.Pages.PropertyPages;
 using TalvoTec.Custom.ViewModels.Safeguarding;
 using TalvoTec.Pages;
 using System;
@@ -10,7 +7,6 @@ using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
 using ModelsSharedProject.DataModels.DTOs;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Accounts;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Safeguarding;
 
 namespace TalvoTec.Custom.Pages.Registration.Safeguarding;

@@ -1,4 +1,3 @@
-using CountryData.Standard;
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Helpers;
 using TalvoTec.Custom.Pages.Home;
@@ -8,7 +7,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 using ModelsSharedProject.DataModels.ViewModels;
-using ModelsSharedProject.Validations;
 using System.Windows;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.ReinforcementLearning;
 using ModelsSharedProject.DataModels.DTOs;

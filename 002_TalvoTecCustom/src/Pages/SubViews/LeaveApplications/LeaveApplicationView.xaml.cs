@@ -152,7 +152,7 @@ public partial class LeaveApplicationView : ContentView, Interfaces.IFreezableVi
 
     private void AddSingleDateSelection()
     {
-        UpdateDates(new List<DateTime> { SingleDatePicker.Date });
+        UpdateDates(new List<DateTime> { SingleDatePicker.Date.Value });
         UpdateSelectedDatesLabel();
     }
 
@@ -166,8 +166,8 @@ public partial class LeaveApplicationView : ContentView, Interfaces.IFreezableVi
         {
             // The range includes both ends. For 1 Mar to 3 Mar, Days is 2, plus 1 gives three
             // dates: 1, 2 and 3 Mar.
-            var dates = Enumerable.Range(0, (EndRangePicker.Date - StartRangePicker.Date).Days + 1)
-                  .Select(offset => StartRangePicker.Date.AddDays(offset))
+            var dates = Enumerable.Range(0, (EndRangePicker.Date.Value - StartRangePicker.Date.Value).Days + 1)
+                  .Select(offset => StartRangePicker.Date.Value.AddDays(offset))
                   .ToList();
             UpdateDates(dates);
             UpdateSelectedDatesLabel();
@@ -184,7 +184,7 @@ public partial class LeaveApplicationView : ContentView, Interfaces.IFreezableVi
 
     private void AddMultiDateSelection()
     {
-        UpdateDates(new List<DateTime> { MultiDatePicker.Date });
+        UpdateDates(new List<DateTime> { MultiDatePicker.Date.Value });
         UpdateSelectedDatesLabel();
     }
 

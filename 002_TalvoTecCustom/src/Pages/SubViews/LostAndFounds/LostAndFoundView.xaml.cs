@@ -1,18 +1,13 @@
 using TalvoTec.Custom.AccountTemplates;
-using TalvoTec.Custom.BackTasks;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.ModelViews;
-using TalvoTec.Custom.Pages.Components.Dropdowns;
-using TalvoTec.Custom.Tasks.RequestTasks;
-using TalvoTec.Custom.ViewModels.Common;
+using ModelsSharedProject.DataModels;
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Homeworks;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.LostAndFound;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Responses;
 using System.Linq;
 
 namespace TalvoTec.Custom.Pages.SubViews.LostAndFounds;

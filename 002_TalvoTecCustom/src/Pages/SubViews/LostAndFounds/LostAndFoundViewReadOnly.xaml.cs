@@ -1,7 +1,7 @@
 using TalvoTec.Custom.AccountTemplates;
-using TalvoTec.Custom.AccountTemplates.StartUp;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using TalvoTec.Custom.Helpers;
+using ModelsSharedProject.DataModels;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
@@ -9,7 +9,6 @@ using ModelsSharedProject.DataModels.DTOs.AppDTOs.LostAndFound;
 using Newtonsoft.Json;
 using TalvoTec.Custom.Pages.SubViews.LostAndFounds;
 using ModelsSharedProject;
-using Windows.UI.Popups;
 
 namespace TalvoTec.Custom.Pages.SubViews.LostAndFounds;
 
