@@ -118,6 +118,14 @@ namespace TalvoTec.Custom.Pages.Pickup
 
             await GetExistingStudentsFromQueueIfAny();
         }
+        /// <summary>
+        /// The teacher's rows come from hub messages, each wrapped as it arrives.
+        /// </summary>
+        public override ListInfoAppViewModel ListModelDelegate<T>(T s)
+        {
+            return new ListInfoAppViewModel() { Model = s };
+        }
+
         async Task GetExistingStudentsFromQueueIfAny()
         {
             // The server group is addressed by the coded name, while listeners use the plain class

@@ -1,6 +1,7 @@
 using ClientLibrariesNET;
 using TalvoTec.Custom.Pages.SubViews.Common;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.SchoolPickup;
+using TalvoTec.ViewModels.SubItems;
 
 namespace TalvoTec.Custom.Pages.SubViews;
 
@@ -31,7 +32,7 @@ public class ParentSchoolPickupItemSubView : SchoolPickupSubItemViewModel
 
     public ParentSchoolPickupItemSubView(ParentSchoolPickupDTO parentPickupDTO, HubComms extHubComms) : base(extHubComms)
     {
-        cpr = NameTextColor;
+        defaultNameTextColor = NameTextColor;
 
         studentClassName = Custom.Helpers.StudentHelper.MinifyGradeName(parentPickupDTO.StudentGradeFullname);
         NameLabelText = parentPickupDTO.StudentId.ToString() + "_" + parentPickupDTO.StudentFullname;
@@ -127,7 +128,7 @@ public class ParentSchoolPickupItemSubView : SchoolPickupSubItemViewModel
         StatusLabelText = "";
         IsStatusLabelVisible = false;
         // Restores the name colour saved in the constructor.
-        NameTextColor = cpr;
+        NameTextColor = defaultNameTextColor;
     }
 
     private void EnablePhoneCall(object timer)

@@ -3,6 +3,7 @@ using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.Pages.SubViews.Common;
 using ModelsSharedProject;
 using ClientLibrariesNET;
+using TalvoTec.ViewModels.SubItems;
 
 namespace TalvoTec.Custom.Pages.SubViews;
 

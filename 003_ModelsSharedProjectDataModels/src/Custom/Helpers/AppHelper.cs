@@ -41,7 +41,7 @@ namespace ModelsSharedProject.DataModels.Custom.Helpers
         /// For "3 - Algebra" it gives "Algebra"; input without a match comes back unchanged. Null
         /// input makes Regex.Match throw.
         /// </summary>
-        public static String RemoveStartingNumberAndHyphen(String inputString)
+        public static String RemoveStartingNumberAndHyphen(this String inputString)
         {
             // Define the regex pattern to capture everything after the first hyphen
             string pattern = @"(?<=\b\d+\s*-\s*)[^\\/]+";

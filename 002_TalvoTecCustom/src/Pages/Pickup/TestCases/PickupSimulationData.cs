@@ -1,4 +1,5 @@
 using ClientLibrariesNET;
+using TalvoTec.Custom.AccountTemplates;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 

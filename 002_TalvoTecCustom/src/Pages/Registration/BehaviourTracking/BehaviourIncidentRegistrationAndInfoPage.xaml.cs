@@ -53,7 +53,7 @@ public partial class BehaviourIncidentRegistrationAndInfoPage : ContentPage
             ViewModel.AddIncident(dto);
         }
         ,false, studentDTO.BranchName, studentDTO.BranchSchoolName
-        ,createdGroups : ViewModel.AllIncidents.Select(i => i.IncidentGroupId).Distinct().ToList()
+        ,groupIds : ViewModel.AllIncidents.Select(i => i.IncidentGroupId).Distinct().ToList()
         );
 
         formVm.Incident.StudentName = studentDTO.Name;
@@ -103,7 +103,7 @@ public partial class BehaviourIncidentRegistrationAndInfoPage : ContentPage
             {
                 await ViewModel.EditIncident(dto.ModelId, dto);
             }, true, incidentDTO.BranchName, incidentDTO.SchoolName, incidentDTO,
-            createdGroups : ViewModel.AllIncidents.Select(i => i.IncidentGroupId).Distinct().ToList() 
+            groupIds : ViewModel.AllIncidents.Select(i => i.IncidentGroupId).Distinct().ToList() 
             );
 
             await Navigation.PushAsync(new BehaviourIncidentFormPage(formVm, ViewModel.BranchId));

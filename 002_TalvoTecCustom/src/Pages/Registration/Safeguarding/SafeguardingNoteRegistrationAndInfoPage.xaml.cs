@@ -8,6 +8,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Safeguarding;
+using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.Safeguarding;
 
 namespace TalvoTec.Custom.Pages.Registration.Safeguarding;
 
@@ -71,7 +72,7 @@ public partial class SafeguardingNoteRegistrationAndInfoPage : ContentPage
             false,
             student.BranchName,
             student.BranchSchoolName,
-            distinctNoteGroups: [.. ViewModel.AllNotes.Select(i => i.NoteGroupId).Distinct()]
+            groupIds: [.. ViewModel.AllNotes.Select(i => i.NoteGroupId).Distinct()]
             );
         
         vm.Note.StudentName = student.Name;
@@ -91,7 +92,7 @@ public partial class SafeguardingNoteRegistrationAndInfoPage : ContentPage
 
     async Task<bool> FetchAndDisplayNote(object sender)
     {
-        await Animator.SpongeEffect(sender, AnimationSpeed.Fast, desiredShrinkScale: 0.8);
+        await Animator.SpongeEffect(sender, AnimationSpeed.Fast, spongeMag: 0.8);
         mainActivityIndicator.IsRunning = true;
         // Both the row tap and the info and pen buttons land here; each sender carries its note as
         // its binding context, and any other sender falls through and still returns true.
@@ -100,7 +101,7 @@ public partial class SafeguardingNoteRegistrationAndInfoPage : ContentPage
             // The note is fetched again by id instead of reusing the row, so the details and form
             // show the stored version.
             var response = await StaticReferences.HttpCommsObject.GetEntity<SafeguardingNoteDto>(
-                path: $"{nameof(SafeguardingNote)}/{dto.ModelId}", token: StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
+                endpoint: $"{nameof(SafeguardingNote)}/{dto.ModelId}", Token: StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
 
             if (response.Object is null) { mainActivityIndicator.IsRunning = false; return false; }
 
@@ -123,7 +124,7 @@ public partial class SafeguardingNoteRegistrationAndInfoPage : ContentPage
             loadedNote.BranchName,
             loadedNote.SchoolName,
             loadedNote,
-            distinctNoteGroups: [.. ViewModel.AllNotes.Select(i => i.NoteGroupId).Distinct()]);
+            groupIds: [.. ViewModel.AllNotes.Select(i => i.NoteGroupId).Distinct()]);
 
             await Navigation.PushAsync(new SafeguardingNoteFormPage(
                     vm: vm,

@@ -102,7 +102,7 @@ namespace TalvoTec.Custom.Pages.SubViews.Assignments
 
         private void UpdateDateTime()
         {
-            ViewModel.DateTime = mainDatePicker.Date;
+            ViewModel.DateTime = mainDatePicker.Date.Value;
         }
 
         private void UpdateTestDateTime()
