@@ -139,6 +139,7 @@ public partial class UploadsHandlerPage : ContentPage
     /// </summary>
     public static async Task OpenFileBasedOnType(string fullFilePath, string title = "Open attachment")
     {
+#if WINDOWS
         var status = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
 
         // if not authorized, request authorization
@@ -148,6 +149,7 @@ public partial class UploadsHandlerPage : ContentPage
         status = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
 
         await Launcher.Default.OpenAsync(new OpenFileRequest(title, new ReadOnlyFile(fullFilePath)));
+#endif
     }
 
     protected async void DownloadAndPrompt(UploadItemViewModel vm)

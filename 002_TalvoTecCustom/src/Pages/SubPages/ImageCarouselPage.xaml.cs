@@ -192,6 +192,7 @@ public partial class ImageCarouselPage : ContentPage
                         await Task.Delay(5, _ttsCts.Token);
                     }
 
+#if WINDOWS
                     await TextToSpeech.Default.SpeakAsync(
                         transcriptLine,
                         new SpeechOptions
@@ -202,6 +203,7 @@ public partial class ImageCarouselPage : ContentPage
                         },
                         _ttsCts.Token
                     );
+#endif
 
                     if (!_ttsCts.IsCancellationRequested)
                     {
