@@ -1,11 +1,8 @@
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using TalvoTec.Custom.Pages.General;
-using TalvoTec.Custom.Pages.Chat;
 using TalvoTec.Custom.ViewModels;
-using TalvoTec.Database.Tables;
 using System.Collections.ObjectModel;
 using Microsoft.Maui.ApplicationModel;
-using static TalvoTec.Custom.AccountTemplates.Views.ImageCarouselView;
 
 using Application = Microsoft.Maui.Controls.Application;
 
@@ -142,6 +139,7 @@ public partial class UploadsHandlerPage : ContentPage
     /// </summary>
     public static async Task OpenFileBasedOnType(string fullFilePath, string title = "Open attachment")
     {
+#if WINDOWS
         var status = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
 
         // if not authorized, request authorization
@@ -151,6 +149,7 @@ public partial class UploadsHandlerPage : ContentPage
         status = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
 
         await Launcher.Default.OpenAsync(new OpenFileRequest(title, new ReadOnlyFile(fullFilePath)));
+#endif
     }
 
     protected async void DownloadAndPrompt(UploadItemViewModel vm)

@@ -3,6 +3,7 @@ using TalvoTec.Custom.AccountTemplates.ViewModels;
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Pages.SubViews;
+using ModelsSharedProject.DataModels;
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels.DTOs;
 
@@ -117,6 +118,14 @@ namespace TalvoTec.Custom.Pages.Pickup
 
             await GetExistingStudentsFromQueueIfAny();
         }
+        /// <summary>
+        /// The teacher's rows come from hub messages, each wrapped as it arrives.
+        /// </summary>
+        public override ListInfoAppViewModel ListModelDelegate<T>(T s)
+        {
+            return new ListInfoAppViewModel() { Model = s };
+        }
+
         async Task GetExistingStudentsFromQueueIfAny()
         {
             // The server group is addressed by the coded name, while listeners use the plain class

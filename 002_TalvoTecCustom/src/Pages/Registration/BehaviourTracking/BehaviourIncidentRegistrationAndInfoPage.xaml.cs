@@ -1,8 +1,6 @@
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Helpers;
-using TalvoTec.Custom.AccountTemplates.StatusChange;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
-using TalvoTec.Custom.Pages.UIWithBackendCommunications.Registration.StudentRelated;
 using TalvoTec.Custom.ViewModels.BehaviourTracking;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
@@ -55,7 +53,7 @@ public partial class BehaviourIncidentRegistrationAndInfoPage : ContentPage
             ViewModel.AddIncident(dto);
         }
         ,false, studentDTO.BranchName, studentDTO.BranchSchoolName
-        ,createdGroups : ViewModel.AllIncidents.Select(i => i.IncidentGroupId).Distinct().ToList()
+        ,groupIds : ViewModel.AllIncidents.Select(i => i.IncidentGroupId).Distinct().ToList()
         );
 
         formVm.Incident.StudentName = studentDTO.Name;
@@ -105,7 +103,7 @@ public partial class BehaviourIncidentRegistrationAndInfoPage : ContentPage
             {
                 await ViewModel.EditIncident(dto.ModelId, dto);
             }, true, incidentDTO.BranchName, incidentDTO.SchoolName, incidentDTO,
-            createdGroups : ViewModel.AllIncidents.Select(i => i.IncidentGroupId).Distinct().ToList() 
+            groupIds : ViewModel.AllIncidents.Select(i => i.IncidentGroupId).Distinct().ToList() 
             );
 
             await Navigation.PushAsync(new BehaviourIncidentFormPage(formVm, ViewModel.BranchId));

@@ -1,8 +1,5 @@
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Helpers;
-using TalvoTec.Custom.AccountTemplates.Models.Safeguarding;
-using TalvoTec.Custom.AccountTemplates.Views.Safeguarding;
-using TalvoTec.Custom.Pages.PropertyPages;
 using TalvoTec.Custom.ViewModels.Safeguarding;
 using TalvoTec.Pages;
 using System;
@@ -10,8 +7,8 @@ using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
 using ModelsSharedProject.DataModels.DTOs;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Accounts;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Safeguarding;
+using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.Safeguarding;
 
 namespace TalvoTec.Custom.Pages.Registration.Safeguarding;
 
@@ -75,7 +72,7 @@ public partial class SafeguardingNoteRegistrationAndInfoPage : ContentPage
             false,
             student.BranchName,
             student.BranchSchoolName,
-            distinctNoteGroups: [.. ViewModel.AllNotes.Select(i => i.NoteGroupId).Distinct()]
+            groupIds: [.. ViewModel.AllNotes.Select(i => i.NoteGroupId).Distinct()]
             );
         
         vm.Note.StudentName = student.Name;
@@ -95,7 +92,7 @@ public partial class SafeguardingNoteRegistrationAndInfoPage : ContentPage
 
     async Task<bool> FetchAndDisplayNote(object sender)
     {
-        await Animator.SpongeEffect(sender, AnimationSpeed.Fast, desiredShrinkScale: 0.8);
+        await Animator.SpongeEffect(sender, AnimationSpeed.Fast, spongeMag: 0.8);
         mainActivityIndicator.IsRunning = true;
         // Both the row tap and the info and pen buttons land here; each sender carries its note as
         // its binding context, and any other sender falls through and still returns true.
@@ -104,7 +101,7 @@ public partial class SafeguardingNoteRegistrationAndInfoPage : ContentPage
             // The note is fetched again by id instead of reusing the row, so the details and form
             // show the stored version.
             var response = await StaticReferences.HttpCommsObject.GetEntity<SafeguardingNoteDto>(
-                path: $"{nameof(SafeguardingNote)}/{dto.ModelId}", token: StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
+                endpoint: $"{nameof(SafeguardingNote)}/{dto.ModelId}", Token: StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
 
             if (response.Object is null) { mainActivityIndicator.IsRunning = false; return false; }
 
@@ -127,7 +124,7 @@ public partial class SafeguardingNoteRegistrationAndInfoPage : ContentPage
             loadedNote.BranchName,
             loadedNote.SchoolName,
             loadedNote,
-            distinctNoteGroups: [.. ViewModel.AllNotes.Select(i => i.NoteGroupId).Distinct()]);
+            groupIds: [.. ViewModel.AllNotes.Select(i => i.NoteGroupId).Distinct()]);
 
             await Navigation.PushAsync(new SafeguardingNoteFormPage(
                     vm: vm,
