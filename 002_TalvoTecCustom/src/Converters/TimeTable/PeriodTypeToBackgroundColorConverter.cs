@@ -4,7 +4,6 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using ModelsSharedProject.DataModels.Custom.Enums;
-using ModelsSharedProject.DataModels.Custom.SchoolCurriculum;
 
 namespace TalvoTec.Custom.Converters.TimeTable
 {

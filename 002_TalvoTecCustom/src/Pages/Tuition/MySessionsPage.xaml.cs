@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using System.Net;
 using System.Net.Http.Json;
 
-using TalvoTec.Custom.AccountTemplates.StaticReferences;
+using TalvoTec.Custom.AccountTemplates;
 
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.Tuition;
 using ModelsSharedProject.DataModels.DTOs;

@@ -1,8 +1,4 @@
-using TalvoTec.Custom.Pages.Orders;
-using ModelsSharedProject.DataModels.Custom.Concrete.Messages;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Order;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.ScanRequest;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.Scanner;
 
 namespace TalvoTec.Custom.ViewModels.Order
 {

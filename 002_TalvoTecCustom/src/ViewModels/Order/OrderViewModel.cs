@@ -1,10 +1,7 @@
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.ViewModels;
-using TalvoTec.Custom.Pages.SubViews.ScanRequests;
-using TalvoTec.Custom.Pages.Students;
 using ModelsSharedProject.DataModels;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Order;
-using ModelsSharedProject.DataModels.DTOs.AppDTOs.ScanRequest;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;

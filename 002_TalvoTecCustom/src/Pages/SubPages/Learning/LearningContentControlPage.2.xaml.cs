@@ -7,7 +7,6 @@ using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.ReinforcementLear
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.Learning;
-using UtilitiesNET.Custom.ObjectExtensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -306,10 +305,24 @@ public partial class LearningContentControlPage : ContentPage, IFreezableView
 
     private void SeriesItem_Tapped(object sender, TappedEventArgs e)
     {
+        tutorialLayout.IsVisible = true;
+
+        UpdateLastItem(sender, ref lastSeriesItem);
+        var vm = ((CustomItemBorder)sender).BindingContext as LearningSeries;
+
+        var items = vm.LearningTutorials.Cast<ILearningRelated>().ToList();
+        SetupTutotialsUI(items);
     }
 
     private void TutorialItem_Tapped(object sender, TappedEventArgs e)
     {
+        slideLayout.IsVisible = true;
+
+        UpdateLastItem(sender, ref lastTutorialItem);
+        var vm = ((CustomItemBorder)sender).BindingContext as LearningTutorial;
+
+        var items = vm.LearningSlides.Cast<ILearningRelated>().ToList();
+        SetupSlidesUI(items);
     }
 
     private void SetupSubjectsUI(List<ILearningRelated> items)

@@ -27,6 +27,7 @@ public partial class LearningContentControlPage : ContentPage, IFreezableView
     public LearningContentControlPage()
     {
         InitializeComponent();
+        InitializeLayout();
     }
 
     #region Properties
@@ -45,7 +46,7 @@ public partial class LearningContentControlPage : ContentPage, IFreezableView
     /// Builds the page in code; only grades have a visible header, the other five headers start
     /// hidden.
     /// </summary>
-    private void InitializeComponent()
+    private void InitializeLayout()
     {
         Title = "Content Settings";
         Loaded += ContentPage_Loaded;
@@ -145,6 +146,7 @@ public partial class LearningContentControlPage : ContentPage, IFreezableView
         rootGrid.Children.Add(footer);
 
         Content = rootGrid;
+        SetItemTemplates();
     }
 
     private static Label CreateHiddenHeader(string text)

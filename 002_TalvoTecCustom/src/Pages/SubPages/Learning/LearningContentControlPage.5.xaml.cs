@@ -1,9 +1,5 @@
-using TalvoTec.AccountModels;
 using TalvoTec.Custom.Interfaces;
-using TalvoTec.Custom.ViewModels.SubPages.Learning;
 using Microsoft.Maui.Controls.Xaml;
-using TalvoTec.AccountTemplates.Containers;
-using TalvoTec.Custom.AccountModels;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;

@@ -5,19 +5,12 @@ using UtilitiesNET;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
 using TalvoTec.Custom.Converters;
 using TalvoTec.Custom.Interfaces;
-using TalvoTec.Custom.Resources.Styles;
-using TalvoTec.Services;
 using System.Net.Http;
 using System.Net.Http.Json;
-using TasksClientLibraryNET.Models;
-using TalvoTec.Custom.Data;
-using BaseClientLibraryNET.Models.Solution;
-using BaseClientLibraryNET.Models.Solution.Learning.SubjectBase;
 using System.Text.Json;
 using Microsoft.Maui.Platform;
 using System.Dynamic;
 using Newtonsoft.Json;
-using TalvoTec.Custom.Pages.SubPages.FileManager;
 
 public partial class LearningContentControlPage : ContentPage, IFreezableView
 {

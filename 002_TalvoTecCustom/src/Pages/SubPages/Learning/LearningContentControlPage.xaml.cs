@@ -1,24 +1,16 @@
 using System.Collections.ObjectModel;
-using TalvoTec.Custom.AccountTemplates.Popups.NotificationPopups;
 using TalvoTec.Custom.AccountTemplates.Views.Common;
-using TalvoTec.Custom.Views.AppModelGridViews;
 using ModelsSharedProject.DataModels.Custom.Abstract;
-using ModelsSharedProject.DataModels.Custom.Concrete.ResponsesAndRequests.FreeFormResponses;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 using ModelsSharedProject.DataModels.DTOs.Learning;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.ReinforcementLearning;
-using TalvoTec.Custom.Pages.Genetic_Admin_Panels.Select_AssignmentPages;
-using TalvoTec.Custom.Generic;
 using TalvoTec.Custom.Interfaces;
-using TalvoTec.Custom.Services.NewMessageComponent;
 using Microsoft.AspNetCore.SignalR.Client;
-using UtilitiesNET.Extensions;
 using TalvoTec.Custom.Pages.Home;
 using Plugin.Maui.Audio;
 using TalvoTec.Custom.AccountTemplates;
-using ModelsSharedProject.DataModels.Custom.Application;
 using Application = Microsoft.Maui.Controls.Application;
 
 namespace TalvoTec.Custom.Pages.SubPages.Learning;
@@ -65,6 +57,7 @@ public partial class LearningContentControlPage : ContentPage, IFreezableView
     public LearningContentControlPage(ContentControlModes mode, string learningGrade = null, AssignmentDetailDTO assignmentDetailDTO = null)
     {
         InitializeComponent();
+        InitializeLayout();
         previousStroke = new CustomItemBorder().Stroke;
         contentControlMode = mode;
         BranchId = assignmentDetailDTO?.BranchId ?? -1;

@@ -1,8 +1,9 @@
 using TalvoTec.Custom.Converters.TimeTable;
-using TalvoTec.Custom.DataTypes;
 using TalvoTec.Custom.Interfaces;
-using TalvoTec.Custom.Pages.SubPages.TimeTable.ModalPages;
-using TalvoTec.Custom.Resources;
+using TalvoTec.Custom.AccountTemplates;
+using TalvoTec.Custom.Pages.StoryBoards;
+using TalvoTec.Custom.ViewModels.TimeTable;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.TimeTable.Automation;
 
 namespace TalvoTec.Custom.Pages.SubPages.TimeTable;
 
@@ -19,7 +20,7 @@ public partial class TimeTableAutomationGradeOptionsPage : ContentPage, IStoryBo
     /// </summary>
     public string StoryBoardContent { get { return StoryBoardedContent; } set { StoryBoardedContent = value; } }
     
-    public TimeTableAutomationGradeOptionsPage(){ InitializeComponent();}
+    public TimeTableAutomationGradeOptionsPage(){ InitializeComponent(); GradesCollectionView.ItemTemplate = new DataTemplate(CreateGradeOptionsItem); RootView = mainGrid; }
 
     // item layout of one grade: a header that toggles the grade, then its recess and period options
     private object CreateGradeOptionsItem()
@@ -190,7 +191,7 @@ public partial class TimeTableAutomationGradeOptionsPage : ContentPage, IStoryBo
         };
         // Registered in this item's own scope so code searching from this item finds this grade's
         // subject list and not another grade's.
-        nameScope.RegisterName("SubjectCollectionView", subjectCollectionView);
+        ((Microsoft.Maui.Controls.Internals.INameScope)nameScope).RegisterName("SubjectCollectionView", subjectCollectionView);
         Grid.SetRow(subjectCollectionView, 2);
         subjectCollectionView.SetBinding(ItemsView.ItemsSourceProperty, new Binding("SubjectRequirements", BindingMode.TwoWay));
 
@@ -305,5 +306,95 @@ public partial class TimeTableAutomationGradeOptionsPage : ContentPage, IStoryBo
                 new Binding("WeeklyPeriodLimit", BindingMode.TwoWay)
             }
         };
+    }
+
+    // IStoryBoardPage
+    public View RootView { get; set; }
+
+    private GenericStoryBoardPage _StoryBoardHostPage;
+    public GenericStoryBoardPage StoryBoardHostPage
+    {
+        get => _StoryBoardHostPage;
+        set => _StoryBoardHostPage = value;
+    }
+
+    TimeTableAutomationViewModel _ViewModel;
+
+    /// <summary>
+    /// Loads the requirements of the grades chosen in the step before and shows them.
+    /// </summary>
+    public async Task PreLoadData(object Model)
+    {
+        _ViewModel = Model as TimeTableAutomationViewModel;
+        BindingContext = _ViewModel;
+
+        var response = await StaticReferences.HttpCommsObject.PostEntityGetEntity<List<string>, List<TimeTableAutoGradeReqs>>(_ViewModel.GradeGroupLevels,
+            $"TimeTables/GetGradeRequirementsForTimeTableAutomation/{_ViewModel.BranchId}", StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
+        if (response.Object != null)
+        {
+            _ViewModel.GradeGroups = response.Object;
+        }
+    }
+
+    /// <summary>
+    /// Every grade's periods must add up to the weekly limit, and its days and subjects must be
+    /// valid.
+    /// </summary>
+    public async Task<bool> Next()
+    {
+        if (_ViewModel?.GradeGroups == null || !_ViewModel.IsGradeListCorrect())
+        {
+            await StoryBoardHostPage.DisplayAlert("Grade Options", "Please make each grade's required periods add up to its weekly periods.", "Ok");
+            return false;
+        }
+        return true;
+    }
+
+    public async Task<bool> Back()
+    {
+        return true;
+    }
+
+    private void TapGestureRecognizer_Tapped(object sender, TappedEventArgs e)
+    {
+
+    }
+
+    // one day of a grade's recess schedule: the day and the period after which recess happens
+    private object CreateDailyScheduleItem()
+    {
+        var dayStack = new VerticalStackLayout { Margin = new Thickness(5) };
+        var dayLabel = new Label { HorizontalTextAlignment = TextAlignment.Center, FontAttributes = FontAttributes.Bold };
+        dayLabel.SetBinding(Label.TextProperty, new Binding("ShortDayName"));
+        dayStack.Children.Add(dayLabel);
+        var recessEntry = new Entry { Keyboard = Keyboard.Numeric, HorizontalTextAlignment = TextAlignment.Center };
+        recessEntry.SetBinding(Entry.TextProperty, new Binding("CreationSettingsViewModel.LastPeriodBeforeRecess", BindingMode.TwoWay));
+        dayStack.Children.Add(recessEntry);
+        return dayStack;
+    }
+
+    // one subject of a grade: name, periods per week and most periods a day, in the 2:1:1 columns
+    private object CreateSubjectRequirementItem()
+    {
+        var subjectGrid = new Grid
+        {
+            ColumnDefinitions =
+            {
+                new ColumnDefinition(new GridLength(2, GridUnitType.Star)),
+                new ColumnDefinition(new GridLength(1, GridUnitType.Star)),
+                new ColumnDefinition(new GridLength(1, GridUnitType.Star))
+            },
+            Margin = new Thickness(10, 0)
+        };
+        var nameLabel = new Label { VerticalOptions = LayoutOptions.Center };
+        nameLabel.SetBinding(Label.TextProperty, new Binding("SubjectName"));
+        subjectGrid.Add(nameLabel, 0, 0);
+        var weeklyEntry = new Entry { Keyboard = Keyboard.Numeric, HorizontalTextAlignment = TextAlignment.Center };
+        weeklyEntry.SetBinding(Entry.TextProperty, new Binding("TargetWeeklyPeriods", BindingMode.TwoWay));
+        subjectGrid.Add(weeklyEntry, 1, 0);
+        var dailyEntry = new Entry { Keyboard = Keyboard.Numeric, HorizontalTextAlignment = TextAlignment.Center };
+        dailyEntry.SetBinding(Entry.TextProperty, new Binding("MaxDailyPeriods", BindingMode.TwoWay));
+        subjectGrid.Add(dailyEntry, 2, 0);
+        return subjectGrid;
     }
 }

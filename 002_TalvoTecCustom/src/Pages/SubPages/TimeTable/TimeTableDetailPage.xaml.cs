@@ -3,12 +3,6 @@ using ClientLibrariesNET;
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Interfaces;
 using TalvoTec.Custom.AccountTemplates.Views.SubViews.TimeTable;
-using TalvoTec.Custom.Comms;
-using TalvoTec.Custom.ContentViewTemplates;
-using TalvoTec.Custom.ContentViewTemplates.SubViews.TimeTable;
-using TalvoTec.Custom.DataManagers.TimeTable;
-using TalvoTec.Custom.ModelTemplates.DTOs;
-using TalvoTec.Custom.Pages.SubPages.Profile.SubPages;
 using TalvoTec.Custom.ViewModels.TimeTable;
 using ModelsSharedProject.DataModels.Custom.Enums;
 

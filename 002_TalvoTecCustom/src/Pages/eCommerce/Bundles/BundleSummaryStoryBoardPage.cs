@@ -1,7 +1,5 @@
 using TalvoTec.Custom.AccountTemplates;
 using TalvoTec.Custom.AccountTemplates.Helpers;
-using TalvoTec.Custom.AccountTemplates.Models.DataModels;
-using TalvoTec.Custom.AccountTemplates.StaticReferences;
 using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.StoryBoards;
@@ -9,10 +7,8 @@ using TalvoTec.Custom.Pages.SubPages;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
 using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Shopping;
-using ModelsSharedProject.DataModels.DTOs.HelperClasses;
 using ModelsSharedProject.DataModels.Interfaces;
 using ModelsSharedProject.DataModels.ViewModels;
-using ModelsSharedProject.Helpers;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

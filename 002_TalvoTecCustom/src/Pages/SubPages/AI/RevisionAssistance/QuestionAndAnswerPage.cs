@@ -1,5 +1,4 @@
 using TalvoTec.Custom.Interfaces;
-using TalvoTec.Custom.Pages.SubPages.Questions;
 
 
 namespace TalvoTec.Custom.Pages.SubPages.AI.RevisionAssistance

@@ -1,8 +1,5 @@
 using TalvoTec.Custom.Interfaces;
 using TalvoTec.Custom.Pages.StoryBoards;
-using TalvoTec.Custom.Pages.SubPages.AI.ReviiosnAssistance;
-using TalvoTec.Custom.Pages.SubPages.AI.TruthLens;
-using TalvoTec.Custom.Pages.ViewModels;
 using Microsoft.Maui.Controls;
 using ModelsSharedProject.DataModels.DTOs.AiAPIObjetcs;
 using System;
