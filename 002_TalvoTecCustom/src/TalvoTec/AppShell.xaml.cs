@@ -53,13 +53,5 @@ namespace TalvoTec
                 return grid;
             });
         }
-
-        /// <summary>
-        /// The checkout tab's icon shows whether the cart holds items.
-        /// </summary>
-        public void UpdateCartIcon(bool hasItems)
-        {
-            CheckoutShellContent.Icon = ImageSource.FromFile(hasItems ? "cart_full.png" : "cart_empty.png");
-        }
     }
 }
