@@ -1,3 +1,5 @@
+using MauiColor = Microsoft.Maui.Graphics.Color;
+
 namespace TalvoTec.Custom.Helpers
 {
     public static class PersonHelper

@@ -1,4 +1,5 @@
 using TalvoTec.Custom.AccountTemplates.Models;
+using TalvoTec.Custom.Helpers.SubPages;
 using Microsoft.Maui.Storage;
 using ModelsSharedProject.DataModels.Custom.Concrete;
 using ModelsSharedProject.DataModels.Custom.Enums;

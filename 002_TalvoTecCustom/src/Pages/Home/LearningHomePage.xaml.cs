@@ -163,7 +163,7 @@ public partial class LearningHomePage : ContentPage, INotificationStatusHomePage
         }
 
         //since this is accessed from both home page and the convenient list, branch info has to be updated everytime
-        StaticReferences.UpdateCurrentBranchInfo();
+        StaticReferences.UpdateCurrentBranchInfo(null);
 
         (sender as CustomImageButton)!.StartAnimation(true, 0.5, 1000);
 
@@ -280,7 +280,7 @@ public partial class LearningHomePage : ContentPage, INotificationStatusHomePage
     async void SetLearningContent_Tapped(object sender, EventArgs e)
     {
         //since this is accessed from both home page and the convenient list, branch info has to be updated everytime
-        StaticReferences.UpdateCurrentBranchInfo();
+        StaticReferences.UpdateCurrentBranchInfo(null);
 
         (sender as CustomImageButton)!.StartAnimation(true, 0.5, 1000);
         // Freezing happens after the branch update and animation start, and is undone before the

@@ -13,15 +13,4 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         Missing = Lost
     }
 
-    public static class LostAndFoundItemTypeExtensions
-    {
-        /// <summary>
-        /// The index the server expects for the item type, as LostAndFoundHelper.GetIndexFromItemType
-        /// gives it: Lost is 1, any other type 2.
-        /// </summary>
-        public static int GetIndexFromItemType(this LostAndFoundItemType lostAndFoundItemType)
-        {
-            return Helpers.LostAndFoundHelper.GetIndexFromItemType(lostAndFoundItemType);
-        }
-    }
 }
