@@ -210,11 +210,7 @@ public partial class LoginPage : ContentPage, IStandAloneAndStoryBoardPage
         bool IsUsernameAnEmailAddress = false;
         if (AppHelper.IsValidEmailAddress(emailOrPhoneNumber))
         {
-#if WINDOWS
             result = await AuthenticationHelper.SendOtpViaSmsOrEmail(DisplayHelper!, ActivityIndicatorHelper!, "Email", emailOrPhoneNumber);
-#else
-            result = true;
-#endif
             if (result)
             {
                 EmailValidationComplete(emailOrPhoneNumber);
@@ -223,11 +219,7 @@ public partial class LoginPage : ContentPage, IStandAloneAndStoryBoardPage
         }
         else if (AppHelper.IsValidPhoneNumber(emailOrPhoneNumber))
         {
-#if WINDOWS
             result = await AuthenticationHelper.SendOtpViaSmsOrEmail(DisplayHelper!, ActivityIndicatorHelper!, "Sms", emailOrPhoneNumber);
-#else
-            result = true;
-#endif
             if (result)
             {
                 PhoneNumberValidationComplete(emailOrPhoneNumber);
