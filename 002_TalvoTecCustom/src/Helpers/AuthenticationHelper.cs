@@ -227,7 +227,8 @@ namespace TalvoTec.Custom.Helpers
             var policiesHttpResponse = await StaticReferences.HttpCommsObject
                 .GetEntity<List<AppPolicy>>("Users/GetAppPoliciesForAllUserBranches", 
                 StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
-            if (policiesHttpResponse.Object != null)
+            // A user with no branch (an empty list) is a non-branch user.
+            if (policiesHttpResponse.Object != null && policiesHttpResponse.Object.Count > 0)
             {
                 // Keyed by BranchId, so two policies for one branch make ToDictionary throw.
                 StaticReferences.CurrentBranchAppPolicies =

@@ -118,6 +118,8 @@ namespace TalvoTec
                 shellContent.IsVisible = shellContent == homePage;
             }
             HomePagesTabItem.CurrentItem = homePage;
+            // Hiding the other home pages may have moved the shell off the Home tab.
+            SteadyStateFlyoutItems.CurrentItem = HomePagesTabItem;
 
             Shell.SetFlyoutItemIsVisible(SwitchRoleMenuItem, roles != null && roles.Count > 1);
             Shell.SetFlyoutItemIsVisible(OrdersMenuItem, StaticReferences.IsUserAnOnlineStoreManager);
