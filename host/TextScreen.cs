@@ -273,16 +273,19 @@ sealed class TextScreen(HeadlessHost host)
             case Entry entry: ((IEntry)entry).Completed(); return;
             case SearchBar search: ((ISearchBarController)search).OnSearchButtonPressed(); return;
         }
-        // A tap gesture on the element, else on its first visible descendant carrying one (a control whose
-        // tap sits on a child image), else on the nearest parent carrying one (within the item, for a list's item).
-        var start = element == node.List ? null : element;
-        var carrier = start == null || TapOf(start) != null ? null : Descendants(start).FirstOrDefault(d => TapOf(d) != null);
-        for (var e = carrier ?? start; e != null && e != node.List && e is not Page; e = e.Parent)
-            if (TapOf(e) is { } tap)
+        // A tap gesture on the element or the nearest parent carrying one (within the item, for a list's
+        // item); where the element or a parent is a control (ContentView) without its own, the tap of its
+        // first visible descendant carrying one (a control whose tap sits on a child image).
+        for (var e = element == node.List ? null : element; e != null && e != node.List && e is not Page; e = e.Parent)
+        {
+            var carrier = TapOf(e) != null ? e
+                : e == element || e is ContentView ? Descendants(e).FirstOrDefault(d => TapOf(d) != null) : null;
+            if (carrier != null)
             {
-                SendTapped.Invoke(tap, [e, (Func<IElement, Point?>)(_ => null)]);
+                SendTapped.Invoke(TapOf(carrier), [carrier, (Func<IElement, Point?>)(_ => null)]);
                 return;
             }
+        }
         if (node.List != null) { Select(node.List, node.Item); return; }
         throw new InvalidOperationException($"{element.GetType().Name} cannot be tapped");
     }
