@@ -1,0 +1,51 @@
+using System.Diagnostics;
+
+namespace TalvoTec.Tests;
+
+/// <summary>
+/// Starts the school portal stand-in in-process, and runs the program as a person would: the
+/// headless host (dotnet run --project host) with its commands on standard input, one device (a
+/// HOME folder holding the app's local database) per call site.
+/// </summary>
+public sealed class HostSession : IAsyncLifetime
+{
+    private Microsoft.AspNetCore.Builder.WebApplication server;
+    public string Address { get; private set; }
+
+    public async Task InitializeAsync() => (server, Address) = await SchoolPortalServer.Program.StartAsync("http://127.0.0.1:0");
+    public async Task DisposeAsync() => await server.StopAsync();
+
+    /// <summary>A new device: an empty HOME folder.</summary>
+    public static string NewDevice() => Directory.CreateTempSubdirectory("talvotec-device-").FullName;
+
+    /// <summary>Runs the program on the device with these command lines; returns all it printed.</summary>
+    public async Task<string> Run(string device, params string[] commands)
+    {
+        var start = new ProcessStartInfo("dotnet", HostAssembly())
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+        };
+        start.Environment["HOME"] = device;
+        start.Environment["XDG_DATA_HOME"] = Path.Combine(device, ".local", "share");
+        start.Environment["TALVOTEC_SERVER"] = Address.TrimEnd('/') + "/";
+        using var process = Process.Start(start)!;
+        var output = process.StandardOutput.ReadToEndAsync();
+        var errors = process.StandardError.ReadToEndAsync();
+        foreach (var command in commands.Append("quit"))
+            await process.StandardInput.WriteLineAsync(command);
+        process.StandardInput.Close();
+        await process.WaitForExitAsync().WaitAsync(TimeSpan.FromMinutes(3));
+        return await output + await errors;
+    }
+
+    private static string HostAssembly()
+    {
+        var testOutput = AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
+        var root = new DirectoryInfo(testOutput);
+        while (!File.Exists(Path.Combine(root.FullName, "TalvoTec.sln"))) root = root.Parent!;
+        var configuration = new DirectoryInfo(testOutput).Parent!.Name;
+        return Path.Combine(root.FullName, "host", "bin", configuration, "net10.0", "TalvoTec.Host.dll");
+    }
+}
