@@ -51,7 +51,9 @@
 //     GET  collection/{id}, or an action that contains "Detail", ends in "Dto", or is "Get" + the
 //          collection name without its "s" (Users/GetUser/{id}) -> the ONE record whose id is the
 //          first id in the route; 404 when there is none.
-//     GET  collection, collection/GetExisting*..., collection/GetAll*... -> ARRAY of all records of
+//     GET  collection/Validate*, collection/Verify* (yes/no checks the real server works out) -> 404:
+//          nothing stored says yes.
+//     GET  collection, collection/GetExisting*..., collection/GetAll<collection>*... -> ARRAY of all records of
 //          the collection (the route's other segments are filters of the real server; not applied).
 //     GET  collection/GetNew*... -> {} (a blank form: the stand-in has nothing to fill it with).
 //     GET  any other action -> [] (a computed view of the real server; nothing stored answers it).
@@ -336,12 +338,14 @@ public class PortalApi
               || action.Equals("Get" + route.Collection.TrimEnd('s', 'S'), StringComparison.OrdinalIgnoreCase);
 
         if (route.ActionStartsWith("GetNew")) return Ok(new JsonObject());
+        // A yes/no check the real server works out: nothing stored here says yes.
+        if (route.ActionStartsWith("Validate") || route.ActionStartsWith("Verify")) return Plain(404, "Nothing on the stand-in says so.");
         if (single)
         {
             if (route.Ids.Count > 0 && state.Collection(route.Collection).TryGetValue(route.Ids[0], out var record)) return Ok(Answer(record));
             return Plain(404, "No such record on the stand-in.");
         }
-        if (action is null || route.ActionStartsWith("GetExisting") || route.ActionStartsWith("GetAll"))
+        if (action is null || route.ActionStartsWith("GetExisting") || route.ActionStartsWith("GetAll" + route.Collection))
         {
             return Ok(new JsonArray(state.Collection(route.Collection).Values.Select(r => (JsonNode?)Answer(r)).ToArray()));
         }
