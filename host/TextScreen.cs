@@ -8,8 +8,9 @@ namespace TalvoTecHost;
 /// <summary>
 /// The text screen: prints the page shown, one visible element a line (kind, #x:Name, text, title
 /// or placeholder, list items), and carries out the commands on it. An element is found by its
-/// x:Name (StyleId), then by its text, title or placeholder: exact first, then case-insensitive
-/// containing. Unnamed layouts and frames without a tap are not printed; their children are.
+/// x:Name (StyleId), then by its text, title, placeholder or image file: exact first, then
+/// case-insensitive containing. Unnamed layouts and frames without a tap are not printed; their
+/// children are. The shell's flyout menu items are listed on a "Menu:" line and tapped by text.
 /// </summary>
 sealed class TextScreen(HeadlessHost host)
 {
@@ -63,7 +64,13 @@ sealed class TextScreen(HeadlessHost host)
         var sb = new StringBuilder();
         var window = host.Window;
         var tabs = new List<Node>();
-        if (window.Page is Shell shell) sb.AppendLine("Shell: " + string.Join(" | ", ShellTabs(shell, tabs)));
+        if (window.Page is Shell shell)
+        {
+            sb.AppendLine("Shell: " + string.Join(" | ", ShellTabs(shell, tabs)));
+            var menu = FlyoutMenuItems(shell).ToList();
+            tabs.AddRange(menu.Select(m => new Node { Element = m, Name = m.StyleId, Texts = [m.Text ?? ""] }));
+            if (menu.Count > 0) sb.AppendLine("Menu: " + string.Join(" | ", menu.Select(m => m.Text)));
+        }
         var page = CurrentPage();
         if (page is null or Shell) return sb.AppendLine("== (no page)").ToString();
         var notes = new List<string>();
@@ -109,6 +116,11 @@ sealed class TextScreen(HeadlessHost host)
                     yield return title + (current ? "*" : "");
                 }
     }
+
+    /// <summary>The flyout's menu items (a Shell keeps each in an item of its own) that the flyout shows.</summary>
+    static IEnumerable<MenuItem> FlyoutMenuItems(Shell shell) =>
+        shell.Items.Select(i => i.GetType().GetProperty("MenuItem")?.GetValue(i) as MenuItem)
+            .Where(m => m != null && Shell.GetFlyoutItemIsVisible(m));
 
     void Walk(Element element, int depth, StringBuilder sb, Node item)
     {
@@ -161,7 +173,7 @@ sealed class TextScreen(HeadlessHost host)
             case ActivityIndicator busy: return (busy.IsRunning ? " (busy)" : "", "", [], busy.IsRunning);
             case ProgressBar progress: return ($" {progress.Progress:P0}", "", [], true);
             case WebView web: return ($" {(web.Source as UrlWebViewSource)?.Url}", "", [], true);
-            case Image image: return ($" {Source(image.Source)}", "", [], false);
+            case Image image: return ($" {Source(image.Source)}", "", [Source(image.Source)], false);
             case ItemsView or ListView:
                 var count = Items(element).Count;
                 var empty = count == 0 && element is ItemsView { EmptyView: string none } ? $" empty: \"{none}\"" : "";
@@ -267,6 +279,7 @@ sealed class TextScreen(HeadlessHost host)
                 ((Shell)item.Parent).CurrentItem = item;
                 return;
             case Button or ImageButton: ((IButtonController)element).SendClicked(); return;
+            case MenuItem menuItem: ((IMenuItemController)menuItem).Activate(); return;
             case CheckBox check: check.IsChecked = !check.IsChecked; return;
             case Switch toggle: toggle.IsToggled = !toggle.IsToggled; return;
             case RadioButton radio: radio.IsChecked = true; return;

@@ -47,6 +47,9 @@ public class PortalState
     /// <summary>PIN codes sent, by the auth guid handed back with them.</summary>
     public Dictionary<string, string> Otps { get; } = new();
 
+    /// <summary>Role records linked to accounts by their code: (collection, record id) to ApplicationUserId.</summary>
+    public Dictionary<(string Collection, int Id), string> RoleLinks { get; } = new();
+
     /// <summary>SMS and e-mail messages "sent" (there is no gateway): destination and text.</summary>
     public List<JsonObject> Outbox { get; } = new();
 

@@ -63,6 +63,30 @@
 //     DELETE collection/.../{id} -> removes the record whose id is the LAST id in the route; 404
 //          when there is none.
 //     A record with "UploadIds" is answered with "Uploads": [{ModelId, Url}] for the uploads it names.
+//   Roles and branches (what the real server keeps as school master data comes from the tester,
+//   posted like any record, e.g. to Schools, Branches, Grades, Subjects, AppPolicies, Teachers):
+//     A ROLE RECORD is a stored record (of a collection without "/") with a non-empty "AuthCode".
+//          Its role name is its "Role" field when it has one, else its collection's name without
+//          the final "s" (Teachers -> Teacher, SchoolAdmins -> SchoolAdmin, Parents -> Parent).
+//          Its branches: its "BranchId" and the Id / ModelId of each item of its "Branches".
+//     POST Users/UpdateSingleUserRoleViaCode/Add {Code} links the role records whose AuthCode is
+//          Code to the caller: answers 1 (linked), 2 (already the caller's), 404 (no such code),
+//          409 (linked to another account). .../Remove {Code} unlinks them from the caller: 0, or
+//          404 when the caller has none with that code.
+//     POST Users/UpdateMultipleUserRolesViaCodeAndNumber/{number} {Code} links the role records
+//          whose AuthCode is Code and whose ContactNumber (spaces dropped) is number, and not
+//          linked to another account; answers how many it linked.
+//     GET  Users/GetUserRoles -> [UserRoleInfo {RoleId = record id, RoleName}] of the caller's
+//          linked role records, one per role name (the first linked: the app keys them by name);
+//          Authorize/ValidateUser's UserRoles is the same list.
+//     GET  Users/GetUserRoleCodes -> [UserRoleCode {Code = AuthCode, Details = role name}] of the
+//          caller's linked role records.
+//     GET  Users/GetAppPoliciesForAllUserBranches -> the stored AppPolicies records whose BranchId
+//          is a branch of the caller's role records, each with "Branch" = the stored Branches
+//          record of that id (when there is one) and "UserRoles" = the role names of the caller's
+//          role records in that branch.
+//     GET  Users/GetAllowedModulesForNonBranchUsers -> the LogicalIds of the stored records of
+//          the collection AllowedModulesForNonBranchUsers (a school posts {"LogicalId": 19} there).
 //   Files (special):
 //     POST Helper/StreamedFileUpload (multipart, one part: name = folder, filename) -> stores the
 //          bytes at Uploads/<folder>/<uploadId>/<filename>; answers the upload id as plain text.
@@ -305,6 +329,8 @@ public class PortalApi
             return DeleteAccount(caller);
         if (route.Is("AI"))
             return AiReply(route, body);
+        if (route.Is("Users") && RoleReply(method, route, body, caller) is { } roleReply)
+            return roleReply;
         if (route.Is("Helper", "RegisterUploadWithExistingFile") && method == "POST")
             return RegisterUploadWithExistingFile(body);
         if (route.Is("Helper", "CreateTempFile") && method == "POST")
@@ -407,6 +433,90 @@ public class PortalApi
         return copy;
     }
 
+    // ---------------------------------------------------------------- roles and branches
+
+    /// <summary>The role records: stored records with an AuthCode, with their collection and role name.</summary>
+    private IEnumerable<(string Collection, int Id, JsonObject Record, string Role)> RoleRecords()
+    {
+        foreach (var (name, records) in state.Collections.Where(c => !c.Key.Contains('/')))
+            foreach (var (id, record) in records)
+                if (!string.IsNullOrEmpty(Json.String(record, "AuthCode")))
+                    yield return (name, id, record, Json.String(record, "Role") ?? (name.EndsWith('s') ? name[..^1] : name));
+    }
+
+    private IEnumerable<(string Collection, int Id, JsonObject Record, string Role)> LinkedRoleRecords(Account account) =>
+        RoleRecords().Where(r => state.RoleLinks.GetValueOrDefault((r.Collection, r.Id)) == account.ApplicationUserId);
+
+    private JsonArray UserRoles(Account account) => new(LinkedRoleRecords(account).DistinctBy(r => r.Role)
+        .Select(r => (JsonNode?)new JsonObject { ["RoleId"] = r.Id, ["RoleName"] = r.Role }).ToArray());
+
+    private static IEnumerable<int> BranchIds(JsonObject record)
+    {
+        if (Json.Int(Json.Property(record, "BranchId")) is int branchId) yield return branchId;
+        if (Json.Property(record, "Branches") is JsonArray branches)
+            foreach (var branch in branches.OfType<JsonObject>().Select(Json.RecordId).Where(id => id > 0)) yield return branch;
+    }
+
+    /// <summary>The Users/... role and branch routes; null for any other Users route.</summary>
+    private Reply? RoleReply(string method, Route route, JsonNode? body, Account? caller)
+    {
+        string? code = body is JsonObject dto ? Json.String(dto, "Code") : null;
+        if (caller is null) return null;
+        if (method == "GET" && route.Is("Users", "GetUserRoles")) return Ok(UserRoles(caller));
+        if (method == "GET" && route.Is("Users", "GetUserRoleCodes"))
+        {
+            return Ok(new JsonArray(LinkedRoleRecords(caller)
+                .Select(r => (JsonNode?)new JsonObject { ["Code"] = Json.String(r.Record, "AuthCode"), ["Details"] = r.Role }).ToArray()));
+        }
+        if (method == "GET" && route.Is("Users", "GetAppPoliciesForAllUserBranches"))
+        {
+            var roles = LinkedRoleRecords(caller).ToList();
+            var policies = state.Collection("AppPolicies").Values
+                .Where(p => Json.Int(Json.Property(p, "BranchId")) is int id && roles.Any(r => BranchIds(r.Record).Contains(id)))
+                .Select(p =>
+                {
+                    var policy = Answer(p);
+                    int branchId = Json.Int(Json.Property(p, "BranchId"))!.Value;
+                    if (state.Collection("Branches").TryGetValue(branchId, out var branch)) policy["Branch"] = Answer(branch);
+                    policy["UserRoles"] = new JsonArray(roles.Where(r => BranchIds(r.Record).Contains(branchId)).Select(r => r.Role).Distinct().Select(r => (JsonNode?)r).ToArray());
+                    return (JsonNode?)policy;
+                });
+            return Ok(new JsonArray(policies.ToArray()));
+        }
+        if (method == "GET" && route.Is("Users", "GetAllowedModulesForNonBranchUsers"))
+        {
+            return Ok(new JsonArray(state.Collection("AllowedModulesForNonBranchUsers").Values
+                .Select(m => Json.Int(Json.Property(m, "LogicalId"))).Where(i => i.HasValue).Select(i => (JsonNode?)i!.Value).ToArray()));
+        }
+        if (method != "POST" || code is null) return null;
+        var withCode = RoleRecords().Where(r => Json.String(r.Record, "AuthCode") == code).ToList();
+        string? OwnerOf((string Collection, int Id, JsonObject Record, string Role) r) => state.RoleLinks.GetValueOrDefault((r.Collection, r.Id));
+        if (route.Is("Users", "UpdateSingleUserRoleViaCode") && route.Segments.Count > 2)
+        {
+            string change = route.Segments[2];
+            if (change.Equals("Remove", StringComparison.OrdinalIgnoreCase))
+            {
+                var mine = withCode.Where(r => OwnerOf(r) == caller.ApplicationUserId).ToList();
+                foreach (var r in mine) state.RoleLinks.Remove((r.Collection, r.Id));
+                return mine.Count == 0 ? Plain(404, "No role of yours has this code.") : Plain(200, "0");
+            }
+            if (!change.Equals("Add", StringComparison.OrdinalIgnoreCase)) return null;
+            if (withCode.Count == 0) return Plain(404, "No record has this code.");
+            if (withCode.All(r => OwnerOf(r) == caller.ApplicationUserId)) return Plain(200, "2");
+            if (withCode.Any(r => OwnerOf(r) is { } owner && owner != caller.ApplicationUserId)) return Plain(409, "This code is linked to another account.");
+            foreach (var r in withCode) state.RoleLinks[(r.Collection, r.Id)] = caller.ApplicationUserId;
+            return Plain(200, "1");
+        }
+        if (route.Is("Users", "UpdateMultipleUserRolesViaCodeAndNumber") && route.Segments.Count > 2)
+        {
+            string number = route.Segments[2].Replace(" ", "");
+            var linked = withCode.Where(r => OwnerOf(r) is null && Json.String(r.Record, "ContactNumber")?.Replace(" ", "") == number).ToList();
+            foreach (var r in linked) state.RoleLinks[(r.Collection, r.Id)] = caller.ApplicationUserId;
+            return Plain(200, linked.Count.ToString());
+        }
+        return null;
+    }
+
     // ---------------------------------------------------------------- accounts and tokens
 
     private Reply AccountRoutes(HttpContext ctx, string method, Route route, JsonNode? body)
@@ -506,6 +616,7 @@ public class PortalApi
             answer["AccountValidationCode"] = "Success";
             answer["ApplicationUserId"] = account.ApplicationUserId;
             answer["UserId"] = user.Value is null ? -1 : user.Key;
+            answer["UserRoles"] = UserRoles(account);
         }
         return Ok(answer);
     }

@@ -251,6 +251,8 @@ namespace TalvoTec.Custom.Helpers
 
             var account = StaticReferences.DataBase.MainUserInfoAccount;
             account.IsNonBranchUser = StaticReferences.IsUserANonBranchUser;
+            // Branch policies come for the branches of the user's roles.
+            account.DoRolesExist = !StaticReferences.IsUserANonBranchUser;
 
             await StaticReferences.DataBase.UpdateUserInfoAsync(account);
         }

@@ -32,5 +32,8 @@ public class AddRoleStoryBoardPage : GenericStoryBoardPage
         {
             await Shell.Current.Navigation.PopAsync();
         }
+        // The codes added may bring new branches and roles: the shell then shows the role's home page.
+        await Helpers.AuthenticationHelper.GetAppBranchPolicies();
+        AccountTemplates.StaticReferences.OnstoryBoardCompleted();
     }
 }
