@@ -15,6 +15,9 @@ public sealed class HostSession : IAsyncLifetime
     public async Task InitializeAsync() => (server, Address) = await SchoolPortalServer.Program.StartAsync("http://127.0.0.1:0");
     public async Task DisposeAsync() => await server.StopAsync();
 
+    /// <summary>The stand-in's memory (use it under its Gate).</summary>
+    public SchoolPortalServer.PortalState State => (SchoolPortalServer.PortalState)server.Services.GetService(typeof(SchoolPortalServer.PortalState));
+
     /// <summary>A new device: an empty HOME folder.</summary>
     public static string NewDevice() => Directory.CreateTempSubdirectory("talvotec-device-").FullName;
 

@@ -2,7 +2,7 @@ using ClientLibrariesNET;
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels.Custom.Abstract;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
-using ModelsSharedProject.DataModels.DTOs;
+using ModelsSharedProject.DataModels;
 
 namespace TalvoTec.Tests;
 

@@ -484,6 +484,9 @@ public partial class LoginPage : ContentPage, IStandAloneAndStoryBoardPage
     {
         IsLoggedIn = false;
         firstLoad = false;
+        // Signing out ends staying logged in, so the shell shows the login page, now and at the next start.
+        StaticReferences.DataBase.MainUserInfoAccount.StayLoggedIn = false;
+        _ = StaticReferences.DataBase.UpdateUserInfoAsync(StaticReferences.DataBase.MainUserInfoAccount);
         StaticReferences.MainAppShell.UpdateShellView();
     }
     protected async void RememeberMeCheckBox_CheckedChanged(object sender, CheckedChangedEventArgs e)
