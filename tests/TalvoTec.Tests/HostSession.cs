@@ -18,6 +18,15 @@ public sealed class HostSession : IAsyncLifetime
     /// <summary>The stand-in's memory (use it under its Gate).</summary>
     public SchoolPortalServer.PortalState State => (SchoolPortalServer.PortalState)server.Services.GetService(typeof(SchoolPortalServer.PortalState));
 
+    /// <summary>First use of a new device: registering an account with the password secret123.</summary>
+    public static string[] FirstUse(string email) =>
+        ["tap NextButton", $"type EmailOrPhoneEntry {email}", "tap nextArrowImage", "type PasswordEntry secret123",
+         "type ConfirmPasswordEntry secret123", "tap RegisterOrLoginButton", "wait 3000"];
+
+    /// <summary>Accounts, Add Roles, the + image, the code the school gave, then Next closes the wizard.</summary>
+    public static string[] ClaimCodes(params string[] codes) =>
+        ["tap Accounts", "tap Roles", "wait 500", .. codes.SelectMany(c => new[] { "tap add_icon.png", c, "Ok", "wait 300" }), "tap NextButton", "wait 1500"];
+
     /// <summary>A new device: an empty HOME folder.</summary>
     public static string NewDevice() => Directory.CreateTempSubdirectory("talvotec-device-").FullName;
 

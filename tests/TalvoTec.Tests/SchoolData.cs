@@ -11,7 +11,7 @@ namespace TalvoTec.Tests;
 /// through the stand-in's own API, as a school's back office would, with the token of an account
 /// registered for the purpose. Returns the codes the school hands to its staff.
 /// </summary>
-public static class SchoolData
+public static partial class SchoolData
 {
     public record Posted(int SchoolId, int BranchId, string TeacherCode, string AdminCode);
 

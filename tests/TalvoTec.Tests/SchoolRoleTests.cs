@@ -9,19 +9,11 @@ public class SchoolRoleTests : IClassFixture<HostSession>
     private readonly HostSession session;
     public SchoolRoleTests(HostSession session) => this.session = session;
 
-    private static string[] FirstUse(string email) =>
-        ["tap NextButton", $"type EmailOrPhoneEntry {email}", "tap nextArrowImage", "type PasswordEntry secret123",
-         "type ConfirmPasswordEntry secret123", "tap RegisterOrLoginButton", "wait 3000"];
-
-    /// <summary>Accounts, Add Roles, the + image, the code the school gave, then Next closes the wizard.</summary>
-    private static string[] ClaimCodes(params string[] codes) =>
-        ["tap Accounts", "tap Roles", "wait 500", .. codes.SelectMany(c => new[] { "tap add_icon.png", c, "Ok", "wait 300" }), "tap NextButton", "wait 1500"];
-
     [Fact]
     public async Task ATeacherCodeClaimedUnderAddRolesLandsOnTheTeacherHomePage()
     {
         var school = await SchoolData.Post(session.Address);
-        var output = await session.Run(HostSession.NewDevice(), [.. FirstUse("tara@example.com"), .. ClaimCodes(school.TeacherCode)]);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("tara@example.com"), .. HostSession.ClaimCodes(school.TeacherCode)]);
         Assert.Contains("[alert] Success: New code was linked successfully", output);
         var home = output.Split("> tap NextButton")[^1];
         Assert.Contains("== TeacherHomePage", home);
@@ -32,7 +24,7 @@ public class SchoolRoleTests : IClassFixture<HostSession>
     public async Task AUserWithTwoRolesSwitchesRoleFromTheMenu()
     {
         var school = await SchoolData.Post(session.Address);
-        var output = await session.Run(HostSession.NewDevice(), [.. FirstUse("two@example.com"), .. ClaimCodes(school.TeacherCode, school.AdminCode),
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("two@example.com"), .. HostSession.ClaimCodes(school.TeacherCode, school.AdminCode),
             "tap Switch Roles", "Administrator", "wait 1000", "tap Switch Roles", "Teacher", "wait 1000"]);
         var switches = output.Split("> tap Switch Roles");
         Assert.Equal(3, switches.Length);
@@ -45,7 +37,7 @@ public class SchoolRoleTests : IClassFixture<HostSession>
     public async Task SigningOutShowsTheLoginPageWhichRefusesAWrongPasswordAndTakesTheRightOne()
     {
         var school = await SchoolData.Post(session.Address);
-        var output = await session.Run(HostSession.NewDevice(), [.. FirstUse("out@example.com"), .. ClaimCodes(school.TeacherCode),
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("out@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
             "tap Accounts", "tap Log Off", "Yes", "wait 500",
             "type LoginPasswordEntry wrongpass1", "tap LoginButton", "OK", "wait 500",
             "type LoginPasswordEntry secret123", "tap LoginButton", "wait 2000"]);
@@ -58,7 +50,7 @@ public class SchoolRoleTests : IClassFixture<HostSession>
     [Fact]
     public async Task AContactUsMessageReachesTheServer()
     {
-        var output = await session.Run(HostSession.NewDevice(), [.. FirstUse("ask@example.com"),
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("ask@example.com"),
             "tap Contact Us", "type detailsEditor Please call me back about fees.", "tap SubmitButton", "Ok", "back", "tap About Us"]);
         Assert.Contains("[alert] Message Sent", output);
         Assert.Contains("== AboutUsPage \"Company Information\"", output);
