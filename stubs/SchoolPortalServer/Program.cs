@@ -85,8 +85,20 @@
 //          is a branch of the caller's role records, each with "Branch" = the stored Branches
 //          record of that id (when there is one) and "UserRoles" = the role names of the caller's
 //          role records in that branch.
+//     GET  StaffMembers/GetBranchesForStaffMember/{role} -> [{Item1 = branch id, Item2 = the stored
+//          Branches record's Name}] of the branches of the caller's role records of that role.
 //     GET  Users/GetAllowedModulesForNonBranchUsers -> the LogicalIds of the stored records of
 //          the collection AllowedModulesForNonBranchUsers (a school posts {"LogicalId": 19} there).
+//   Grade fees (the fields of a stored Grades record that the fee routes read and write):
+//     GET  Grades/GetGradesForFeeSetting/{branchId} -> the Grades records of that BranchId, each with
+//          ModelId = its id and GradeLevel = its Level (StaffGradeDTO's names).
+//     POST Grades/SetGradeFees (FeeSetterDto {BranchId, GradeFeeList [{Item1 = level, Item2 = fee}]})
+//          -> sets MonthlyFee of the branch's Grades records of each level; also kept in the side
+//          collection Grades/SetGradeFees.
+//     GET  FeeVouchers/CheckGradeMonthlyFeeStatus/{branchId} -> 200 when every Grades record of the
+//          branch has a MonthlyFee, else 409.
+//     GET  FeeVouchers/CheckPendingGenerationRequestStatus/{branchId} -> {Item1 = false, 0, 0, 0}:
+//          the stand-in keeps no request running in the background.
 //   Files (special):
 //     POST Helper/StreamedFileUpload (multipart, one part: name = folder, filename) -> stores the
 //          bytes at Uploads/<folder>/<uploadId>/<filename>; answers the upload id as plain text.
@@ -329,12 +341,14 @@ public class PortalApi
             return DeleteAccount(caller);
         if (route.Is("AI"))
             return AiReply(route, body);
-        if (route.Is("Users") && RoleReply(method, route, body, caller) is { } roleReply)
+        if ((route.Is("Users") || route.Is("StaffMembers", "GetBranchesForStaffMember")) && RoleReply(method, route, body, caller) is { } roleReply)
             return roleReply;
         if (route.Is("Helper", "RegisterUploadWithExistingFile") && method == "POST")
             return RegisterUploadWithExistingFile(body);
         if (route.Is("Helper", "CreateTempFile") && method == "POST")
             return CreateTempFile(body);
+        if (GradeFeeReply(method, route, body) is { } feeReply)
+            return feeReply;
         if (method == "GET" && route.ActionStartsWith("GetRemoteDocs"))
             return RemoteDocs(route);
         if (method == "GET" && route.Is("Users", "GetPaymentsForUser"))
@@ -433,6 +447,42 @@ public class PortalApi
         return copy;
     }
 
+    // ---------------------------------------------------------------- grade fees
+
+    private IEnumerable<JsonObject> BranchGrades(int branchId) =>
+        state.Collection("Grades").Values.Where(g => Json.Int(Json.Property(g, "BranchId")) == branchId);
+
+    /// <summary>The grade fee routes (see the top of this file); null for any other route.</summary>
+    private Reply? GradeFeeReply(string method, Route route, JsonNode? body)
+    {
+        if (method == "GET" && route.Is("Grades", "GetGradesForFeeSetting") && route.Ids.Count > 0)
+        {
+            return Ok(new JsonArray(state.Collection("Grades").Where(p => Json.Int(Json.Property(p.Value, "BranchId")) == route.Ids[0]).Select(p =>
+            {
+                var grade = Answer(p.Value);
+                grade["ModelId"] = p.Key;
+                grade["GradeLevel"] = Json.String(p.Value, "Level");
+                return (JsonNode?)grade;
+            }).ToArray()));
+        }
+        if (method == "POST" && route.Is("Grades", "SetGradeFees") && body is JsonObject dto && Json.Int(Json.Property(dto, "BranchId")) is int branch)
+        {
+            foreach (var pair in (Json.Property(dto, "GradeFeeList") as JsonArray ?? []).OfType<JsonObject>())
+                foreach (var grade in BranchGrades(branch).Where(g => Json.String(g, "Level") == Json.String(pair, "Item1")))
+                    grade["MonthlyFee"] = Json.Property(pair, "Item2")?.DeepClone();
+            return null;
+        }
+        if (method == "GET" && route.Is("FeeVouchers", "CheckGradeMonthlyFeeStatus") && route.Ids.Count > 0)
+        {
+            return BranchGrades(route.Ids[0]).All(g => Json.Property(g, "MonthlyFee") is JsonValue) ? Plain(200, "") : Plain(409, "A grade of the branch has no monthly fee.");
+        }
+        if (method == "GET" && route.Is("FeeVouchers", "CheckPendingGenerationRequestStatus"))
+        {
+            return Ok(new JsonObject { ["Item1"] = false, ["Item2"] = 0, ["Item3"] = 0, ["Item4"] = 0 });
+        }
+        return null;
+    }
+
     // ---------------------------------------------------------------- roles and branches
 
     /// <summary>The role records: stored records with an AuthCode, with their collection and role name.</summary>
@@ -482,6 +532,12 @@ public class PortalApi
                     return (JsonNode?)policy;
                 });
             return Ok(new JsonArray(policies.ToArray()));
+        }
+        if (method == "GET" && route.Is("StaffMembers", "GetBranchesForStaffMember") && route.Segments.Count > 2)
+        {
+            return Ok(new JsonArray(LinkedRoleRecords(caller).Where(r => r.Role.Equals(route.Segments[2], StringComparison.OrdinalIgnoreCase))
+                .SelectMany(r => BranchIds(r.Record)).Distinct()
+                .Select(id => (JsonNode?)new JsonObject { ["Item1"] = id, ["Item2"] = state.Collection("Branches").TryGetValue(id, out var b) ? Json.String(b, "Name") : "" }).ToArray()));
         }
         if (method == "GET" && route.Is("Users", "GetAllowedModulesForNonBranchUsers"))
         {
