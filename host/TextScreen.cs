@@ -278,7 +278,8 @@ sealed class TextScreen(HeadlessHost host)
                 item.CurrentItem = section;
                 ((Shell)item.Parent).CurrentItem = item;
                 return;
-            case Button or ImageButton: ((IButtonController)element).SendClicked(); return;
+            // A button carrying its own tap gesture (and no Clicked) gets the tap, as a pointer tap would.
+            case Button or ImageButton when TapOf(element) == null: ((IButtonController)element).SendClicked(); return;
             case MenuItem menuItem: ((IMenuItemController)menuItem).Activate(); return;
             case CheckBox check: check.IsChecked = !check.IsChecked; return;
             case Switch toggle: toggle.IsToggled = !toggle.IsToggled; return;

@@ -90,8 +90,10 @@
 //     GET  Users/GetAllowedModulesForNonBranchUsers -> the LogicalIds of the stored records of
 //          the collection AllowedModulesForNonBranchUsers (a school posts {"LogicalId": 19} there).
 //   Grade fees (the fields of a stored Grades record that the fee routes read and write):
-//     GET  Grades/GetGradesForFeeSetting/{branchId} -> the Grades records of that BranchId, each with
-//          ModelId = its id and GradeLevel = its Level (StaffGradeDTO's names).
+//     GET  Grades/GetGradesForFeeSetting/{branchId}, and StaffMembers/GetGradesForStaffMember/{staffId}/
+//          {branchId}/{role} -> the Grades records of that BranchId, each with ModelId = its id and
+//          GradeLevel = its Level (StaffGradeDTO's names); the staff member's own grades are not told
+//          apart (the stand-in keeps no teacher-grade links).
 //     POST Grades/SetGradeFees (FeeSetterDto {BranchId, GradeFeeList [{Item1 = level, Item2 = fee}]})
 //          -> sets MonthlyFee of the branch's Grades records of each level; also kept in the side
 //          collection Grades/SetGradeFees.
@@ -455,9 +457,11 @@ public class PortalApi
     /// <summary>The grade fee routes (see the top of this file); null for any other route.</summary>
     private Reply? GradeFeeReply(string method, Route route, JsonNode? body)
     {
-        if (method == "GET" && route.Is("Grades", "GetGradesForFeeSetting") && route.Ids.Count > 0)
+        bool staffGrades = route.Is("StaffMembers", "GetGradesForStaffMember") && route.Ids.Count > 1;
+        if (method == "GET" && (route.Is("Grades", "GetGradesForFeeSetting") && route.Ids.Count > 0 || staffGrades))
         {
-            return Ok(new JsonArray(state.Collection("Grades").Where(p => Json.Int(Json.Property(p.Value, "BranchId")) == route.Ids[0]).Select(p =>
+            int branchId = route.Ids[staffGrades ? 1 : 0];
+            return Ok(new JsonArray(state.Collection("Grades").Where(p => Json.Int(Json.Property(p.Value, "BranchId")) == branchId).Select(p =>
             {
                 var grade = Answer(p.Value);
                 grade["ModelId"] = p.Key;
