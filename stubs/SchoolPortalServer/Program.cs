@@ -37,6 +37,9 @@
 //          There is no SMS or e-mail gateway: each message goes to the outbox, written to the
 //          console ("[outbox] to ...") and listed at GET /test/outbox (tests only).
 //     Any other Authorize/... or Account/... route -> 404 (no meeting service).
+//   Family link (a parent's family ID: the Family.FamilyGuid of the Users record the app posted):
+//     GET  Students/ShareFamilyLink/{contact} -> the caller's family ID goes to the outbox for the
+//          contact; 404 when the caller has no Users record with a family.
 //   Generic records (everything else):
 //     POST collection[/Post*|/Add*][/...] with a JSON object -> stored in the collection; the answer
 //          is the record's id as plain text (the app reads e.g. Users/AddUser's body as the new PK).
@@ -339,6 +342,8 @@ public class PortalApi
             return RemoteDocs(route);
         if (method == "GET" && route.Is("Users", "GetPaymentsForUser"))
             return PaymentsFor(caller);
+        if (method == "GET" && route.Is("Students", "ShareFamilyLink") && route.Segments.Count > 2)
+            return ShareFamilyLink(route, caller);
         if (method == "GET" && route.Segments.Any(s => s.StartsWith("Purchase", StringComparison.OrdinalIgnoreCase)))
             return Purchase(route, caller);
 
@@ -586,6 +591,16 @@ public class PortalApi
     {
         state.Outbox.Add(new JsonObject { ["Destination"] = destination, ["Message"] = message });
         Console.WriteLine($"[outbox] to {destination}: {message}");
+    }
+
+    private static string? FamilyId(JsonObject user) => Json.Property(user, "Family") is JsonObject family ? Json.String(family, "FamilyGuid") : null;
+
+    private Reply ShareFamilyLink(Route route, Account? caller)
+    {
+        var user = state.Collection("Users").Values.FirstOrDefault(u => caller is not null && Json.String(u, "ApplicationUserId") == caller.ApplicationUserId);
+        if (user is null || string.IsNullOrEmpty(FamilyId(user))) return Plain(404, "The caller has no family.");
+        Send(string.Join('/', route.Segments.Skip(2)), "Your Family ID is " + FamilyId(user));
+        return Plain(200, "Sent.");
     }
 
     private Reply Register(JsonObject dto)

@@ -30,8 +30,9 @@ public sealed class HostSession : IAsyncLifetime
     /// <summary>A new device: an empty HOME folder.</summary>
     public static string NewDevice() => Directory.CreateTempSubdirectory("talvotec-device-").FullName;
 
-    /// <summary>Runs the program on the device with these command lines; returns all it printed.</summary>
-    public async Task<string> Run(string device, params string[] commands)
+    /// <summary>Runs the program on the device with these command lines (taken one by one as they are written, so a
+    /// lazy sequence may wait for what the app sent, e.g. a PIN in the outbox); returns all it printed.</summary>
+    public async Task<string> Run(string device, params IEnumerable<string> commands)
     {
         var start = new ProcessStartInfo("dotnet", HostAssembly())
         {

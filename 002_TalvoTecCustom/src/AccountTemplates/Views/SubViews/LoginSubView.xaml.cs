@@ -43,7 +43,7 @@ public partial class LoginSubView : ContentView
     }
 
     /// <summary>
-    /// Only reachable when the row holding the link is made visible.
+    /// Opens account recovery (username by e-mail, or a PIN and a new password).
     /// </summary>
     private async void ForgotPasswordTapped(object? sender, TappedEventArgs e)
     {
