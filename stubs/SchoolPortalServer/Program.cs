@@ -87,6 +87,16 @@
 //          role records in that branch.
 //     GET  Users/GetAllowedModulesForNonBranchUsers -> the LogicalIds of the stored records of
 //          the collection AllowedModulesForNonBranchUsers (a school posts {"LogicalId": 19} there).
+//   School views (SchoolViews.cs; what the real server works out from the school's records):
+//     GET  StaffMembers/GetBranchesForStaffMember/{role} -> [{Item1: branch id, Item2: its Name}] of the
+//          caller's role records of that role.
+//     GET  ClassResults/GetGradesAndSubjectOption/{branchId}/... -> {Item1: [SubjectDTO], Item2: [GradeDTO]}:
+//          all Subjects, and the Grades whose BranchId is branchId (GradeDTO Name = "Name SectionName").
+//     GET  ClassResults/GetSubjectOption/{gradeId}/... -> [SubjectDTO]: the grade's SubjectIds, else all Subjects.
+//     GET  Attendances/GetNewAttendanceForm/{gradeId}/... -> AttendanceDetailDTO of the grade: its branch,
+//          GradeDTO and one present row {StudentId, Name} per stored Students record with that GradeId.
+//     POST Attendances/GetStudentIdsLeaveStatus/{gradeId} "dd-MM-yyyy hh:mm tt" -> the StudentIds of the
+//          stored LeaveApplications of that grade whose LeaveDatesString (dates joined by '#') holds that day.
 //   Files (special):
 //     POST Helper/StreamedFileUpload (multipart, one part: name = folder, filename) -> stores the
 //          bytes at Uploads/<folder>/<uploadId>/<filename>; answers the upload id as plain text.
@@ -197,7 +207,7 @@ public class Program
 }
 
 /// <summary>The web API and file serving of the stand-in (all of it but the hub).</summary>
-public class PortalApi
+public partial class PortalApi
 {
     private static readonly JsonDocumentOptions ParseOptions = new() { MaxDepth = 512, AllowTrailingCommas = true };
     private static readonly FileExtensionContentTypeProvider ContentTypes = new();
@@ -331,6 +341,8 @@ public class PortalApi
             return AiReply(route, body);
         if (route.Is("Users") && RoleReply(method, route, body, caller) is { } roleReply)
             return roleReply;
+        if (SchoolViewReply(method, route, body, caller) is { } schoolView)
+            return schoolView;
         if (route.Is("Helper", "RegisterUploadWithExistingFile") && method == "POST")
             return RegisterUploadWithExistingFile(body);
         if (route.Is("Helper", "CreateTempFile") && method == "POST")

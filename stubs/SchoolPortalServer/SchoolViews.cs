@@ -1,0 +1,89 @@
+// Stand-in for the school portal web API (not the real server): the computed views that the
+// staff's attendance and class test jobs read, worked out from the records posted (the school's
+// data and what the app stored). Rules are listed at the top of Program.cs under "School views".
+
+using System.Globalization;
+using System.Text.Json.Nodes;
+
+namespace SchoolPortalServer;
+
+public partial class PortalApi
+{
+    /// <summary>The school views; null for any other route.</summary>
+    private Reply? SchoolViewReply(string method, Route route, JsonNode? body, Account? caller)
+    {
+        if (method == "GET" && route.Is("StaffMembers", "GetBranchesForStaffMember") && route.Segments.Count > 2 && caller is not null)
+        {
+            string role = route.Segments[2];
+            var branches = LinkedRoleRecords(caller).Where(r => r.Role.Equals(role, StringComparison.OrdinalIgnoreCase))
+                .SelectMany(r => BranchIds(r.Record)).Distinct()
+                .Select(id => (JsonNode?)new JsonObject { ["Item1"] = id, ["Item2"] = NameOf("Branches", id) });
+            return Ok(new JsonArray(branches.ToArray()));
+        }
+        if (method == "GET" && route.Is("ClassResults", "GetGradesAndSubjectOption") && route.Ids.Count > 0)
+        {
+            return Ok(new JsonObject { ["Item1"] = SubjectDtos(null), ["Item2"] = new JsonArray(GradesOf(route.Ids[0]).Select(g => (JsonNode?)GradeDto(g.Id, g.Record)).ToArray()) });
+        }
+        if (method == "GET" && route.Is("ClassResults", "GetSubjectOption") && route.Ids.Count > 0)
+        {
+            return Ok(SubjectDtos(state.Collection("Grades").GetValueOrDefault(route.Ids[0])));
+        }
+        if (method == "GET" && route.Is("Attendances", "GetNewAttendanceForm") && route.Ids.Count > 0
+            && state.Collection("Grades").TryGetValue(route.Ids[0], out var grade))
+        {
+            int branchId = Json.Int(Json.Property(grade, "BranchId")) ?? 0;
+            var students = StudentsOf(route.Ids[0]).Select(s => (JsonNode?)new JsonObject
+            {
+                ["StudentId"] = s.Id, ["ModelId"] = s.Id, ["Name"] = StudentName(s.Record), ["GradeId"] = route.Ids[0], ["IsPresent"] = true,
+            });
+            return Ok(new JsonObject
+            {
+                ["IsNewModel"] = true, ["BranchId"] = branchId, ["GradeDTO"] = GradeDto(route.Ids[0], grade),
+                ["SchoolName"] = NameOf("Schools", Json.Int(Json.Property(state.Collection("Branches").GetValueOrDefault(branchId) ?? new JsonObject(), "SchoolId")) ?? 0),
+                ["StudentAttendanceInfoDTOs"] = new JsonArray(students.ToArray()),
+            });
+        }
+        if (method == "POST" && route.Is("Attendances", "GetStudentIdsLeaveStatus") && route.Ids.Count > 0)
+        {
+            DateTime? day = body is JsonValue v && v.TryGetValue(out string? text)
+                && DateTime.TryParseExact(text, "dd-MM-yyyy hh:mm tt", CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsed) ? parsed.Date : null;
+            var ids = state.Collection("LeaveApplications").Values
+                .Where(l => Json.Int(Json.Property(l, "GradeId")) == route.Ids[0] && day.HasValue
+                    && (Json.String(l, "LeaveDatesString") ?? "").Split('#').Any(d => DateTime.TryParse(d, CultureInfo.InvariantCulture, out var date) && date.Date == day))
+                .Select(l => Json.Int(Json.Property(l, "StudentId"))).Where(i => i.HasValue).Distinct();
+            return Ok(new JsonArray(ids.Select(i => (JsonNode?)i!.Value).ToArray()));
+        }
+        return null;
+    }
+
+    private string? NameOf(string collection, int id) =>
+        state.Collection(collection).TryGetValue(id, out var record) ? Json.String(record, "Name") : null;
+
+    private IEnumerable<(int Id, JsonObject Record)> GradesOf(int branchId) =>
+        state.Collection("Grades").Where(p => Json.Int(Json.Property(p.Value, "BranchId")) == branchId).Select(p => (p.Key, p.Value));
+
+    /// <summary>A grade as GradeDTO: its name with its section ("Grade 1 A").</summary>
+    private static JsonObject GradeDto(int id, JsonObject grade) => new()
+    {
+        ["ModelId"] = id,
+        ["Name"] = string.Join(" ", new[] { Json.String(grade, "Name"), Json.String(grade, "SectionName") }.Where(s => !string.IsNullOrEmpty(s))),
+        ["SubjectIds"] = Json.Property(grade, "SubjectIds")?.DeepClone(),
+        ["GradeMaps"] = Json.Property(grade, "GradeMaps")?.DeepClone(),
+    };
+
+    /// <summary>The subjects as SubjectDTO: a grade's SubjectIds when it names some, else all.</summary>
+    private JsonArray SubjectDtos(JsonObject? grade)
+    {
+        var only = Json.Property(grade ?? new JsonObject(), "SubjectIds") is JsonArray ids ? ids.Select(Json.Int).ToHashSet() : null;
+        return new JsonArray(state.Collection("Subjects").Where(p => only is null || only.Contains(p.Key))
+            .Select(p => (JsonNode?)new JsonObject { ["ModelId"] = p.Key, ["Name"] = Json.String(p.Value, "Name"), ["ClassTestCategories"] = Json.Property(p.Value, "ClassTestCategories")?.DeepClone() }).ToArray());
+    }
+
+    private IEnumerable<(int Id, JsonObject Record)> StudentsOf(int gradeId) =>
+        state.Collection("Students").Where(p => Json.Int(Json.Property(p.Value, "GradeId")) == gradeId).Select(p => (p.Key, p.Value));
+
+    private static string StudentName(JsonObject student) =>
+        Json.Property(student, "PersonalDetail") is JsonObject person
+            ? string.Join(" ", new[] { Json.String(person, "FirstName"), Json.String(person, "LastName") }.Where(s => !string.IsNullOrEmpty(s)))
+            : Json.String(student, "Name") ?? "";
+}
