@@ -91,12 +91,17 @@
 //     GET  StaffMembers/GetBranchesForStaffMember/{role} -> [{Item1: branch id, Item2: its Name}] of the
 //          caller's role records of that role.
 //     GET  ClassResults/GetGradesAndSubjectOption/{branchId}/... -> {Item1: [SubjectDTO], Item2: [GradeDTO]}:
-//          all Subjects, and the Grades whose BranchId is branchId (GradeDTO Name = "Name SectionName").
+//          the Grades whose BranchId is branchId (GradeDTO Name = "Name SectionName") and their subjects
+//          (a grade's SubjectIds, or all Subjects when it names none).
 //     GET  ClassResults/GetSubjectOption/{gradeId}/... -> [SubjectDTO]: the grade's SubjectIds, else all Subjects.
 //     GET  Attendances/GetNewAttendanceForm/{gradeId}/... -> AttendanceDetailDTO of the grade: its branch,
 //          GradeDTO and one present row {StudentId, Name} per stored Students record with that GradeId.
 //     POST Attendances/GetStudentIdsLeaveStatus/{gradeId} "dd-MM-yyyy hh:mm tt" -> the StudentIds of the
 //          stored LeaveApplications of that grade whose LeaveDatesString (dates joined by '#') holds that day.
+//     GET  ClassTests/GetNewClassTestForm/{branchId}/{subjectId}/{gradeId}/... -> a new ClassTestDetailDTO of that
+//          grade and subject: GradeSelectionDTO, SubjectSelectionDTO (the grade's subjects), the subject's first
+//          posted ClassTestCategories entry as its category.
+//     GET  ClassTests/GetStudentListForNewClassTest/{gradeId}/... -> [{StudentId, Name}] of the grade's Students.
 //   Files (special):
 //     POST Helper/StreamedFileUpload (multipart, one part: name = folder, filename) -> stores the
 //          bytes at Uploads/<folder>/<uploadId>/<filename>; answers the upload id as plain text.

@@ -22,7 +22,9 @@ public partial class PortalApi
         }
         if (method == "GET" && route.Is("ClassResults", "GetGradesAndSubjectOption") && route.Ids.Count > 0)
         {
-            return Ok(new JsonObject { ["Item1"] = SubjectDtos(null), ["Item2"] = new JsonArray(GradesOf(route.Ids[0]).Select(g => (JsonNode?)GradeDto(g.Id, g.Record)).ToArray()) });
+            var subjects = GradesOf(route.Ids[0]).SelectMany(g => SubjectDtos(g.Record)).OfType<JsonObject>()
+                .DistinctBy(x => Json.Int(Json.Property(x, "ModelId"))).Select(x => (JsonNode?)x.DeepClone());
+            return Ok(new JsonObject { ["Item1"] = new JsonArray(subjects.ToArray()), ["Item2"] = new JsonArray(GradesOf(route.Ids[0]).Select(g => (JsonNode?)GradeDto(g.Id, g.Record)).ToArray()) });
         }
         if (method == "GET" && route.Is("ClassResults", "GetSubjectOption") && route.Ids.Count > 0)
         {
@@ -53,6 +55,23 @@ public partial class PortalApi
                 .Select(l => Json.Int(Json.Property(l, "StudentId"))).Where(i => i.HasValue).Distinct();
             return Ok(new JsonArray(ids.Select(i => (JsonNode?)i!.Value).ToArray()));
         }
+        if (method == "GET" && route.Is("ClassTests", "GetNewClassTestForm") && route.Ids.Count > 2
+            && state.Collection("Grades").TryGetValue(route.Ids[2], out var testGrade))
+        {
+            var subjects = SubjectDtos(testGrade);
+            var category = subjects.OfType<JsonObject>().Where(x => Json.Int(Json.Property(x, "ModelId")) == route.Ids[1])
+                .Select(x => Json.Property(x, "ClassTestCategories") as JsonArray).FirstOrDefault()?.FirstOrDefault()?.DeepClone();
+            return Ok(new JsonObject
+            {
+                ["IsNewModel"] = true, ["TotalMarks"] = 10, ["SubjectId"] = route.Ids[1], ["ClassTestCategory"] = category,
+                ["GradeSelectionDTO"] = new JsonObject { ["CurrentGradeId"] = route.Ids[2], ["Grades"] = new JsonArray(GradeDto(route.Ids[2], testGrade)) },
+                ["SubjectSelectionDTO"] = new JsonObject { ["CurrentSubjectId"] = route.Ids[1], ["Subjects"] = subjects },
+            });
+        }
+        if (method == "GET" && route.Is("ClassTests", "GetStudentListForNewClassTest") && route.Ids.Count > 0)
+        {
+            return Ok(new JsonArray(StudentsOf(route.Ids[0]).Select(x => (JsonNode?)new JsonObject { ["StudentId"] = x.Id, ["Name"] = StudentName(x.Record) }).ToArray()));
+        }
         return null;
     }
 
@@ -67,7 +86,7 @@ public partial class PortalApi
     {
         ["ModelId"] = id,
         ["Name"] = string.Join(" ", new[] { Json.String(grade, "Name"), Json.String(grade, "SectionName") }.Where(s => !string.IsNullOrEmpty(s))),
-        ["SubjectIds"] = Json.Property(grade, "SubjectIds")?.DeepClone(),
+        ["SubjectIds"] = Json.Property(grade, "SubjectIds")?.DeepClone() ?? new JsonArray(),
         ["GradeMaps"] = Json.Property(grade, "GradeMaps")?.DeepClone(),
     };
 

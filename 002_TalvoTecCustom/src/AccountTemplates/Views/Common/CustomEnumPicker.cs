@@ -82,7 +82,7 @@ namespace TalvoTec.Custom.AccountTemplates.Views.Common
             List<dynamic> itemSource = new List<dynamic>();
             EnumDisplayNameDictionary.Clear();
 
-            foreach (Enum enumValue in Enum.GetValues(enumType))
+            foreach (Enum enumValue in Enum.GetValues(enumType).Cast<Enum>().Distinct())
             {
                 string displayName = enumValue.GetDisplayNameFromEnumValue();
                 string currentDisplayName = ((Enum)currentValue).GetDisplayNameFromEnumValue();

@@ -1,0 +1,75 @@
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.Attendance;
+
+namespace TalvoTec.Tests;
+
+/// <summary>
+/// A teacher's attendance and class test jobs, run through the host against the stand-in, with
+/// the school's data and a classroom (SchoolData.PostClassroom) posted first.
+/// </summary>
+public class AttendanceAndClassTestTests : IClassFixture<HostSession>
+{
+    private readonly HostSession session;
+    public AttendanceAndClassTestTests(HostSession session) => this.session = session;
+
+    [Fact]
+    public async Task ATeacherTakesAGradesAttendanceMarkingOneAbsentAndOpensItAgain()
+    {
+        var school = await SchoolData.Post(session.Address);
+        var (gradeId, studentIds) = await SchoolData.PostClassroom(session.Address, school);
+        string future = DateTime.Today.AddDays(3).ToString("yyyy-MM-dd");
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("att@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
+            "tap attendance_icon.png", "Normal", "Student Attendance", "Grade 1 A", "wait 1000",
+            "tap mainAddModelImage", "wait 1000", $"pick mainDatePicker {future}", "tap Sara Noor > [ ]", "tap SaveUpdateButton", "wait 1500", "OK", "wait 1000",
+            "show", "tap Presence", "wait 1000", "show"]);
+
+        var form = output.Split("> tap mainAddModelImage")[1].Split("> tap SaveUpdateButton")[0];
+        Assert.Contains("== AttendanceModelViewPage \"Attendance Details\"", form);
+        Assert.Contains("Label \"Ali Raza\"", form);
+        // A future date is refused: the picker goes back to today.
+        Assert.Contains($"DatePicker #mainDatePicker {DateTime.Today:yyyy-MM-dd}", form.Split($"> pick mainDatePicker {future}")[1]);
+        Assert.Contains("[alert] Success: Data updated successfully.", output);
+
+        var list = output.Split("> show")[^2];
+        Assert.Contains("== AttendanceRegistrationAndInfoPage \"Grade 1 A\"", list);
+        Assert.Contains("\"50.00%\"", list);
+        var reopened = output.Split("> show")[^1];
+        Assert.Contains("== AttendanceModelViewPage", reopened);
+        Assert.Matches("Label \"Sara Noor\"\\s+CheckBox \\[ \\]\\s+CheckBox \\[x\\]", reopened);
+        lock (session.State.Gate)
+        {
+            var saved = session.State.Collection("Attendances").Values.Single(a => SchoolPortalServer.Json.Int(SchoolPortalServer.Json.Property((System.Text.Json.Nodes.JsonObject)SchoolPortalServer.Json.Property(a, "GradeDTO")!, "ModelId")) == gradeId);
+            Assert.Contains("\"StudentId\":" + studentIds[1], saved.ToJsonString());
+        }
+    }
+
+    [Fact]
+    public async Task ATeacherCreatesAClassTestAndOpensItsMarksListOfTheGradesStudents()
+    {
+        var school = await SchoolData.Post(session.Address);
+        await SchoolData.PostClassroom(session.Address, school);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("test@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
+            "tap test_marking.png", "First Term", "Grade 1 A", "Mathematics", "wait 1000",
+            "tap mainAddModelImage", "wait 1000", "tap student_hat.png", "wait 1000"]);
+
+        Assert.Contains("== ClassTestRegistrationAndInfoPage \"Mathematics Assessments - First Term\"", output);
+        var form = output.Split("> tap mainAddModelImage")[1];
+        Assert.Contains("== ClassTestModelViewPage", form);
+        Assert.Contains("CustomEnumPicker #GradingSchemePicker title=\"\" selected=\"Numeric\" items: Numeric | Alphabetic | MarksRecording", form);
+        var marks = output.Split("> tap student_hat.png")[1];
+        Assert.Contains("== StudentClassTestGradingPage", marks);
+        Assert.Contains("Label \"Ali Raza\"", marks);
+        Assert.Contains("Label \"Sara Noor\"", marks);
+    }
+
+    [Fact]
+    public void AnAttendancesPresenceIsTheShareOfStudentsMarkedPresent()
+    {
+        var attendance = new AttendanceDetailDTO
+        {
+            StudentAttendanceInfoDTOs = [new() { IsPresent = true }, new() { IsAbsent = true }, new() { IsOnLeave = true }, new() { IsPresent = true }],
+        };
+        Assert.Equal(50, attendance.PresentPercentage);
+        attendance.StudentAttendanceInfoDTOs[1].IsPresent = true;
+        Assert.Equal(75, attendance.PresentPercentage);
+    }
+}
