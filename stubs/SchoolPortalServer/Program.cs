@@ -104,6 +104,19 @@
 //          branch has a MonthlyFee, else 409.
 //     GET  FeeVouchers/CheckPendingGenerationRequestStatus/{branchId} -> {Item1 = false, 0, 0, 0}:
 //          the stand-in keeps no request running in the background.
+//   School views (SchoolViews.cs; what the real server works out from the school's records):
+//     GET  ClassResults/GetGradesAndSubjectOption/{branchId}/... -> {Item1: [SubjectDTO], Item2: [GradeDTO]}:
+//          the Grades whose BranchId is branchId (GradeDTO Name = "Name SectionName") and their subjects
+//          (a grade's SubjectIds, or all Subjects when it names none).
+//     GET  ClassResults/GetSubjectOption/{gradeId}/... -> [SubjectDTO]: the grade's SubjectIds, else all Subjects.
+//     GET  Attendances/GetNewAttendanceForm/{gradeId}/... -> AttendanceDetailDTO of the grade: its branch,
+//          GradeDTO and one present row {StudentId, Name} per stored Students record with that GradeId.
+//     POST Attendances/GetStudentIdsLeaveStatus/{gradeId} "dd-MM-yyyy hh:mm tt" -> the StudentIds of the
+//          stored LeaveApplications of that grade whose LeaveDatesString (dates joined by '#') holds that day.
+//     GET  ClassTests/GetNewClassTestForm/{branchId}/{subjectId}/{gradeId}/... -> a new ClassTestDetailDTO of that
+//          grade and subject: GradeSelectionDTO, SubjectSelectionDTO (the grade's subjects), the subject's first
+//          posted ClassTestCategories entry as its category.
+//     GET  ClassTests/GetStudentListForNewClassTest/{gradeId}/... -> [{StudentId, Name}] of the grade's Students.
 //   Files (special):
 //     POST Helper/StreamedFileUpload (multipart, one part: name = folder, filename) -> stores the
 //          bytes at Uploads/<folder>/<uploadId>/<filename>; answers the upload id as plain text.
@@ -214,7 +227,7 @@ public class Program
 }
 
 /// <summary>The web API and file serving of the stand-in (all of it but the hub).</summary>
-public class PortalApi
+public partial class PortalApi
 {
     private static readonly JsonDocumentOptions ParseOptions = new() { MaxDepth = 512, AllowTrailingCommas = true };
     private static readonly FileExtensionContentTypeProvider ContentTypes = new();
@@ -348,6 +361,8 @@ public class PortalApi
             return AiReply(route, body);
         if ((route.Is("Users") || route.Is("StaffMembers", "GetBranchesForStaffMember")) && RoleReply(method, route, body, caller) is { } roleReply)
             return roleReply;
+        if (SchoolViewReply(method, route, body, caller) is { } schoolView)
+            return schoolView;
         if (route.Is("Helper", "RegisterUploadWithExistingFile") && method == "POST")
             return RegisterUploadWithExistingFile(body);
         if (route.Is("Helper", "CreateTempFile") && method == "POST")
