@@ -50,19 +50,25 @@
 //          store; 200 with the body echoed.
 //     GET  collection/{id}, or an action that contains "Detail", ends in "Dto", or is "Get" + the
 //          collection name without its "s" (Users/GetUser/{id}) -> the ONE record whose id is the
-//          first id in the route; 404 when there is none.
+//          first id in the route; 404 when there is none. With no id in the route (the caller's own
+//          details, e.g. Users/GetUserPersonalDetails) -> {}: a blank form, nothing stored fills it.
 //     GET  collection/Validate*, collection/Verify* (yes/no checks the real server works out) -> 404:
-//          nothing stored says yes.
+//          nothing stored says yes; 200 when a record POSTed to that same route (its side collection,
+//          e.g. a school posts {"Username": "mgr@example.com"} to Users/ValidateStoreAdmin) has the
+//          caller's Username: what was posted says yes for that user.
 //     GET  collection, collection/GetExisting*..., collection/GetAll<collection>*... -> ARRAY of all records of
 //          the collection (the route's other segments are filters of the real server; not applied).
 //     GET  collection/GetNew*... -> {} (a blank form: the stand-in has nothing to fill it with).
-//     GET  any other action -> [] (a computed view of the real server; nothing stored answers it).
+//     GET  any other action -> the records POSTed to its side collection "collection/action" (e.g. a
+//          publisher posts its books to Products/Books), else [] (a computed view of the real server).
 //     PUT  collection/{id} or collection/Update*/.../{id} -> replaces the record whose id is the
 //          LAST id in the route (404 when there is none); other actions upsert into their side
 //          collection "collection/action".  Answers the stored record.
 //     DELETE collection/.../{id} -> removes the record whose id is the LAST id in the route; 404
 //          when there is none.
 //     A record with "UploadIds" is answered with "Uploads": [{ModelId, Url}] for the uploads it names.
+//     A record with an "Id" and no "ModelId" is answered with "ModelId" = its Id as well (the app's
+//          list DTOs, e.g. OrderItemDTO, name the record's id ModelId; its models name it Id).
 //   Roles and branches (what the real server keeps as school master data comes from the tester,
 //   posted like any record, e.g. to Schools, Branches, Grades, Subjects, AppPolicies, Teachers):
 //     A ROLE RECORD is a stored record (of a collection without "/") with a non-empty "AuthCode".
@@ -342,6 +348,10 @@ public class PortalApi
         if (method == "GET" && route.Segments.Any(s => s.StartsWith("Purchase", StringComparison.OrdinalIgnoreCase)))
             return Purchase(route, caller);
 
+        if (method == "GET" && caller is not null && (route.ActionStartsWith("Validate") || route.ActionStartsWith("Verify"))
+            && state.Collection(route.Collection + "/" + route.Action).Values.Any(r => Json.String(r, "Username") == caller.Username))
+            return Plain(200, "Posted for this user.");
+
         return method switch
         {
             "GET" => GenericGet(route),
@@ -368,14 +378,15 @@ public class PortalApi
         if (route.ActionStartsWith("Validate") || route.ActionStartsWith("Verify")) return Plain(404, "Nothing on the stand-in says so.");
         if (single)
         {
-            if (route.Ids.Count > 0 && state.Collection(route.Collection).TryGetValue(route.Ids[0], out var record)) return Ok(Answer(record));
+            if (route.Ids.Count == 0) return Ok(new JsonObject());
+            if (state.Collection(route.Collection).TryGetValue(route.Ids[0], out var record)) return Ok(Answer(record));
             return Plain(404, "No such record on the stand-in.");
         }
         if (action is null || route.ActionStartsWith("GetExisting") || route.ActionStartsWith("GetAll" + route.Collection))
         {
             return Ok(new JsonArray(state.Collection(route.Collection).Values.Select(r => (JsonNode?)Answer(r)).ToArray()));
         }
-        return Ok(new JsonArray());
+        return Ok(new JsonArray(state.Collection(route.Collection + "/" + action).Values.Select(r => (JsonNode?)Answer(r)).ToArray()));
     }
 
     private Reply GenericPost(Route route, JsonNode? body)
@@ -413,6 +424,7 @@ public class PortalApi
     private JsonObject Answer(JsonObject record)
     {
         var copy = (JsonObject)record.DeepClone();
+        if (Json.Property(copy, "ModelId") is null && Json.Property(copy, "Id") is { } recordId) copy["ModelId"] = recordId.DeepClone();
         if (Json.Property(copy, "UploadIds") is JsonArray uploadIds
             && Json.Property(copy, "Uploads") is not JsonArray { Count: > 0 })
         {

@@ -60,6 +60,8 @@ public class eCommerceObjectViewModel : BaseInfoViewModel
         }
     }
 
+    // Replaced, not appended to, when a cart copy is deserialized (AddToCart).
+    [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
     public List<int> QtyList { get; set; } = Enumerable.Range(1, 10).ToList();
 
     public int SelectedQty
