@@ -18,10 +18,10 @@ public sealed class HostSession : IAsyncLifetime
     /// <summary>The stand-in's memory (use it under its Gate).</summary>
     public SchoolPortalServer.PortalState State => (SchoolPortalServer.PortalState)server.Services.GetService(typeof(SchoolPortalServer.PortalState));
 
-    /// <summary>First use of a new device: registering an account with the password secret123.</summary>
+    /// <summary>First use of a new device: registering an account with the password secret123, skipping the professional profile.</summary>
     public static string[] FirstUse(string email) =>
         ["tap NextButton", $"type EmailOrPhoneEntry {email}", "tap nextArrowImage", "type PasswordEntry secret123",
-         "type ConfirmPasswordEntry secret123", "tap RegisterOrLoginButton", "wait 3000"];
+         "type ConfirmPasswordEntry secret123", "tap RegisterOrLoginButton", "wait 3000", "Skip For Now"];
 
     /// <summary>Accounts, Add Roles, the + image, the code the school gave, then Next closes the wizard.</summary>
     public static string[] ClaimCodes(params string[] codes) =>

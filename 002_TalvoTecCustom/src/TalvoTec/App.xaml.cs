@@ -165,13 +165,15 @@ namespace TalvoTec
             LoadAppMainPage();
         }
 
-        private void ProfessionalAccountPage_ProfessionalAccountCreationSkipped(object sender, EventArgs e)
+        private async void ProfessionalAccountPage_ProfessionalAccountCreationSkipped(object sender, EventArgs e)
         {
+            await Shell.Current.Navigation.PopModalAsync();
             LoadAppMainPage();
         }
 
-        private void ProfessionalAccountConfirmationPage_ProfessionalAccountCreated(object sender, EventArgs e)
+        private async void ProfessionalAccountConfirmationPage_ProfessionalAccountCreated(object sender, EventArgs e)
         {
+            await Shell.Current.Navigation.PopModalAsync();
             LoadAppMainPage();
         }
 

@@ -123,6 +123,8 @@ namespace TalvoTec
 
             Shell.SetFlyoutItemIsVisible(SwitchRoleMenuItem, roles != null && roles.Count > 1);
             Shell.SetFlyoutItemIsVisible(OrdersMenuItem, StaticReferences.IsUserAnOnlineStoreManager);
+            // Tutors are the users with a professional account (ProfessionalAccountPage).
+            TuitionsShellContent.IsVisible = StaticReferences.DataBase.MainUserInfoAccount.ProfessionalTablePK != null;
         }
 
         public void UpdateCartIcon(bool isCartFull)

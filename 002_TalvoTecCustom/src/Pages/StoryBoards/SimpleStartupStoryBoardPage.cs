@@ -181,7 +181,8 @@ public class SimpleStartupStoryBoardPage : StartupStoryBoardPage
                 StaticReferences.UpdateAppStartingPageSettings();
 
                 StaticReferences.MainAppShell.UpdateShellView();
-                
+                // The optional professional profile ends the first use (App loads the main page when it is skipped or created).
+                await Shell.Current.Navigation.PushModalAsync(new TalvoTec.Pages.StoryBoards.FirstUse.ProfessionalAccountPage(true));
             }
             else
             {
