@@ -258,7 +258,8 @@ sealed class TextScreen(HeadlessHost host)
         ?? nodes.FirstOrDefault(n => string.Equals(n.Name, key, StringComparison.OrdinalIgnoreCase))
         ?? nodes.FirstOrDefault(n => n.Texts.Contains(key))
         ?? nodes.FirstOrDefault(n => n.Texts.Any(t => string.Equals(t, key, StringComparison.OrdinalIgnoreCase)))
-        ?? nodes.FirstOrDefault(n => key.Length > 0 && n.Texts.Any(t => t.Contains(key, StringComparison.OrdinalIgnoreCase)));
+        ?? nodes.FirstOrDefault(n => key.Length > 0 && n.Texts.Any(t => t.Contains(key, StringComparison.OrdinalIgnoreCase)))
+        ?? nodes.FirstOrDefault(n => n.Element.GetType().Name == key); // an unnamed control by its kind (OUTER > CheckBox)
 
     static IEnumerable<Element> Ancestors(Element element)
     {
@@ -334,6 +335,7 @@ sealed class TextScreen(HeadlessHost host)
             case Picker picker: picker.SelectedIndex = Choose(picker.Items.ToList(), choice); return;
             case DatePicker date: date.Date = DateTime.Parse(choice, CultureInfo.InvariantCulture); return;
             case TimePicker time: time.Time = TimeSpan.Parse(choice, CultureInfo.InvariantCulture); return;
+            case Slider slider: slider.Value = double.Parse(choice, CultureInfo.InvariantCulture); return;
             case var list when node.IsItemLine || list is ItemsView or ListView:
                 var owner = node.IsItemLine ? node.List : list;
                 var lines = _nodes.Where(n => n.IsItemLine && n.List == owner).ToList();

@@ -87,6 +87,20 @@
 //          role records in that branch.
 //     GET  Users/GetAllowedModulesForNonBranchUsers -> the LogicalIds of the stored records of
 //          the collection AllowedModulesForNonBranchUsers (a school posts {"LogicalId": 19} there).
+//   Staff branches and notifications (views the real server computes from school data):
+//     GET  StaffMembers/GetBranchesForStaffMember/{role} -> [{Item1: branch id, Item2: the branch's
+//          AppPolicies BranchFullName, else its Branches Name}] of the caller's role records of that role.
+//     GET  StaffMembers/GetGradesForStaffMember/{modelId}/{branchId}/{role} -> the stored Grades whose
+//          BranchId is {branchId} (ModelId = record id), when the caller has a {role} role record there.
+//     POST Notifications/ScheduleNotification (AppNotificationDTO {Notification, UploadIds}) is
+//          stored by the generic rule (side collection "Notifications/ScheduleNotification").
+//     GET  Notifications/FetchTargetNotification/{id} -> [{Item1: seen, Item2: AppNotification}] of
+//          the scheduled notifications (Id = the stored record's id, newer than {id} when {id} >= 0)
+//          that reach the caller: the caller has a role record in the notification's BranchId whose
+//          role name is contained in TargetRoles (any role when TargetRoles is empty). Grades are
+//          not applied. Seen = the caller marked it through SetSeenStatus.
+//     POST Notifications/SetSeenStatus {id} (a number) -> marks it seen for the caller (side
+//          collection "Notifications/SetSeenStatus" {NotificationId, UserId}); answers the id.
 //   Files (special):
 //     POST Helper/StreamedFileUpload (multipart, one part: name = folder, filename) -> stores the
 //          bytes at Uploads/<folder>/<uploadId>/<filename>; answers the upload id as plain text.
@@ -331,6 +345,8 @@ public class PortalApi
             return AiReply(route, body);
         if (route.Is("Users") && RoleReply(method, route, body, caller) is { } roleReply)
             return roleReply;
+        if (caller is not null && NotificationReply(method, route, body, caller) is { } notificationReply)
+            return notificationReply;
         if (route.Is("Helper", "RegisterUploadWithExistingFile") && method == "POST")
             return RegisterUploadWithExistingFile(body);
         if (route.Is("Helper", "CreateTempFile") && method == "POST")
@@ -513,6 +529,53 @@ public class PortalApi
             var linked = withCode.Where(r => OwnerOf(r) is null && Json.String(r.Record, "ContactNumber")?.Replace(" ", "") == number).ToList();
             foreach (var r in linked) state.RoleLinks[(r.Collection, r.Id)] = caller.ApplicationUserId;
             return Plain(200, linked.Count.ToString());
+        }
+        return null;
+    }
+
+    /// <summary>The staff branch list and the notification routes; null for any other route.</summary>
+    private Reply? NotificationReply(string method, Route route, JsonNode? body, Account caller)
+    {
+        var roles = LinkedRoleRecords(caller).ToList();
+        if (method == "GET" && route.Is("StaffMembers", "GetBranchesForStaffMember") && route.Segments.Count > 2)
+        {
+            var branchIds = roles.Where(r => r.Role.Equals(route.Segments[2], StringComparison.OrdinalIgnoreCase)).SelectMany(r => BranchIds(r.Record)).Distinct();
+            return Ok(new JsonArray(branchIds.Select(id => (JsonNode?)new JsonObject
+            {
+                ["Item1"] = id,
+                ["Item2"] = state.Collection("AppPolicies").Values.Where(p => Json.Int(Json.Property(p, "BranchId")) == id).Select(p => Json.String(p, "BranchFullName")).FirstOrDefault()
+                    ?? (state.Collection("Branches").TryGetValue(id, out var b) ? Json.String(b, "Name") : null),
+            }).ToArray()));
+        }
+        if (method == "GET" && route.Is("StaffMembers", "GetGradesForStaffMember") && route.Ids.Count > 1 && route.Segments.Count > 4)
+        {
+            int branchId = route.Ids[1];
+            bool staff = roles.Any(r => r.Role.Equals(route.Segments[4], StringComparison.OrdinalIgnoreCase) && BranchIds(r.Record).Contains(branchId));
+            return Ok(new JsonArray(state.Collection("Grades").Where(g => staff && Json.Int(Json.Property(g.Value, "BranchId")) == branchId)
+                .Select(g => { var grade = Answer(g.Value); grade["ModelId"] = g.Key; return (JsonNode?)grade; }).ToArray()));
+        }
+        var seen = state.Collection("Notifications/SetSeenStatus").Values;
+        if (method == "POST" && route.Is("Notifications", "SetSeenStatus") && Json.Int(body) is int seenId)
+        {
+            state.Add("Notifications/SetSeenStatus", new JsonObject { ["NotificationId"] = seenId, ["UserId"] = caller.ApplicationUserId });
+            return Plain(200, seenId.ToString());
+        }
+        if (method == "GET" && route.Is("Notifications", "FetchTargetNotification"))
+        {
+            int after = route.Ids.FirstOrDefault(-1);
+            var found = state.Collection("Notifications/ScheduleNotification")
+                .Where(p => p.Key > after && Json.Property(p.Value, "Notification") is JsonObject n
+                    && roles.Any(r => BranchIds(r.Record).Contains(Json.Int(Json.Property(n, "BranchId")) ?? -1)
+                        && (string.IsNullOrEmpty(Json.String(n, "TargetRoles")) || Json.String(n, "TargetRoles")!.Contains(r.Role))))
+                .Select(p =>
+                {
+                    var n = (JsonObject)Json.Property(Answer(p.Value), "Notification")!.DeepClone();
+                    n["Id"] = p.Key;
+                    if (Json.Property(Answer(p.Value), "Uploads") is JsonArray uploads) n["Uploads"] = uploads.DeepClone();
+                    bool isSeen = seen.Any(m => Json.Int(Json.Property(m, "NotificationId")) == p.Key && Json.String(m, "UserId") == caller.ApplicationUserId);
+                    return (JsonNode?)new JsonObject { ["Item1"] = isSeen, ["Item2"] = n };
+                });
+            return Ok(new JsonArray(found.ToArray()));
         }
         return null;
     }
