@@ -93,7 +93,8 @@
 //     GET  StaffMembers/GetGradesForStaffMember/{modelId}/{branchId}/{role} -> the stored Grades whose
 //          BranchId is {branchId} (ModelId = record id), when the caller has a {role} role record there.
 //     POST Notifications/ScheduleNotification (AppNotificationDTO {Notification, UploadIds}) is
-//          stored by the generic rule (side collection "Notifications/ScheduleNotification").
+//          stored in the side collection "Notifications/ScheduleNotification", its Notification's
+//          DateTime set to the time received (the server schedules it); answers the record's id.
 //     GET  Notifications/FetchTargetNotification/{id} -> [{Item1: seen, Item2: AppNotification}] of
 //          the scheduled notifications (Id = the stored record's id, newer than {id} when {id} >= 0)
 //          that reach the caller: the caller has a role record in the notification's BranchId whose
@@ -553,6 +554,11 @@ public class PortalApi
             bool staff = roles.Any(r => r.Role.Equals(route.Segments[4], StringComparison.OrdinalIgnoreCase) && BranchIds(r.Record).Contains(branchId));
             return Ok(new JsonArray(state.Collection("Grades").Where(g => staff && Json.Int(Json.Property(g.Value, "BranchId")) == branchId)
                 .Select(g => { var grade = Answer(g.Value); grade["ModelId"] = g.Key; return (JsonNode?)grade; }).ToArray()));
+        }
+        if (method == "POST" && route.Is("Notifications", "ScheduleNotification") && body is JsonObject { } scheduled && Json.Property(scheduled, "Notification") is JsonObject sent)
+        {
+            sent["DateTime"] = DateTime.Now;
+            return Plain(200, state.Add("Notifications/ScheduleNotification", scheduled).ToString());
         }
         var seen = state.Collection("Notifications/SetSeenStatus").Values;
         if (method == "POST" && route.Is("Notifications", "SetSeenStatus") && Json.Int(body) is int seenId)

@@ -108,6 +108,13 @@ namespace TalvoTec
             // static members.
             Custom.AccountTemplates.Services.NotificationHandler TempNotificationHandler = new Custom.AccountTemplates.Services.NotificationHandler();
 
+            // Each new notification a sync stores is listed, and the shell's icon shows whether any is unseen.
+            Custom.AccountTemplates.Services.NotificationHandler.NewNotificationReceived += (s, e) => MainThread.BeginInvokeOnMainThread(async () =>
+            {
+                await Custom.AccountTemplates.Views.NotificationsPage.LoadNotifications();
+                Custom.AccountTemplates.StaticReferences.MainAppShell?.UpdateNotificationIcon(DataBase.AnyNewNotificationsToShow());
+            });
+
             // Requests notifications from the server at launch, before any page is shown.
             Custom.AccountTemplates.Services.NotificationHandler.SyncNotificationsFromServer("-1", true);
             Custom.AccountTemplates.Views.NotificationsPage.LoadNotifications();

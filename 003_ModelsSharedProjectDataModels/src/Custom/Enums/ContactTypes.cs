@@ -13,5 +13,8 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
         PhoneNumber,
         [Display(Name = "PSID")]
         Psid,
+
+        // The name the personnel pages use for the member above.
+        Phone = PhoneNumber,
     }
 }
