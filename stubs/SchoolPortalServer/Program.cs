@@ -123,6 +123,17 @@
 //          grade and subject: GradeSelectionDTO, SubjectSelectionDTO (the grade's subjects), the subject's first
 //          posted ClassTestCategories entry as its category.
 //     GET  ClassTests/GetStudentListForNewClassTest/{gradeId}/... -> [{StudentId, Name}] of the grade's Students.
+//   Notifications (views the real server computes from school data):
+//     POST Notifications/ScheduleNotification (AppNotificationDTO {Notification, UploadIds}) is
+//          stored in the side collection "Notifications/ScheduleNotification", its Notification's
+//          DateTime set to the time received (the server schedules it); answers the record's id.
+//     GET  Notifications/FetchTargetNotification/{id} -> [{Item1: seen, Item2: AppNotification}] of
+//          the scheduled notifications (Id = the stored record's id, newer than {id} when {id} >= 0)
+//          that reach the caller: the caller has a role record in the notification's BranchId whose
+//          role name is contained in TargetRoles (any role when TargetRoles is empty). Grades are
+//          not applied. Seen = the caller marked it through SetSeenStatus.
+//     POST Notifications/SetSeenStatus {id} (a number) -> marks it seen for the caller (side
+//          collection "Notifications/SetSeenStatus" {NotificationId, UserId}); answers the id.
 //   Files (special):
 //     POST Helper/StreamedFileUpload (multipart, one part: name = folder, filename) -> stores the
 //          bytes at Uploads/<folder>/<uploadId>/<filename>; answers the upload id as plain text.
@@ -369,6 +380,8 @@ public partial class PortalApi
             return roleReply;
         if (SchoolViewReply(method, route, body, caller) is { } schoolView)
             return schoolView;
+        if (caller is not null && NotificationReply(method, route, body, caller) is { } notificationReply)
+            return notificationReply;
         if (route.Is("Helper", "RegisterUploadWithExistingFile") && method == "POST")
             return RegisterUploadWithExistingFile(body);
         if (route.Is("Helper", "CreateTempFile") && method == "POST")
@@ -605,6 +618,41 @@ public partial class PortalApi
             var linked = withCode.Where(r => OwnerOf(r) is null && Json.String(r.Record, "ContactNumber")?.Replace(" ", "") == number).ToList();
             foreach (var r in linked) state.RoleLinks[(r.Collection, r.Id)] = caller.ApplicationUserId;
             return Plain(200, linked.Count.ToString());
+        }
+        return null;
+    }
+
+    /// <summary>The notification routes; null for any other route.</summary>
+    private Reply? NotificationReply(string method, Route route, JsonNode? body, Account caller)
+    {
+        var roles = LinkedRoleRecords(caller).ToList();
+        if (method == "POST" && route.Is("Notifications", "ScheduleNotification") && body is JsonObject { } scheduled && Json.Property(scheduled, "Notification") is JsonObject sent)
+        {
+            sent["DateTime"] = DateTime.Now;
+            return Plain(200, state.Add("Notifications/ScheduleNotification", scheduled).ToString());
+        }
+        var seen = state.Collection("Notifications/SetSeenStatus").Values;
+        if (method == "POST" && route.Is("Notifications", "SetSeenStatus") && Json.Int(body) is int seenId)
+        {
+            state.Add("Notifications/SetSeenStatus", new JsonObject { ["NotificationId"] = seenId, ["UserId"] = caller.ApplicationUserId });
+            return Plain(200, seenId.ToString());
+        }
+        if (method == "GET" && route.Is("Notifications", "FetchTargetNotification"))
+        {
+            int after = route.Ids.FirstOrDefault(-1);
+            var found = state.Collection("Notifications/ScheduleNotification")
+                .Where(p => p.Key > after && Json.Property(p.Value, "Notification") is JsonObject n
+                    && roles.Any(r => BranchIds(r.Record).Contains(Json.Int(Json.Property(n, "BranchId")) ?? -1)
+                        && (string.IsNullOrEmpty(Json.String(n, "TargetRoles")) || Json.String(n, "TargetRoles")!.Contains(r.Role))))
+                .Select(p =>
+                {
+                    var n = (JsonObject)Json.Property(Answer(p.Value), "Notification")!.DeepClone();
+                    n["Id"] = p.Key;
+                    if (Json.Property(Answer(p.Value), "Uploads") is JsonArray uploads) n["Uploads"] = uploads.DeepClone();
+                    bool isSeen = seen.Any(m => Json.Int(Json.Property(m, "NotificationId")) == p.Key && Json.String(m, "UserId") == caller.ApplicationUserId);
+                    return (JsonNode?)new JsonObject { ["Item1"] = isSeen, ["Item2"] = n };
+                });
+            return Ok(new JsonArray(found.ToArray()));
         }
         return null;
     }
