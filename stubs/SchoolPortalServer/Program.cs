@@ -94,8 +94,9 @@
 //          is a branch of the caller's role records, each with "Branch" = the stored Branches
 //          record of that id (when there is one) and "UserRoles" = the role names of the caller's
 //          role records in that branch.
-//     GET  StaffMembers/GetBranchesForStaffMember/{role} -> [{Item1 = branch id, Item2 = the stored
-//          Branches record's Name}] of the branches of the caller's role records of that role.
+//     GET  StaffMembers/GetBranchesForStaffMember/{role} -> [{Item1 = branch id, Item2 = the branch's
+//          AppPolicies BranchFullName ("School - Branch"), else its Branches Name}] of the branches of
+//          the caller's role records of that role.
 //     GET  Users/GetAllowedModulesForNonBranchUsers -> the LogicalIds of the stored records of
 //          the collection AllowedModulesForNonBranchUsers (a school posts {"LogicalId": 19} there).
 //   Grade fees (the fields of a stored Grades record that the fee routes read and write):
@@ -586,7 +587,12 @@ public partial class PortalApi
         {
             return Ok(new JsonArray(LinkedRoleRecords(caller).Where(r => r.Role.Equals(route.Segments[2], StringComparison.OrdinalIgnoreCase))
                 .SelectMany(r => BranchIds(r.Record)).Distinct()
-                .Select(id => (JsonNode?)new JsonObject { ["Item1"] = id, ["Item2"] = state.Collection("Branches").TryGetValue(id, out var b) ? Json.String(b, "Name") : "" }).ToArray()));
+                .Select(id => (JsonNode?)new JsonObject
+                {
+                    ["Item1"] = id,
+                    ["Item2"] = state.Collection("AppPolicies").Values.Where(p => Json.Int(Json.Property(p, "BranchId")) == id).Select(p => Json.String(p, "BranchFullName")).FirstOrDefault()
+                        ?? (state.Collection("Branches").TryGetValue(id, out var b) ? Json.String(b, "Name") : ""),
+                }).ToArray()));
         }
         if (method == "GET" && route.Is("Users", "GetAllowedModulesForNonBranchUsers"))
         {
