@@ -63,6 +63,10 @@
 //     DELETE collection/.../{id} -> removes the record whose id is the LAST id in the route; 404
 //          when there is none.
 //     A record with "UploadIds" is answered with "Uploads": [{ModelId, Url}] for the uploads it names.
+//     A record answered singly (GET collection/{id}, ...Detail...) carries what it refers to, as the
+//          real server's includes do: for each "<Name>Id" field whose collection "<Name>s" (or "<Name>es") holds that
+//          id, "<Name>" (when missing or null) = that record, and so on three levels down
+//          (a Student's Grade, the Grade's Branch, the Branch's School).
 //   Roles and branches (what the real server keeps as school master data comes from the tester,
 //   posted like any record, e.g. to Schools, Branches, Grades, Subjects, AppPolicies, Teachers):
 //     A ROLE RECORD is a stored record (of a collection without "/") with a non-empty "AuthCode".
@@ -87,6 +91,16 @@
 //          role records in that branch.
 //     GET  Users/GetAllowedModulesForNonBranchUsers -> the LogicalIds of the stored records of
 //          the collection AllowedModulesForNonBranchUsers (a school posts {"LogicalId": 19} there).
+//   School views (lists the real server works out from its master data; here from what was posted):
+//     GET  StaffMembers/GetBranchesForStaffMember/{role} -> [{Item1 = branch id, Item2 = its Branches
+//          record's Name}] of the branches of the caller's role records with that role name.
+//     GET  ClassResults/GetGradesAndSubjectOption/{branchId}/... -> {Item1 = [{ModelId, Name}] of the
+//          Subjects with that BranchId or none (one per name), Item2 = [{ModelId, Name = Name and SectionName}] of the Grades with that BranchId}.
+//     GET  Students/GetBranchDetail/{branchId}/... -> the Branches record with "Grades" = the Grades
+//          records with that BranchId (and its School, as any single record).
+//     GET  Students/GetBranchUsingCode/{code} -> the Schools that have a branch whose ParentPinCode is
+//          code, each with "Branches" = its branches, each with its "Grades".
+//     GET  Students/GetAllStudentsForStaff/{gradeId}/... -> the Students records with that GradeId.
 //   Files (special):
 //     POST Helper/StreamedFileUpload (multipart, one part: name = folder, filename) -> stores the
 //          bytes at Uploads/<folder>/<uploadId>/<filename>; answers the upload id as plain text.
@@ -337,6 +351,8 @@ public class PortalApi
             return CreateTempFile(body);
         if (method == "GET" && route.ActionStartsWith("GetRemoteDocs"))
             return RemoteDocs(route);
+        if (method == "GET" && caller is not null && SchoolView(route, caller) is { } view)
+            return view;
         if (method == "GET" && route.Is("Users", "GetPaymentsForUser"))
             return PaymentsFor(caller);
         if (method == "GET" && route.Segments.Any(s => s.StartsWith("Purchase", StringComparison.OrdinalIgnoreCase)))
@@ -368,7 +384,7 @@ public class PortalApi
         if (route.ActionStartsWith("Validate") || route.ActionStartsWith("Verify")) return Plain(404, "Nothing on the stand-in says so.");
         if (single)
         {
-            if (route.Ids.Count > 0 && state.Collection(route.Collection).TryGetValue(route.Ids[0], out var record)) return Ok(Answer(record));
+            if (route.Ids.Count > 0 && state.Collection(route.Collection).TryGetValue(route.Ids[0], out var record)) return Ok(WithReferences(Answer(record), 3));
             return Plain(404, "No such record on the stand-in.");
         }
         if (action is null || route.ActionStartsWith("GetExisting") || route.ActionStartsWith("GetAll" + route.Collection))
@@ -431,6 +447,21 @@ public class PortalApi
             copy["Uploads"] = uploads;
         }
         return copy;
+    }
+
+    /// <summary>Adds to a record the records its "<Name>Id" fields refer to (see the top), levels deep.</summary>
+    private JsonObject WithReferences(JsonObject record, int levels)
+    {
+        if (levels <= 0) return record;
+        foreach (var (key, value) in record.ToList())
+        {
+            if (key.Length <= 2 || !key.EndsWith("Id") || Json.Int(value) is not int id) continue;
+            string name = key[..^2];
+            if (record[name] is not null || !(state.Collections.TryGetValue(name + "s", out var records) || state.Collections.TryGetValue(name + "es", out records))
+                || !records.TryGetValue(id, out var referred)) continue;
+            record[name] = WithReferences(Answer(referred), levels - 1);
+        }
+        return record;
     }
 
     // ---------------------------------------------------------------- roles and branches
@@ -513,6 +544,60 @@ public class PortalApi
             var linked = withCode.Where(r => OwnerOf(r) is null && Json.String(r.Record, "ContactNumber")?.Replace(" ", "") == number).ToList();
             foreach (var r in linked) state.RoleLinks[(r.Collection, r.Id)] = caller.ApplicationUserId;
             return Plain(200, linked.Count.ToString());
+        }
+        return null;
+    }
+
+    /// <summary>The school views listed at the top (branches of a role, grades and subjects of a branch); null for other routes.</summary>
+    private Reply? SchoolView(Route route, Account caller)
+    {
+        JsonObject Item(int id, string? name) => new() { ["ModelId"] = id, ["Name"] = name };
+        var grades = (int branchId) => state.Collection("Grades").Where(g => Json.Int(Json.Property(g.Value, "BranchId")) == branchId);
+        if (route.Is("StaffMembers", "GetBranchesForStaffMember") && route.Segments.Count > 2)
+        {
+            var branchIds = LinkedRoleRecords(caller).Where(r => r.Role.Equals(route.Segments[2], StringComparison.OrdinalIgnoreCase))
+                .SelectMany(r => BranchIds(r.Record)).Distinct();
+            return Ok(new JsonArray(branchIds.Select(id => (JsonNode?)new JsonObject { ["Item1"] = id,
+                ["Item2"] = state.Collection("Branches").TryGetValue(id, out var b) ? Json.String(b, "Name") : null }).ToArray()));
+        }
+        if (route.Is("ClassResults", "GetGradesAndSubjectOption") && route.Ids.Count > 0)
+        {
+            return Ok(new JsonObject
+            {
+                ["Item1"] = new JsonArray(state.Collection("Subjects").Where(s => Json.Int(Json.Property(s.Value, "BranchId")) is not int id || id == route.Ids[0])
+                    .DistinctBy(s => Json.String(s.Value, "Name")).Select(s => (JsonNode?)Item(s.Key, Json.String(s.Value, "Name"))).ToArray()),
+                ["Item2"] = new JsonArray(grades(route.Ids[0]).Select(g => (JsonNode?)Item(g.Key,
+                    $"{Json.String(g.Value, "Name")} {Json.String(g.Value, "SectionName")}".Trim())).ToArray()),
+            });
+        }
+        if (route.Is("Students", "GetBranchDetail") && route.Ids.Count > 0)
+        {
+            if (!state.Collection("Branches").TryGetValue(route.Ids[0], out var branch)) return Plain(404, "No such branch on the stand-in.");
+            var answer = WithReferences(Answer(branch), 1);
+            answer["Grades"] = new JsonArray(grades(route.Ids[0]).Select(g => (JsonNode?)Answer(g.Value)).ToArray());
+            return Ok(answer);
+        }
+        if (route.Is("Students", "GetAllStudentsForStaff") && route.Ids.Count > 0)
+        {
+            return Ok(new JsonArray(state.Collection("Students").Values.Where(r => Json.Int(Json.Property(r, "GradeId")) == route.Ids[0])
+                .Select(r => (JsonNode?)Answer(r)).ToArray()));
+        }
+        if (route.Is("Students", "GetBranchUsingCode") && route.Segments.Count > 2)
+        {
+            var branches = state.Collection("Branches").Values;
+            var schoolIds = branches.Where(b => Json.String(b, "ParentPinCode") == route.Segments[2]).Select(b => Json.Int(Json.Property(b, "SchoolId"))).ToHashSet();
+            var schools = state.Collection("Schools").Where(s => schoolIds.Contains(s.Key)).Select(s =>
+            {
+                var school = Answer(s.Value);
+                school["Branches"] = new JsonArray(branches.Where(b => Json.Int(Json.Property(b, "SchoolId")) == s.Key).Select(b =>
+                {
+                    var branch = Answer(b);
+                    branch["Grades"] = new JsonArray(grades(Json.RecordId(b)).Select(g => (JsonNode?)Answer(g.Value)).ToArray());
+                    return (JsonNode?)branch;
+                }).ToArray());
+                return (JsonNode?)school;
+            });
+            return Ok(new JsonArray(schools.ToArray()));
         }
         return null;
     }

@@ -212,8 +212,7 @@ namespace TalvoTec.Custom.ViewModels
             ModelPK = StudentModel.Id.ToString();
             JWT = StaticReferences.DataBase.MainUserInfoAccount.JWTToken;
             await DeleteModelFromServer(DisplayHelper);
-            // The page is popped and true returned whatever the delete result.
-            await Shell.Current.Navigation.PopAsync();
+            // True is returned whatever the delete result; the page pops itself afterwards.
             return true;
         }
 

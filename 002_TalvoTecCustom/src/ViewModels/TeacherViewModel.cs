@@ -144,9 +144,7 @@ namespace TalvoTec.Custom.ViewModels
 
       await DeleteModelFromServer(DisplayHelper);
 
-      // The page is popped after the delete whatever its outcome, and true is always returned.
-      await Shell.Current.Navigation.PopAsync();
-
+      // True is always returned whatever the delete's outcome; the page pops itself afterwards.
       return true;
     }
 
