@@ -165,7 +165,7 @@ sealed class TextScreen(HeadlessHost host)
                 return ("", $" title=\"{picker.Title}\" selected=\"{selected}\" items: {Join(picker.Items)}", [picker.Title ?? "", selected ?? ""], true);
             case DatePicker date: return ($" {date.Date:yyyy-MM-dd}", "", [], true);
             case TimePicker time: return ($" {time.Time:hh\\:mm}", "", [], true);
-            case CheckBox check: return (check.IsChecked ? " [x]" : " [ ]", "", [], true);
+            case CheckBox check: return (check.IsChecked ? " [x]" : " [ ]", "", [check.IsChecked ? "[x]" : "[ ]"], true);
             case Switch toggle: return (toggle.IsToggled ? " on" : " off", "", [], true);
             case RadioButton radio: return (Quote(radio.Content?.ToString()), radio.IsChecked ? " (o)" : " ( )", [radio.Content?.ToString() ?? ""], true);
             case Slider slider: return ($" {slider.Value}", "", [], true);

@@ -101,6 +101,12 @@
 //     GET  Students/GetBranchUsingCode/{code} -> the Schools that have a branch whose ParentPinCode is
 //          code, each with "Branches" = its branches, each with its "Grades".
 //     GET  Students/GetAllStudentsForStaff/{gradeId}/... -> the Students records with that GradeId.
+//     GET  StaffMembers/GetStaffDetailsForAdministratorUsingBranchId/{branchId} -> {Branches = [{BranchId,
+//          BranchName, SchoolName, StaffList}]}: StaffList = the role records of that branch as StaffDTO
+//          {ModelId = record id, FirstName, LastName, FullName, ContactNumber, Role, AuthCode, TagsList = [],
+//          UserId = the Users record of the account that claimed it, or null}.
+//     POST StaffMembers/AddStaffMember (StaffItemDetailPostDTO) -> each of its AddedStaffDTOsForThisMember
+//          is stored as a role record in "<Role>s" with the DTO's BranchId; answers the first new id.
 //   Files (special):
 //     POST Helper/StreamedFileUpload (multipart, one part: name = folder, filename) -> stores the
 //          bytes at Uploads/<folder>/<uploadId>/<filename>; answers the upload id as plain text.
@@ -353,6 +359,8 @@ public class PortalApi
             return RemoteDocs(route);
         if (method == "GET" && caller is not null && SchoolView(route, caller) is { } view)
             return view;
+        if (method == "POST" && route.Is("StaffMembers", "AddStaffMember") && body is JsonObject staffPost)
+            return AddStaffMember(staffPost);
         if (method == "GET" && route.Is("Users", "GetPaymentsForUser"))
             return PaymentsFor(caller);
         if (method == "GET" && route.Segments.Any(s => s.StartsWith("Purchase", StringComparison.OrdinalIgnoreCase)))
@@ -577,6 +585,23 @@ public class PortalApi
             answer["Grades"] = new JsonArray(grades(route.Ids[0]).Select(g => (JsonNode?)Answer(g.Value)).ToArray());
             return Ok(answer);
         }
+        if (route.Is("StaffMembers", "GetStaffDetailsForAdministratorUsingBranchId") && route.Ids.Count > 0)
+        {
+            int branchId = route.Ids[0];
+            state.Collection("Branches").TryGetValue(branchId, out var branch);
+            var school = branch is not null && Json.Int(Json.Property(branch, "SchoolId")) is int schoolId && state.Collection("Schools").TryGetValue(schoolId, out var s) ? s : null;
+            var staff = RoleRecords().Where(r => BranchIds(r.Record).Contains(branchId)).Select(r => (JsonNode?)new JsonObject
+            {
+                ["ModelId"] = r.Id, ["FirstName"] = Json.String(r.Record, "FirstName"), ["LastName"] = Json.String(r.Record, "LastName"),
+                ["FullName"] = $"{Json.String(r.Record, "FirstName")} {Json.String(r.Record, "LastName")}".Trim(),
+                ["ContactNumber"] = Json.String(r.Record, "ContactNumber"), ["Role"] = r.Role, ["AuthCode"] = Json.String(r.Record, "AuthCode"),
+                ["TagsList"] = new JsonArray(),
+                ["UserId"] = state.RoleLinks.TryGetValue((r.Collection, r.Id), out var owner)
+                    ? state.Collection("Users").Where(u => Json.String(u.Value, "ApplicationUserId") == owner).Select(u => (int?)u.Key).FirstOrDefault() : null,
+            });
+            return Ok(new JsonObject { ["Branches"] = new JsonArray(new JsonObject { ["BranchId"] = branchId, ["BranchName"] = branch is null ? null : Json.String(branch, "Name"),
+                ["SchoolName"] = school is null ? null : Json.String(school, "Name"), ["StaffList"] = new JsonArray(staff.ToArray()) }) });
+        }
         if (route.Is("Students", "GetAllStudentsForStaff") && route.Ids.Count > 0)
         {
             return Ok(new JsonArray(state.Collection("Students").Values.Where(r => Json.Int(Json.Property(r, "GradeId")) == route.Ids[0])
@@ -600,6 +625,23 @@ public class PortalApi
             return Ok(new JsonArray(schools.ToArray()));
         }
         return null;
+    }
+
+    /// <summary>POST StaffMembers/AddStaffMember: each added StaffDTO becomes a role record of its role in the DTO's branch.</summary>
+    private Reply AddStaffMember(JsonObject dto)
+    {
+        var ids = new List<int>();
+        foreach (var staff in (Json.Property(dto, "AddedStaffDTOsForThisMember") as JsonArray ?? []).OfType<JsonObject>())
+        {
+            string role = Json.String(staff, "Role") ?? "StaffMember";
+            ids.Add(state.Add(role + "s", new JsonObject
+            {
+                ["FirstName"] = Json.String(staff, "FirstName"), ["LastName"] = Json.String(staff, "LastName"),
+                ["ContactNumber"] = Json.String(staff, "ContactNumber"), ["AuthCode"] = Json.String(staff, "AuthCode"),
+                ["BranchId"] = Json.Int(Json.Property(dto, "BranchId")),
+            }));
+        }
+        return ids.Count == 0 ? Plain(400, "No staff role to add.") : Plain(200, ids[0].ToString());
     }
 
     // ---------------------------------------------------------------- accounts and tokens

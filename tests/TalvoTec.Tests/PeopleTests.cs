@@ -77,4 +77,30 @@ public class PeopleTests : IClassFixture<HostSession>
         Assert.Contains("== StudentRegistrationPage \"Grade 1 A\"", deleted.Split("> OK")[1]);
         Assert.Empty(StoredStudents("Baig"));
     }
+
+    [Fact]
+    public async Task AnAdministratorRegistersATeacherWhoClaimsTheTextedCodeAndTheStaffListFindsThem()
+    {
+        var output = await RunAsAdministrator("staff@example.com", ["tap teacher_board_icon.png", "wait 800",
+            "tap add_person.png", "wait 800", "type \"First Name\" Yara", "type \"Last Name\" Butt", "type \"Contact Number\" 03005556666",
+            "tap SaveUpdateButton", "OK", "tap [3] > [ ]", "tap SaveUpdateButton", "OK", "Ok", "wait 800", "type mainSearchEntry yara"]);
+
+        Assert.Contains("== StaffRegistrationAndInfoPage \"Staff Information\"", output);
+        Assert.Contains("[alert] Input Required: Please fill in the required fields before saving.", output.Split("> tap [3] > [ ]")[0]);
+        Assert.Contains("[alert] Message(s) Sent: SMS message(s) sent to the Staff Member with their Registration Code(s).", output);
+        var list = output.Split("> type mainSearchEntry yara");
+        Assert.Contains("CustomLabel \"Yara Butt\"", list[0].Split("> Ok")[^1]);
+        Assert.Contains("CustomLabel \"Tara Khan\"", list[0].Split("> Ok")[^1]);
+        Assert.Contains("items(1)", list[1]);
+        Assert.DoesNotContain("Tara Khan", list[1]);
+
+        string code;
+        lock (session.State.Gate)
+        {
+            var text = session.State.Outbox.Select(m => Json.String(m, "Message")).Last(m => m!.Contains("Teacher Number"))!;
+            code = text.Split(' ')[^1];
+        }
+        var teacher = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("yara@example.com"), .. HostSession.ClaimCodes(code)]);
+        Assert.Contains("== TeacherHomePage", teacher.Split("> tap NextButton")[^1]);
+    }
 }

@@ -61,7 +61,9 @@ public partial class StaffRegistrationAndInfoPage : ContentPage
             {
                 BranchPicker.ItemsSource = MultiBranchStaffInfoDTO.Branches;
                 // Setting the index fires BranchPicker_SelectedIndexChanged, which loads the logo
-                // and renders the staff list for the first branch.
+                // and renders the staff list for the first branch. The picker keeps index 0 over a
+                // new ItemsSource (the XAML sets it too), so it goes through -1 to fire on reloads.
+                BranchPicker.SelectedIndex = -1;
                 BranchPicker.SelectedIndex = 0;
             }
         }
