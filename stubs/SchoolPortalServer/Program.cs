@@ -72,6 +72,10 @@
 //     A record with "UploadIds" is answered with "Uploads": [{ModelId, Url}] for the uploads it names.
 //     A record with an "Id" and no "ModelId" is answered with "ModelId" = its Id as well (the app's
 //          list DTOs, e.g. OrderItemDTO, name the record's id ModelId; its models name it Id).
+//     A record answered singly (GET collection/{id}, ...Detail...) carries what it refers to, as the
+//          real server's includes do: for each "<Name>Id" field whose collection "<Name>s" (or "<Name>es") holds that
+//          id, "<Name>" (when missing or null) = that record, and so on three levels down
+//          (a Student's Grade, the Grade's Branch, the Branch's School).
 //   Roles and branches (what the real server keeps as school master data comes from the tester,
 //   posted like any record, e.g. to Schools, Branches, Grades, Subjects, AppPolicies, Teachers):
 //     A ROLE RECORD is a stored record (of a collection without "/") with a non-empty "AuthCode".
@@ -135,6 +139,18 @@
 //          not applied. Seen = the caller marked it through SetSeenStatus.
 //     POST Notifications/SetSeenStatus {id} (a number) -> marks it seen for the caller (side
 //          collection "Notifications/SetSeenStatus" {NotificationId, UserId}); answers the id.
+//   School views (lists the real server works out from its master data; here from what was posted):
+//     GET  Students/GetBranchDetail/{branchId}/... -> the Branches record with "Grades" = the Grades
+//          records with that BranchId (and its School, as any single record).
+//     GET  Students/GetBranchUsingCode/{code} -> the Schools that have a branch whose ParentPinCode is
+//          code, each with "Branches" = its branches, each with its "Grades".
+//     GET  Students/GetAllStudentsForStaff/{gradeId}/... -> the Students records with that GradeId.
+//     GET  StaffMembers/GetStaffDetailsForAdministratorUsingBranchId/{branchId} -> {Branches = [{BranchId,
+//          BranchName, SchoolName, StaffList}]}: StaffList = the role records of that branch as StaffDTO
+//          {ModelId = record id, FirstName, LastName, FullName, ContactNumber, Role, AuthCode, TagsList = [],
+//          UserId = the Users record of the account that claimed it, or null}.
+//     POST StaffMembers/AddStaffMember (StaffItemDetailPostDTO) -> each of its AddedStaffDTOsForThisMember
+//          is stored as a role record in "<Role>s" with the DTO's BranchId; answers the first new id.
 //   Files (special):
 //     POST Helper/StreamedFileUpload (multipart, one part: name = folder, filename) -> stores the
 //          bytes at Uploads/<folder>/<uploadId>/<filename>; answers the upload id as plain text.
@@ -391,6 +407,10 @@ public partial class PortalApi
             return feeReply;
         if (method == "GET" && route.ActionStartsWith("GetRemoteDocs"))
             return RemoteDocs(route);
+        if (method == "GET" && caller is not null && SchoolView(route, caller) is { } view)
+            return view;
+        if (method == "POST" && route.Is("StaffMembers", "AddStaffMember") && body is JsonObject staffPost)
+            return AddStaffMember(staffPost);
         if (method == "GET" && route.Is("Users", "GetPaymentsForUser"))
             return PaymentsFor(caller);
         if (method == "GET" && route.Is("Students", "ShareFamilyLink") && route.Segments.Count > 2)
@@ -429,7 +449,7 @@ public partial class PortalApi
         if (single)
         {
             if (route.Ids.Count == 0) return Ok(new JsonObject());
-            if (state.Collection(route.Collection).TryGetValue(route.Ids[0], out var record)) return Ok(Answer(record));
+            if (state.Collection(route.Collection).TryGetValue(route.Ids[0], out var record)) return Ok(WithReferences(Answer(record), 3));
             return Plain(404, "No such record on the stand-in.");
         }
         if (action is null || route.ActionStartsWith("GetExisting") || route.ActionStartsWith("GetAll" + route.Collection))
@@ -531,6 +551,21 @@ public partial class PortalApi
             return Ok(new JsonObject { ["Item1"] = false, ["Item2"] = 0, ["Item3"] = 0, ["Item4"] = 0 });
         }
         return null;
+    }
+
+    /// <summary>Adds to a record the records its "<Name>Id" fields refer to (see the top), levels deep.</summary>
+    private JsonObject WithReferences(JsonObject record, int levels)
+    {
+        if (levels <= 0) return record;
+        foreach (var (key, value) in record.ToList())
+        {
+            if (key.Length <= 2 || !key.EndsWith("Id") || Json.Int(value) is not int id) continue;
+            string name = key[..^2];
+            if (record[name] is not null || !(state.Collections.TryGetValue(name + "s", out var records) || state.Collections.TryGetValue(name + "es", out records))
+                || !records.TryGetValue(id, out var referred)) continue;
+            record[name] = WithReferences(Answer(referred), levels - 1);
+        }
+        return record;
     }
 
     // ---------------------------------------------------------------- roles and branches
@@ -661,6 +696,76 @@ public partial class PortalApi
             return Ok(new JsonArray(found.ToArray()));
         }
         return null;
+    }
+
+    /// <summary>The school views listed at the top (a branch with its grades, its students and staff); null for other routes.</summary>
+    private Reply? SchoolView(Route route, Account caller)
+    {
+        var grades = (int branchId) => state.Collection("Grades").Where(g => Json.Int(Json.Property(g.Value, "BranchId")) == branchId);
+        if (route.Is("Students", "GetBranchDetail") && route.Ids.Count > 0)
+        {
+            if (!state.Collection("Branches").TryGetValue(route.Ids[0], out var branch)) return Plain(404, "No such branch on the stand-in.");
+            var answer = WithReferences(Answer(branch), 1);
+            answer["Grades"] = new JsonArray(grades(route.Ids[0]).Select(g => (JsonNode?)Answer(g.Value)).ToArray());
+            return Ok(answer);
+        }
+        if (route.Is("StaffMembers", "GetStaffDetailsForAdministratorUsingBranchId") && route.Ids.Count > 0)
+        {
+            int branchId = route.Ids[0];
+            state.Collection("Branches").TryGetValue(branchId, out var branch);
+            var school = branch is not null && Json.Int(Json.Property(branch, "SchoolId")) is int schoolId && state.Collection("Schools").TryGetValue(schoolId, out var s) ? s : null;
+            var staff = RoleRecords().Where(r => BranchIds(r.Record).Contains(branchId)).Select(r => (JsonNode?)new JsonObject
+            {
+                ["ModelId"] = r.Id, ["FirstName"] = Json.String(r.Record, "FirstName"), ["LastName"] = Json.String(r.Record, "LastName"),
+                ["FullName"] = $"{Json.String(r.Record, "FirstName")} {Json.String(r.Record, "LastName")}".Trim(),
+                ["ContactNumber"] = Json.String(r.Record, "ContactNumber"), ["Role"] = r.Role, ["AuthCode"] = Json.String(r.Record, "AuthCode"),
+                ["TagsList"] = new JsonArray(),
+                ["UserId"] = state.RoleLinks.TryGetValue((r.Collection, r.Id), out var owner)
+                    ? state.Collection("Users").Where(u => Json.String(u.Value, "ApplicationUserId") == owner).Select(u => (int?)u.Key).FirstOrDefault() : null,
+            });
+            return Ok(new JsonObject { ["Branches"] = new JsonArray(new JsonObject { ["BranchId"] = branchId, ["BranchName"] = branch is null ? null : Json.String(branch, "Name"),
+                ["SchoolName"] = school is null ? null : Json.String(school, "Name"), ["StaffList"] = new JsonArray(staff.ToArray()) }) });
+        }
+        if (route.Is("Students", "GetAllStudentsForStaff") && route.Ids.Count > 0)
+        {
+            return Ok(new JsonArray(state.Collection("Students").Values.Where(r => Json.Int(Json.Property(r, "GradeId")) == route.Ids[0])
+                .Select(r => (JsonNode?)Answer(r)).ToArray()));
+        }
+        if (route.Is("Students", "GetBranchUsingCode") && route.Segments.Count > 2)
+        {
+            var branches = state.Collection("Branches").Values;
+            var schoolIds = branches.Where(b => Json.String(b, "ParentPinCode") == route.Segments[2]).Select(b => Json.Int(Json.Property(b, "SchoolId"))).ToHashSet();
+            var schools = state.Collection("Schools").Where(s => schoolIds.Contains(s.Key)).Select(s =>
+            {
+                var school = Answer(s.Value);
+                school["Branches"] = new JsonArray(branches.Where(b => Json.Int(Json.Property(b, "SchoolId")) == s.Key).Select(b =>
+                {
+                    var branch = Answer(b);
+                    branch["Grades"] = new JsonArray(grades(Json.RecordId(b)).Select(g => (JsonNode?)Answer(g.Value)).ToArray());
+                    return (JsonNode?)branch;
+                }).ToArray());
+                return (JsonNode?)school;
+            });
+            return Ok(new JsonArray(schools.ToArray()));
+        }
+        return null;
+    }
+
+    /// <summary>POST StaffMembers/AddStaffMember: each added StaffDTO becomes a role record of its role in the DTO's branch.</summary>
+    private Reply AddStaffMember(JsonObject dto)
+    {
+        var ids = new List<int>();
+        foreach (var staff in (Json.Property(dto, "AddedStaffDTOsForThisMember") as JsonArray ?? []).OfType<JsonObject>())
+        {
+            string role = Json.String(staff, "Role") ?? "StaffMember";
+            ids.Add(state.Add(role + "s", new JsonObject
+            {
+                ["FirstName"] = Json.String(staff, "FirstName"), ["LastName"] = Json.String(staff, "LastName"),
+                ["ContactNumber"] = Json.String(staff, "ContactNumber"), ["AuthCode"] = Json.String(staff, "AuthCode"),
+                ["BranchId"] = Json.Int(Json.Property(dto, "BranchId")),
+            }));
+        }
+        return ids.Count == 0 ? Plain(400, "No staff role to add.") : Plain(200, ids[0].ToString());
     }
 
     // ---------------------------------------------------------------- accounts and tokens

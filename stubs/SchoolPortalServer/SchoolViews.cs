@@ -15,7 +15,7 @@ public partial class PortalApi
         if (method == "GET" && route.Is("ClassResults", "GetGradesAndSubjectOption") && route.Ids.Count > 0)
         {
             var subjects = GradesOf(route.Ids[0]).SelectMany(g => SubjectDtos(g.Record)).OfType<JsonObject>()
-                .DistinctBy(x => Json.Int(Json.Property(x, "ModelId"))).Select(x => (JsonNode?)x.DeepClone());
+                .DistinctBy(x => Json.String(x, "Name")).Select(x => (JsonNode?)x.DeepClone());
             return Ok(new JsonObject { ["Item1"] = new JsonArray(subjects.ToArray()), ["Item2"] = new JsonArray(GradesOf(route.Ids[0]).Select(g => (JsonNode?)GradeDto(g.Id, g.Record)).ToArray()) });
         }
         if (method == "GET" && route.Is("ClassResults", "GetSubjectOption") && route.Ids.Count > 0)
