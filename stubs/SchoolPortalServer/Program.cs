@@ -85,6 +85,15 @@
 //          is a branch of the caller's role records, each with "Branch" = the stored Branches
 //          record of that id (when there is one) and "UserRoles" = the role names of the caller's
 //          role records in that branch.
+//     GET  StaffMembers/GetBranchesForStaffMember/{role} -> [{Item1: branch id, Item2: branch Name}]
+//          of the branches of the caller's role records of that role name.
+//     Views of what was posted (each record answered with ModelId = its id):
+//     GET  ClassResults/GetGradesAndSubjectOption/{branchId}/... -> {Item1: the Subjects, one per Name, Item2: the
+//          Grades whose BranchId is branchId}.
+//     GET  TimeTables/GetGradesForTimeTableAutomation/{branchId} -> the Grades whose BranchId is branchId.
+//     GET  Analytics/GetStudentsForGrade/{gradeId} -> the Students whose GradeId is gradeId.
+//     GET  Teachers/GetGradesForTeacher -> the Grades of the branches of the caller's Teacher role
+//          records, each with "Branch" = the stored Branches record (with "School" = its Schools record).
 //     GET  Users/GetAllowedModulesForNonBranchUsers -> the LogicalIds of the stored records of
 //          the collection AllowedModulesForNonBranchUsers (a school posts {"LogicalId": 19} there).
 //   Files (special):
@@ -331,6 +340,27 @@ public class PortalApi
             return AiReply(route, body);
         if (route.Is("Users") && RoleReply(method, route, body, caller) is { } roleReply)
             return roleReply;
+        if (method == "GET" && route.Is("StaffMembers", "GetBranchesForStaffMember") && caller is not null)
+            return StaffBranches(caller, route.Segments.Count > 2 ? route.Segments[2] : "");
+        if (method == "GET" && route.Is("ClassResults", "GetGradesAndSubjectOption") && route.Ids.Count > 0)
+            return Ok(new JsonObject { ["Item1"] = new JsonArray(Listed("Subjects", _ => true).DistinctBy(n => Json.String((JsonObject)n!, "Name")).Select(n => n!.DeepClone()).ToArray()), ["Item2"] = Listed("Grades", g => Json.Int(Json.Property(g, "BranchId")) == route.Ids[0]) });
+        if (method == "GET" && route.Is("TimeTables", "GetGradesForTimeTableAutomation") && route.Ids.Count > 0)
+            return Ok(Listed("Grades", g => Json.Int(Json.Property(g, "BranchId")) == route.Ids[0]));
+        if (method == "GET" && route.Is("Analytics", "GetStudentsForGrade") && route.Ids.Count > 0)
+            return Ok(Listed("Students", s => Json.Int(Json.Property(s, "GradeId")) == route.Ids[0]));
+        if (method == "GET" && route.Is("Teachers", "GetGradesForTeacher") && caller is not null)
+        {
+            var branches = LinkedRoleRecords(caller).Where(r => r.Role == "Teacher").SelectMany(r => BranchIds(r.Record)).ToHashSet();
+            var grades = Listed("Grades", g => Json.Int(Json.Property(g, "BranchId")) is int b && branches.Contains(b));
+            foreach (var grade in grades.OfType<JsonObject>())
+                if (state.Collection("Branches").TryGetValue(Json.Int(Json.Property(grade, "BranchId"))!.Value, out var branch))
+                {
+                    var withSchool = Answer(branch);
+                    if (state.Collection("Schools").TryGetValue(Json.Int(Json.Property(branch, "SchoolId")) ?? 0, out var school)) withSchool["School"] = Answer(school);
+                    grade["Branch"] = withSchool;
+                }
+            return Ok(grades);
+        }
         if (route.Is("Helper", "RegisterUploadWithExistingFile") && method == "POST")
             return RegisterUploadWithExistingFile(body);
         if (route.Is("Helper", "CreateTempFile") && method == "POST")
@@ -456,6 +486,15 @@ public class PortalApi
         if (Json.Property(record, "Branches") is JsonArray branches)
             foreach (var branch in branches.OfType<JsonObject>().Select(Json.RecordId).Where(id => id > 0)) yield return branch;
     }
+
+    /// <summary>The branches of the caller's role records of this role, as Tuple&lt;int, string&gt; {Item1: id, Item2: the stored Branches record's Name}.</summary>
+    private Reply StaffBranches(Account caller, string role) => Ok(new JsonArray(LinkedRoleRecords(caller)
+        .Where(r => r.Role.Equals(role, StringComparison.OrdinalIgnoreCase)).SelectMany(r => BranchIds(r.Record)).Distinct()
+        .Select(id => (JsonNode?)new JsonObject { ["Item1"] = id, ["Item2"] = state.Collection("Branches").TryGetValue(id, out var b) ? Json.String(b, "Name") : null }).ToArray()));
+
+    /// <summary>The records of a collection that match, each with ModelId = its id (the DTOs' key).</summary>
+    private JsonArray Listed(string collection, Func<JsonObject, bool> match) => new(state.Collection(collection)
+        .Where(r => match(r.Value)).Select(r => { var copy = Answer(r.Value); copy["ModelId"] = r.Key; return (JsonNode?)copy; }).ToArray());
 
     /// <summary>The Users/... role and branch routes; null for any other Users route.</summary>
     private Reply? RoleReply(string method, Route route, JsonNode? body, Account? caller)

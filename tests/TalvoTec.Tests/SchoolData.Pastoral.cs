@@ -1,0 +1,33 @@
+using ClientLibrariesNET;
+using ModelsSharedProject;
+using ModelsSharedProject.DataModels;
+
+namespace TalvoTec.Tests;
+
+public static partial class SchoolData
+{
+    public record Pupils(int GradeId, string[] Names);
+
+    /// <summary>
+    /// A branch's grade with its full name and level (as the real server keeps them), and two
+    /// students enrolled in it, posted as a school's back office would.
+    /// </summary>
+    public static async Task<Pupils> PostPupils(string address, int branchId)
+    {
+        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
+        string office = $"office-{Guid.NewGuid():N}@example.com";
+        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
+        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+
+        async Task<int> Add(string collection, object record) =>
+            int.Parse(await (await comms.PostEntity(record, collection, jwt)).Content.ReadAsStringAsync());
+
+        int gradeId = await Add("Grades", new { Name = "Grade 3", Fullname = "Grade 3 - C", SectionName = "C", Level = "3", GradeLevel = "3", BranchId = branchId });
+        string[] names = ["Sam Shah", "Lia Shah"];
+        foreach (var name in names)
+        {
+            await Add("Students", new { Name = name, GradeId = gradeId, GradeName = "Grade 3", BranchId = branchId, BranchName = "Main Campus", BranchSchoolName = "Hill School" });
+        }
+        return new Pupils(gradeId, names);
+    }
+}
