@@ -101,6 +101,11 @@
 //     GET  StaffMembers/GetBranchesForStaffMember/{role} -> [{Item1 = branch id, Item2 = the branch's
 //          AppPolicies BranchFullName ("School - Branch"), else its Branches Name}] of the branches of
 //          the caller's role records of that role.
+//     Views of what was posted (each record answered with ModelId = its id):
+//     GET  TimeTables/GetGradesForTimeTableAutomation/{branchId} -> the Grades whose BranchId is branchId.
+//     GET  Analytics/GetStudentsForGrade/{gradeId} -> the Students whose GradeId is gradeId.
+//     GET  Teachers/GetGradesForTeacher -> the Grades of the branches of the caller's Teacher role
+//          records, each with "Branch" = the stored Branches record (with "School" = its Schools record).
 //     GET  Users/GetAllowedModulesForNonBranchUsers -> the LogicalIds of the stored records of
 //          the collection AllowedModulesForNonBranchUsers (a school posts {"LogicalId": 19} there).
 //   Grade fees (the fields of a stored Grades record that the fee routes read and write):
@@ -399,6 +404,23 @@ public partial class PortalApi
             return schoolView;
         if (caller is not null && NotificationReply(method, route, body, caller) is { } notificationReply)
             return notificationReply;
+        if (method == "GET" && route.Is("TimeTables", "GetGradesForTimeTableAutomation") && route.Ids.Count > 0)
+            return Ok(Listed("Grades", g => Json.Int(Json.Property(g, "BranchId")) == route.Ids[0]));
+        if (method == "GET" && route.Is("Analytics", "GetStudentsForGrade") && route.Ids.Count > 0)
+            return Ok(Listed("Students", s => Json.Int(Json.Property(s, "GradeId")) == route.Ids[0]));
+        if (method == "GET" && route.Is("Teachers", "GetGradesForTeacher") && caller is not null)
+        {
+            var branches = LinkedRoleRecords(caller).Where(r => r.Role == "Teacher").SelectMany(r => BranchIds(r.Record)).ToHashSet();
+            var grades = Listed("Grades", g => Json.Int(Json.Property(g, "BranchId")) is int b && branches.Contains(b));
+            foreach (var grade in grades.OfType<JsonObject>())
+                if (state.Collection("Branches").TryGetValue(Json.Int(Json.Property(grade, "BranchId"))!.Value, out var branch))
+                {
+                    var withSchool = Answer(branch);
+                    if (state.Collection("Schools").TryGetValue(Json.Int(Json.Property(branch, "SchoolId")) ?? 0, out var school)) withSchool["School"] = Answer(school);
+                    grade["Branch"] = withSchool;
+                }
+            return Ok(grades);
+        }
         if (route.Is("Helper", "RegisterUploadWithExistingFile") && method == "POST")
             return RegisterUploadWithExistingFile(body);
         if (route.Is("Helper", "CreateTempFile") && method == "POST")
@@ -591,6 +613,10 @@ public partial class PortalApi
         if (Json.Property(record, "Branches") is JsonArray branches)
             foreach (var branch in branches.OfType<JsonObject>().Select(Json.RecordId).Where(id => id > 0)) yield return branch;
     }
+
+    /// <summary>The branches of the caller's role records of this role, as Tuple&lt;int, string&gt; {Item1: id, Item2: the stored Branches record's Name}.</summary>
+    private JsonArray Listed(string collection, Func<JsonObject, bool> match) => new(state.Collection(collection)
+        .Where(r => match(r.Value)).Select(r => { var copy = Answer(r.Value); copy["ModelId"] = r.Key; return (JsonNode?)copy; }).ToArray());
 
     /// <summary>The Users/... role and branch routes; null for any other Users route.</summary>
     private Reply? RoleReply(string method, Route route, JsonNode? body, Account? caller)
