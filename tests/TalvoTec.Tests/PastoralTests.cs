@@ -25,10 +25,10 @@ public class PastoralTests : IClassFixture<HostSession>
         var (school, _) = await School();
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("beh@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
             "tap behaviour_tracking_icon.png", "tap AddIncidentButton", "Cancel",
-            "tap AddIncidentButton", "Grade 3", "1.) Sam Shah",
+            "tap AddIncidentButton", "Grade 3 C", "1.) Sam Shah",
             "type \"e.g. Bullying, Disruption\" Disruption", "type \"Low / Medium / High\" Low", "type \"Staff Name or ID\" Tara Khan",
             "type \"e.g. Warning, Suspension\" Warning", "tap Save Incident", "Ok",
-            "tap AddIncidentButton", "Grade 3", "2.) Lia Shah", "type \"e.g. Bullying, Disruption\" Late homework", "tap Save Incident", "Ok",
+            "tap AddIncidentButton", "Grade 3 C", "2.) Lia Shah", "type \"e.g. Bullying, Disruption\" Late homework", "tap Save Incident", "Ok",
             "type \"Filter by student, type, date...\" lia"]);
         var afterSecond = output.Split("> type \"e.g. Bullying, Disruption\" Late homework")[1];
         Assert.Contains("[alert] Success: Incident added successfully.", afterSecond);
@@ -46,9 +46,9 @@ public class PastoralTests : IClassFixture<HostSession>
     {
         var (school, _) = await School();
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("dsl@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
-            "tap shield_icon.png", "tap AddIncidentButton", "Grade 3", "1.) Sam Shah",
+            "tap shield_icon.png", "tap AddIncidentButton", "Grade 3 C", "1.) Sam Shah",
             "type \"e.g. Neglect, Abuse\" Neglect", "type \"Details of the concern...\" Came without lunch", "tap Save Note", "OK",
-            "tap AddIncidentButton", "Grade 3", "2.) Lia Shah", "type \"e.g. Neglect, Abuse\" Bruise", "tap Save Note", "OK",
+            "tap AddIncidentButton", "Grade 3 C", "2.) Lia Shah", "type \"e.g. Neglect, Abuse\" Bruise", "tap Save Note", "OK",
             "tap Lia Shah > trash_can_simple.png", "no", "tap Lia Shah > trash_can_simple.png", "yes", "OK"]);
         Assert.Contains("[alert] Success: Note added successfully.", output);
         var deleted = output.Split("> yes")[1];
