@@ -276,7 +276,9 @@ sealed class TextScreen(HeadlessHost host)
                 var section = (ShellSection)content.Parent;
                 var item = (ShellItem)section.Parent;
                 section.CurrentItem = content;
-                item.CurrentItem = section;
+                // As the platform's tab bar does: the section is proposed to the shell (Navigating), so the page left gets
+                // NavigatedFrom and the page shown NavigatedTo again.
+                ((IShellItemController)item).ProposeSection(section, true);
                 ((Shell)item.Parent).CurrentItem = item;
                 return;
             // A button carrying its own tap gesture (and no Clicked) gets the tap, as a pointer tap would.
