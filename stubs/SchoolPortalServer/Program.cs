@@ -178,6 +178,8 @@
 //     .../SpeechToTextRevision/... -> RevisionAnswerCheck {Score 0, no key points} (nothing graded);
 //     anything else -> {Text: "<what was received>", empty lists}, which fits SpellCheck,
 //          ExamAnalysis (VerbatimTextPoint3 = the same text) and RevisionAssistant.
+//   Order detail (ShoppingViews.cs): Orders/GetOrderDetail/{id} as OrderDetailDTO.
+//   Learning content (LearningViews.cs): Learning/{apiKey}/... routes, read without the key segment.
 //   Hub: see GeneralHub.cs.
 
 using System.Security.Claims;
@@ -396,6 +398,10 @@ public partial class PortalApi
             return AccountRoutes(ctx, method, route, body);
         if (route.Is("Users", "DeleteAccount") && method == "DELETE")
             return DeleteAccount(caller);
+        if (LearningReply(method, route = LearningRoute(route)) is { } learningReply)
+            return learningReply;
+        if (ShoppingReply(method, route) is { } shoppingReply)
+            return shoppingReply;
         if (route.Is("AI"))
             return AiReply(route, body);
         if ((route.Is("Users") || route.Is("StaffMembers", "GetBranchesForStaffMember")) && RoleReply(method, route, body, caller) is { } roleReply)

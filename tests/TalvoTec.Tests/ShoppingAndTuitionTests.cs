@@ -40,6 +40,7 @@ public class ShoppingAndTuitionTests : IClassFixture<HostSession>
         var detail = orders.Split("> tap Queued")[1];
         Assert.Contains("== OrderModelViewPage \"Order Details\"", detail);
         Assert.Contains("Gina Lee\\n03001234567\\n12 Hill Road, Lahore", detail);
+        Assert.Contains("Label #StatusLabel \"Queued\"", detail);
         lock (session.State.Gate)
         {
             Assert.Contains(session.State.Collection("Orders").Values,

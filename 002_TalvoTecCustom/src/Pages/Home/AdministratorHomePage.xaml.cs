@@ -57,6 +57,9 @@ public partial class AdministratorHomePage : ContentPage, INotificationStatusHom
     public AdministratorHomePage()
     {
         InitializeComponent();
+        // The AI assistant tile is hidden in the XAML and shown to online store managers.
+        AIAssistantButton.IsVisible = StaticReferences.IsUserAnOnlineStoreManager;
+        StaticReferences.OnlineStoreRoleUpdated += (isManager, _) => AIAssistantButton.IsVisible = (bool)isManager;
         NavigatedTo += AdministratorHomePage_NavigatedTo;
         
         // The timer is created idle. The first navigation arms it with a due time and period of

@@ -28,6 +28,9 @@ public partial class ParentHomePage : ContentPage, INotificationStatusHomePage, 
     public ParentHomePage()
 	{
 		InitializeComponent();
+        // The AI assistant tile is hidden in the XAML and shown to online store managers.
+        AIAssistantButton.IsVisible = StaticReferences.IsUserAnOnlineStoreManager;
+        StaticReferences.OnlineStoreRoleUpdated += (isManager, _) => AIAssistantButton.IsVisible = (bool)isManager;
 
         NavigatedTo += ParentHomePage_NavigatedTo;
         NotificationCheckingTimer = new Timer(ActionOnTimerTick);

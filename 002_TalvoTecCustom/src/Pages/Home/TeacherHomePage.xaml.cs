@@ -59,6 +59,9 @@ public partial class TeacherHomePage : ContentPage, INotificationStatusHomePage,
     public TeacherHomePage()
 	{
 		InitializeComponent();
+        // The AI assistant tile is hidden in the XAML and shown to online store managers.
+        AIAssistantButton.IsVisible = StaticReferences.IsUserAnOnlineStoreManager;
+        StaticReferences.OnlineStoreRoleUpdated += (isManager, _) => AIAssistantButton.IsVisible = (bool)isManager;
         NavigatedTo += TeacherHomePage_NavigatedTo;
         // A Timer built without a due time does not fire. Polling only starts when Change is
         // called on the first navigation.

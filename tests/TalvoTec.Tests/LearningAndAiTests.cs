@@ -1,0 +1,76 @@
+namespace TalvoTec.Tests;
+
+/// <summary>
+/// Learning content (revising a topic down to its slides, an administrator's content settings from
+/// grade to slide) and the AI assistants (reached by a store manager with a school role), run
+/// through the host against the stand-in with a publisher's content posted first.
+/// </summary>
+public class LearningAndAiTests : IClassFixture<HostSession>
+{
+    private readonly HostSession session;
+    public LearningAndAiTests(HostSession session) => this.session = session;
+
+    [Fact]
+    public async Task AnAdministratorRevisesATopicToItsSlidesAndSwitchesOnATutorialInTheContentSettings()
+    {
+        var school = await SchoolData.Post(session.Address);
+        await SchoolData.PostLearning(session.Address, "head@example.com");
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("head@example.com"), .. HostSession.ClaimCodes(school.AdminCode),
+            "tap Learning", "wait 500", "tap puzzle_icon.png", "English", "Ok",
+            "tap puzzle_icon.png", "Mathematics", "Counting to Ten", "wait 1000", "tap next_arrow.png", "back",
+            "tap check_uncheck_pad_icon.png", "wait 1500", "tap Grade-1", "tap Mathematics", "tap 1-Numbers", "tap Counting Series",
+            "tap Counting Backwards", "tap Counting Backwards > CheckBox", "tap Save", "Ok"]);
+
+        Assert.Contains("== LearningHomePage \"Learning Centre\"", output);
+        Assert.Contains("[alert] No Topics Found: No topics found for revision for this subject in this class level.", output);
+        Assert.Contains("answer with: Counting to Ten | Counting Backwards | Cancel", output);
+        Assert.Contains("== ImageCarouselPage \"Numbers\"", output);
+        var slides = output.Split("> tap next_arrow.png")[1].Split("> back")[0];
+        Assert.Contains("Label #ImageCounter \"2/2\"", slides);
+        Assert.Contains("slides/count-2.png", slides);
+        var settings = output.Split("> tap check_uncheck_pad_icon.png")[1];
+        Assert.Contains("== LearningContentControlPage \"Content Settings\"", settings);
+        Assert.Contains("Label \"Slide Settings\"", settings);
+        Assert.Contains("[alert] Saved: Content settings saved.", settings);
+        lock (session.State.Gate)
+        {
+            var saved = Assert.Single(session.State.Collection("Learning/UpdateContentStatus").Values);
+            Assert.Equal("{\"9008\":true}", saved["Tutorial"]!.ToJsonString());
+            Assert.Equal("{\"9009\":true}", saved["Slide"]!.ToJsonString());
+        }
+    }
+
+    [Fact]
+    public async Task AStoreManagerWithASchoolRoleOpensEachAssistantWhichAsksForPhotosFirst()
+    {
+        var school = await SchoolData.Post(session.Address);
+        await SchoolData.PostStore(session.Address, "coach@example.com");
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("coach@example.com"), .. HostSession.ClaimCodes(school.AdminCode),
+            "tap document_analysis.png", "Detect Spelling + Grammar errors", "tap Submit", "Ok", "back",
+            "tap document_analysis.png", "Analyzer an Exam Solution", "back",
+            "tap document_analysis.png", "Generate Questions for Revision", "MCQs", "back",
+            "tap document_analysis.png", "Guide a Student", "back",
+            "tap document_analysis.png", "Generate Questions from Text", "QnA"]);
+
+        Assert.Contains("CustomImageButton #AIAssistantButton", output);
+        Assert.Contains("answer with: Detect Spelling + Grammar errors | Analyzer an Exam Solution | Generate Questions for Revision | Guidance on Academic Writing | Guide a Student | Generate Questions from Text | Cancel", output);
+        Assert.Contains("== SpellingsAndGrammarPage \"Spelling + Grammar Analyzer\"", output);
+        Assert.Contains("[alert] Attachments Missing: Please take one or more photos for the analysis.", output);
+        Assert.Contains("== ExamCheckerPage \"Exam Analyzer\"", output);
+        Assert.Contains("== RevisionAssistantPage \"Revision Assistant (MCQs)\"", output);
+        Assert.Contains("== ExerciseAssistantPage \"Exercise Assistant\"", output);
+        Assert.Contains("== TestCreationPage \"Question Generator\"", output);
+    }
+
+    [Fact]
+    public async Task AUserWithoutCreditIsOfferedItAndOneWhoIsNoStoreManagerFindsTheAssistantUnavailable()
+    {
+        await SchoolData.PostStore(session.Address);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("newbie@example.com"),
+            "tap puzzle_icon.png", "Later", "tap document_analysis.png", "Ok"]);
+
+        Assert.Contains("[action sheet] Insufficent Credit", output);
+        Assert.Contains("answer with: Purchase Credit | Later | Cancel", output);
+        Assert.Contains("[alert] Unavailable: This module is under development right now", output);
+    }
+}
