@@ -188,7 +188,7 @@ public class StaticReferences
     {
         // Picks the first policy whose BranchFullName matches. An unknown name clears the
         // selection, and duplicate names resolve to the earliest entry.
-        var id = CurrentBranchAppPolicies.Values.Where(a => a.BranchFullName == branchName).FirstOrDefault()?.Id;
+        var id = CurrentBranchAppPolicies.Values.Where(a => a.BranchFullName == branchName).FirstOrDefault()?.BranchId;
 
         if (id == null)
         {

@@ -130,6 +130,9 @@ public partial class AssignmentRegistrationAndInfoPage : ContentPage, INotificat
 
                 _AssignmentItemsDTO = assignmentItemsDTO;
 
+                // Cleared first: a picker keeps its index when its items are replaced, and the
+                // branch and grade lists are rebuilt only when the index changes.
+                BranchPicker.SelectedIndex = -1;
                 BranchPicker.ItemsSource = _AssignmentItemsDTO.BranchNames;
                 BranchPicker.SelectedIndex = 0;
 
@@ -260,6 +263,7 @@ public partial class AssignmentRegistrationAndInfoPage : ContentPage, INotificat
 
         StaticReferences.UpdateCurrentBranchInfoUsingBranchName(BranchPicker.SelectedItem.ToString());
 
+        GradePicker.SelectedIndex = -1;
         GradePicker.ItemsSource = _AssignmentItemsDTO.AssignmentDTOs.Where(a => a.BranchName == BranchPicker.SelectedItem.ToString()).GroupBy(a => a.GradeName).Select(g => new
         {
             Grade = g.Key,
