@@ -131,8 +131,11 @@
 //          stored LeaveApplications of that grade whose LeaveDatesString (dates joined by '#') holds that day.
 //     GET  ClassTests/GetNewClassTestForm/{branchId}/{subjectId}/{gradeId}/... -> a new ClassTestDetailDTO of that
 //          grade and subject: GradeSelectionDTO, SubjectSelectionDTO (the grade's subjects), the subject's first
-//          posted ClassTestCategories entry as its category.
+//          posted ClassTestCategories entry as its category, SchoolTerms = the SchoolTerm of each of the branch's
+//          AppPolicies TermTypeForBranches.
 //     GET  ClassTests/GetStudentListForNewClassTest/{gradeId}/... -> [{StudentId, Name}] of the grade's Students.
+//   Result and attendance details (ResultViews.cs): a stored class test, attendance or subject result
+//     answered by its Detail route says IsNewModel = false.
 //   Notifications (views the real server computes from school data):
 //     POST Notifications/ScheduleNotification (AppNotificationDTO {Notification, UploadIds}) is
 //          stored in the side collection "Notifications/ScheduleNotification", its Notification's
@@ -402,6 +405,8 @@ public partial class PortalApi
             return roleReply;
         if (SchoolViewReply(method, route, body, caller) is { } schoolView)
             return schoolView;
+        if (ResultViewReply(method, route) is { } resultView)
+            return resultView;
         if (caller is not null && NotificationReply(method, route, body, caller) is { } notificationReply)
             return notificationReply;
         if (method == "GET" && route.Is("TimeTables", "GetGradesForTimeTableAutomation") && route.Ids.Count > 0)

@@ -55,7 +55,7 @@ public partial class PortalApi
                 .Select(x => Json.Property(x, "ClassTestCategories") as JsonArray).FirstOrDefault()?.FirstOrDefault()?.DeepClone();
             return Ok(new JsonObject
             {
-                ["IsNewModel"] = true, ["TotalMarks"] = 10, ["SubjectId"] = route.Ids[1], ["ClassTestCategory"] = category,
+                ["IsNewModel"] = true, ["TotalMarks"] = 10, ["SubjectId"] = route.Ids[1], ["ClassTestCategory"] = category, ["SchoolTerms"] = TermsOf(route.Ids[0]),
                 ["GradeSelectionDTO"] = new JsonObject { ["CurrentGradeId"] = route.Ids[2], ["Grades"] = new JsonArray(GradeDto(route.Ids[2], testGrade)) },
                 ["SubjectSelectionDTO"] = new JsonObject { ["CurrentSubjectId"] = route.Ids[1], ["Subjects"] = subjects },
             });
@@ -66,6 +66,11 @@ public partial class PortalApi
         }
         return null;
     }
+
+    /// <summary>The SchoolTerm of each TermTypeForBranches entry of the branch's AppPolicies records.</summary>
+    private JsonArray TermsOf(int branchId) => new(state.Collection("AppPolicies").Values.Where(p => Json.Int(Json.Property(p, "BranchId")) == branchId)
+        .SelectMany(p => Json.Property(p, "TermTypeForBranches") as JsonArray ?? []).OfType<JsonObject>()
+        .Select(t => Json.Property(t, "SchoolTerm")?.DeepClone()).ToArray());
 
     private string? NameOf(string collection, int id) =>
         state.Collection(collection).TryGetValue(id, out var record) ? Json.String(record, "Name") : null;

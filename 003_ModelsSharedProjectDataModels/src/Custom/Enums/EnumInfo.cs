@@ -44,5 +44,13 @@ namespace ModelsSharedProject.DataModels.Custom.Enums
                 return null;
             return (Enum)value;
         }
+
+        /// <summary>
+        /// Two infos are the same value when they name the same member (EnumKey): a DTO's category
+        /// and its subject's list of categories are separate instances after deserialization.
+        /// </summary>
+        public override bool Equals(object obj) => obj is EnumInfo other && other.EnumKey == EnumKey;
+
+        public override int GetHashCode() => EnumKey?.GetHashCode() ?? 0;
     }
 }
