@@ -1,3 +1,11 @@
+using System.Reflection;
+using ModelsSharedProject.DataModels.Custom.Enums;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.ClassTest;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.Student;
+using TalvoTec.Custom.Pages.SubViews.SubjectResults;
+using TalvoTec.Custom.ViewModels.SubjectResult;
+
 namespace TalvoTec.Tests;
 
 /// <summary>
@@ -39,5 +47,63 @@ public class ClassTestAndResultTests : IClassFixture<HostSession>
         Assert.Contains("== StudentClassTestGradingReadOnlyPage", marks);
         Assert.Matches("Label \"Ali Raza\"\\s+Label \"17\"", marks);
         Assert.Matches("Label \"Sara Noor\"\\s+Label \"12\"", marks);
+    }
+
+    [Fact]
+    public void AClassTestsCategoryIsTheSubjectsCategoryOfTheSameKey()
+    {
+        var weekly = new EnumInfo { ActualEnum = ClassTestGeneralCategories.WeeklyTest };
+        var monthly = new EnumInfo { ActualEnum = ClassTestGeneralCategories.MonthlyTest };
+        var test = new ClassTestDetailDTO
+        {
+            ClassTestCategory = new EnumInfo { ActualEnum = ClassTestGeneralCategories.MonthlyTest },
+            GradeSelectionDTO = new GradeSelectionDTO { Grades = [new GradeDTO { ModelId = 3, SubjectIds = [4, 5] }] },
+            SubjectSelectionDTO = new SubjectSelectionDTO { Subjects = [new SubjectDTO { ModelId = 4, ClassTestCategories = [weekly, monthly] }, new SubjectDTO { ModelId = 5 }] },
+        };
+        test.SetSingleGradeAndSubject(3, 4);
+
+        // The test category picker finds the category among the subject's: same key, same value.
+        Assert.Same(monthly, test.ClassTestCategory);
+        Assert.Equal(1, test.SubjectSelectionDTO.CurrentSubjectTestCategories.IndexOf(new EnumInfo { ActualEnum = ClassTestGeneralCategories.MonthlyTest }));
+        Assert.NotEqual(weekly, monthly);
+        Assert.Equal([4], test.GradeSelectionDTO.Grades.Single().SubjectIds);
+        // With no category the form takes the subject's first.
+        test.ClassTestCategory = null;
+        Assert.Same(weekly, test.ClassTestCategory);
+    }
+
+    [Fact]
+    public void AClassIsRankedByPercentageWithEqualMarksSharingAPlace()
+    {
+        var setPositions = typeof(SubjectResultViewReadOnly).GetMethod("SetPositions", BindingFlags.NonPublic | BindingFlags.Static)!;
+        StudentTermResultViewModel Term(string marks) => new() { MarksAttained = marks };
+        var results = new List<StudentTermResultViewModel> { Term("75.00"), Term("90.00"), Term("N/A"), Term("90.00"), Term("60.50") };
+        setPositions.Invoke(null, [results]);
+
+        Assert.Equal(new double?[] { 3, 1, null, 1, 4 }, results.Select(r => r.PositionAttained));
+        // A mark read as a fraction is a percentage too: 0.95 ranks above 90.
+        var fraction = new List<StudentTermResultViewModel> { Term("90"), Term("0.95") };
+        setPositions.Invoke(null, [fraction]);
+        Assert.Equal(new double?[] { 2, 1 }, fraction.Select(r => r.PositionAttained));
+    }
+
+    [Fact]
+    public void AFinalResultAveragesTheNumericTermMarks()
+    {
+        StudentTermResultViewModel Term(SchoolTermNumber term, string marks) => new() { StudentId = 10, Name = "Ali Raza", SchoolTerm = term, MarksAttained = marks };
+        var final = new StudentFinalResultViewModel { TermResults = [Term(SchoolTermNumber.Term1, "70"), Term(SchoolTermNumber.Term2, "85"), Term(SchoolTermNumber.Term3, "N/A")] };
+        final.FinalizeResult();
+
+        Assert.Equal((10, "Ali Raza"), (final.StudentId, final.Name));
+        Assert.Equal(77.5, double.Parse(final.MarksAttained));
+        Assert.Equal(("70", "85", "N/A"), (final.Term1MarksAttained, final.Term2MarksAttained, final.Term3MarksAttained));
+        Assert.True(final.IsTerm1Result && final.IsTerm3Result);
+        Assert.True(final.ContainsTerm(SchoolTermNumber.Term2));
+
+        var none = new StudentFinalResultViewModel { TermResults = [Term(SchoolTermNumber.Term1, "N/A")] };
+        none.FinalizeResult();
+        Assert.Equal("N/A", none.MarksAttained);
+        Assert.False(none.IsTerm2Result);
+        Assert.Null(none.Term2MarksAttained);
     }
 }
