@@ -1,0 +1,109 @@
+using System.Reflection;
+using ModelsSharedProject.DataModels.Custom.Enums;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.ClassTest;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.Student;
+using TalvoTec.Custom.Pages.SubViews.SubjectResults;
+using TalvoTec.Custom.ViewModels.SubjectResult;
+
+namespace TalvoTec.Tests;
+
+/// <summary>
+/// A teacher's class test and result jobs, run through the host against the stand-in, with the
+/// school's data and a classroom (SchoolData.PostClassroom) posted first.
+/// </summary>
+public class ClassTestAndResultTests : IClassFixture<HostSession>
+{
+    private readonly HostSession session;
+    public ClassTestAndResultTests(HostSession session) => this.session = session;
+
+    [Fact]
+    public async Task ATeacherSavesAGradedClassTestAndOpensItsMarksReadOnly()
+    {
+        var school = await SchoolData.Post(session.Address);
+        await SchoolData.PostClassroom(session.Address, school);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("grade@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
+            "tap test_marking.png", "First Term", "Grade 1 A", "Mathematics", "wait 1000",
+            "tap mainAddModelImage", "wait 1000", "type titleEntry 20", "type detailsEditor Chapter 1 quiz", "tap student_hat.png", "wait 1000",
+            "type \"Ali Raza > NumericKeyboardEntry\" 17", "type \"Sara Noor > NumericKeyboardEntry\" 25", "Ok", "Ok",
+            "type \"Sara Noor > NumericKeyboardEntry\" 12", "tap ConfirmButton", "wait 500",
+            "tap SaveUpdateButton", "wait 1500", "OK", "wait 1000", "show", "tap Marked", "wait 1500", "tap student_hat.png", "wait 1000"]);
+
+        var form = output.Split("> tap mainAddModelImage")[1].Split("> tap student_hat.png")[0];
+        Assert.Contains("Picker #TestCategoryPicker title=\"\" selected=\"Weekly Test\" items: Weekly Test", form);
+        Assert.Contains("Picker #SchoolTermNumberPicker title=\"\" selected=\"First Term\" items: First Term", form);
+        // A mark above the test's total is refused.
+        Assert.Contains("[alert] Invalid Input: Marks cannot be higher than 20.", output);
+        Assert.Contains("[alert] Success: Data updated successfully.", output);
+        var list = output.Split("> show")[1];
+        Assert.Contains("== ClassTestRegistrationAndInfoPage", list);
+        Assert.Contains("Label \"Marked\"", list);
+
+        var opened = output.Split("> tap Marked")[1].Split("> tap student_hat.png")[0];
+        Assert.Contains("CustomCrudImage #EditDiscardButton", opened);
+        Assert.Contains("Entry \"Weekly Test\" (read-only)", opened);
+        Assert.Contains("Editor #detailsEditor \"Chapter 1 quiz\"", opened);
+        var marks = output.Split("> tap student_hat.png")[^1];
+        Assert.Contains("== StudentClassTestGradingReadOnlyPage", marks);
+        Assert.Matches("Label \"Ali Raza\"\\s+Label \"17\"", marks);
+        Assert.Matches("Label \"Sara Noor\"\\s+Label \"12\"", marks);
+    }
+
+    [Fact]
+    public void AClassTestsCategoryIsTheSubjectsCategoryOfTheSameKey()
+    {
+        var weekly = new EnumInfo { ActualEnum = ClassTestGeneralCategories.WeeklyTest };
+        var monthly = new EnumInfo { ActualEnum = ClassTestGeneralCategories.MonthlyTest };
+        var test = new ClassTestDetailDTO
+        {
+            ClassTestCategory = new EnumInfo { ActualEnum = ClassTestGeneralCategories.MonthlyTest },
+            GradeSelectionDTO = new GradeSelectionDTO { Grades = [new GradeDTO { ModelId = 3, SubjectIds = [4, 5] }] },
+            SubjectSelectionDTO = new SubjectSelectionDTO { Subjects = [new SubjectDTO { ModelId = 4, ClassTestCategories = [weekly, monthly] }, new SubjectDTO { ModelId = 5 }] },
+        };
+        test.SetSingleGradeAndSubject(3, 4);
+
+        // The test category picker finds the category among the subject's: same key, same value.
+        Assert.Same(monthly, test.ClassTestCategory);
+        Assert.Equal(1, test.SubjectSelectionDTO.CurrentSubjectTestCategories.IndexOf(new EnumInfo { ActualEnum = ClassTestGeneralCategories.MonthlyTest }));
+        Assert.NotEqual(weekly, monthly);
+        Assert.Equal([4], test.GradeSelectionDTO.Grades.Single().SubjectIds);
+        // With no category the form takes the subject's first.
+        test.ClassTestCategory = null;
+        Assert.Same(weekly, test.ClassTestCategory);
+    }
+
+    [Fact]
+    public void AClassIsRankedByPercentageWithEqualMarksSharingAPlace()
+    {
+        var setPositions = typeof(SubjectResultViewReadOnly).GetMethod("SetPositions", BindingFlags.NonPublic | BindingFlags.Static)!;
+        StudentTermResultViewModel Term(string marks) => new() { MarksAttained = marks };
+        var results = new List<StudentTermResultViewModel> { Term("75.00"), Term("90.00"), Term("N/A"), Term("90.00"), Term("60.50") };
+        setPositions.Invoke(null, [results]);
+
+        Assert.Equal(new double?[] { 3, 1, null, 1, 4 }, results.Select(r => r.PositionAttained));
+        // A mark read as a fraction is a percentage too: 0.95 ranks above 90.
+        var fraction = new List<StudentTermResultViewModel> { Term("90"), Term("0.95") };
+        setPositions.Invoke(null, [fraction]);
+        Assert.Equal(new double?[] { 2, 1 }, fraction.Select(r => r.PositionAttained));
+    }
+
+    [Fact]
+    public void AFinalResultAveragesTheNumericTermMarks()
+    {
+        StudentTermResultViewModel Term(SchoolTermNumber term, string marks) => new() { StudentId = 10, Name = "Ali Raza", SchoolTerm = term, MarksAttained = marks };
+        var final = new StudentFinalResultViewModel { TermResults = [Term(SchoolTermNumber.Term1, "70"), Term(SchoolTermNumber.Term2, "85"), Term(SchoolTermNumber.Term3, "N/A")] };
+        final.FinalizeResult();
+
+        Assert.Equal((10, "Ali Raza"), (final.StudentId, final.Name));
+        Assert.Equal(77.5, double.Parse(final.MarksAttained));
+        Assert.Equal(("70", "85", "N/A"), (final.Term1MarksAttained, final.Term2MarksAttained, final.Term3MarksAttained));
+        Assert.True(final.IsTerm1Result && final.IsTerm3Result);
+        Assert.True(final.ContainsTerm(SchoolTermNumber.Term2));
+
+        var none = new StudentFinalResultViewModel { TermResults = [Term(SchoolTermNumber.Term1, "N/A")] };
+        none.FinalizeResult();
+        Assert.Equal("N/A", none.MarksAttained);
+        Assert.False(none.IsTerm2Result);
+        Assert.Null(none.Term2MarksAttained);
+    }
+}
