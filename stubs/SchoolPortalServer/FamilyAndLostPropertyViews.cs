@@ -1,0 +1,153 @@
+// Stand-in for the school portal web API (not the real server): a parent's children, and the
+// lost-property routes, worked out from the records posted (the school's data and what the app stored).
+//
+// A parent's children: the stored Students records whose "ParentId" is the id of a Parents role
+// record linked to the caller (the school posts a student with its parent's record id, as the real
+// server's Parent.Students holds them).
+//   GET  Students/GetStudentInfoForParent -> [StudentInfoDTO {ModelId, Name, ParentId, GradeId, GradeName
+//        ("Name SectionName"), SectionName, BranchId, BranchName, BranchSchoolName, FamilyId}] of the children.
+//   GET  Students/GetAllStudentsForParent -> the children's Students records, each with its Grade (and the
+//        Grade's Branch and School), as any single record.
+// Lost property (records of "LostAndFounds", as the app posts them: LostAndFoundPostDTO):
+//   GET  LostAndFounds/GetNewLostAndFoundForm/{role}/{index} -> a new LostAndFoundDetailDTO {IsNewModel,
+//        ItemType (index 1 = Lost, else Found), Students = the caller's children (for a Parent), Branches =
+//        [{BranchId, BranchName = the AppPolicies BranchFullName, else the branch's Name}] of the caller's
+//        role records of that role}.
+//   GET  LostAndFounds/GetExistingLostAndFounds/{role}/{days}/{index} -> [LostAndFoundItemDTO {ModelId, Name =
+//        Title, DateTime (from DateTimeString), Status, ItemType, ImageURL = its first upload's Url, or ""}]
+//        of the stored records of that item type (the role and history window are not applied).
+//   GET  LostAndFounds/GetLostAndFoundDetail/{id}/{role} -> the record as LostAndFoundDetailDTO: DateTime,
+//        BranchName, StudentName, GradeName (of its StudentId), ImageUrl (first upload), ClaimingStudents.
+//   PUT  LostAndFounds/ClaimDisputeOrResolveFoundItem/{id} (LostAndFoundClaimOrResolveDTO) -> a claim
+//        (Status Claimed) adds its StudentId to the record's ClaimingStudentIds and sets Status Claimed,
+//        or Disputed when another student had claimed it; any other status is set as sent (with its
+//        StudentId when given). Answers the status applied (a number), 404 for an unknown record.
+//   GET  LostAndFounds/GetDisputeClaimants/{id} -> the record's claiming students as StudentInfoDTO.
+
+using System.Globalization;
+using System.Text.Json.Nodes;
+
+namespace SchoolPortalServer;
+
+public partial class PortalApi
+{
+    private const int LostStatusClaimed = 1, LostStatusDisputed = 2;
+
+    /// <summary>The family and lost-property views; null for any other route.</summary>
+    private Reply? FamilyAndLostPropertyReply(string method, Route route, JsonNode? body, Account? caller)
+    {
+        if (caller is null) return null;
+        if (method == "GET" && route.Is("Students", "GetStudentInfoForParent"))
+            return Ok(new JsonArray(ChildrenOf(caller).Select(s => (JsonNode?)StudentInfo(s.Id, s.Record)).ToArray()));
+        if (method == "GET" && route.Is("Students", "GetAllStudentsForParent"))
+            return Ok(new JsonArray(ChildrenOf(caller).Select(s => { var copy = WithReferences(Answer(s.Record), 3); copy["Id"] = s.Id; return (JsonNode?)copy; }).ToArray()));
+        if (!route.Is("LostAndFounds")) return null;
+
+        var items = state.Collection("LostAndFounds");
+        if (method == "GET" && route.Is("LostAndFounds", "GetNewLostAndFoundForm") && route.Segments.Count > 3)
+        {
+            string role = route.Segments[2];
+            var branches = LinkedRoleRecords(caller).Where(r => r.Role.Equals(role, StringComparison.OrdinalIgnoreCase))
+                .SelectMany(r => BranchIds(r.Record)).Distinct()
+                .Select(id => (JsonNode?)new JsonObject { ["BranchId"] = id, ["BranchName"] = BranchFullName(id) });
+            var students = role.Equals("Parent", StringComparison.OrdinalIgnoreCase)
+                ? ChildrenOf(caller).Select(s => (JsonNode?)StudentInfo(s.Id, s.Record)) : [];
+            return Ok(new JsonObject
+            {
+                ["IsNewModel"] = true, ["ModelId"] = 0, ["ReporterRole"] = role, ["DateTime"] = DateTime.Now,
+                ["ItemType"] = route.Segments[3] == "1" ? 0 : 1, ["Status"] = 0,
+                ["Students"] = new JsonArray(students.ToArray()), ["Branches"] = new JsonArray(branches.ToArray()),
+            });
+        }
+        if (method == "GET" && route.Is("LostAndFounds", "GetExistingLostAndFounds") && route.Ids.Count > 0)
+        {
+            int itemType = route.Ids[^1] == 1 ? 0 : 1;
+            return Ok(new JsonArray(items.Where(p => (Json.Int(Json.Property(p.Value, "ItemType")) ?? 0) == itemType).Select(p => (JsonNode?)new JsonObject
+            {
+                ["ModelId"] = p.Key, ["Name"] = Json.String(p.Value, "Title"), ["DateTime"] = ReportedAt(p.Value),
+                ["Status"] = Json.Int(Json.Property(p.Value, "Status")) ?? 0, ["ItemType"] = itemType, ["ImageURL"] = FirstUploadUrl(p.Value),
+            }).ToArray()));
+        }
+        if (method == "GET" && route.Is("LostAndFounds", "GetLostAndFoundDetail") && route.Ids.Count > 0)
+        {
+            if (!items.TryGetValue(route.Ids[0], out var item)) return Plain(404, "No such record on the stand-in.");
+            var detail = Answer(item);
+            detail["ModelId"] = route.Ids[0];
+            detail["DateTime"] = ReportedAt(item);
+            detail["ImageUrl"] = FirstUploadUrl(item);
+            detail["BranchName"] = Json.Int(Json.Property(item, "BranchId")) is int branchId ? BranchFullName(branchId) : null;
+            if (Json.Int(Json.Property(item, "StudentId")) is int studentId && state.Collection("Students").TryGetValue(studentId, out var student))
+            {
+                var info = StudentInfo(studentId, student);
+                detail["StudentName"] = Json.String(info, "Name");
+                detail["GradeName"] = Json.String(info, "GradeName");
+                detail["GradeId"] = Json.Int(Json.Property(info, "GradeId"));
+            }
+            detail["ClaimingStudents"] = Claimants(item);
+            return Ok(detail);
+        }
+        if (method == "GET" && route.Is("LostAndFounds", "GetDisputeClaimants") && route.Ids.Count > 0)
+        {
+            return items.TryGetValue(route.Ids[0], out var item) ? Ok(Claimants(item)) : Plain(404, "No such record on the stand-in.");
+        }
+        if (method == "PUT" && route.Is("LostAndFounds", "ClaimDisputeOrResolveFoundItem") && route.Ids.Count > 0 && body is JsonObject change)
+        {
+            if (!items.TryGetValue(route.Ids[^1], out var item)) return Plain(404, "No such record on the stand-in.");
+            int status = Json.Int(Json.Property(change, "Status")) ?? 0;
+            int? studentId = Json.Int(Json.Property(change, "StudentId"));
+            if (status == LostStatusClaimed)
+            {
+                var claimants = Json.Property(item, "ClaimingStudentIds") as JsonArray ?? new JsonArray();
+                if (claimants.Select(Json.Int).Any(id => id != studentId)) status = LostStatusDisputed;
+                if (studentId.HasValue) claimants.Add(studentId.Value);
+                item["ClaimingStudentIds"] = claimants;
+            }
+            else if (studentId.HasValue)
+            {
+                item["StudentId"] = studentId.Value;
+            }
+            item["Status"] = status;
+            return Plain(200, status.ToString());
+        }
+        return null;
+    }
+
+    /// <summary>The Students whose ParentId is one of the caller's linked Parents role records.</summary>
+    private IEnumerable<(int Id, JsonObject Record)> ChildrenOf(Account caller)
+    {
+        var parents = LinkedRoleRecords(caller).Where(r => r.Collection == "Parents").Select(r => r.Id).ToHashSet();
+        return state.Collection("Students").Where(p => Json.Int(Json.Property(p.Value, "ParentId")) is int id && parents.Contains(id)).Select(p => (p.Key, p.Value));
+    }
+
+    /// <summary>A student as StudentInfoDTO, with its grade, branch and school names.</summary>
+    private JsonObject StudentInfo(int id, JsonObject student)
+    {
+        int? gradeId = Json.Int(Json.Property(student, "GradeId"));
+        var grade = gradeId.HasValue ? state.Collection("Grades").GetValueOrDefault(gradeId.Value) : null;
+        int? branchId = grade is null ? Json.Int(Json.Property(student, "BranchId")) : Json.Int(Json.Property(grade, "BranchId"));
+        var branch = branchId.HasValue ? state.Collection("Branches").GetValueOrDefault(branchId.Value) : null;
+        return new JsonObject
+        {
+            ["ModelId"] = id, ["Name"] = StudentName(student), ["ParentId"] = Json.Int(Json.Property(student, "ParentId")) ?? 0,
+            ["GradeId"] = gradeId, ["GradeName"] = grade is null ? null : Json.String(GradeDto(gradeId!.Value, grade), "Name"),
+            ["SectionName"] = grade is null ? null : Json.String(grade, "SectionName"), ["BranchId"] = branchId,
+            ["BranchName"] = branch is null ? null : Json.String(branch, "Name"),
+            ["BranchSchoolName"] = branch is null ? null : NameOf("Schools", Json.Int(Json.Property(branch, "SchoolId")) ?? 0),
+            ["FamilyId"] = Json.String(student, "FamilyId"),
+        };
+    }
+
+    private string? BranchFullName(int branchId) =>
+        state.Collection("AppPolicies").Values.Where(p => Json.Int(Json.Property(p, "BranchId")) == branchId).Select(p => Json.String(p, "BranchFullName")).FirstOrDefault()
+        ?? NameOf("Branches", branchId);
+
+    private JsonArray Claimants(JsonObject item) => new((Json.Property(item, "ClaimingStudentIds") as JsonArray ?? []).Select(Json.Int)
+        .Where(id => id.HasValue && state.Collection("Students").ContainsKey(id.Value)).Distinct()
+        .Select(id => (JsonNode?)StudentInfo(id!.Value, state.Collection("Students")[id.Value])).ToArray());
+
+    private static DateTime? ReportedAt(JsonObject item) =>
+        DateTime.TryParseExact(Json.String(item, "DateTimeString"), "dd-MM-yyyy hh:mm tt", CultureInfo.InvariantCulture, DateTimeStyles.None, out var at) ? at : null;
+
+    private string FirstUploadUrl(JsonObject item) =>
+        (Json.Property(Answer(item), "Uploads") as JsonArray)?.OfType<JsonObject>().Select(u => Json.String(u, "Url")).FirstOrDefault() ?? "";
+}
