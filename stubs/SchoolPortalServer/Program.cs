@@ -133,7 +133,7 @@
 //          grade and subject: GradeSelectionDTO, SubjectSelectionDTO (the grade's subjects), the subject's first
 //          posted ClassTestCategories entry as its category.
 //     GET  ClassTests/GetStudentListForNewClassTest/{gradeId}/... -> [{StudentId, Name}] of the grade's Students.
-//   A parent's children and lost property: see FamilyAndLostPropertyViews.cs.
+//   A parent's children, lost property and leave applications: see LeaveAndLostPropertyViews.cs.
 //   Notifications (views the real server computes from school data):
 //     POST Notifications/ScheduleNotification (AppNotificationDTO {Notification, UploadIds}) is
 //          stored in the side collection "Notifications/ScheduleNotification", its Notification's
@@ -403,7 +403,7 @@ public partial class PortalApi
             return roleReply;
         if (SchoolViewReply(method, route, body, caller) is { } schoolView)
             return schoolView;
-        if (FamilyAndLostPropertyReply(method, route, body, caller) is { } familyView)
+        if (LeaveAndLostPropertyReply(method, route, body, caller) is { } familyView)
             return familyView;
         if (caller is not null && NotificationReply(method, route, body, caller) is { } notificationReply)
             return notificationReply;

@@ -2,6 +2,7 @@ using System.Text.Json.Nodes;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using ModelsSharedProject.DataModels.Custom.Helpers;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
+using ModelsSharedProject.DataModels.DTOs.AppDTOs.LeaveApplication;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.LostAndFound;
 using Json = SchoolPortalServer.Json;
 
@@ -65,6 +66,65 @@ public class LeaveAndLostPropertyTests : IClassFixture<HostSession>
         Assert.Contains(("Blue water bottle", (int)LostAndFoundStatus.Resolved, (int)LostAndFoundItemType.Lost, (int?)null), items);
         Assert.Contains(("Black umbrella", (int)LostAndFoundStatus.Open, (int)LostAndFoundItemType.Found, (int?)null), items);
         Assert.Contains(("Green lunch box", (int)LostAndFoundStatus.Open, (int)LostAndFoundItemType.Lost, (int?)family.ChildIds[1]), items);
+    }
+
+    [Fact]
+    public async Task AParentAppliesForLeaveForEachChildAfterForgettingTheDatesAndTheTeacherFindsThemAndAppliesForHerOwn()
+    {
+        var school = await SchoolData.Post(session.Address);
+        var family = await SchoolData.PostFamily(session.Address, school);
+        string day1 = DateTime.Today.AddDays(7).ToString("yyyy-MM-dd"), day2 = DateTime.Today.AddDays(8).ToString("yyyy-MM-dd"), day3 = DateTime.Today.AddDays(9).ToString("yyyy-MM-dd");
+        string sent = DateTime.Today.ToString("yyyy-MM-dd");
+
+        var parent = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("pam.leave@example.com"), .. HostSession.ClaimCodes(family.ParentCode),
+            "tap letter_envelope.png", "Submit New Application", "wait 1000", "type titleEntry Family wedding", "tap UploadButton", "Ok",
+            $"pick SingleDatePicker {day1}", "tap Add", "tap UploadButton", "OK", "wait 800",
+            "tap letter_envelope.png", "Submit New Application", "wait 1000", "pick StudentPicker Lia Shah", "type titleEntry Dentist",
+            "tap DateRangeRadioButton", $"pick StartRangePicker {day2}", $"pick EndRangePicker {day3}", "tap Add", "tap UploadButton", "OK", "wait 800",
+            "tap letter_envelope.png", "Existing Applications", "Cancel"]);
+        var teacher = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("tara.leave@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
+            "tap letter_envelope.png", "Existing Student Applications", $"{sent} ( 2 )", "wait 800", "tap Grade 1 A", "2.\tLia Shah", "wait 800", "tap BackImage", "back",
+            "tap letter_envelope.png", "Submit New Application", "wait 1000", "type titleEntry Training day", $"pick SingleDatePicker {day1}", "tap Add", "tap UploadButton", "OK", "wait 800",
+            "tap letter_envelope.png", "Existing Personal Applications", $"{sent} ( 1 )", "wait 800"]);
+
+        Assert.Contains("== LeaveApplicationModelViewPage \"LeaveApplication Details\"", parent);
+        Assert.Contains("items: Sam Shah | Lia Shah", parent);
+        Assert.Contains("[alert] Date(s) Needed: Please choose the date(s) for which this leave application is valid for.", parent);
+        Assert.Equal(2, parent.Split("[alert] Success: Data updated successfully.").Length - 1);
+        Assert.Contains($"answer with: {sent} ( 2 ) | Cancel", parent.Split("> Existing Applications")[1]);
+
+        Assert.Contains("answer with: Submit New Application | Existing Personal Applications | Existing Student Applications | Cancel", teacher);
+        var grades = teacher.Split($"> {sent} ( 2 )")[1];
+        Assert.Contains("== GradeSelectionForLeaveApplicationPage \"Select Grades\"", grades);
+        Assert.Contains("answer with: 1.\tSam Shah | 2.\tLia Shah | Cancel", grades);
+        var opened = grades.Split("> 2.\tLia Shah")[1].Split("> tap BackImage")[0];
+        Assert.Contains("Label #StatusLabel \"Pending\"", opened);
+        Assert.Contains("Label #GradeNameLabel \"Grade 1 A\"", opened);
+        Assert.Contains("Entry #reasonEntry \"Dentist\"", opened);
+        Assert.Contains("items(2)", opened);
+        var own = teacher.Split($"> {sent} ( 1 )")[1];
+        Assert.Contains("Entry #reasonEntry \"Training day\"", own);
+        Assert.Contains("Label #StatusLabel \"Pending\"", own);
+
+        lock (session.State.Gate)
+        {
+            var stored = session.State.Collection("LeaveApplications").Values.Where(l => family.ChildIds.Contains(Json.Int(Json.Property(l, "StudentId")) ?? 0))
+                .ToDictionary(l => Json.Int(Json.Property(l, "StudentId"))!.Value, l => Json.String(l, "LeaveDatesString"));
+            Assert.Equal(day1, stored[family.ChildIds[0]]);
+            Assert.Equal($"{day2}#{day3}", stored[family.ChildIds[1]]);
+            Assert.Contains(session.State.Collection("StaffLeaveApplications").Values, l => Json.String(l, "Reason") == "Training day" && Json.String(l, "LeaveDatesString") == day1);
+        }
+    }
+
+    [Fact]
+    public void LeaveDatesTravelAsDaysJoinedByHashes()
+    {
+        var application = new LeaveApplicationDetailDTO { LeaveDates = [new DateTime(2026, 3, 2, 15, 0, 0), new DateTime(2026, 3, 1)] };
+        Assert.Equal("2026-03-02#2026-03-01", application.LeaveDatesString);
+        Assert.Equal([new DateTime(2026, 3, 2), new DateTime(2026, 3, 1)], application.LeaveDates);
+        application.LeaveDates = [];
+        Assert.Null(application.LeaveDatesString);
+        Assert.Empty(application.LeaveDates);
     }
 
     [Theory]

@@ -23,6 +23,28 @@
 //        or Disputed when another student had claimed it; any other status is set as sent (with its
 //        StudentId when given). Answers the status applied (a number), 404 for an unknown record.
 //   GET  LostAndFounds/GetDisputeClaimants/{id} -> the record's claiming students as StudentInfoDTO.
+// Leave applications (records of "LeaveApplications" and "StaffLeaveApplications", as the app posts them:
+// LeaveApplicationPostDTO; its ParentId is the applicant's record: a parent's, or a staff member's role record):
+//   GET  LeaveApplications/GetNewApplicationForm -> a new LeaveApplicationDetailDTO {IsNewModel, Students = the
+//        caller's children}.
+//   GET  StaffLeaveApplications/GetNewStaffLeaveApplicationForm/{role}/{branchId} -> a new one for the caller's
+//        own leave {IsNewModel, StaffLeaveApplicationType Personal, ParentId = the caller's role record of that
+//        role in that branch, BranchName, BranchSchoolName}.
+//   A student's applications the caller sees in a role: a Parent's, those of the caller's children; a staff
+//   role's, those whose GradeId is a grade of a branch of the caller's role records of that role.
+//   A staff member's applications of type Personal: those whose ParentId is a role record of the caller; of
+//   type Staff: those whose ParentId is a role record of that branch.
+//   GET  LeaveApplications/GetLeaveApplicationsDateRangeForRoleWithCounts/{role}, and
+//        StaffLeaveApplications/GetStaffLeaveApplicationsDateRangeForRoleWithCounts/{branchId}/{type}
+//        -> [{Item1 = a day ("yyyy-MM-dd") an application was sent on, Item2 = how many}] of those seen.
+//   GET  LeaveApplications/GetGradesDictionaryForLeaveApplicationsOnDate/{role}/{day} -> [LeaveApplicationsPerGrade
+//        {StaffGradeDTO = the grade (Name "Name SectionName", its SectionName and GradeInitials), LeaveApplicationItemDTOs}] of those sent that day.
+//   GET  StaffLeaveApplications/GetStaffLeaveApplicationsOnDate/{day}/{branchId}/{type} -> [LeaveApplicationItemDTO].
+//        An item: {ModelId, DateTime (from DateTimeString), StudentName (the student's, or the staff member's
+//        name), GradeName, Status}.
+//   GET  LeaveApplications/GetLeaveApplicationDetail/{id}, StaffLeaveApplications/GetStaffLeaveApplicationDetail/{id}
+//        -> the record as LeaveApplicationDetailDTO: DateTime, StudentName, GradeName, BranchName,
+//        BranchSchoolName (and StaffLeaveApplicationType: Personal when the caller applied, else Staff).
 
 using System.Globalization;
 using System.Text.Json.Nodes;
@@ -34,13 +56,14 @@ public partial class PortalApi
     private const int LostStatusClaimed = 1, LostStatusDisputed = 2;
 
     /// <summary>The family and lost-property views; null for any other route.</summary>
-    private Reply? FamilyAndLostPropertyReply(string method, Route route, JsonNode? body, Account? caller)
+    private Reply? LeaveAndLostPropertyReply(string method, Route route, JsonNode? body, Account? caller)
     {
         if (caller is null) return null;
         if (method == "GET" && route.Is("Students", "GetStudentInfoForParent"))
             return Ok(new JsonArray(ChildrenOf(caller).Select(s => (JsonNode?)StudentInfo(s.Id, s.Record)).ToArray()));
         if (method == "GET" && route.Is("Students", "GetAllStudentsForParent"))
             return Ok(new JsonArray(ChildrenOf(caller).Select(s => { var copy = WithReferences(Answer(s.Record), 3); copy["Id"] = s.Id; return (JsonNode?)copy; }).ToArray()));
+        if (route.Is("LeaveApplications") || route.Is("StaffLeaveApplications")) return method == "GET" ? LeaveReply(route, caller) : null;
         if (!route.Is("LostAndFounds")) return null;
 
         var items = state.Collection("LostAndFounds");
@@ -110,6 +133,111 @@ public partial class PortalApi
             return Plain(200, status.ToString());
         }
         return null;
+    }
+
+    /// <summary>The leave application views (GET); null for any other route.</summary>
+    private Reply? LeaveReply(Route route, Account caller)
+    {
+        bool staff = route.Is("StaffLeaveApplications");
+        var records = state.Collection(staff ? "StaffLeaveApplications" : "LeaveApplications");
+        var roles = LinkedRoleRecords(caller).ToList();
+        if (route.Is("LeaveApplications", "GetNewApplicationForm"))
+        {
+            return Ok(new JsonObject { ["IsNewModel"] = true, ["ModelId"] = 0, ["Status"] = 0, ["DateTime"] = DateTime.Now,
+                ["Students"] = new JsonArray(ChildrenOf(caller).Select(s => (JsonNode?)StudentInfo(s.Id, s.Record)).ToArray()) });
+        }
+        if (route.Is("StaffLeaveApplications", "GetNewStaffLeaveApplicationForm") && route.Segments.Count > 2 && route.Ids.Count > 0)
+        {
+            var own = roles.FirstOrDefault(r => r.Role.Equals(route.Segments[2], StringComparison.OrdinalIgnoreCase) && BranchIds(r.Record).Contains(route.Ids[0]));
+            var branch = state.Collection("Branches").GetValueOrDefault(route.Ids[0]);
+            return Ok(new JsonObject { ["IsNewModel"] = true, ["ModelId"] = 0, ["Status"] = 0, ["DateTime"] = DateTime.Now, ["StaffLeaveApplicationType"] = 0,
+                ["ParentId"] = own.Id, ["Students"] = new JsonArray(), ["BranchName"] = NameOf("Branches", route.Ids[0]),
+                ["BranchSchoolName"] = branch is null ? null : NameOf("Schools", Json.Int(Json.Property(branch, "SchoolId")) ?? 0) });
+        }
+
+        // The applications the caller sees on this route.
+        IEnumerable<(int Id, JsonObject Record)> seen;
+        if (staff && route.Ids.Count > 0)
+        {
+            int branchId = route.Ids[0];
+            bool personal = route.Segments[^1].Equals("Personal", StringComparison.OrdinalIgnoreCase);
+            var applicants = (personal ? roles : RoleRecords().Where(r => BranchIds(r.Record).Contains(branchId)))
+                .Where(r => BranchIds(r.Record).Contains(branchId)).Select(r => r.Id).ToHashSet();
+            seen = records.Where(p => Json.Int(Json.Property(p.Value, "ParentId")) is int id && applicants.Contains(id)).Select(p => (p.Key, p.Value));
+        }
+        else if (!staff && route.Segments.Count > 2)
+        {
+            string role = route.Segments[2];
+            var children = ChildrenOf(caller).Select(c => c.Id).ToHashSet();
+            var branches = roles.Where(r => r.Role.Equals(role, StringComparison.OrdinalIgnoreCase)).SelectMany(r => BranchIds(r.Record)).ToHashSet();
+            seen = records.Where(p => role.Equals("Parent", StringComparison.OrdinalIgnoreCase)
+                    ? Json.Int(Json.Property(p.Value, "StudentId")) is int s && children.Contains(s)
+                    : Json.Int(Json.Property(p.Value, "GradeId")) is int g && state.Collection("Grades").TryGetValue(g, out var grade)
+                      && Json.Int(Json.Property(grade, "BranchId")) is int b && branches.Contains(b))
+                .Select(p => (p.Key, p.Value));
+        }
+        else seen = [];
+        string Day(JsonObject r) => ReportedAt(r)?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) ?? "";
+
+        if (route.ActionStartsWith("GetLeaveApplicationsDateRange") || route.ActionStartsWith("GetStaffLeaveApplicationsDateRange"))
+        {
+            return Ok(new JsonArray(seen.GroupBy(p => Day(p.Record)).OrderBy(g => g.Key)
+                .Select(g => (JsonNode?)new JsonObject { ["Item1"] = g.Key, ["Item2"] = g.Count() }).ToArray()));
+        }
+        if (route.Is("LeaveApplications", "GetGradesDictionaryForLeaveApplicationsOnDate") && route.Segments.Count > 3)
+        {
+            return Ok(new JsonArray(seen.Where(p => Day(p.Record) == route.Segments[3]).GroupBy(p => Json.Int(Json.Property(p.Record, "GradeId")) ?? 0)
+                .Select(g => (JsonNode?)new JsonObject
+                {
+                    ["StaffGradeDTO"] = state.Collection("Grades").TryGetValue(g.Key, out var grade)
+                        ? StaffGrade(g.Key, grade)
+                        : new JsonObject { ["ModelId"] = g.Key },
+                    ["LeaveApplicationItemDTOs"] = new JsonArray(g.Select(p => (JsonNode?)LeaveItem(p.Id, p.Record, false)).ToArray()),
+                }).ToArray()));
+        }
+        if (route.Is("StaffLeaveApplications", "GetStaffLeaveApplicationsOnDate") && route.Segments.Count > 2)
+        {
+            return Ok(new JsonArray(seen.Where(p => Day(p.Record) == route.Segments[2]).Select(p => (JsonNode?)LeaveItem(p.Id, p.Record, true)).ToArray()));
+        }
+        if ((route.Is("LeaveApplications", "GetLeaveApplicationDetail") || route.Is("StaffLeaveApplications", "GetStaffLeaveApplicationDetail")) && route.Ids.Count > 0)
+        {
+            if (!records.TryGetValue(route.Ids[0], out var record)) return Plain(404, "No such record on the stand-in.");
+            var detail = LeaveItem(route.Ids[0], record, staff);
+            foreach (var (key, value) in Answer(record)) detail[key] ??= value?.DeepClone();
+            var applicant = staff ? RoleRecords().FirstOrDefault(r => r.Id == Json.Int(Json.Property(record, "ParentId"))) : default;
+            int? branchId = staff ? BranchIds(applicant.Record ?? new JsonObject()).FirstOrDefault()
+                : Json.Int(Json.Property(state.Collection("Grades").GetValueOrDefault(Json.Int(Json.Property(record, "GradeId")) ?? 0) ?? new JsonObject(), "BranchId"));
+            var branch = branchId.HasValue ? state.Collection("Branches").GetValueOrDefault(branchId.Value) : null;
+            detail["BranchName"] = branch is null ? null : Json.String(branch, "Name");
+            detail["BranchSchoolName"] = branch is null ? null : NameOf("Schools", Json.Int(Json.Property(branch, "SchoolId")) ?? 0);
+            if (staff) detail["StaffLeaveApplicationType"] = roles.Any(r => r.Id == applicant.Id) ? 0 : 1;
+            return Ok(detail);
+        }
+        return null;
+    }
+
+    /// <summary>A grade as StaffGradeDTO: its GradeDTO with its SectionName and GradeInitials.</summary>
+    private static JsonObject StaffGrade(int id, JsonObject grade)
+    {
+        var dto = GradeDto(id, grade);
+        dto["SectionName"] = Json.String(grade, "SectionName") ?? "";
+        dto["GradeInitials"] = Json.String(grade, "GradeInitials");
+        return dto;
+    }
+
+    /// <summary>A leave application as LeaveApplicationItemDTO: the student's (or staff member's) name and grade.</summary>
+    private JsonObject LeaveItem(int id, JsonObject record, bool staff)
+    {
+        int? applicantId = Json.Int(Json.Property(record, "ParentId")), studentId = Json.Int(Json.Property(record, "StudentId"));
+        var applicant = staff ? RoleRecords().FirstOrDefault(r => r.Id == applicantId).Record : null;
+        var student = !staff && studentId.HasValue ? state.Collection("Students").GetValueOrDefault(studentId.Value) : null;
+        var info = student is null ? null : StudentInfo(studentId!.Value, student);
+        return new JsonObject
+        {
+            ["ModelId"] = id, ["DateTime"] = ReportedAt(record), ["Status"] = Json.Int(Json.Property(record, "Status")) ?? 0,
+            ["StudentName"] = applicant is not null ? $"{Json.String(applicant, "FirstName")} {Json.String(applicant, "LastName")}" : info is null ? null : Json.String(info, "Name"),
+            ["GradeName"] = info is null ? Json.String(record, "GradeName") : Json.String(info, "GradeName"),
+        };
     }
 
     /// <summary>The Students whose ParentId is one of the caller's linked Parents role records.</summary>
