@@ -137,6 +137,7 @@
 //   Assignment views (AssignmentViews.cs): a new assignment form, a grade's assignments, one assignment.
 //   Result and attendance details (ResultViews.cs): a stored class test, attendance or subject result
 //     answered by its Detail route says IsNewModel = false.
+//   A parent's children, lost property and leave applications: see LeaveAndLostPropertyViews.cs.
 //   Notifications (views the real server computes from school data):
 //     POST Notifications/ScheduleNotification (AppNotificationDTO {Notification, UploadIds}) is
 //          stored in the side collection "Notifications/ScheduleNotification", its Notification's
@@ -416,6 +417,8 @@ public partial class PortalApi
             return assignmentView;
         if (ResultViewReply(method, route) is { } resultView)
             return resultView;
+        if (LeaveAndLostPropertyReply(method, route, body, caller) is { } familyView)
+            return familyView;
         if (caller is not null && NotificationReply(method, route, body, caller) is { } notificationReply)
             return notificationReply;
         if (method == "GET" && route.Is("TimeTables", "GetGradesForTimeTableAutomation") && route.Ids.Count > 0)
