@@ -265,10 +265,6 @@ public partial class PortalApi
         };
     }
 
-    private string? BranchFullName(int branchId) =>
-        state.Collection("AppPolicies").Values.Where(p => Json.Int(Json.Property(p, "BranchId")) == branchId).Select(p => Json.String(p, "BranchFullName")).FirstOrDefault()
-        ?? NameOf("Branches", branchId);
-
     private JsonArray Claimants(JsonObject item) => new((Json.Property(item, "ClaimingStudentIds") as JsonArray ?? []).Select(Json.Int)
         .Where(id => id.HasValue && state.Collection("Students").ContainsKey(id.Value)).Distinct()
         .Select(id => (JsonNode?)StudentInfo(id!.Value, state.Collection("Students")[id.Value])).ToArray());
