@@ -32,7 +32,8 @@ public static partial class SchoolData
         await comms.PutEntity(grade, "Grades/" + gradeId, jwt);
         if (pupil is not null)
         {
-            var student = new { GradeId = gradeId, PersonalDetail = new { FirstName = pupil.Split(' ')[0], LastName = pupil.Split(' ')[1] } };
+            int parentId = Id((JObject)(await All("Parents")).First(p => (string)p["AuthCode"] == codes.ParentCode));
+            var student = new { GradeId = gradeId, ParentId = parentId, PersonalDetail = new { FirstName = pupil.Split(' ')[0], LastName = pupil.Split(' ')[1] } };
             await comms.PostEntity(student, "Students", jwt);
         }
         return new AssignmentsPosted(school, codes.ParentCode, gradeId);
