@@ -120,6 +120,8 @@
 //          branch has a MonthlyFee, else 409.
 //     GET  FeeVouchers/CheckPendingGenerationRequestStatus/{branchId} -> {Item1 = false, 0, 0, 0}:
 //          the stand-in keeps no request running in the background.
+//   Staff records and staff grades (StaffViews.cs): StaffMembers/UpdateStaffMember, GetGradesForStaffMember,
+//     UpdateGradesForStaffMember, Grades/GetGradeInfo, Teachers/UpdateTeacherGradeInfo.
 //   School views (SchoolViews.cs; what the real server works out from the school's records):
 //     GET  ClassResults/GetGradesAndSubjectOption/{branchId}/... -> {Item1: [SubjectDTO], Item2: [GradeDTO]}:
 //          the Grades whose BranchId is branchId (GradeDTO Name = "Name SectionName") and their subjects
@@ -152,10 +154,10 @@
 //     GET  Students/GetAllStudentsForStaff/{gradeId}/... -> the Students records with that GradeId.
 //     GET  StaffMembers/GetStaffDetailsForAdministratorUsingBranchId/{branchId} -> {Branches = [{BranchId,
 //          BranchName, SchoolName, StaffList}]}: StaffList = the role records of that branch as StaffDTO
-//          {ModelId = record id, FirstName, LastName, FullName, ContactNumber, Role, AuthCode, TagsList = [],
+//          {ModelId = record id, FirstName, LastName, FullName, ContactNumber, Role, AuthCode, TagsList = [], TempUserId,
 //          UserId = the Users record of the account that claimed it, or null}.
 //     POST StaffMembers/AddStaffMember (StaffItemDetailPostDTO) -> each of its AddedStaffDTOsForThisMember
-//          is stored as a role record in "<Role>s" with the DTO's BranchId; answers the first new id.
+//          is stored as a role record in "<Role>s" with the DTO's BranchId and its TempUserId; answers the first new id.
 //   Files (special):
 //     POST Helper/StreamedFileUpload (multipart, one part: name = folder, filename) -> stores the
 //          bytes at Uploads/<folder>/<uploadId>/<filename>; answers the upload id as plain text.
@@ -402,6 +404,8 @@ public partial class PortalApi
             return roleReply;
         if (SchoolViewReply(method, route, body, caller) is { } schoolView)
             return schoolView;
+        if (StaffViewReply(method, route, body) is { } staffView)
+            return staffView;
         if (caller is not null && NotificationReply(method, route, body, caller) is { } notificationReply)
             return notificationReply;
         if (method == "GET" && route.Is("TimeTables", "GetGradesForTimeTableAutomation") && route.Ids.Count > 0)
@@ -745,7 +749,7 @@ public partial class PortalApi
                 ["ModelId"] = r.Id, ["FirstName"] = Json.String(r.Record, "FirstName"), ["LastName"] = Json.String(r.Record, "LastName"),
                 ["FullName"] = $"{Json.String(r.Record, "FirstName")} {Json.String(r.Record, "LastName")}".Trim(),
                 ["ContactNumber"] = Json.String(r.Record, "ContactNumber"), ["Role"] = r.Role, ["AuthCode"] = Json.String(r.Record, "AuthCode"),
-                ["TagsList"] = new JsonArray(),
+                ["TagsList"] = new JsonArray(), ["TempUserId"] = Json.String(r.Record, "TempUserId"),
                 ["UserId"] = state.RoleLinks.TryGetValue((r.Collection, r.Id), out var owner)
                     ? state.Collection("Users").Where(u => Json.String(u.Value, "ApplicationUserId") == owner).Select(u => (int?)u.Key).FirstOrDefault() : null,
             });
@@ -788,7 +792,7 @@ public partial class PortalApi
             {
                 ["FirstName"] = Json.String(staff, "FirstName"), ["LastName"] = Json.String(staff, "LastName"),
                 ["ContactNumber"] = Json.String(staff, "ContactNumber"), ["AuthCode"] = Json.String(staff, "AuthCode"),
-                ["BranchId"] = Json.Int(Json.Property(dto, "BranchId")),
+                ["BranchId"] = Json.Int(Json.Property(dto, "BranchId")), ["TempUserId"] = Json.String(staff, "TempUserId"),
             }));
         }
         return ids.Count == 0 ? Plain(400, "No staff role to add.") : Plain(200, ids[0].ToString());

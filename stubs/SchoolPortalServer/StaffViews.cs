@@ -1,0 +1,101 @@
+// Stand-in for the school portal web API (not the real server): what an administrator's staff
+// record and staff grades pages change, worked out on the stored role records (see "Roles and
+// branches" at the top of Program.cs). A role record is named by its id (StaffDTO.ModelId).
+//   PUT  StaffMembers/UpdateStaffMember/{id} (StaffItemDetailPostDTO): each role record named by
+//        UpdatedStaffDTOsForThisMember gets that DTO's FirstName, LastName and ContactNumber; each named by
+//        RemovedStaffDTOsForThisMember is removed (with its link to an account; the app deletes a staff
+//        member this way, all roles removed); each of AddedStaffDTOsForThisMember is stored as
+//        StaffMembers/AddStaffMember stores it. Answers {} (404 when a named role record is not stored).
+//   GET  StaffMembers/GetGradesForStaffMember/{staffId}/{branchId}/{role}: the branch's grades (as the grade
+//        fee rule answers them) with IsActive and IsSelected = the grade's id is in the role record's "GradeIds".
+//   PUT  StaffMembers/UpdateGradesForStaffMember/{staffId} (StaffGradesDetailPostDTO): the role record's
+//        GradeIds lose the ModelIds of RemovedGradeDTOsForThisMember and gain those of AddedGradeDTOsForThisMember;
+//        answers {} (404 when no such role record).
+//   GET  Grades/GetGradeInfo/{gradeId}/{staffId} -> GradeInfoDTO {Subjects = the grade's subjects (SubjectDTO, as the
+//        school views give them) with IsActive = kept for this staff member and grade; TeacherRoles = the stored
+//        TeacherRoles records (a school posts {"Name": "ClassTeacher"}) as {TeacherRoleId = id, Name, IsPresent}};
+//        404 when no such grade.
+//   POST Teachers/UpdateTeacherGradeInfo/{staffId} (GradeInfoPostDTO {GradeId, Subjects, TeacherRoles}) -> kept on the
+//        role record's "GradeInfo" under the grade's id ({SubjectIds, TeacherRoleIds}); 404 when no such role record.
+
+using System.Text.Json.Nodes;
+
+namespace SchoolPortalServer;
+
+public partial class PortalApi
+{
+    /// <summary>The staff record and staff grades rules; null for any other route.</summary>
+    private Reply? StaffViewReply(string method, Route route, JsonNode? body)
+    {
+        if (method == "PUT" && route.Is("StaffMembers", "UpdateStaffMember") && body is JsonObject staffPost)
+        {
+            var roles = RoleRecords().ToDictionary(r => r.Id);
+            var named = (string list) => (Json.Property(staffPost, list) as JsonArray ?? []).OfType<JsonObject>()
+                .Select(s => (Dto: s, Id: Json.Int(Json.Property(s, "ModelId")) ?? 0)).ToList();
+            if (named("UpdatedStaffDTOsForThisMember").Concat(named("RemovedStaffDTOsForThisMember")).Any(s => !roles.ContainsKey(s.Id)))
+                return Plain(404, "No such staff role record on the stand-in.");
+            foreach (var (dto, id) in named("UpdatedStaffDTOsForThisMember"))
+                foreach (var field in new[] { "FirstName", "LastName", "ContactNumber" })
+                    roles[id].Record[field] = Json.String(dto, field);
+            foreach (var (_, id) in named("RemovedStaffDTOsForThisMember"))
+            {
+                state.Collection(roles[id].Collection).Remove(id);
+                state.RoleLinks.Remove((roles[id].Collection, id));
+            }
+            if (named("AddedStaffDTOsForThisMember").Count > 0) AddStaffMember(staffPost);
+            return Ok(new JsonObject());
+        }
+        if (method == "GET" && route.Is("StaffMembers", "GetGradesForStaffMember") && route.Ids.Count > 1)
+        {
+            var record = RoleRecords().Where(r => r.Id == route.Ids[0]).Select(r => r.Record).FirstOrDefault();
+            var mine = (Json.Property(record ?? new JsonObject(), "GradeIds") as JsonArray ?? []).Select(Json.Int).ToHashSet();
+            var grades = (JsonArray)GradeFeeReply(method, route, body)!.Json!;
+            foreach (var grade in grades.OfType<JsonObject>())
+            {
+                bool active = mine.Contains(Json.Int(Json.Property(grade, "ModelId")));
+                grade["IsActive"] = active;
+                grade["IsSelected"] = active;
+            }
+            return Ok(grades);
+        }
+        if (method == "PUT" && route.Is("StaffMembers", "UpdateGradesForStaffMember") && route.Ids.Count > 0 && body is JsonObject gradesPost)
+        {
+            var record = RoleRecords().Where(r => r.Id == route.Ids[^1]).Select(r => r.Record).FirstOrDefault();
+            if (record is null) return Plain(404, "No such staff role record on the stand-in.");
+            var ids = (string list) => (Json.Property(gradesPost, list) as JsonArray ?? []).OfType<JsonObject>().Select(g => Json.Int(Json.Property(g, "ModelId")));
+            var mine = (Json.Property(record, "GradeIds") as JsonArray ?? []).Select(Json.Int)
+                .Except(ids("RemovedGradeDTOsForThisMember")).Union(ids("AddedGradeDTOsForThisMember")).OfType<int>();
+            record["GradeIds"] = new JsonArray(mine.Select(i => (JsonNode?)i).ToArray());
+            return Ok(new JsonObject());
+        }
+        if (method == "GET" && route.Is("Grades", "GetGradeInfo") && route.Ids.Count > 1)
+        {
+            if (!state.Collection("Grades").TryGetValue(route.Ids[0], out var grade)) return Plain(404, "No such grade on the stand-in.");
+            var record = RoleRecords().Where(r => r.Id == route.Ids[1]).Select(r => r.Record).FirstOrDefault();
+            var kept = (Json.Property(record ?? new JsonObject(), "GradeInfo") as JsonObject)?[route.Ids[0].ToString()] as JsonObject ?? new JsonObject();
+            var keptIds = (string list) => (Json.Property(kept, list) as JsonArray ?? []).Select(Json.Int).ToHashSet();
+            var subjects = SubjectDtos(grade);
+            foreach (var subject in subjects.OfType<JsonObject>())
+                subject["IsActive"] = keptIds("SubjectIds").Contains(Json.Int(Json.Property(subject, "ModelId")));
+            var roles = state.Collection("TeacherRoles").Select(p => (JsonNode?)new JsonObject
+            {
+                ["TeacherRoleId"] = p.Key, ["Name"] = Json.String(p.Value, "Name"), ["IsPresent"] = keptIds("TeacherRoleIds").Contains(p.Key),
+            });
+            return Ok(new JsonObject { ["Subjects"] = subjects, ["TeacherRoles"] = new JsonArray(roles.ToArray()) });
+        }
+        if (method == "POST" && route.Is("Teachers", "UpdateTeacherGradeInfo") && route.Ids.Count > 0 && body is JsonObject info)
+        {
+            var record = RoleRecords().Where(r => r.Id == route.Ids[0]).Select(r => r.Record).FirstOrDefault();
+            if (record is null) return Plain(404, "No such staff role record on the stand-in.");
+            var ids = (string list, string id) => new JsonArray((Json.Property(info, list) as JsonArray ?? []).OfType<JsonObject>()
+                .Select(x => Json.Int(Json.Property(x, id))).OfType<int>().Select(i => (JsonNode?)i).ToArray());
+            if (Json.Property(record, "GradeInfo") is not JsonObject gradeInfo) record["GradeInfo"] = gradeInfo = new JsonObject();
+            gradeInfo[(Json.Int(Json.Property(info, "GradeId")) ?? 0).ToString()] = new JsonObject
+            {
+                ["SubjectIds"] = ids("Subjects", "ModelId"), ["TeacherRoleIds"] = ids("TeacherRoles", "TeacherRoleId"),
+            };
+            return Ok(new JsonObject());
+        }
+        return null;
+    }
+}
