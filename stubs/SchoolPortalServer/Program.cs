@@ -121,7 +121,7 @@
 //     GET  FeeVouchers/CheckPendingGenerationRequestStatus/{branchId} -> {Item1 = false, 0, 0, 0}:
 //          the stand-in keeps no request running in the background.
 //   Staff records and staff grades (StaffViews.cs): StaffMembers/UpdateStaffMember, GetGradesForStaffMember,
-//     UpdateGradesForStaffMember, Grades/GetGradeInfo, Teachers/UpdateTeacherGradeInfo.
+//     UpdateGradesForStaffMember, Grades/GetGradeInfo, Teachers/UpdateTeacherGradeInfo, Grades/GetGradeMapping, SetGradeMapping.
 //   School views (SchoolViews.cs; what the real server works out from the school's records):
 //     GET  ClassResults/GetGradesAndSubjectOption/{branchId}/... -> {Item1: [SubjectDTO], Item2: [GradeDTO]}:
 //          the Grades whose BranchId is branchId (GradeDTO Name = "Name SectionName") and their subjects

@@ -17,6 +17,9 @@
 //        404 when no such grade.
 //   POST Teachers/UpdateTeacherGradeInfo/{staffId} (GradeInfoPostDTO {GradeId, Subjects, TeacherRoles}) -> kept on the
 //        role record's "GradeInfo" under the grade's id ({SubjectIds, TeacherRoleIds}); 404 when no such role record.
+//   GET  Grades/GetGradeMapping/{gradeId} -> the grade as GradeDTO (as the school views give it, with its GradeMaps);
+//        404 when no such grade.
+//   POST Grades/SetGradeMapping (GradeDTO {ModelId, GradeMaps}) -> sets GradeMaps of the stored grade; 404 when none.
 
 using System.Text.Json.Nodes;
 
@@ -94,6 +97,16 @@ public partial class PortalApi
             {
                 ["SubjectIds"] = ids("Subjects", "ModelId"), ["TeacherRoleIds"] = ids("TeacherRoles", "TeacherRoleId"),
             };
+            return Ok(new JsonObject());
+        }
+        if (method == "GET" && route.Is("Grades", "GetGradeMapping") && route.Ids.Count > 0)
+        {
+            return state.Collection("Grades").TryGetValue(route.Ids[0], out var grade) ? Ok(GradeDto(route.Ids[0], grade)) : Plain(404, "No such grade on the stand-in.");
+        }
+        if (method == "POST" && route.Is("Grades", "SetGradeMapping") && body is JsonObject mapping)
+        {
+            if (!state.Collection("Grades").TryGetValue(Json.Int(Json.Property(mapping, "ModelId")) ?? 0, out var grade)) return Plain(404, "No such grade on the stand-in.");
+            grade["GradeMaps"] = Json.Property(mapping, "GradeMaps")?.DeepClone();
             return Ok(new JsonObject());
         }
         return null;
