@@ -185,7 +185,8 @@
 //     .../SpeechToTextRevision/... -> RevisionAnswerCheck {Score 0, no key points} (nothing graded);
 //     anything else -> {Text: "<what was received>", empty lists}, which fits SpellCheck,
 //          ExamAnalysis (VerbatimTextPoint3 = the same text) and RevisionAssistant.
-//   Order detail (ShoppingViews.cs): Orders/GetOrderDetail/{id} as OrderDetailDTO.
+//   Order detail and bundles (ShoppingViews.cs): Orders/GetOrderDetail/{id} as OrderDetailDTO, a school's
+//     grades with subjects and Grades/RetrieveBundle.
 //   Learning content (LearningViews.cs): Learning/{apiKey}/... routes, read without the key segment.
 //   Hub: see GeneralHub.cs.
 
@@ -407,7 +408,7 @@ public partial class PortalApi
             return DeleteAccount(caller);
         if (LearningReply(method, route = LearningRoute(route)) is { } learningReply)
             return learningReply;
-        if (ShoppingReply(method, route) is { } shoppingReply)
+        if (ShoppingReply(method, route, body) is { } shoppingReply)
             return shoppingReply;
         if (route.Is("AI"))
             return AiReply(route, body);
