@@ -21,6 +21,8 @@ public partial class FeeVoucherAmountCollectionPage : ContentPage, IFreezableVie
     private void InitializePickers(PaymentCollectionDTO viewModel)
     {
         ParentPicker.ItemsSource = viewModel.ParentNames;
+        // The picker opens on its first parent (SelectedIndex 0), which raises no change event.
+        ParentSelectionChanged(ParentPicker, EventArgs.Empty);
     }
 
     private async void AmountCollectionConfirmed(object sender, EventArgs e)

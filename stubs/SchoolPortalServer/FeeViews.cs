@@ -1,0 +1,54 @@
+// Stand-in for the school portal web API (not the real server): the fee voucher views the real
+// server works out from its records (vouchers are records of "FeeVouchers", as its generator or a
+// test posts them; edits and deletions are the app's own PUT and DELETE).
+//   GET    Students/GetAllParentsOfStudent/{studentId} -> [{Item1 = id, Item2 = "FirstName LastName"}] of the
+//          Parents record whose id is the student's ParentId ([] when there is none).
+//   PUT    FeeVouchers/UpdateFeeVoucherParameters/{id} -> replaced as any Update* route, and the id is
+//          remembered as edited (side collection "FeeVouchers/Edited").
+//   GET    FeeVouchers/GetExistingEditedFeeVouchers/... -> the FeeVouchers records that were edited (the
+//          route's role/branch/model filters are not applied, as for GetExistingFeeVouchers).
+//   DELETE FeeVouchers/DeleteFeeVoucher/{id} -> removed from FeeVouchers and kept in the side collection
+//          "FeeVouchers/Deleted" (the real server keeps a deleted voucher's history).
+//   GET    FeeVouchers/GetDeletedFeeVouchers/... -> those deleted records.
+//   GET    FeeVouchers/GetFeeVoucherDetail/{id} -> the FeeVouchers record, else the deleted one; 404 when neither.
+
+using System.Text.Json.Nodes;
+
+namespace SchoolPortalServer;
+
+public partial class PortalApi
+{
+    /// <summary>The fee voucher views; null for any other route (and for the generic part of an edit).</summary>
+    private Reply? FeeReply(string method, Route route)
+    {
+        if (method == "GET" && route.Is("Students", "GetAllParentsOfStudent") && route.Ids.Count > 0)
+        {
+            var parents = new JsonArray();
+            if (state.Collection("Students").TryGetValue(route.Ids[0], out var student)
+                && Json.Int(Json.Property(student, "ParentId")) is int parentId
+                && state.Collection("Parents").TryGetValue(parentId, out var parent))
+                parents.Add(new JsonObject { ["Item1"] = parentId, ["Item2"] = $"{Json.String(parent, "FirstName")} {Json.String(parent, "LastName")}" });
+            return Ok(parents);
+        }
+        if (!route.Is("FeeVouchers")) return null;
+        var vouchers = state.Collection("FeeVouchers");
+        var deleted = state.Collection("FeeVouchers/Deleted");
+        var edited = state.Collection("FeeVouchers/Edited");
+        if (method == "PUT" && route.Is("FeeVouchers", "UpdateFeeVoucherParameters") && route.Ids.Count > 0 && vouchers.ContainsKey(route.Ids[^1]))
+            edited[route.Ids[^1]] = new JsonObject { ["Id"] = route.Ids[^1] };
+        if (method == "GET" && route.Is("FeeVouchers", "GetExistingEditedFeeVouchers"))
+            return Ok(Listed("FeeVouchers", v => edited.ContainsKey(Json.RecordId(v))));
+        if (method == "DELETE" && route.Is("FeeVouchers", "DeleteFeeVoucher") && route.Ids.Count > 0 && vouchers.TryGetValue(route.Ids[^1], out var gone))
+        {
+            vouchers.Remove(route.Ids[^1]);
+            deleted[route.Ids[^1]] = gone;
+            return Plain(200, "");
+        }
+        if (method == "GET" && route.Is("FeeVouchers", "GetDeletedFeeVouchers"))
+            return Ok(Listed("FeeVouchers/Deleted", _ => true));
+        if (method == "GET" && route.Is("FeeVouchers", "GetFeeVoucherDetail") && route.Ids.Count > 0
+            && !vouchers.ContainsKey(route.Ids[0]) && deleted.TryGetValue(route.Ids[0], out var record))
+            return Ok(Answer(record));
+        return null;
+    }
+}
