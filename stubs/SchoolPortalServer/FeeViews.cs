@@ -3,8 +3,9 @@
 // test posts them; edits and deletions are the app's own PUT and DELETE).
 //   GET    Students/GetAllParentsOfStudent/{studentId} -> [{Item1 = id, Item2 = "FirstName LastName"}] of the
 //          Parents record whose id is the student's ParentId ([] when there is none).
-//   PUT    FeeVouchers/UpdateFeeVoucherParameters/{id} -> replaced as any Update* route, and the id is
-//          remembered as edited (side collection "FeeVouchers/Edited").
+//   PUT    FeeVouchers/UpdateFeeVoucherParameters/{id} (FeeVoucherDetailDTO) -> the fields sent are set on the
+//          stored voucher (the others, e.g. the list's DateTime, stay), and the id is remembered as edited
+//          (side collection "FeeVouchers/Edited"); answers the voucher, 404 (generic) for an unknown one.
 //   GET    FeeVouchers/GetExistingEditedFeeVouchers/... -> the FeeVouchers records that were edited (the
 //          route's role/branch/model filters are not applied, as for GetExistingFeeVouchers).
 //   DELETE FeeVouchers/DeleteFeeVoucher/{id} -> removed from FeeVouchers and kept in the side collection
@@ -18,8 +19,8 @@ namespace SchoolPortalServer;
 
 public partial class PortalApi
 {
-    /// <summary>The fee voucher views; null for any other route (and for the generic part of an edit).</summary>
-    private Reply? FeeReply(string method, Route route)
+    /// <summary>The fee voucher views; null for any other route .</summary>
+    private Reply? FeeReply(string method, Route route, JsonNode? body)
     {
         if (method == "GET" && route.Is("Students", "GetAllParentsOfStudent") && route.Ids.Count > 0)
         {
@@ -34,8 +35,14 @@ public partial class PortalApi
         var vouchers = state.Collection("FeeVouchers");
         var deleted = state.Collection("FeeVouchers/Deleted");
         var edited = state.Collection("FeeVouchers/Edited");
-        if (method == "PUT" && route.Is("FeeVouchers", "UpdateFeeVoucherParameters") && route.Ids.Count > 0 && vouchers.ContainsKey(route.Ids[^1]))
+        if (method == "PUT" && route.Is("FeeVouchers", "UpdateFeeVoucherParameters") && route.Ids.Count > 0
+            && vouchers.TryGetValue(route.Ids[^1], out var voucher) && body is JsonObject sent)
+        {
+            foreach (var (key, value) in sent) voucher[key] = value?.DeepClone();
+            Json.SetRecordId(voucher, route.Ids[^1]);
             edited[route.Ids[^1]] = new JsonObject { ["Id"] = route.Ids[^1] };
+            return Ok(Answer(voucher));
+        }
         if (method == "GET" && route.Is("FeeVouchers", "GetExistingEditedFeeVouchers"))
             return Ok(Listed("FeeVouchers", v => edited.ContainsKey(Json.RecordId(v))));
         if (method == "DELETE" && route.Is("FeeVouchers", "DeleteFeeVoucher") && route.Ids.Count > 0 && vouchers.TryGetValue(route.Ids[^1], out var gone))

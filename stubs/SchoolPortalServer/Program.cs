@@ -425,7 +425,7 @@ public partial class PortalApi
             return familyView;
         if (StaffViewReply(method, route, body) is { } staffView)
             return staffView;
-        if (FeeReply(method, route) is { } feeView)
+        if (FeeReply(method, route, body) is { } feeView)
             return feeView;
         if (caller is not null && NotificationReply(method, route, body, caller) is { } notificationReply)
             return notificationReply;
