@@ -1,4 +1,4 @@
-// Stand-in for the school portal web API (not the real server): the fee voucher views the real
+// Stand-in for the school portal web API (not the real server): the fee voucher views and printing the real
 // server works out from its records (vouchers are records of "FeeVouchers", as its generator or a
 // test posts them; edits and deletions are the app's own PUT and DELETE).
 //   GET    Students/GetAllParentsOfStudent/{studentId} -> [{Item1 = id, Item2 = "FirstName LastName"}] of the
@@ -12,6 +12,15 @@
 //          "FeeVouchers/Deleted" (the real server keeps a deleted voucher's history).
 //   GET    FeeVouchers/GetDeletedFeeVouchers/... -> those deleted records.
 //   GET    FeeVouchers/GetFeeVoucherDetail/{id} -> the FeeVouchers record, else the deleted one; 404 when neither.
+// Printing (the real server renders the vouchers into a document from its template; the stand-in renders
+// nothing: it keeps what was sent as a temp file, as Helper/CreateTempFile does, for the app to open):
+//   POST   FeeVouchers/GetExistingFeeVouchersDateRange/{modelName} [ids] -> the months ("MMMM yyyy" of
+//          VoucherDate, newest first) of the stored vouchers whose StudentId (Student) or GradeId (Grade) is
+//          one of the ids; every voucher's for WholeSchool (vouchers name no branch).
+//   POST   Schools/GetFeeVoucherTemplate/{branchId} (FeeVoucherPrintingDTO), Schools/PrintMultipleFeeVouchers/
+//          {branchId}/{modelName}/{month} [ids] -> the body stored at Temp/<guid>.json, answered as
+//          TempLocationDTO {Data = that path, FileExtension = "json"}; the request is also kept in the side
+//          collection "Schools/<action>" ({Route, Body}).
 
 using System.Text.Json.Nodes;
 
@@ -31,7 +40,26 @@ public partial class PortalApi
                 parents.Add(new JsonObject { ["Item1"] = parentId, ["Item2"] = $"{Json.String(parent, "FirstName")} {Json.String(parent, "LastName")}" });
             return Ok(parents);
         }
+        if (method == "POST" && (route.Is("Schools", "GetFeeVoucherTemplate") || route.Is("Schools", "PrintMultipleFeeVouchers")))
+        {
+            string path = $"Temp/{Guid.NewGuid():N}.json";
+            state.Files[path] = new StoredFile(System.Text.Encoding.UTF8.GetBytes(body?.ToJsonString() ?? ""), Path.GetFileName(path));
+            state.Put("Schools/" + route.Action, state.NextId(), new JsonObject { ["Route"] = route.Path, ["Body"] = body?.DeepClone() });
+            return Ok(new JsonObject { ["Data"] = path, ["FileExtension"] = "json" });
+        }
         if (!route.Is("FeeVouchers")) return null;
+        if (method == "POST" && route.Is("FeeVouchers", "GetExistingFeeVouchersDateRange") && route.Segments.Count > 2)
+        {
+            string model = route.Segments[2];
+            var ids = (body as JsonArray)?.Select(Json.Int).OfType<int>().ToHashSet() ?? [];
+            string? field = model.Equals("Student", StringComparison.OrdinalIgnoreCase) ? "StudentId" : model.Equals("Grade", StringComparison.OrdinalIgnoreCase) ? "GradeId" : null;
+            var months = state.Collection("FeeVouchers").Values
+                .Where(v => field is null || Json.Int(Json.Property(v, field)) is int id && ids.Contains(id))
+                .Select(v => DateTime.TryParse(Json.String(v, "VoucherDate"), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var d) ? d : (DateTime?)null)
+                .OfType<DateTime>().Select(d => new DateTime(d.Year, d.Month, 1)).Distinct().OrderByDescending(d => d)
+                .Select(d => (JsonNode?)d.ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture));
+            return Ok(new JsonArray(months.ToArray()));
+        }
         var vouchers = state.Collection("FeeVouchers");
         var deleted = state.Collection("FeeVouchers/Deleted");
         var edited = state.Collection("FeeVouchers/Edited");
