@@ -3,6 +3,11 @@
 // test posts them; edits and deletions are the app's own PUT and DELETE).
 //   GET    Students/GetAllParentsOfStudent/{studentId} -> [{Item1 = id, Item2 = "FirstName LastName"}] of the
 //          Parents record whose id is the student's ParentId ([] when there is none).
+//   GET    FeeVouchers/GetExistingFeeVouchers/{role}/{branchId}/{modelName}/{modelId}/{month} -> the vouchers of
+//          that student (Student: StudentId = modelId) or grade (Grade: GradeId = modelId, and VoucherDate in
+//          the month "MMMM yyyy" unless it is "NA"); all of them for a modelId below 1 (the role is not applied).
+//   GET    FeeVouchers/GetFeeVouchersDateRangeForRoleWithCounts/{role}/{modelName}/{modelId} -> [{Item1 = month
+//          "MMMM yyyy", Item2 = how many}] of the vouchers of that student or grade, newest first.
 //   PUT    FeeVouchers/UpdateFeeVoucherParameters/{id} (FeeVoucherDetailDTO) -> the fields sent are set on the
 //          stored voucher (the others, e.g. the list's DateTime, stay), and the id is remembered as edited
 //          (side collection "FeeVouchers/Edited"); answers the voucher, 404 (generic) for an unknown one.
@@ -48,6 +53,18 @@ public partial class PortalApi
             return Ok(new JsonObject { ["Data"] = path, ["FileExtension"] = "json" });
         }
         if (!route.Is("FeeVouchers")) return null;
+        if (method == "GET" && route.Is("FeeVouchers", "GetExistingFeeVouchers") && route.Segments.Count > 5 && int.TryParse(route.Segments[5], out int modelId))
+        {
+            string month = route.Segments.Count > 6 ? route.Segments[6] : "NA";
+            return Ok(Listed("FeeVouchers", v => modelId < 1 || OfModel(v, route.Segments[4], modelId) && (month == "NA" || VoucherMonth(v) == month)));
+        }
+        if (method == "GET" && route.Is("FeeVouchers", "GetFeeVouchersDateRangeForRoleWithCounts") && route.Segments.Count > 4 && int.TryParse(route.Segments[4], out int ofModel))
+        {
+            var months = state.Collection("FeeVouchers").Values.Where(v => OfModel(v, route.Segments[3], ofModel)).Select(VoucherMonth).OfType<string>()
+                .GroupBy(m => m).OrderByDescending(g => DateTime.ParseExact(g.Key, "MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture))
+                .Select(g => (JsonNode?)new JsonObject { ["Item1"] = g.Key, ["Item2"] = g.Count() });
+            return Ok(new JsonArray(months.ToArray()));
+        }
         if (method == "POST" && route.Is("FeeVouchers", "GetExistingFeeVouchersDateRange") && route.Segments.Count > 2)
         {
             string model = route.Segments[2];
@@ -86,4 +103,13 @@ public partial class PortalApi
             return Ok(Answer(record));
         return null;
     }
+
+    /// <summary>Whether the voucher is the student's (model "Student") or the grade's (any other model).</summary>
+    private static bool OfModel(JsonObject voucher, string model, int id) =>
+        Json.Int(Json.Property(voucher, model.Equals("Student", StringComparison.OrdinalIgnoreCase) ? "StudentId" : "GradeId")) == id;
+
+    /// <summary>The voucher's month, "MMMM yyyy" of its VoucherDate.</summary>
+    private static string? VoucherMonth(JsonObject voucher) =>
+        DateTime.TryParse(Json.String(voucher, "VoucherDate"), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var date)
+            ? date.ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture) : null;
 }
