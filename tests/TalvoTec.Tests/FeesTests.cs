@@ -44,4 +44,75 @@ public class FeesTests : IClassFixture<HostSession>
             Assert.Equal(2, ((JsonArray)Json.Property(request, "SelectedModels")!).Count);
         }
     }
+
+    [Fact]
+    public async Task AnAccountantFindsAPupilsVouchersCollectsAnAmountEditsAVoucherAndDeletesIt()
+    {
+        var data = await SchoolData.PostVouchers(session.Address);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("aziz.manage@example.com"), .. HostSession.ClaimCodes(data.AccountantCode),
+            "tap fee_voucher_icon2.png", "Student Vouchers", "Grade 1 A", "1.) Sam Shah", "wait 800",
+            "tap Unpaid", "wait 800", "tap dollar_note_icon.png", "wait 800", "tap ConfirmButton", "Ok", "type \"Enter Amount\" 1000", "tap ConfirmButton", "Ok", "wait 800",
+            "tap Unpaid", "wait 800", "tap EditDiscardButton", "wait 500", "type 200 300", "tap UploadButton", "OK", "wait 1000", "back",
+            "tap edit_history_icon.png", "wait 1000", "tap Unpaid", "wait 800", "tap DeleteButton", "Yes", "OK", "wait 1000", "back",
+            "tap delete_history_icon.png", "wait 1000"]);
+
+        var list = output.Split("> 1.) Sam Shah")[1].Split("> tap Unpaid")[0];
+        Assert.Contains("== FeeVoucherRegistrationAndInfoPage \"Fee Vouchers( Sam Shah )\"", list);
+        Assert.Contains("items(2)", list);
+        Assert.Contains("Label \"Paid\"", list);
+        var collection = output.Split("> tap dollar_note_icon.png")[1].Split("> tap EditDiscardButton")[0];
+        Assert.Contains("== FeeVoucherAmountCollectionPage", collection);
+        Assert.Contains("Picker #ParentPicker title=\"\" selected=\"Pam Shah\"", collection);
+        Assert.Contains("[alert] Amount Missing: Please enter a valid amount before proceeding.", collection);
+        Assert.Contains("[alert] Success: Record updated successfully.", collection);
+        Assert.Contains("[alert] Success: Data updated successfully.", output.Split("> tap UploadButton")[1]);
+        var edited = output.Split("> tap edit_history_icon.png")[1].Split("> tap DeleteButton")[0];
+        Assert.Contains("== EditedFeeVoucherRegistrationAndInfoPage \"Edited Fee Vouchers\"", edited);
+        Assert.Contains("Label \"Voucher Number: " + data.StudentId, edited);
+        Assert.Contains("[alert] Delete Confirmation: Please confirm that you want to delete the record?", output);
+        var deleted = output.Split("> tap delete_history_icon.png")[1];
+        Assert.Contains("== DeletedFeeVoucherRegistrationAndInfoPage \"Deleted Fee Vouchers\"", deleted);
+        Assert.Contains("Label \"Sam Shah\"", deleted);
+
+        lock (session.State.Gate)
+        {
+            var payment = Assert.Single(session.State.Collection("FeeVouchers/CollectPayment").Values, p => Json.Int(Json.Property(p, "ModelId")) == data.UnpaidVoucherId);
+            Assert.Equal(1000, (double?)Json.Property(payment, "AmountReceived"));
+            Assert.NotNull(Json.Int(Json.Property(payment, "ParentId")));
+            Assert.NotNull(Json.Int(Json.Property(payment, "AccountantId")));
+            Assert.False(session.State.Collection("FeeVouchers").ContainsKey(data.UnpaidVoucherId));
+            var gone = session.State.Collection("FeeVouchers/Deleted")[data.UnpaidVoucherId];
+            Assert.Equal(300, (double?)Json.Property(gone, "LatePenalty"));
+        }
+    }
+
+    [Fact]
+    public async Task AnAccountantPrintsAGradesVoucherAndTheVouchersOfChosenGradesForAMonth()
+    {
+        var data = await SchoolData.PostVouchers(session.Address);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("aziz.print@example.com"), .. HostSession.ClaimCodes(data.AccountantCode),
+            "tap fee_voucher_icon2.png", "Grade Vouchers", "Grade 1 A", $"{data.ThisMonth} ( 1 )", "wait 800",
+            "tap Unpaid", "wait 800", "tap printer_icon.png", "wait 800", "tap BackImage", "wait 500", "back",
+            "tap printer_icon.png", "Some Grades", "wait 800", "tap \"[0] > Switch\"", "tap ConfirmButton", data.ThisMonth, "wait 1000"]);
+
+        Assert.Contains($"answer with: {data.ThisMonth} ( 1 ) | {data.LastMonth} ( 1 ) | Cancel", output);
+        Assert.Contains("== FeeVoucherRegistrationAndInfoPage \"Fee Vouchers( Grade 1 A )\"", output);
+        Assert.Contains("== FeeVoucherModelViewPage \"FeeVoucher Details\"", output);
+        var choice = output.Split("> Some Grades")[1];
+        Assert.Contains("== FeeVoucherModelSelectionPage`1 \"Select Grades\"", choice);
+        Assert.Contains("Label \"Grade 2\"", choice);
+        Assert.Contains($"[action sheet] Choose Voucher Month\n  answer with: {data.ThisMonth} | {data.LastMonth} | Cancel", choice);
+
+        // What the app sent to be printed; the document the server returns opens in the platform's browser (Browser.OpenAsync), which does nothing here.
+        lock (session.State.Gate)
+        {
+            var single = Assert.Single(session.State.Collection("Schools/GetFeeVoucherTemplate").Values,
+                r => Json.Property(r, "Body") is JsonObject body && Json.String(body, "VoucherNumber")!.StartsWith(data.StudentId.ToString()) && Json.String(body, "StudentName") == "Sam Shah"
+                     && Json.String(r, "Route") == $"Schools/GetFeeVoucherTemplate/{data.School.BranchId}");
+            Assert.Equal(1700, (double?)Json.Property((JsonObject)Json.Property(single, "Body")!, "NetPayableAfterDueDate"));
+            var many = Assert.Single(session.State.Collection("Schools/PrintMultipleFeeVouchers").Values,
+                r => Json.String(r, "Route") == $"Schools/PrintMultipleFeeVouchers/{data.School.BranchId}/Grade/{data.ThisMonth}");
+            Assert.Equal([data.GradeId], ((JsonArray)Json.Property(many, "Body")!).Select(Json.Int));
+        }
+    }
 }
