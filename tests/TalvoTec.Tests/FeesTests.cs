@@ -115,4 +115,21 @@ public class FeesTests : IClassFixture<HostSession>
             Assert.Equal([data.GradeId], ((JsonArray)Json.Property(many, "Body")!).Select(Json.Int));
         }
     }
+
+    [Fact]
+    public async Task AParentsLearningCreditPaymentIsListedPendingOnThePaymentsPage()
+    {
+        var school = await SchoolData.Post(session.Address);
+        var family = await SchoolData.PostFamily(session.Address, school);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("pam.pays@example.com"), .. HostSession.ClaimCodes(family.ParentCode),
+            "tap Learning", "wait 800", "tap puzzle_icon.png", "Purchase Credit", "Sam Shah", "OK", "wait 500",
+            "tap Accounts", "tap dollar_note_icon.png", "wait 1000"]);
+
+        Assert.Contains("[alert] Message: PSID: ", output);
+        var pending = output.Split("> tap dollar_note_icon.png")[1];
+        Assert.Contains("== PaymentsPage \"PaymentsPage\"", pending);
+        Assert.Contains("Label \"Payment History\"", pending);
+        Assert.Contains($"Label \"Learning/PurchaseLearningCredit/OnBehalf/{family.ChildIds[0]}\"", pending);
+        Assert.Contains("Label \"Status: Pending\"", pending); // the stand-in is no payment provider: nothing pays it
+    }
 }
