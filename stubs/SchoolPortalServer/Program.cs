@@ -187,6 +187,7 @@
 //          ExamAnalysis (VerbatimTextPoint3 = the same text) and RevisionAssistant.
 //   Order detail and bundles (ShoppingViews.cs): Orders/GetOrderDetail/{id} as OrderDetailDTO, a school's
 //     grades with subjects and Grades/RetrieveBundle.
+//   Timetables (TimeTableViews.cs): a grade's or a teacher's posted timetable, a period's teacher options, period updates.
 //   Learning content (LearningViews.cs): Learning/{apiKey}/... routes, read without the key segment.
 //   Hub: see GeneralHub.cs.
 
@@ -424,6 +425,8 @@ public partial class PortalApi
             return familyView;
         if (StaffViewReply(method, route, body) is { } staffView)
             return staffView;
+        if (TimeTableViewReply(method, route, body, caller) is { } timeTableView)
+            return timeTableView;
         if (caller is not null && NotificationReply(method, route, body, caller) is { } notificationReply)
             return notificationReply;
         if (method == "GET" && route.Is("TimeTables", "GetGradesForTimeTableAutomation") && route.Ids.Count > 0)
