@@ -187,6 +187,7 @@
 //          ExamAnalysis (VerbatimTextPoint3 = the same text) and RevisionAssistant.
 //   Order detail and bundles (ShoppingViews.cs): Orders/GetOrderDetail/{id} as OrderDetailDTO, a school's
 //     grades with subjects and Grades/RetrieveBundle.
+//   Attendance lists and monthly views (AttendanceViews.cs): a grade's and a branch's staff attendances, their months.
 //   Timetables (TimeTableViews.cs): a grade's or a teacher's posted timetable, a period's teacher options, period updates.
 //   Learning content (LearningViews.cs): Learning/{apiKey}/... routes, read without the key segment.
 //   Hub: see GeneralHub.cs.
@@ -427,6 +428,8 @@ public partial class PortalApi
             return staffView;
         if (TimeTableViewReply(method, route, body, caller) is { } timeTableView)
             return timeTableView;
+        if (AttendanceViewReply(method, route) is { } attendanceView)
+            return attendanceView;
         if (caller is not null && NotificationReply(method, route, body, caller) is { } notificationReply)
             return notificationReply;
         if (method == "GET" && route.Is("TimeTables", "GetGradesForTimeTableAutomation") && route.Ids.Count > 0)

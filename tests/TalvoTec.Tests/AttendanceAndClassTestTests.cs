@@ -62,6 +62,36 @@ public class AttendanceAndClassTestTests : IClassFixture<HostSession>
     }
 
     [Fact]
+    public async Task AnAdministratorOpensTheBranchsStaffAttendanceAndCorrectsATimeLog()
+    {
+        var school = await SchoolData.Post(session.Address);
+        var ids = await SchoolData.PostStaffAttendances(session.Address, school, editing: true);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("staffatt@example.com"), .. HostSession.ClaimCodes(school.AdminCode),
+            "tap attendance_icon.png", "Normal", "Staff Attendance", "wait 1000", "tap Tue - 08:00 AM", "wait 1000",
+            $"pick mainDatePicker {DateTime.Today.AddDays(2):yyyy-MM-dd}", "tap Tara Khan > PresentCheckBox",
+            "pick \"Tara Khan > EntryTimePicker\" 09:30", "pick \"Tara Khan > ExitTimePicker\" 13:00", "tap SaveUpdateButton", "OK", "wait 1000", "show"]);
+
+        var list = output.Split("> Staff Attendance")[1].Split("> tap Tue")[0];
+        Assert.Contains("== StaffAttendanceRegistrationAndInfoPage \"Hill School - Main Campus\"", list);
+        Assert.Matches("Label \"Tue - 08:00 AM\"\\s+Label \"Presence\"\\s+Label \"50.00%\"", list);
+        var day = output.Split("> tap Tue - 08:00 AM")[1];
+        Assert.Contains("== AttendanceModelViewPage \"Attendance Details\"", day);
+        Assert.Matches("Label \"Tara Khan\"\\s+TimePicker #EntryTimePicker 00:00\\s+TimePicker #ExitTimePicker 00:00\\s+CustomCheckBox #PresentCheckBox \\[ \\]\\s+CheckBox #AbsentCheckBox \\[x\\]", day);
+        Assert.Matches("Label \"Adam Ali\"\\s+TimePicker #EntryTimePicker 08:10\\s+TimePicker #ExitTimePicker 15:00", day);
+        // A day in the future is refused: the picker keeps the attendance's day.
+        Assert.Contains("DatePicker #mainDatePicker 2025-11-04", output.Split("> tap Tara Khan > PresentCheckBox")[1]);
+        Assert.Contains("[alert] Success: Data updated successfully.", output);
+        Assert.Matches("Label \"Tue - 08:00 AM\"\\s+Label \"Presence\"\\s+Label \"100.00%\"", output.Split("> show")[^1]);
+        lock (session.State.Gate)
+        {
+            var saved = session.State.Collection("Attendances")[ids[1]].ToJsonString();
+            Assert.Matches("\"StudentId\":\\d+,[^}]*\"Name\":\"Tara Khan\"", saved);
+            Assert.Contains("\"EntryTime\":\"09:30:00\"", saved);
+            Assert.Contains("\"ExitTime\":\"13:00:00\"", saved);
+        }
+    }
+
+    [Fact]
     public void AnAttendancesPresenceIsTheShareOfStudentsMarkedPresent()
     {
         var attendance = new AttendanceDetailDTO
