@@ -62,14 +62,59 @@ public class AttendanceAndClassTestTests : IClassFixture<HostSession>
     }
 
     [Fact]
-    public async Task AnAdministratorOpensTheBranchsStaffAttendanceAndCorrectsATimeLog()
+    public async Task AChildOnLeaveIsMarkedSoInTheDaysAttendanceAndInTheGradesMonth()
+    {
+        var school = await SchoolData.Post(session.Address);
+        var family = await SchoolData.PostFamily(session.Address, school);
+        string today = DateTime.Today.ToString("yyyy-MM-dd");
+        var parent = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("pam.att@example.com"), .. HostSession.ClaimCodes(family.ParentCode),
+            "tap letter_envelope.png", "Submit New Application", "wait 1000", "type titleEntry Fever", $"pick SingleDatePicker {today}", "tap Add", "tap UploadButton", "OK", "wait 800"]);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("tara.att@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
+            "tap attendance_icon.png", "Analytics", "Grade 1 A", "Ok",
+            "tap attendance_icon.png", "Normal", "Student Attendance", "Grade 1 A", "wait 1000", "tap mainAddModelImage", "wait 1000", "show",
+            $"pick mainDatePicker {DateTime.Today.AddDays(-1):yyyy-MM-dd}", "wait 500", $"pick mainDatePicker {today}", "wait 1000", "show",
+            "tap SaveUpdateButton", "OK", "wait 1000", "back",
+            "tap attendance_icon.png", "Analytics", "Grade 1 A", DateTime.Today.ToString("MMMM yyyy"), "wait 1000", "show", "tap Sam Shah", "wait 1000"]);
+        Assert.Contains("[alert] Success: Data updated successfully.", parent);
+
+        // Before any attendance is taken, the grade has no month to summarise.
+        Assert.Contains("[alert] No Records: There are no attendance records for the selected Grade", output.Split("> Normal")[0]);
+        // The leave shows once the day is picked: Sam on leave, Lia present.
+        var day = output.Split($"> pick mainDatePicker {today}")[1].Split("> tap SaveUpdateButton")[0];
+        Assert.Matches("Label \"Sam Shah\"\\s+CheckBox \\[ \\]\\s+CheckBox \\[ \\]\\s+CheckBox \\[x\\]", day);
+        Assert.Matches("Label \"Lia Shah\"\\s+CheckBox \\[x\\]\\s+CheckBox \\[ \\]\\s+CheckBox \\[ \\]", day);
+        Assert.Contains("[alert] Success: Data updated successfully.", output);
+
+        // The grade's month: one row a student; Sam's row opens his days.
+        var month = output.Split($"> {DateTime.Today:MMMM yyyy}")[1].Split("> tap Sam Shah")[0];
+        Assert.Contains($"Label #TitleLabel \"Attendance - {DateTime.Today:MMMM yyyy}\\nGrade 1 A\"", month);
+        Assert.Matches("Label #NameLabel \"Sam Shah\"\\s+Label #PresentsLabel \"0\"\\s+Label #AbsentsLabel \"0\"\\s+Label #OnLeaveLabels \"1\"\\s+Label #TotalAttendancesLabel \"1\"", month);
+        Assert.Matches("Label #NameLabel \"Lia Shah\"\\s+Label #PresentsLabel \"1\"", month);
+        var history = output.Split("> tap Sam Shah")[1];
+        Assert.Contains("Label #TitleLabel \"Assessment History\\nSam Shah\"", history);
+        Assert.Matches($"Label \"{DateTime.Today:dd-MM-yyyy}\"\\s+Label \"On Leave\"", history);
+    }
+
+    [Fact]
+    public async Task AnAdministratorSeesTheStaffsMonthAndTimeLogsThenCorrectsADaysAttendance()
     {
         var school = await SchoolData.Post(session.Address);
         var ids = await SchoolData.PostStaffAttendances(session.Address, school, editing: true);
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("staffatt@example.com"), .. HostSession.ClaimCodes(school.AdminCode),
+            "tap attendance_icon.png", "Analytics", "Staff Monthly Summary", "November 2025", "wait 1000", "show", "tap Tara Khan", "wait 1000", "show", "back", "back", "show",
             "tap attendance_icon.png", "Normal", "Staff Attendance", "wait 1000", "tap Tue - 08:00 AM", "wait 1000",
             $"pick mainDatePicker {DateTime.Today.AddDays(2):yyyy-MM-dd}", "tap Tara Khan > PresentCheckBox",
             "pick \"Tara Khan > EntryTimePicker\" 09:30", "pick \"Tara Khan > ExitTimePicker\" 13:00", "tap SaveUpdateButton", "OK", "wait 1000", "show"]);
+
+        // The month's summary, one row a staff member, and Tara's time log of the month.
+        var month = output.Split("> November 2025")[1].Split("> tap Tara Khan")[0];
+        Assert.Contains("Label #TitleLabel \"Attendance - November 2025\"", month);
+        Assert.Matches("Label #NameLabel \"Tara Khan\"\\s+Label #PresentsLabel \"1\"\\s+Label #AbsentsLabel \"1\"\\s+Label #OnLeaveLabels \"0\"\\s+Label #TotalAttendancesLabel \"2\"", month);
+        Assert.Matches("Label #NameLabel \"Adam Ali\"\\s+Label #PresentsLabel \"2\"", month);
+        var log = output.Split("> tap Tara Khan")[1].Split("> back")[0];
+        Assert.Contains("Label #TitleLabel \"Time Logs - November 2025\\n( Tara Khan )\"", log);
+        Assert.Matches("Label \"03, Mon\"\\s+TimePicker 07:55 \\(disabled\\)\\s+TimePicker 14:05 \\(disabled\\)\\s+Label \"Present\"", log);
+        Assert.Matches("Label \"04, Tue\"\\s+TimePicker 00:00 \\(disabled\\)\\s+TimePicker 00:00 \\(disabled\\)\\s+Label \"Absent\"", log);
 
         var list = output.Split("> Staff Attendance")[1].Split("> tap Tue")[0];
         Assert.Contains("== StaffAttendanceRegistrationAndInfoPage \"Hill School - Main Campus\"", list);

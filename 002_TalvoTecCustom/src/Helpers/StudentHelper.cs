@@ -182,6 +182,8 @@ public class StudentHelper
 
                 }
                 break;
+            // Attendance rows come as a date and a status (MarksAttained), as manual assessments do.
+            case StudentAssessmentHistoryChoices.AllAttendances:
             case StudentAssessmentHistoryChoices.ManualAssessments:
                 {
                     header = new StudentClassTestManualAssessmentHeaderView();
