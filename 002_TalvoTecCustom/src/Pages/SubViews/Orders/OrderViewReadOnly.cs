@@ -20,7 +20,7 @@ public class OrderViewReadOnly : CheckoutPage
         StatusLabel.Text = order.OrderStatus;
         StatusLabel.TextColor = OrderItemViewModel.OrderStatusToColor(order.OrderStatus);
         mainCalendarView.DateTime = order.DateTime;
-        TotalsLabel.Text = "Rs " + (order.PurchasedItems?.Sum(p => p.LineTotal) ?? 0).ToString();
+        TotalsLabel.Text = "Rs " + ((order.PurchasedItems?.Sum(p => p.LineTotal) ?? 0) + (order.PurchasedItemBundles?.Sum(b => b.Total ?? 0) ?? 0)).ToString();
         PlaceOrderButton.IsVisible = false;
     }
 }
