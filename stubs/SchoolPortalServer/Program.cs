@@ -188,6 +188,7 @@
 //   Order detail and bundles (ShoppingViews.cs): Orders/GetOrderDetail/{id} as OrderDetailDTO, a school's
 //     grades with subjects and Grades/RetrieveBundle.
 //   Learning content (LearningViews.cs): Learning/{apiKey}/... routes, read without the key segment.
+//   Module tutorial videos (TutorialViews.cs): Users/GetTutorialsStatus, Users/GetMultipleTutorialLinks/{id}.
 //   Hub: see GeneralHub.cs.
 
 using System.Security.Claims;
@@ -410,6 +411,7 @@ public partial class PortalApi
             return learningReply;
         if (ShoppingReply(method, route, body) is { } shoppingReply)
             return shoppingReply;
+        if (TutorialReply(method, route) is { } tutorialReply) return tutorialReply;
         if (route.Is("AI"))
             return AiReply(route, body);
         if ((route.Is("Users") || route.Is("StaffMembers", "GetBranchesForStaffMember")) && RoleReply(method, route, body, caller) is { } roleReply)

@@ -73,4 +73,46 @@ public class LearningAndAiTests : IClassFixture<HostSession>
         Assert.Contains("answer with: Purchase Credit | Later | Cancel", output);
         Assert.Contains("[alert] Unavailable: This module is under development right now", output);
     }
+
+    [Fact]
+    public async Task ATileWithTutorialsListsItsVideosToPlayAndATileWithOneVideoPlaysItStraightAway()
+    {
+        await SchoolData.PostStore(session.Address);
+        await SchoolData.PostTutorials(session.Address, (8, "Ordering a bundle", "https://www.youtube.com/watch?v=dQw4w9WgXcQ"),
+            (8, "Paying for an order", "https://videos.example.com/pay.mp4"), (20, "Your order history", "https://youtu.be/abcdefghijk"));
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("viewer@example.com"), "wait 500",
+            "tap (tutorial)", "wait 500", "tap Paying for an order", "tap Back", "tap Ordering a bundle", "tap Back", "back",
+            "tap Accounts", "wait 500", "tap (tutorial)", "wait 500"]);
+
+        var home = output.Split("> wait 500")[1].Split("> tap (tutorial)")[0];
+        Assert.Equal(2, home.Split("Label #mainTutorialLabel \"(tutorial)\"").Length);
+        var list = output.Split("> tap (tutorial)")[1];
+        Assert.Contains("== VideoListPage \"Tutorials\"", list);
+        Assert.Contains("Label #mainTitleLabel \"Tutorials for Order\\nBooks\"", list);
+        Assert.Contains("Label \"Ordering a bundle\"", list);
+        Assert.Contains("Image thumbs/8.png", list);
+        var played = output.Split("> tap Paying for an order")[1].Split("> tap Back")[0];
+        Assert.Contains("== VideoPlayPage", played);
+        Assert.Contains("Label #videoTitleLabel \"Paying for an order\"", played);
+        Assert.Contains("WebView #mainWebView https://videos.example.com/pay.mp4", played);
+        var embedded = output.Split("> tap Ordering a bundle")[1].Split("> tap Back")[0];
+        Assert.Contains("/2d2b8830-ac37-422a-9f65-2bad83a343c0/VideoEmbed/Video/dQw4w9WgXcQ", embedded);
+        var single = output.Split("> tap Accounts")[1].Split("> tap (tutorial)")[1];
+        Assert.Contains("== VideoPlayPage", single);
+        Assert.Contains("Label #videoTitleLabel \"Your order history\"", single);
+        Assert.Contains("/VideoEmbed/Video/abcdefghijk", single);
+    }
+}
+
+/// <summary>The rule a tutorial video's player rests on: a YouTube link is played through the server's embed page by its video id.</summary>
+public class VideoLinkTests
+{
+    [Theory]
+    [InlineData("https://www.youtube.com/watch?v=dQw4w9WgXcQ", "dQw4w9WgXcQ")]
+    [InlineData("https://youtu.be/abcdefghijk?t=42", "abcdefghijk")]
+    [InlineData("https://www.youtube.com/embed/abcdefghijk", "abcdefghijk")]
+    [InlineData("https://videos.example.com/pay.mp4", null)]
+    [InlineData(null, null)]
+    public void AYouTubeLinkGivesItsVideoIdAndAnyOtherLinkNone(string url, string id) =>
+        Assert.Equal(id, ModelsSharedProject.DataModels.Custom.Helpers.AppHelper.ExtractYouTubeVideoId(url));
 }

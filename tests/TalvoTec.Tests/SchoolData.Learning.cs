@@ -55,4 +55,15 @@ public static partial class SchoolData
         });
         foreach (string scholar in scholars) await Add("Users/ValidateReinforcementScholarRole", new { Username = scholar });
     }
+
+    /// <summary>A publisher's tutorial videos of the app's modules (tiles), posted to Tutorials as {LogicalId, Title, VideoUrl, VideoThumbnailUrl}.</summary>
+    public static async Task PostTutorials(string address, params (int Module, string Title, string Url)[] videos)
+    {
+        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
+        string publisher = $"publisher-{Guid.NewGuid():N}@example.com";
+        await comms.RegisterUser(new RegisterBindingModel { Username = publisher, Email = publisher, Password = "Office#1", ConfirmPassword = "Office#1" });
+        string jwt = (await comms.GetNewToken(publisher, "Office#1")).Token;
+        foreach (var (module, title, url) in videos)
+            (await comms.PostEntity(new { LogicalId = module, Title = title, VideoUrl = url, VideoThumbnailUrl = $"thumbs/{module}.png" }, "Tutorials", jwt)).EnsureSuccessStatusCode();
+    }
 }
