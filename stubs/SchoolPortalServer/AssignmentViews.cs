@@ -7,7 +7,7 @@
 //       {IsNewAssignment, BranchId, BranchName, SchoolName, GradeSelectionDTO {Grades}, SubjectSelectionDTO
 //       {Subjects}}: Grades = the branch's Grades as GradeDTO (Name = "Name SectionName", SubjectIds = the
 //       grade's SubjectIds, else every subject) when the caller has a role record of that role in the
-//       branch, else none; Subjects = all Subjects.
+//       branch, else none; Subjects = all Subjects; LearningSlideIds = [] (a new assignment has no slides yet).
 //   GET Assignments/GetAssignmentsForGrade/{role}/{days}/{gradeId} -> AssignmentItemsDTO {AssignmentDTOs}:
 //       the stored Assignments whose CurrentGradeId is gradeId, as AssignmentDTO {Id, SubjectName, GradeName,
 //       BranchId, BranchName = the branch's AppPolicies BranchFullName (else its Name), DateTime,
@@ -34,6 +34,7 @@ public partial class PortalApi
             bool mine = LinkedRoleRecords(caller).Any(r => r.Role.Equals(role, StringComparison.OrdinalIgnoreCase) && BranchIds(r.Record).Contains(branchId));
             var detail = AssignmentForm(branchId, mine);
             detail["IsNewAssignment"] = true;
+            detail["LearningSlideIds"] = new JsonArray();
             return Ok(detail);
         }
         if (route.Is("Assignments", "GetAssignmentsForGrade") && route.Ids.Count > 0)

@@ -189,6 +189,7 @@
 //     grades with subjects and Grades/RetrieveBundle.
 //   Learning content (LearningViews.cs): Learning/{apiKey}/... routes, read without the key segment.
 //   Module tutorial videos (TutorialViews.cs): Users/GetTutorialsStatus, Users/GetMultipleTutorialLinks/{id}.
+//   An assignment's learning slides (AssignmentContentViews.cs): Grades/GetGradeLevelFromId/{id}, Learning/.../GetLearningSlidesByIds.
 //   Hub: see GeneralHub.cs.
 
 using System.Security.Claims;
@@ -412,6 +413,7 @@ public partial class PortalApi
         if (ShoppingReply(method, route, body) is { } shoppingReply)
             return shoppingReply;
         if (TutorialReply(method, route) is { } tutorialReply) return tutorialReply;
+        if (AssignmentContentReply(method, route, body) is { } contentReply) return contentReply;
         if (route.Is("AI"))
             return AiReply(route, body);
         if ((route.Is("Users") || route.Is("StaffMembers", "GetBranchesForStaffMember")) && RoleReply(method, route, body, caller) is { } roleReply)
