@@ -191,6 +191,8 @@
 //   Attendance lists and monthly views (AttendanceViews.cs): a grade's and a branch's staff attendances, their months.
 //   Timetables (TimeTableViews.cs): a grade's or a teacher's posted timetable, a period's teacher options, period updates.
 //   Learning content (LearningViews.cs): Learning/{apiKey}/... routes, read without the key segment.
+//   Module tutorial videos (TutorialViews.cs): Users/GetTutorialsStatus, Users/GetMultipleTutorialLinks/{id}.
+//   An assignment's learning slides (AssignmentContentViews.cs): Grades/GetGradeLevelFromId/{id}, Learning/.../GetLearningSlidesByIds.
 //   Hub: see GeneralHub.cs.
 
 using System.Security.Claims;
@@ -413,6 +415,8 @@ public partial class PortalApi
             return learningReply;
         if (ShoppingReply(method, route, body) is { } shoppingReply)
             return shoppingReply;
+        if (TutorialReply(method, route) is { } tutorialReply) return tutorialReply;
+        if (AssignmentContentReply(method, route, body) is { } contentReply) return contentReply;
         if (route.Is("AI"))
             return AiReply(route, body);
         if ((route.Is("Users") || route.Is("StaffMembers", "GetBranchesForStaffMember")) && RoleReply(method, route, body, caller) is { } roleReply)
