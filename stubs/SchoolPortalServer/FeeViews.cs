@@ -1,6 +1,8 @@
 // Stand-in for the school portal web API (not the real server): the fee voucher views and printing the real
 // server works out from its records (vouchers are records of "FeeVouchers", as its generator or a
 // test posts them; edits and deletions are the app's own PUT and DELETE).
+//   GET    StaffMembers/GetStudentsForBranch/{staffId}/{branchId}/{role} -> the Students whose grade (GradeId) is of that
+//          branch, each with its grade's GradeName, SectionName and MonthlyFee (StudentInfoDTO's names).
 //   GET    Students/GetAllParentsOfStudent/{studentId} -> [{Item1 = id, Item2 = "FirstName LastName"}] of the
 //          Parents record whose id is the student's ParentId ([] when there is none).
 //   GET    FeeVouchers/GetExistingFeeVouchers/{role}/{branchId}/{modelName}/{modelId}/{month} -> the vouchers of
@@ -17,6 +19,8 @@
 //          "FeeVouchers/Deleted" (the real server keeps a deleted voucher's history).
 //   GET    FeeVouchers/GetDeletedFeeVouchers/... -> those deleted records.
 //   GET    FeeVouchers/GetFeeVoucherDetail/{id} -> the FeeVouchers record, else the deleted one; 404 when neither.
+//   GET    FeeVouchers/LoadVoucherViaNumber/{branchId}/{number} -> the FeeVouchers record whose VoucherNumber is that
+//          number and whose grade (GradeId) is of that branch (any branch when the grade is not stored); 404 when none.
 // Printing (the real server renders the vouchers into a document from its template; the stand-in renders
 // nothing: it keeps what was sent as a temp file, as Helper/CreateTempFile does, for the app to open):
 //   POST   FeeVouchers/GetExistingFeeVouchersDateRange/{modelName} [ids] -> the months ("MMMM yyyy" of
@@ -45,6 +49,19 @@ public partial class PortalApi
                 parents.Add(new JsonObject { ["Item1"] = parentId, ["Item2"] = $"{Json.String(parent, "FirstName")} {Json.String(parent, "LastName")}" });
             return Ok(parents);
         }
+        if (method == "GET" && route.Is("StaffMembers", "GetStudentsForBranch") && route.Ids.Count > 1)
+        {
+            var grades = state.Collection("Grades");
+            var students = Listed("Students", s => grades.TryGetValue(Json.Int(Json.Property(s, "GradeId")) ?? 0, out var g) && Json.Int(Json.Property(g, "BranchId")) == route.Ids[1]);
+            foreach (var student in students.OfType<JsonObject>())
+            {
+                var grade = grades[Json.Int(Json.Property(student, "GradeId"))!.Value];
+                student["GradeName"] = Json.String(grade, "Name");
+                student["SectionName"] = Json.String(grade, "SectionName");
+                student["MonthlyFee"] = Json.Property(grade, "MonthlyFee")?.DeepClone();
+            }
+            return Ok(students);
+        }
         if (method == "POST" && (route.Is("Schools", "GetFeeVoucherTemplate") || route.Is("Schools", "PrintMultipleFeeVouchers")))
         {
             string path = $"Temp/{Guid.NewGuid():N}.json";
@@ -53,6 +70,12 @@ public partial class PortalApi
             return Ok(new JsonObject { ["Data"] = path, ["FileExtension"] = "json" });
         }
         if (!route.Is("FeeVouchers")) return null;
+        if (method == "GET" && route.Is("FeeVouchers", "LoadVoucherViaNumber") && route.Segments.Count > 3 && int.TryParse(route.Segments[2], out int ofBranch))
+        {
+            var found = state.Collection("FeeVouchers").Values.FirstOrDefault(v => Json.String(v, "VoucherNumber") == route.Segments[3]
+                && (!state.Collection("Grades").TryGetValue(Json.Int(Json.Property(v, "GradeId")) ?? 0, out var grade) || Json.Int(Json.Property(grade, "BranchId")) == ofBranch));
+            return found is null ? Plain(404, "") : Ok(Answer(found));
+        }
         if (method == "GET" && route.Is("FeeVouchers", "GetExistingFeeVouchers") && route.Segments.Count > 5 && int.TryParse(route.Segments[5], out int modelId))
         {
             string month = route.Segments.Count > 6 ? route.Segments[6] : "NA";

@@ -187,7 +187,7 @@
 //          ExamAnalysis (VerbatimTextPoint3 = the same text) and RevisionAssistant.
 //   Order detail and bundles (ShoppingViews.cs): Orders/GetOrderDetail/{id} as OrderDetailDTO, a school's
 //     grades with subjects and Grades/RetrieveBundle.
-//   Fee voucher views (FeeViews.cs): a student's parents, edited and deleted vouchers.
+//   Fee voucher views (FeeViews.cs): a student's parents, a branch's students, a voucher by its number, edited and deleted vouchers.
 //   Learning content (LearningViews.cs): Learning/{apiKey}/... routes, read without the key segment.
 //   Hub: see GeneralHub.cs.
 

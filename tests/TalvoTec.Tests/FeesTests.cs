@@ -1,5 +1,6 @@
 using System.Text.Json.Nodes;
 using SchoolPortalServer;
+using ModelsSharedProject.DataModels.Custom.Enums;
 
 namespace TalvoTec.Tests;
 
@@ -113,6 +114,75 @@ public class FeesTests : IClassFixture<HostSession>
             var many = Assert.Single(session.State.Collection("Schools/PrintMultipleFeeVouchers").Values,
                 r => Json.String(r, "Route") == $"Schools/PrintMultipleFeeVouchers/{data.School.BranchId}/Grade/{data.ThisMonth}");
             Assert.Equal([data.GradeId], ((JsonArray)Json.Property(many, "Body")!).Select(Json.Int));
+        }
+    }
+
+    [Fact]
+    public async Task AnAccountantLoadsAVoucherByItsNumberAndCollectsAnAmountOnIt()
+    {
+        var data = await SchoolData.PostVouchers(session.Address);
+        string number;
+        lock (session.State.Gate) number = Json.String(session.State.Collection("FeeVouchers")[data.UnpaidVoucherId], "VoucherNumber")!;
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("aziz.collect@example.com"), .. HostSession.ClaimCodes(data.AccountantCode),
+            "tap dollar_note_icon.png", "Voucher Number", "", "Ok",
+            "tap dollar_note_icon.png", "Voucher Number", "999", "wait 800",
+            "tap dollar_note_icon.png", "Voucher Number", number, "wait 800",
+            "tap dollar_note_icon.png", "wait 800", "type \"Enter Amount\" 700", "tap ConfirmButton", "Ok", "wait 800"]);
+
+        Assert.Contains("[alert] Number Needed: Please enter a valid Fee voucher number.", output);
+        Assert.DoesNotContain("FeeVoucherModelViewPage", output.Split("> 999")[1].Split("> tap dollar_note_icon.png")[0]); // an unknown number opens nothing
+        var loaded = output.Split($"> {number}")[1].Split("> tap dollar_note_icon.png")[0];
+        Assert.Contains("== FeeVoucherModelViewPage \"FeeVoucher Details\"", loaded);
+        Assert.Contains($"Label \"Voucher Number: {number}\"", loaded);
+        Assert.Contains("Label \"Sam Shah\"", loaded);
+        var collection = output.Split($"> {number}")[1].Split("> tap dollar_note_icon.png")[1];
+        Assert.Contains("== FeeVoucherAmountCollectionPage", collection);
+        Assert.Contains("[alert] Success: Record updated successfully.", collection);
+
+        lock (session.State.Gate)
+        {
+            var payment = Assert.Single(session.State.Collection("FeeVouchers/CollectPayment").Values, p => Json.Int(Json.Property(p, "ModelId")) == data.UnpaidVoucherId);
+            Assert.Equal(700, (double?)Json.Property(payment, "AmountReceived"));
+        }
+    }
+
+    [Fact]
+    public async Task AnAccountantGeneratesAVoucherForOnePupilFromTheTileAndFromThePupilsVoucherList()
+    {
+        var data = await SchoolData.PostVouchers(session.Address);
+        var dueDate = DateTime.ParseExact(data.ThisMonth, "MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture).AddDays(9);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("aziz.new@example.com"), .. HostSession.ClaimCodes(data.AccountantCode),
+            "tap set_fee_icon.png", "wait 500", "type \"[0] > MonthlyFeeEntry\" 1500", "type \"[1] > MonthlyFeeEntry\" 2000", "tap Save", "Ok", "back",
+            "tap fee_voucher_icon.png", "Some Students", "wait 1000", "tap \"[0] > Switch\"", "tap next_arrow.png", "wait 500", "tap SubmitButton", "Ok", "wait 1000",
+            "tap fee_voucher_icon2.png", "Student Vouchers", "Grade 1 A", "1.) Sam Shah", "wait 800",
+            "tap New Voucher", "wait 800", $"pick dueDatePicker {dueDate:yyyy-MM-dd}", "type 0 250", "tap add_icon.png", "Annual Fee", "type \"Amount(Rs)\" 3000",
+            "tap SubmitButton", "Ok", "wait 1000"]);
+
+        var tile = output.Split("> Some Students")[1].Split("> tap fee_voucher_icon2.png")[0];
+        Assert.Contains("== FeeVoucherCreationStoryBoardPage`1 \"Fee Voucher(s) Generation\"", tile);
+        Assert.Contains("Label \"Lia Shah\"", tile);
+        Assert.Contains("[alert] Success: Request submited successfully.", tile);
+        var single = output.Split("> tap New Voucher")[1];
+        Assert.Contains("== FeeVoucherOptionsPage \"Fee Voucher Settings\" (modal)", single);
+        Assert.Contains("Label \"Annual Fee\"", single);
+        Assert.Contains("[alert] Success: Request submited successfully.", single);
+        Assert.Contains("== FeeVoucherRegistrationAndInfoPage \"Fee Vouchers( Sam Shah )\"", single.Split("> Ok")[1]); // back on the pupil's list
+
+        lock (session.State.Gate)
+        {
+            var requests = session.State.Collection("FeeVouchers/CreateFeeVouchers").Values.Where(r => Json.Int(Json.Property(r, "BranchId")) == data.School.BranchId).ToList();
+            Assert.Equal(2, requests.Count);
+            foreach (var request in requests)
+            {
+                Assert.Equal("Student", Json.String(request, "ModelType"));
+                var pupil = (JsonObject)Assert.Single((JsonArray)Json.Property(request, "SelectedModels")!)!;
+                Assert.Equal(data.StudentId, Json.Int(Json.Property(pupil, "ModelId")));
+            }
+            var fromList = requests.Single(r => (double?)Json.Property(r, "LatePenalty") == 250);
+            Assert.StartsWith(dueDate.ToString("yyyy-MM-dd"), Json.String(fromList, "DueDate"));
+            var charge = (JsonObject)Assert.Single((JsonArray)Json.Property(fromList, "AdditionalFeeCharges")!)!;
+            Assert.Equal(3000, (double?)Json.Property(charge, "Amount"));
+            Assert.Equal((int)AdditionalFeeChargeTypes.AnnualFee, Json.Int(Json.Property(charge, "AdditionalFeeChargeType")));
         }
     }
 
