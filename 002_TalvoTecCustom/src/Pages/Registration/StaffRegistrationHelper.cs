@@ -227,7 +227,8 @@ public static class StaffRegistrationHelper
     /// </summary>
     public static async Task<Enum> PresentEnumTypeOptions(Type enumType, string titlePhrase)
     {
-        var list = Enum.GetValues(enumType).Cast<Enum>().ToList();
+        // Distinct: an alias (ClassResultType.Individual = Term) is one option, not a repeated key.
+        var list = Enum.GetValues(enumType).Cast<Enum>().Distinct().ToList();
 
         var enumChoiceDictionary = list.ToDictionary(
             t => AppEnums.GetDisplayNameFromEnumValue(t));

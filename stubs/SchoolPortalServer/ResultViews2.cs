@@ -1,0 +1,105 @@
+// Stand-in for the school portal web API (not the real server): the subject result views the real
+// server works out from the school's result categories and the class tests and subject results the
+// app stored. No marks are computed here: the app computes term and final results from the tests.
+//   GET  SubjectResults/GetResultCategories/{gradeId} -> [ResultCategoryDto {ModelId, Name}]: the records a
+//        school posted to "ResultCategories" (e.g. {"Name": "Term Result"}) whose BranchId is the grade's
+//        branch, or that name no branch.
+//   GET  ClassResults/GetSubjectOptionByResultCategory/{gradeId}/... -> [SubjectDTO] of the grade (as GetSubjectOption).
+//   GET  SubjectResults/GetNewSubjectResultForm/{gradeId}/{subjectId}/{term}/{role} -> a new SubjectResultDetailDTO
+//        {IsNewModel, SchoolTerm, SubjectName, ResultCategories (the grade's), ClassTestDTOs}: ClassTestDTOs = the stored ClassTests of that
+//        grade (GradeSelectionDTO.CurrentGradeId), subject and term that are not manual assessments, each
+//        student row (StudentClassTestInfoDTOs) carrying its test's ClassTestId, SubjectId, TotalMarks and
+//        category (ClassTestCategory, the enum name of its EnumKey), as the real server's marks rows do.
+//   A stored subject result's grade: the grade of its first ClassTestDTOs entry (or of its
+//        ManualAssessmentClassTestDTO): the app's SubjectResultDetailDTO names no grade of its own.
+//   GET  SubjectResults/GetExistingSubjectResultsByResultCategory/{term}/{gradeId}/{role}/{categoryId}/{month}
+//        -> [SubjectResultItemDTO {ModelId, Name = SubjectName, DateTime, IsHidden}] of the stored SubjectResults
+//        of that grade, term and CurrentResultCategoryId.
+//   GET  ClassResults/GetClassResultByResultCategory/{term}/{gradeId}/{role}/{categoryId}/{month} -> the same
+//        stored SubjectResults in full (SubjectResultDetailDTO, each test with its marks).
+//   GET  ClassResults/GetFinalResultByResultCategory/{gradeId}/{role} -> every stored SubjectResult of the grade.
+
+using System.Text.Json.Nodes;
+
+namespace SchoolPortalServer;
+
+public partial class PortalApi
+{
+    /// <summary>The subject result views; null for any other route.</summary>
+    private Reply? ResultView2Reply(string method, Route route)
+    {
+        if (method != "GET") return null;
+        if (route.Is("SubjectResults", "GetResultCategories") && route.Ids.Count > 0)
+        {
+            return Ok(ResultCategoriesOf(route.Ids[0]));
+        }
+        if (route.Is("ClassResults", "GetSubjectOptionByResultCategory") && route.Ids.Count > 0)
+        {
+            return Ok(SubjectDtos(state.Collection("Grades").GetValueOrDefault(route.Ids[0])));
+        }
+        if (route.Is("SubjectResults", "GetNewSubjectResultForm") && route.Segments.Count > 4)
+        {
+            int gradeId = route.Ids[0], subjectId = route.Ids[1];
+            int? term = TermIndex(JsonValue.Create(route.Segments[4]));
+            var tests = state.Collection("ClassTests").Values
+                .Where(t => GradeOfTest(t) == gradeId && Json.Int(Json.Property(t, "SubjectId")) == subjectId && TermIndex(Json.Property(t, "SchoolTerm")) == term
+                    && !(Json.Property(t, "ClassTestCategory") is JsonObject c && (Json.String(c, "EnumKey") ?? "").EndsWith(".ManualAssessment")))
+                .Select(t => (JsonNode?)WithTestOnMarks(Answer(t))).ToArray();
+            return Ok(new JsonObject
+            {
+                ["IsNewModel"] = true, ["SchoolTerm"] = term ?? 0,
+                ["SubjectName"] = NameOf("Subjects", subjectId), ["ClassTestDTOs"] = new JsonArray(tests), ["ResultCategories"] = ResultCategoriesOf(gradeId),
+            });
+        }
+        bool list = route.Is("SubjectResults", "GetExistingSubjectResultsByResultCategory");
+        if ((list || route.Is("ClassResults", "GetClassResultByResultCategory")) && route.Segments.Count > 5 && route.Ids.Count > 1)
+        {
+            int? term = TermIndex(JsonValue.Create(route.Segments[2]));
+            var results = SubjectResultsOf(route.Ids[0])
+                .Where(r => TermIndex(Json.Property(r, "SchoolTerm")) == term && Json.Int(Json.Property(r, "CurrentResultCategoryId")) == route.Ids[1]);
+            return Ok(new JsonArray(results.Select(r => (JsonNode?)(list ? new JsonObject
+            {
+                ["ModelId"] = Json.RecordId(r), ["Name"] = Json.String(r, "SubjectName"), ["DateTime"] = Json.Property(r, "DateTime")?.DeepClone(),
+                ["IsHidden"] = Json.Property(r, "IsHidden")?.DeepClone() ?? false,
+            } : Answer(r))).ToArray()));
+        }
+        if (route.Is("ClassResults", "GetFinalResultByResultCategory") && route.Ids.Count > 0)
+        {
+            return Ok(new JsonArray(SubjectResultsOf(route.Ids[0]).Select(r => (JsonNode?)Answer(r)).ToArray()));
+        }
+        return null;
+    }
+
+    private JsonArray ResultCategoriesOf(int gradeId)
+    {
+        int? branchId = state.Collection("Grades").TryGetValue(gradeId, out var grade) ? Json.Int(Json.Property(grade, "BranchId")) : null;
+        return new JsonArray(state.Collection("ResultCategories")
+            .Where(p => Json.Int(Json.Property(p.Value, "BranchId")) is not { } b || b == branchId)
+            .Select(p => (JsonNode?)new JsonObject { ["ModelId"] = p.Key, ["Name"] = Json.String(p.Value, "Name") }).ToArray());
+    }
+
+    /// <summary>Each student row of a test carries the test's id, subject, total marks and category, as the server's marks rows do.</summary>
+    private static JsonObject WithTestOnMarks(JsonObject test)
+    {
+        string? category = Json.Property(test, "ClassTestCategory") is JsonObject c ? Json.String(c, "EnumKey")?.Split('.')[^1] : null;
+        foreach (var row in (Json.Property(test, "StudentClassTestInfoDTOs") as JsonArray ?? []).OfType<JsonObject>())
+        {
+            row["ClassTestId"] = Json.RecordId(test);
+            row["SubjectId"] = Json.Property(test, "SubjectId")?.DeepClone();
+            row["TotalMarks"] = Json.Property(test, "TotalMarks")?.ToString();
+            if (category is not null) row["ClassTestCategory"] = category;
+        }
+        return test;
+    }
+
+    private IEnumerable<JsonObject> SubjectResultsOf(int gradeId) =>
+        state.Collection("SubjectResults").Values.Where(r => ((Json.Property(r, "ClassTestDTOs") as JsonArray)?.OfType<JsonObject>().FirstOrDefault()
+            ?? Json.Property(r, "ManualAssessmentClassTestDTO") as JsonObject) is { } test && GradeOfTest(test) == gradeId);
+
+    private static int? GradeOfTest(JsonObject test) =>
+        Json.Property(test, "GradeSelectionDTO") is JsonObject g ? Json.Int(Json.Property(g, "CurrentGradeId")) : null;
+
+    /// <summary>A SchoolTermNumber as sent: its name ("Term2") or its number (1).</summary>
+    private static int? TermIndex(JsonNode? node) =>
+        Json.Int(node) ?? (node is JsonValue v && v.TryGetValue(out string? s) && s.StartsWith("Term") && int.TryParse(s[4..], out int n) ? n - 1 : null);
+}
