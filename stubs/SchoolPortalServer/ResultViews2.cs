@@ -8,7 +8,7 @@
 //   GET  SubjectResults/GetNewSubjectResultForm/{gradeId}/{subjectId}/{term}/{role} -> a new SubjectResultDetailDTO
 //        {IsNewModel, SchoolTerm, SubjectName, ResultCategories (the grade's), ClassTestDTOs}: ClassTestDTOs = the stored ClassTests of that
 //        grade (GradeSelectionDTO.CurrentGradeId), subject and term that are not manual assessments, each
-//        student row (StudentClassTestInfoDTOs) carrying its test's ClassTestId, SubjectId, TotalMarks and
+//        student row (StudentClassTestInfoDTOs) carrying its test's ClassTestId, SubjectId, TotalMarks, DateTime and
 //        category (ClassTestCategory, the enum name of its EnumKey), as the real server's marks rows do.
 //   A stored subject result's grade: the grade of its first ClassTestDTOs entry (or of its
 //        ManualAssessmentClassTestDTO): the app's SubjectResultDetailDTO names no grade of its own.
@@ -18,6 +18,13 @@
 //   GET  ClassResults/GetClassResultByResultCategory/{term}/{gradeId}/{role}/{categoryId}/{month} -> the same
 //        stored SubjectResults in full (SubjectResultDetailDTO, each test with its marks).
 //   GET  ClassResults/GetFinalResultByResultCategory/{gradeId}/{role} -> every stored SubjectResult of the grade.
+//   Student performance (StudentAnalyticsForStaffDTO), from the marks and attendances the app stored:
+//   GET  Analytics/GetStudentsPerformancesForGrade/{gradeId}/{term}, and
+//        Analytics/GetStudentsAllGradePerformancesForBranchFaster/{branchId}/{term} (every grade of the branch)
+//        -> {StudentClassTestInfoDTOs: the student rows of the grade's ClassTests of that term, each with its
+//        test's fields (above), SubjectName, GradeId and GradeName; StudentAttendanceInfoDTOs:
+//        the student rows of the grade's stored Attendances (GradeDTO.ModelId), each with the attendance's
+//        DateTime, GradeId and GradeName}.
 
 using System.Text.Json.Nodes;
 
@@ -67,6 +74,37 @@ public partial class PortalApi
         {
             return Ok(new JsonArray(SubjectResultsOf(route.Ids[0]).Select(r => (JsonNode?)Answer(r)).ToArray()));
         }
+        bool forGrade = route.Is("Analytics", "GetStudentsPerformancesForGrade");
+        if ((forGrade || route.Is("Analytics", "GetStudentsAllGradePerformancesForBranchFaster")) && route.Segments.Count > 3 && route.Ids.Count > 0)
+        {
+            int? term = TermIndex(JsonValue.Create(route.Segments[3]));
+            var grades = forGrade ? state.Collection("Grades").Where(p => p.Key == route.Ids[0]).Select(p => (Id: p.Key, Record: p.Value)).ToList() : GradesOf(route.Ids[0]).ToList();
+            var marks = new JsonArray();
+            var attendances = new JsonArray();
+            foreach (var (gradeId, grade) in grades)
+            {
+                var gradeName = Json.String(GradeDto(gradeId, grade), "Name");
+                foreach (var test in state.Collection("ClassTests").Values.Where(t => GradeOfTest(t) == gradeId && TermIndex(Json.Property(t, "SchoolTerm")) == term))
+                {
+                    string? subject = NameOf("Subjects", Json.Int(Json.Property(test, "SubjectId")) ?? 0);
+                    foreach (var row in (Json.Property(WithTestOnMarks(Answer(test)), "StudentClassTestInfoDTOs") as JsonArray ?? []).OfType<JsonObject>())
+                    {
+                        row["SubjectName"] = subject; row["GradeId"] = gradeId; row["GradeName"] = gradeName;
+                        marks.Add(row.DeepClone());
+                    }
+                }
+                foreach (var attendance in state.Collection("Attendances").Values.Where(a => Json.Property(a, "GradeDTO") is JsonObject g && Json.Int(Json.Property(g, "ModelId")) == gradeId))
+                {
+                    foreach (var row in (Json.Property(attendance, "StudentAttendanceInfoDTOs") as JsonArray ?? []).OfType<JsonObject>())
+                    {
+                        var copy = (JsonObject)row.DeepClone();
+                        copy["DateTime"] = Json.Property(attendance, "DateTime")?.DeepClone(); copy["GradeId"] = gradeId; copy["GradeName"] = gradeName;
+                        attendances.Add(copy);
+                    }
+                }
+            }
+            return Ok(new JsonObject { ["StudentClassTestInfoDTOs"] = marks, ["StudentAttendanceInfoDTOs"] = attendances });
+        }
         return null;
     }
 
@@ -87,6 +125,7 @@ public partial class PortalApi
             row["ClassTestId"] = Json.RecordId(test);
             row["SubjectId"] = Json.Property(test, "SubjectId")?.DeepClone();
             row["TotalMarks"] = Json.Property(test, "TotalMarks")?.ToString();
+            row["DateTime"] = Json.Property(test, "DateTime")?.DeepClone();
             if (category is not null) row["ClassTestCategory"] = category;
         }
         return test;

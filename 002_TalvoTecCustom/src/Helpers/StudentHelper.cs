@@ -123,6 +123,8 @@ public class StudentHelper
         ContentPage contentPage;
         switch (choice)
         {
+            // A subject's history (a student's row of a subject result) is chosen by category too.
+            case StudentAssessmentHistoryChoices.BySubject:
             case StudentAssessmentHistoryChoices.Category:
                 {
                     header = new StudentClassTestManualAssessmentHeaderView();
@@ -182,6 +184,8 @@ public class StudentHelper
 
                 }
                 break;
+            // Attendance days come as rows of date and status (AttendanceStatus as MarksAttained), as manual assessments do.
+            case StudentAssessmentHistoryChoices.AllAttendances:
             case StudentAssessmentHistoryChoices.ManualAssessments:
                 {
                     header = new StudentClassTestManualAssessmentHeaderView();
