@@ -49,6 +49,91 @@ public class ClassTestAndResultTests : IClassFixture<HostSession>
         Assert.Matches("Label \"Sara Noor\"\\s+Label \"12\"", marks);
     }
 
+    /// <summary>A graded Mathematics test (Ali Raza 17, Sara Noor 12 of 20), from the Class Tests tile, then back home.</summary>
+    private static readonly string[] GradedMathsTest =
+    [
+        "tap test_marking.png", "First Term", "Grade 1 A", "Mathematics", "wait 1000",
+        "tap mainAddModelImage", "wait 1000", "type titleEntry 20", "type detailsEditor Chapter 1 quiz", "tap student_hat.png", "wait 1000",
+        "type \"Ali Raza > NumericKeyboardEntry\" 17", "type \"Sara Noor > NumericKeyboardEntry\" 12", "tap ConfirmButton", "wait 500",
+        "tap SaveUpdateButton", "OK", "wait 1000", "back", "wait 500",
+    ];
+
+    [Fact]
+    public async Task ATeacherMakesASubjectResultFromAClassTestThenReadsAndPrintsTheClassTermAndFinalResults()
+    {
+        var school = await SchoolData.PostForResults(session.Address);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("results@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
+            .. GradedMathsTest,
+            "tap ClassResultsCustomButton", "Subject Results", "First Term", "Grade 1 A", "Term Result", "wait 1500",
+            "tap mainAddModelImage", "English", "1) Using Class Tests for this subject", "Ok", "wait 500",
+            "tap mainAddModelImage", "Mathematics", "1) Using Class Tests for this subject", "wait 1500",
+            "tap SaveUpdateButton", "Ok", "wait 500", "tap \"WT > CheckBox\"", "tap Create", "tap SaveUpdateButton", "OK", "wait 1500", "show",
+            "tap Mathematics", "wait 1500", "tap Show Result", "wait 1000", "tap Ali Raza", "Weekly Test", "wait 800",
+            "back", "wait 300", "back", "wait 300", "back", "wait 300", "back", "wait 500",
+            "tap ClassResultsCustomButton", "Class Results", "Interim Result", "First Term", "Grade 1 A", "Term Result", "wait 1000",
+            "tap PrinterImage", "Current View", "wait 2500", "back", "wait 500",
+            "tap ClassResultsCustomButton", "Class Results", "Final Result", "Grade 1 A", "wait 1500"]);
+
+        // A subject with no class test, and a result saved with no group, are refused.
+        Assert.Contains("[alert] Notice: Subject Result cannot be created because no tests/exams are available.", output);
+        Assert.Contains("[alert] Test Groups Needed: Please create at least one group consisting of at least one test or exam before saving.", output);
+        var form = output.Split("> tap SaveUpdateButton")[^2];
+        Assert.Contains("== SubjectResultModelViewPage", form);
+        Assert.Matches("Label \"WT\"\\s+CheckBox \\[ \\][\\s\\S]*Label \"14.50\"", form);
+        var list = output.Split("> show")[1];
+        Assert.Contains("== SubjectResultRegistrationAndInfoPage \"Term Result - Subject Results\"", list);
+        Assert.Matches("Label \"Mathematics\"\\s+Label \"Status\"\\s+Label \"Published\"", list);
+
+        var subject = output.Split("> tap Show Result")[1].Split("> tap Ali Raza")[0];
+        Assert.Contains("Label #TitleLabel \"Mathematics - Result\"", subject);
+        Assert.Matches("Label \"Ali Raza\"\\s+Label \"17 / 20\"\\s+Label \" - \"\\s+Label \"85.00\"", subject);
+        Assert.Matches("Label \"Sara Noor\"\\s+Label \"12 / 20\"\\s+Label \" - \"\\s+Label \"60.00\"", subject);
+        // A student's row opens the assessment history of the subject, by category.
+        var history = output.Split("> Weekly Test")[1].Split("> back")[0];
+        Assert.Contains("Label #TitleLabel \"Assessment History\\nAli Raza\"", history);
+        Assert.Matches($"Label \"{DateTime.Today:dd-MM-yyyy}\"\\s+Label \"17\"", history);
+
+        Assert.Contains("answer with: Interim Result | Final Result | Cancel", output);
+        var term = output.Split("> Term Result")[^1].Split("> tap PrinterImage")[0];
+        Assert.Contains("Label #TitleLabel \"Grade 1 A\\nTerm Result - First Term\"", term);
+        Assert.Matches("Label \"Ali Raza\"[^>]*Label #OverallColumnLabel \"85.00 / 100\"\\s+Label \"85.00\"\\s+Label \"1\"", term);
+        Assert.Matches("Label \"Sara Noor\"[^>]*Label #OverallColumnLabel \"60.00 / 100\"\\s+Label \"60.00\"\\s+Label \"2\"", term);
+        // Printing stores the result as an HTML page on the server, which the platform's browser opens.
+        lock (session.State.Gate)
+        {
+            var pages = session.State.Files.Where(f => f.Key.StartsWith("Temp/") && f.Key.EndsWith(".html"))
+                .Select(f => System.Text.Encoding.UTF8.GetString(f.Value.Bytes)).ToList();
+            Assert.Contains(pages, page => page.Contains("Ali Raza") && page.Contains("Sara Noor") && page.Contains("85.00"));
+        }
+        var final = output.Split("> Final Result")[1];
+        Assert.Contains("Label #TitleLabel \"Grade 1 A\\nFinal Result\"", final);
+        Assert.Matches("Label \"Ali Raza\"\\s+Label #Term1Label \"85.00\"\\s+Label \"85.00\"\\s+Label \"1\"", final);
+        Assert.Matches("Label \"Sara Noor\"\\s+Label #Term1Label \"60.00\"\\s+Label \"60.00\"\\s+Label \"2\"", final);
+    }
+
+    [Fact]
+    public async Task AStaffMembersStudentPerformanceOpensEachStudentsAssessmentAndAttendanceHistory()
+    {
+        var school = await SchoolData.PostForResults(session.Address);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("performance@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
+            .. GradedMathsTest,
+            "tap attendance_icon.png", "Normal", "Student Attendance", "Grade 1 A", "wait 1000",
+            "tap mainAddModelImage", "wait 1000", "tap Sara Noor > [ ]", "tap SaveUpdateButton", "OK", "wait 1000", "back", "wait 500",
+            "tap AnalyticsCustomButton", "First Term", "Student Performance", "Grade 1 A", "wait 1500", "show",
+            "tap Ali Raza", "Assessment", "wait 1000", "back", "wait 300", "tap Sara Noor", "Attendance", "wait 1000"]);
+
+        var performance = output.Split("> show")[^1];
+        Assert.Contains("Label #TitleLabel \"Grade 1 A\\nStudent Performance\"", performance);
+        Assert.Matches("Label #NameLabel \"Ali Raza\"\\s+Label #AttendanceLabel \"100\"\\s+Label #AssessmentLabel \"85\"", performance);
+        Assert.Matches("Label #NameLabel \"Sara Noor\"\\s+Label #AttendanceLabel \"0\"\\s+Label #AssessmentLabel \"60\"", performance);
+        var assessments = output.Split("> Assessment")[1].Split("> back")[0];
+        Assert.Contains("Label #TitleLabel \"Assessment History\\nAli Raza\"", assessments);
+        Assert.Matches("Label \"Mathematics - Weekly Test\"\\s+Label \"17/20.0\"", assessments);
+        var attendance = output.Split("> Attendance")[^1];
+        Assert.Contains("Label #TitleLabel \"Assessment History\\nSara Noor\"", attendance);
+        Assert.Matches("Label #MarksLabel \"Status\"[\\s\\S]*Label \"Absent\"", attendance);
+    }
+
     [Fact]
     public void AClassTestsCategoryIsTheSubjectsCategoryOfTheSameKey()
     {

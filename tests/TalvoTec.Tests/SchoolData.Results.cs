@@ -1,20 +1,24 @@
 using ClientLibrariesNET;
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels;
+using Newtonsoft.Json.Linq;
 
 namespace TalvoTec.Tests;
 
 /// <summary>
-/// What the subject and class result jobs need beyond a classroom (PostClassroom): the branch's
-/// result categories, school master data the app only reads (SubjectResults/GetResultCategories),
-/// posted through the stand-in's own API as a school's back office would.
+/// What the subject and class result jobs need beyond a classroom (PostClassroom), posted through
+/// the stand-in's own API as a school's back office would: the branch's result categories (school
+/// master data the app only reads, SubjectResults/GetResultCategories) and a second subject of the
+/// grade, English, which has no class test.
 /// </summary>
 public static partial class SchoolData
 {
     public static readonly string[] ResultCategories = ["Term Result", "Monthly"];
 
-    public static async Task PostResultCategories(string address, Posted school)
+    public static async Task<Posted> PostForResults(string address)
     {
+        var school = await Post(address);
+        var (gradeId, _) = await PostClassroom(address, school);
         var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
         string office = $"office-{Guid.NewGuid():N}@example.com";
         await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
@@ -23,5 +27,10 @@ public static partial class SchoolData
         {
             await comms.PostEntity(new { Name = name, BranchId = school.BranchId }, "ResultCategories", jwt);
         }
+        int english = int.Parse(await (await comms.PostEntity(new { Name = "English", ShortName = "Eng" }, "Subjects", jwt)).Content.ReadAsStringAsync());
+        var grade = JObject.Parse((await comms.GetEntityAsJSON("Grades/" + gradeId, jwt)).Object);
+        ((JArray)grade["SubjectIds"]).Add(english);
+        await comms.PutEntity(grade, "Grades/" + gradeId, jwt);
+        return school;
     }
 }
