@@ -10,14 +10,20 @@
 //        grade (GradeSelectionDTO.CurrentGradeId), subject and term that are not manual assessments, each
 //        student row (StudentClassTestInfoDTOs) carrying its test's ClassTestId, SubjectId, TotalMarks, DateTime and
 //        category (ClassTestCategory, the enum name of its EnumKey), as the real server's marks rows do.
+//        ManualAssessmentClassTestDTO = the stored manual assessment (ClassTestCategory ...ManualAssessment) of that grade,
+//        subject and term, if any.
+//   A grade's subject results: its stored SubjectResults, and each stored manual assessment of the grade as a
+//        SubjectResultDetailDTO {ModelId = the test's id, IsManualAssessmentSubject, ManualAssessmentClassTestDTO = the
+//        test, SubjectName, DateTime, SchoolTerm, CurrentResultCategoryId, TargetMonth, IsHidden}: the app saves a
+//        result graded directly as that class test. GET SubjectResults/GetSubjectResultDetail/{id} of such a test -> it.
 //   A stored subject result's grade: the grade of its first ClassTestDTOs entry (or of its
 //        ManualAssessmentClassTestDTO): the app's SubjectResultDetailDTO names no grade of its own.
 //   GET  SubjectResults/GetExistingSubjectResultsByResultCategory/{term}/{gradeId}/{role}/{categoryId}/{month}
-//        -> [SubjectResultItemDTO {ModelId, Name = SubjectName, DateTime, IsHidden}] of the stored SubjectResults
-//        of that grade, term and CurrentResultCategoryId.
+//        -> [SubjectResultItemDTO {ModelId, Name = SubjectName, DateTime, IsHidden, IsManualAssessmentSubjectResult}]
+//        of the grade's subject results of that term and CurrentResultCategoryId (and TargetMonth's month, when month > 0).
 //   GET  ClassResults/GetClassResultByResultCategory/{term}/{gradeId}/{role}/{categoryId}/{month} -> the same
-//        stored SubjectResults in full (SubjectResultDetailDTO, each test with its marks).
-//   GET  ClassResults/GetFinalResultByResultCategory/{gradeId}/{role} -> every stored SubjectResult of the grade.
+//        subject results in full (SubjectResultDetailDTO, each test with its marks).
+//   GET  ClassResults/GetFinalResultByResultCategory/{gradeId}/{role} -> every subject result of the grade.
 //   Student performance (StudentAnalyticsForStaffDTO), from the marks and attendances the app stored:
 //   GET  Analytics/GetStudentsPerformancesForGrade/{gradeId}/{term}, and
 //        Analytics/GetStudentsAllGradePerformancesForBranchFaster/{branchId}/{term} (every grade of the branch)
@@ -49,26 +55,33 @@ public partial class PortalApi
             int gradeId = route.Ids[0], subjectId = route.Ids[1];
             int? term = TermIndex(JsonValue.Create(route.Segments[4]));
             var tests = state.Collection("ClassTests").Values
-                .Where(t => GradeOfTest(t) == gradeId && Json.Int(Json.Property(t, "SubjectId")) == subjectId && TermIndex(Json.Property(t, "SchoolTerm")) == term
-                    && !(Json.Property(t, "ClassTestCategory") is JsonObject c && (Json.String(c, "EnumKey") ?? "").EndsWith(".ManualAssessment")))
-                .Select(t => (JsonNode?)WithTestOnMarks(Answer(t))).ToArray();
+                .Where(t => GradeOfTest(t) == gradeId && Json.Int(Json.Property(t, "SubjectId")) == subjectId && TermIndex(Json.Property(t, "SchoolTerm")) == term).ToList();
             return Ok(new JsonObject
             {
                 ["IsNewModel"] = true, ["SchoolTerm"] = term ?? 0,
-                ["SubjectName"] = NameOf("Subjects", subjectId), ["ClassTestDTOs"] = new JsonArray(tests), ["ResultCategories"] = ResultCategoriesOf(gradeId),
+                ["SubjectName"] = NameOf("Subjects", subjectId), ["ResultCategories"] = ResultCategoriesOf(gradeId),
+                ["ClassTestDTOs"] = new JsonArray(tests.Where(t => !IsManualAssessment(t)).Select(t => (JsonNode?)WithTestOnMarks(Answer(t))).ToArray()),
+                ["ManualAssessmentClassTestDTO"] = tests.Where(IsManualAssessment).Select(t => WithTestOnMarks(Answer(t))).FirstOrDefault(),
             });
         }
         bool list = route.Is("SubjectResults", "GetExistingSubjectResultsByResultCategory");
         if ((list || route.Is("ClassResults", "GetClassResultByResultCategory")) && route.Segments.Count > 5 && route.Ids.Count > 1)
         {
             int? term = TermIndex(JsonValue.Create(route.Segments[2]));
+            int month = route.Ids.Count > 2 ? route.Ids[2] : -1;
             var results = SubjectResultsOf(route.Ids[0])
-                .Where(r => TermIndex(Json.Property(r, "SchoolTerm")) == term && Json.Int(Json.Property(r, "CurrentResultCategoryId")) == route.Ids[1]);
+                .Where(r => TermIndex(Json.Property(r, "SchoolTerm")) == term && Json.Int(Json.Property(r, "CurrentResultCategoryId")) == route.Ids[1]
+                    && (month < 1 || Json.Property(r, "TargetMonth") is JsonValue v && v.TryGetValue(out DateTime target) && target.Month == month));
             return Ok(new JsonArray(results.Select(r => (JsonNode?)(list ? new JsonObject
             {
                 ["ModelId"] = Json.RecordId(r), ["Name"] = Json.String(r, "SubjectName"), ["DateTime"] = Json.Property(r, "DateTime")?.DeepClone(),
-                ["IsHidden"] = Json.Property(r, "IsHidden")?.DeepClone() ?? false,
+                ["IsHidden"] = Json.Property(r, "IsHidden")?.DeepClone() ?? false, ["IsManualAssessmentSubjectResult"] = Json.Property(r, "IsManualAssessmentSubject")?.DeepClone() ?? false,
             } : Answer(r))).ToArray()));
+        }
+        if (route.Is("SubjectResults", "GetSubjectResultDetail") && route.Ids.Count > 0
+            && state.Collection("ClassTests").TryGetValue(route.Ids[0], out var manualTest) && IsManualAssessment(manualTest))
+        {
+            return Ok(ManualSubjectResult(route.Ids[0], manualTest));
         }
         if (route.Is("ClassResults", "GetFinalResultByResultCategory") && route.Ids.Count > 0)
         {
@@ -131,9 +144,29 @@ public partial class PortalApi
         return test;
     }
 
+    /// <summary>The grade's stored subject results, then its manual assessments as subject results.</summary>
     private IEnumerable<JsonObject> SubjectResultsOf(int gradeId) =>
         state.Collection("SubjectResults").Values.Where(r => ((Json.Property(r, "ClassTestDTOs") as JsonArray)?.OfType<JsonObject>().FirstOrDefault()
-            ?? Json.Property(r, "ManualAssessmentClassTestDTO") as JsonObject) is { } test && GradeOfTest(test) == gradeId);
+            ?? Json.Property(r, "ManualAssessmentClassTestDTO") as JsonObject) is { } test && GradeOfTest(test) == gradeId)
+        .Concat(state.Collection("ClassTests").Where(p => IsManualAssessment(p.Value) && GradeOfTest(p.Value) == gradeId).Select(p => ManualSubjectResult(p.Key, p.Value)));
+
+    private static bool IsManualAssessment(JsonObject test) =>
+        Json.Property(test, "ClassTestCategory") is JsonObject c && (Json.String(c, "EnumKey") ?? "").EndsWith(".ManualAssessment");
+
+    /// <summary>A manual assessment (a class test the subject result page grades directly) as its subject result.</summary>
+    private JsonObject ManualSubjectResult(int id, JsonObject test)
+    {
+        var detail = WithTestOnMarks(Answer(test));
+        detail["IsNewModel"] = false;
+        return new JsonObject
+        {
+            ["ModelId"] = id, ["IsNewModel"] = false, ["IsManualAssessmentSubject"] = true, ["ManualAssessmentClassTestDTO"] = detail,
+            ["SubjectName"] = NameOf("Subjects", Json.Int(Json.Property(test, "SubjectId")) ?? 0), ["DateTime"] = Json.Property(test, "DateTime")?.DeepClone(),
+            ["SchoolTerm"] = Json.Property(test, "SchoolTerm")?.DeepClone(), ["CurrentResultCategoryId"] = Json.Property(test, "CurrentResultCategoryId")?.DeepClone(),
+            ["TargetMonth"] = Json.Property(test, "TargetMonth")?.DeepClone(), ["IsHidden"] = Json.Property(test, "IsHidden")?.DeepClone(),
+            ["ResultCategories"] = ResultCategoriesOf(GradeOfTest(test) ?? 0),
+        };
+    }
 
     private static int? GradeOfTest(JsonObject test) =>
         Json.Property(test, "GradeSelectionDTO") is JsonObject g ? Json.Int(Json.Property(g, "CurrentGradeId")) : null;

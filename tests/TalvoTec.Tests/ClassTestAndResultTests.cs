@@ -59,10 +59,10 @@ public class ClassTestAndResultTests : IClassFixture<HostSession>
     ];
 
     [Fact]
-    public async Task ATeacherMakesASubjectResultFromAClassTestThenReadsAndPrintsTheClassTermAndFinalResults()
+    public async Task ATeacherMakesASubjectResultFromAClassTestThenReadsAndPrintsTheClassTermAndFinalResultsAndAParentSeesTheirChilds()
     {
-        var school = await SchoolData.PostForResults(session.Address);
-        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("results@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
+        var (school, parentCode) = await SchoolData.PostForResults(session.Address);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("results@example.com"), .. HostSession.ClaimCodes(school.TeacherCode, parentCode),
             .. GradedMathsTest,
             "tap ClassResultsCustomButton", "Subject Results", "First Term", "Grade 1 A", "Term Result", "wait 1500",
             "tap mainAddModelImage", "English", "1) Using Class Tests for this subject", "Ok", "wait 500",
@@ -72,7 +72,9 @@ public class ClassTestAndResultTests : IClassFixture<HostSession>
             "back", "wait 300", "back", "wait 300", "back", "wait 300", "back", "wait 500",
             "tap ClassResultsCustomButton", "Class Results", "Interim Result", "First Term", "Grade 1 A", "Term Result", "wait 1000",
             "tap PrinterImage", "Current View", "wait 2500", "back", "wait 500",
-            "tap ClassResultsCustomButton", "Class Results", "Final Result", "Grade 1 A", "wait 1500"]);
+            "tap ClassResultsCustomButton", "Class Results", "Final Result", "Grade 1 A", "wait 1500", "back", "wait 500",
+            "tap Switch Roles", "Parent", "wait 1000", "tap ClassResultsCustomButton", "Interim Result", "Ali Raza", "First Term", "Term Result", "wait 1500",
+            "back", "wait 300", "tap ClassResultsCustomButton", "Final Result", "Ali Raza", "wait 1500"]);
 
         // A subject with no class test, and a result saved with no group, are refused.
         Assert.Contains("[alert] Notice: Subject Result cannot be created because no tests/exams are available.", output);
@@ -94,7 +96,7 @@ public class ClassTestAndResultTests : IClassFixture<HostSession>
         Assert.Matches($"Label \"{DateTime.Today:dd-MM-yyyy}\"\\s+Label \"17\"", history);
 
         Assert.Contains("answer with: Interim Result | Final Result | Cancel", output);
-        var term = output.Split("> Term Result")[^1].Split("> tap PrinterImage")[0];
+        var term = output.Split("> Term Result")[^2].Split("> tap PrinterImage")[0];
         Assert.Contains("Label #TitleLabel \"Grade 1 A\\nTerm Result - First Term\"", term);
         Assert.Matches("Label \"Ali Raza\"[^>]*Label #OverallColumnLabel \"85.00 / 100\"\\s+Label \"85.00\"\\s+Label \"1\"", term);
         Assert.Matches("Label \"Sara Noor\"[^>]*Label #OverallColumnLabel \"60.00 / 100\"\\s+Label \"60.00\"\\s+Label \"2\"", term);
@@ -105,16 +107,26 @@ public class ClassTestAndResultTests : IClassFixture<HostSession>
                 .Select(f => System.Text.Encoding.UTF8.GetString(f.Value.Bytes)).ToList();
             Assert.Contains(pages, page => page.Contains("Ali Raza") && page.Contains("Sara Noor") && page.Contains("85.00"));
         }
-        var final = output.Split("> Final Result")[1];
+        var final = output.Split("> Final Result")[1].Split("> tap Switch Roles")[0];
         Assert.Contains("Label #TitleLabel \"Grade 1 A\\nFinal Result\"", final);
         Assert.Matches("Label \"Ali Raza\"\\s+Label #Term1Label \"85.00\"\\s+Label \"85.00\"\\s+Label \"1\"", final);
         Assert.Matches("Label \"Sara Noor\"\\s+Label #Term1Label \"60.00\"\\s+Label \"60.00\"\\s+Label \"2\"", final);
+
+        // A parent picks their child, who is shown alone, ranked within the class.
+        var parentTerm = output.Split("> Term Result")[^1].Split("> back")[0];
+        Assert.Contains("Label #TitleLabel \"Ali Raza\\nTerm Result - First Term\"", parentTerm);
+        Assert.Contains("items(1)", parentTerm.Split("#StudentsListView")[1]);
+        Assert.Matches("Label #OverallColumnLabel \"85.00 / 100\"\\s+Label \"85.00\"\\s+Label \"1\"", parentTerm);
+        Assert.DoesNotContain("Sara Noor", parentTerm);
+        var parentFinal = output.Split("> Final Result")[^1];
+        Assert.Contains("Label #TitleLabel \"Ali Raza\\nFinal Result\"", parentFinal);
+        Assert.DoesNotContain("Sara Noor", parentFinal);
     }
 
     [Fact]
     public async Task AStaffMembersStudentPerformanceOpensEachStudentsAssessmentAndAttendanceHistory()
     {
-        var school = await SchoolData.PostForResults(session.Address);
+        var (school, _) = await SchoolData.PostForResults(session.Address);
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("performance@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
             .. GradedMathsTest,
             "tap attendance_icon.png", "Normal", "Student Attendance", "Grade 1 A", "wait 1000",
@@ -132,6 +144,30 @@ public class ClassTestAndResultTests : IClassFixture<HostSession>
         var attendance = output.Split("> Attendance")[^1];
         Assert.Contains("Label #TitleLabel \"Assessment History\\nSara Noor\"", attendance);
         Assert.Matches("Label #MarksLabel \"Status\"[\\s\\S]*Label \"Absent\"", attendance);
+    }
+
+    [Fact]
+    public async Task ATeacherGradesAMonthlySubjectResultDirectlyAndReopensItFromTheList()
+    {
+        var (school, _) = await SchoolData.PostForResults(session.Address);
+        string month = DateTime.Today.ToString("MMMM");
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("manual@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
+            "tap ClassResultsCustomButton", "Subject Results", "First Term", "Grade 1 A", "Monthly", month, "wait 1500",
+            "tap mainAddModelImage", "English", "2) By directly entering marks/grades for students", "yes", "wait 1500",
+            "type \"Ali Raza > TextGradeEditor\" A", "type \"Sara Noor > TextGradeEditor\" B+", "tap ConfirmButton", "OK", "wait 1500", "show",
+            "tap English", "wait 1500"]);
+
+        Assert.Contains("[alert] NOTE: In this mode the subject result will be visible but will not be used in overall result calculations", output);
+        Assert.Contains("== StudentClassTestManualGradingPage", output.Split("> yes")[1]);
+        Assert.Contains("[alert] Success: Data updated successfully.", output);
+        var list = output.Split("> show")[1];
+        Assert.Contains($"== SubjectResultRegistrationAndInfoPage \"Monthly - Subject Results\"", list);
+        Assert.Contains($"Label #mainTitleLabel \"First Term - {month}\"", list);
+        Assert.Matches("Label \"English\"\\s+Label \"Status\"\\s+Label \"Hidden\"", list);
+        var reopened = output.Split("> tap English")[1];
+        Assert.Contains("== StudentClassTestManualGradingPage", reopened);
+        Assert.Contains("Switch #HideResultSwitch on", reopened);
+        Assert.Contains("Entry #TextGradeEditor \"B+\"", reopened);
     }
 
     [Fact]

@@ -8,17 +8,18 @@ namespace TalvoTec.Tests;
 /// <summary>
 /// What the subject and class result jobs need beyond a classroom (PostClassroom), posted through
 /// the stand-in's own API as a school's back office would: the branch's result categories (school
-/// master data the app only reads, SubjectResults/GetResultCategories) and a second subject of the
-/// grade, English, which has no class test.
+/// master data the app only reads, SubjectResults/GetResultCategories), a second subject of the
+/// grade, English (with its test categories), which has no class test, and a parent whose child is Ali Raza. Returns the
+/// school and the parent's code.
 /// </summary>
 public static partial class SchoolData
 {
     public static readonly string[] ResultCategories = ["Term Result", "Monthly"];
 
-    public static async Task<Posted> PostForResults(string address)
+    public static async Task<(Posted School, string ParentCode)> PostForResults(string address)
     {
         var school = await Post(address);
-        var (gradeId, _) = await PostClassroom(address, school);
+        var (gradeId, studentIds) = await PostClassroom(address, school);
         var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
         string office = $"office-{Guid.NewGuid():N}@example.com";
         await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
@@ -27,10 +28,20 @@ public static partial class SchoolData
         {
             await comms.PostEntity(new { Name = name, BranchId = school.BranchId }, "ResultCategories", jwt);
         }
-        int english = int.Parse(await (await comms.PostEntity(new { Name = "English", ShortName = "Eng" }, "Subjects", jwt)).Content.ReadAsStringAsync());
+        int english = int.Parse(await (await comms.PostEntity(new
+        {
+            Name = "English", ShortName = "Eng",
+            ClassTestCategories = new[] { new { EnumKey = "ModelsSharedProject.DataModels.Custom.Enums.ClassTestGeneralCategories.WeeklyTest", EnumDisplayName = "Weekly Test" } },
+        }, "Subjects", jwt)).Content.ReadAsStringAsync());
         var grade = JObject.Parse((await comms.GetEntityAsJSON("Grades/" + gradeId, jwt)).Object);
         ((JArray)grade["SubjectIds"]).Add(english);
         await comms.PutEntity(grade, "Grades/" + gradeId, jwt);
-        return school;
+
+        string parentCode = ModelsSharedProject.DataModels.Custom.Abstract.StaffMember.NewStaffAuthCode();
+        int parentId = int.Parse(await (await comms.PostEntity(new { FirstName = "Pam", LastName = "Raza", ContactNumber = "03001234567", AuthCode = parentCode, BranchId = school.BranchId }, "Parents", jwt)).Content.ReadAsStringAsync());
+        var ali = JObject.Parse((await comms.GetEntityAsJSON("Students/" + studentIds[0], jwt)).Object);
+        ali["ParentId"] = parentId;
+        await comms.PutEntity(ali, "Students/" + studentIds[0], jwt);
+        return (school, parentCode);
     }
 }
