@@ -1,5 +1,7 @@
 // Stand-in for the school portal web API (not the real server): the order view the shopping jobs
 // read, worked out from the order the app posted (Orders/AddOrder stores the Order model).
+//   POST Orders/AddOrder -> stored as any record, its DateTime set to the time received (the real
+//        server dates an order when it stores it; the app's checkout sends none).
 //   GET  Orders/GetOrderDetail/{id} -> the stored Order as OrderDetailDTO: the model's Status is the
 //        DTO's OrderStatus and its PurchasableItemsBundle the DTO's PurchasedItemBundles (the real
 //        server maps the model to its DTO); 404 when there is no such order.
@@ -65,6 +67,7 @@ public partial class PortalApi
             }
             return Ok(books);
         }
+        if (method == "POST" && route.Is("Orders", "AddOrder") && body is JsonObject placed) placed["DateTime"] = DateTime.Now;
         if (method != "GET" || !route.Is("Orders", "GetOrderDetail") || route.Ids.Count == 0) return null;
         if (!state.Collection("Orders").TryGetValue(route.Ids[0], out var order)) return Plain(404, "No such record on the stand-in.");
         var detail = WithReferences(Answer(order), 3);

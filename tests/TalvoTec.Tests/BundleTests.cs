@@ -10,7 +10,7 @@ public class BundleTests : IClassFixture<HostSession>
     public BundleTests(HostSession session) => this.session = session;
 
     [Fact]
-    public async Task AGeneralUserOrdersTwoGradesBundlesInspectsOneAtCheckoutAndFindsTheOrderListed()
+    public async Task AGeneralUserOrdersTwoGradesBundlesInspectsOneAtCheckoutAndFindsTheOrderListedWithItsBooksAndDate()
     {
         var school = await SchoolData.Post(session.Address);
         await SchoolData.PostBundleBooks(session.Address, school);
@@ -51,6 +51,15 @@ public class BundleTests : IClassFixture<HostSession>
         Assert.Contains("== OrderModelViewPage \"Order Details\"", order);
         Assert.Contains("Label \"Hill School - Grade 2 B\"", order);
         Assert.Contains("Label #TotalsLabel \"Rs 1600\"", order);
+        Assert.Contains("Label \"Maths Today 2\"", order);
+        Assert.Contains("Label \"Reading Tree 3\"", order);
+        Assert.DoesNotContain("trash_can_simple.png", order);
+        string day = $"Label #DayLabel \"{DateTime.Now:dd}\"", month = $"Label #MonthLabel \"{DateTime.Now:MMM}\"";
+        Assert.Contains(day, order);
+        Assert.Contains(month, order);
+        var listed = output.Split("> tap shop_icon.png")[1].Split("> tap Queued")[0];
+        Assert.Contains(day, listed);
+        Assert.Contains(month, listed);
         lock (session.State.Gate)
         {
             var stored = Assert.Single(session.State.Collection("Orders").Values, o => SchoolPortalServer.Json.String(o, "DeliveryInformation")?.StartsWith("Gina Lee") == true);

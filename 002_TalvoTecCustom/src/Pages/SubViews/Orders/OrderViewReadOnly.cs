@@ -1,6 +1,8 @@
 using TalvoTec.Custom.Pages.eCommerce;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs.Order;
 using TalvoTec.Custom.ViewModels.Order;
+using TalvoTec.Custom.AccountTemplates.ViewModels;
+using ModelsSharedProject.DataModels.Custom.Concrete.eCommerce;
 
 namespace TalvoTec.Custom.Pages.SubViews.Orders;
 
@@ -14,12 +16,18 @@ public class OrderViewReadOnly : CheckoutPage
     {
         BindingContext = order;
 
-        mainListView.ItemsSource = ((IEnumerable<object>)order.PurchasedItems ?? Array.Empty<object>())
-            .Concat(order.PurchasedItemBundles ?? new()).ToList();
+        // The checkout layout binds cart lines, so each ordered item and bundle is shown as one.
+        eCommerceObjectViewModel Line(PurchasedItem p) => new() { Id = p.ItemIdInNativeTable, Title = p.Title, ImageUrl = p.ImageUrl, UnitPrice = p.UnitPrice, SelectedQty = p.Quantity, PurchasableItemType = p.PurchasableItemType };
+        mainListView.ItemsSource = (order.PurchasedItems ?? new()).Select(Line).Concat((order.PurchasedItemBundles ?? new()).Select(b => new eCommerceObjectBundleViewModel
+        {
+            Title = b.Title, ImageUrl = b.ImageUrl, UnitPrice = b.Total ?? 0, IsQtyOptionVisible = false,
+            eCommerceObjectCollection = new(b.PurchasedItems?.Select(Line).Select(l => { l.IsQtyOptionVisible = false; return l; }) ?? []),
+        })).ToList();
         SummaryLabel.Text = order.DeliveryInformation;
         StatusLabel.Text = order.OrderStatus;
         StatusLabel.TextColor = OrderItemViewModel.OrderStatusToColor(order.OrderStatus);
         mainCalendarView.DateTime = order.DateTime;
+        (mainCalendarView.Day, mainCalendarView.Month) = (order.DateTime.ToString("dd"), order.DateTime.ToString("MMM"));
         TotalsLabel.Text = "Rs " + ((order.PurchasedItems?.Sum(p => p.LineTotal) ?? 0) + (order.PurchasedItemBundles?.Sum(b => b.Total ?? 0) ?? 0)).ToString();
         PlaceOrderButton.IsVisible = false;
     }
