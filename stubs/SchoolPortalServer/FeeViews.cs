@@ -2,7 +2,9 @@
 // server works out from its records (vouchers are records of "FeeVouchers", as its generator or a
 // test posts them; edits and deletions are the app's own PUT and DELETE).
 //   GET    StaffMembers/GetStudentsForBranch/{staffId}/{branchId}/{role} -> the Students whose grade (GradeId) is of that
-//          branch, each with its grade's GradeName, SectionName and MonthlyFee (StudentInfoDTO's names).
+//          branch, each with its grade's fields (WithGrades below).
+//   Students answered as StudentInfoDTO (this route and Analytics/GetStudentsForGrade) carry their stored grade's
+//          GradeName = its Name, SectionName, GradeInitials = its Initials (the Grade model's name) and MonthlyFee.
 //   GET    Students/GetAllParentsOfStudent/{studentId} -> [{Item1 = id, Item2 = "FirstName LastName"}] of the
 //          Parents record whose id is the student's ParentId ([] when there is none).
 //   GET    FeeVouchers/GetExistingFeeVouchers/{role}/{branchId}/{modelName}/{modelId}/{month} -> the vouchers of
@@ -52,15 +54,7 @@ public partial class PortalApi
         if (method == "GET" && route.Is("StaffMembers", "GetStudentsForBranch") && route.Ids.Count > 1)
         {
             var grades = state.Collection("Grades");
-            var students = Listed("Students", s => grades.TryGetValue(Json.Int(Json.Property(s, "GradeId")) ?? 0, out var g) && Json.Int(Json.Property(g, "BranchId")) == route.Ids[1]);
-            foreach (var student in students.OfType<JsonObject>())
-            {
-                var grade = grades[Json.Int(Json.Property(student, "GradeId"))!.Value];
-                student["GradeName"] = Json.String(grade, "Name");
-                student["SectionName"] = Json.String(grade, "SectionName");
-                student["MonthlyFee"] = Json.Property(grade, "MonthlyFee")?.DeepClone();
-            }
-            return Ok(students);
+            return Ok(WithGrades(Listed("Students", s => grades.TryGetValue(Json.Int(Json.Property(s, "GradeId")) ?? 0, out var g) && Json.Int(Json.Property(g, "BranchId")) == route.Ids[1])));
         }
         if (method == "POST" && (route.Is("Schools", "GetFeeVoucherTemplate") || route.Is("Schools", "PrintMultipleFeeVouchers")))
         {
@@ -125,6 +119,20 @@ public partial class PortalApi
             && !vouchers.ContainsKey(route.Ids[0]) && deleted.TryGetValue(route.Ids[0], out var record))
             return Ok(Answer(record));
         return null;
+    }
+
+    /// <summary>The students (StudentInfoDTO) with their stored grade's GradeName, SectionName, GradeInitials and MonthlyFee.</summary>
+    private JsonArray WithGrades(JsonArray students)
+    {
+        foreach (var student in students.OfType<JsonObject>())
+            if (state.Collection("Grades").TryGetValue(Json.Int(Json.Property(student, "GradeId")) ?? 0, out var grade))
+            {
+                student["GradeName"] = Json.String(grade, "Name");
+                student["SectionName"] = Json.String(grade, "SectionName");
+                student["GradeInitials"] = Json.String(grade, "Initials");
+                student["MonthlyFee"] = Json.Property(grade, "MonthlyFee")?.DeepClone();
+            }
+        return students;
     }
 
     /// <summary>Whether the voucher is the student's (model "Student") or the grade's (any other model).</summary>

@@ -103,7 +103,8 @@
 //          the caller's role records of that role.
 //     Views of what was posted (each record answered with ModelId = its id):
 //     GET  TimeTables/GetGradesForTimeTableAutomation/{branchId} -> the Grades whose BranchId is branchId.
-//     GET  Analytics/GetStudentsForGrade/{gradeId} -> the Students whose GradeId is gradeId.
+//     GET  Analytics/GetStudentsForGrade/{gradeId} -> the Students whose GradeId is gradeId, with the grade's
+//          GradeName, SectionName, GradeInitials and MonthlyFee (FeeViews.cs's WithGrades).
 //     GET  Teachers/GetGradesForTeacher -> the Grades of the branches of the caller's Teacher role
 //          records, each with "Branch" = the stored Branches record (with "School" = its Schools record).
 //     GET  Users/GetAllowedModulesForNonBranchUsers -> the LogicalIds of the stored records of
@@ -445,7 +446,7 @@ public partial class PortalApi
         if (method == "GET" && route.Is("TimeTables", "GetGradesForTimeTableAutomation") && route.Ids.Count > 0)
             return Ok(Listed("Grades", g => Json.Int(Json.Property(g, "BranchId")) == route.Ids[0]));
         if (method == "GET" && route.Is("Analytics", "GetStudentsForGrade") && route.Ids.Count > 0)
-            return Ok(Listed("Students", s => Json.Int(Json.Property(s, "GradeId")) == route.Ids[0]));
+            return Ok(WithGrades(Listed("Students", s => Json.Int(Json.Property(s, "GradeId")) == route.Ids[0])));
         if (method == "GET" && route.Is("Teachers", "GetGradesForTeacher") && caller is not null)
         {
             var branches = LinkedRoleRecords(caller).Where(r => r.Role == "Teacher").SelectMany(r => BranchIds(r.Record)).ToHashSet();

@@ -161,6 +161,7 @@ public class FeesTests : IClassFixture<HostSession>
         var tile = output.Split("> Some Students")[1].Split("> tap fee_voucher_icon2.png")[0];
         Assert.Contains("== FeeVoucherCreationStoryBoardPage`1 \"Fee Voucher(s) Generation\"", tile);
         Assert.Contains("Label \"Lia Shah\"", tile);
+        Assert.Contains("Label \"G1\"", tile); // the grade column: the grade's initials
         Assert.Contains("[alert] Success: Request submited successfully.", tile);
         var single = output.Split("> tap New Voucher")[1];
         Assert.Contains("== FeeVoucherOptionsPage \"Fee Voucher Settings\" (modal)", single);
@@ -177,6 +178,7 @@ public class FeesTests : IClassFixture<HostSession>
                 Assert.Equal("Student", Json.String(request, "ModelType"));
                 var pupil = (JsonObject)Assert.Single((JsonArray)Json.Property(request, "SelectedModels")!)!;
                 Assert.Equal(data.StudentId, Json.Int(Json.Property(pupil, "ModelId")));
+                Assert.Equal(1500, (double?)Json.Property(pupil, "MonthlyFee")); // Grade 1's fee, as set on the fee page
             }
             var fromList = requests.Single(r => (double?)Json.Property(r, "LatePenalty") == 250);
             Assert.StartsWith(dueDate.ToString("yyyy-MM-dd"), Json.String(fromList, "DueDate"));

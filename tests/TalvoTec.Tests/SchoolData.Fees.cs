@@ -9,8 +9,8 @@ namespace TalvoTec.Tests;
 public static partial class SchoolData
 {
     /// <summary>
-    /// The school of <see cref="Post"/> with a second grade (Grade 2, level 2) in its branch and an
-    /// accountant (Aziz Raza) whose code is returned: what the fee jobs need.
+    /// The school of <see cref="Post"/> with a second grade (Grade 2, level 2) in its branch, the grades'
+    /// initials (G1, G2) and an accountant (Aziz Raza) whose code is returned: what the fee jobs need.
     /// </summary>
     public static async Task<(Posted School, string AccountantCode)> PostForFees(string address)
     {
@@ -20,7 +20,10 @@ public static partial class SchoolData
         await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
         string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
 
-        await comms.PostEntity(new { Name = "Grade 2", SectionName = "A", Level = "2", BranchId = school.BranchId }, "Grades", jwt);
+        var grade1 = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.Linq.JArray.Parse((await comms.GetEntityAsJSON("Grades", jwt)).Object).First(g => (int?)g["BranchId"] == school.BranchId);
+        grade1["Initials"] = "G1";
+        await comms.PutEntity(grade1, "Grades/" + Id(grade1), jwt);
+        await comms.PostEntity(new { Name = "Grade 2", SectionName = "A", Level = "2", Initials = "G2", BranchId = school.BranchId }, "Grades", jwt);
         string accountantCode = StaffMember.NewStaffAuthCode();
         await comms.PostEntity(new { FirstName = "Aziz", LastName = "Raza", ContactNumber = "03001234567", AuthCode = accountantCode, Branches = new[] { new { Id = school.BranchId } } }, "Accountants", jwt);
         return (school, accountantCode);
