@@ -38,7 +38,7 @@
 //        StaffLeaveApplications/GetStaffLeaveApplicationsDateRangeForRoleWithCounts/{branchId}/{type}
 //        -> [{Item1 = a day ("yyyy-MM-dd") an application was sent on, Item2 = how many}] of those seen.
 //   GET  LeaveApplications/GetGradesDictionaryForLeaveApplicationsOnDate/{role}/{day} -> [LeaveApplicationsPerGrade
-//        {StaffGradeDTO = the grade (Name "Name SectionName", its SectionName and GradeInitials), LeaveApplicationItemDTOs}] of those sent that day.
+//        {StaffGradeDTO = the grade (Name "Name SectionName", its SectionName and GradeInitials = its Initials), LeaveApplicationItemDTOs}] of those sent that day.
 //   GET  StaffLeaveApplications/GetStaffLeaveApplicationsOnDate/{day}/{branchId}/{type} -> [LeaveApplicationItemDTO].
 //        An item: {ModelId, DateTime (from DateTimeString), StudentName (the student's, or the staff member's
 //        name), GradeName, Status}.
@@ -221,7 +221,7 @@ public partial class PortalApi
     {
         var dto = GradeDto(id, grade);
         dto["SectionName"] = Json.String(grade, "SectionName") ?? "";
-        dto["GradeInitials"] = Json.String(grade, "GradeInitials");
+        dto["GradeInitials"] = Json.String(grade, "Initials");
         return dto;
     }
 
