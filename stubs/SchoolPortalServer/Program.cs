@@ -129,7 +129,8 @@
 //          (a grade's SubjectIds, or all Subjects when it names none).
 //     GET  ClassResults/GetSubjectOption/{gradeId}/... -> [SubjectDTO]: the grade's SubjectIds, else all Subjects.
 //     GET  Attendances/GetNewAttendanceForm/{gradeId}/... -> AttendanceDetailDTO of the grade: its branch,
-//          GradeDTO and one present row {StudentId, Name} per stored Students record with that GradeId.
+//          GradeDTO, DateTime = now and one present row {StudentId, Name, IsOnLeave} per stored Students record
+//          with that GradeId (IsOnLeave: a leave application of the student holds today, as below).
 //     POST Attendances/GetStudentIdsLeaveStatus/{gradeId} "dd-MM-yyyy hh:mm tt" -> the StudentIds of the
 //          stored LeaveApplications of that grade whose LeaveDatesString (dates joined by '#') holds that day.
 //     GET  ClassTests/GetNewClassTestForm/{branchId}/{subjectId}/{gradeId}/... -> a new ClassTestDetailDTO of that

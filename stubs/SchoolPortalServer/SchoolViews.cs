@@ -26,13 +26,15 @@ public partial class PortalApi
             && state.Collection("Grades").TryGetValue(route.Ids[0], out var grade))
         {
             int branchId = Json.Int(Json.Property(grade, "BranchId")) ?? 0;
+            var onLeave = StudentIdsOnLeave(route.Ids[0], DateTime.Today).ToHashSet();
             var students = StudentsOf(route.Ids[0]).Select(s => (JsonNode?)new JsonObject
             {
                 ["StudentId"] = s.Id, ["ModelId"] = s.Id, ["Name"] = StudentName(s.Record), ["GradeId"] = route.Ids[0], ["IsPresent"] = true,
+                ["IsOnLeave"] = onLeave.Contains(s.Id),
             });
             return Ok(new JsonObject
             {
-                ["IsNewModel"] = true, ["BranchId"] = branchId, ["GradeDTO"] = GradeDto(route.Ids[0], grade),
+                ["IsNewModel"] = true, ["BranchId"] = branchId, ["GradeDTO"] = GradeDto(route.Ids[0], grade), ["DateTime"] = DateTime.Now,
                 ["SchoolName"] = NameOf("Schools", Json.Int(Json.Property(state.Collection("Branches").GetValueOrDefault(branchId) ?? new JsonObject(), "SchoolId")) ?? 0),
                 ["StudentAttendanceInfoDTOs"] = new JsonArray(students.ToArray()),
             });
@@ -41,11 +43,8 @@ public partial class PortalApi
         {
             DateTime? day = body is JsonValue v && v.TryGetValue(out string? text)
                 && DateTime.TryParseExact(text, "dd-MM-yyyy hh:mm tt", CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsed) ? parsed.Date : null;
-            var ids = state.Collection("LeaveApplications").Values
-                .Where(l => Json.Int(Json.Property(l, "GradeId")) == route.Ids[0] && day.HasValue
-                    && (Json.String(l, "LeaveDatesString") ?? "").Split('#').Any(d => DateTime.TryParse(d, CultureInfo.InvariantCulture, out var date) && date.Date == day))
-                .Select(l => Json.Int(Json.Property(l, "StudentId"))).Where(i => i.HasValue).Distinct();
-            return Ok(new JsonArray(ids.Select(i => (JsonNode?)i!.Value).ToArray()));
+            var ids = day.HasValue ? StudentIdsOnLeave(route.Ids[0], day.Value) : [];
+            return Ok(new JsonArray(ids.Select(i => (JsonNode?)i).ToArray()));
         }
         if (method == "GET" && route.Is("ClassTests", "GetNewClassTestForm") && route.Ids.Count > 2
             && state.Collection("Grades").TryGetValue(route.Ids[2], out var testGrade))
@@ -97,6 +96,12 @@ public partial class PortalApi
 
     private IEnumerable<(int Id, JsonObject Record)> StudentsOf(int gradeId) =>
         state.Collection("Students").Where(p => Json.Int(Json.Property(p.Value, "GradeId")) == gradeId).Select(p => (p.Key, p.Value));
+
+    /// <summary>The StudentIds of the grade's stored LeaveApplications whose LeaveDatesString (dates joined by '#') holds the day.</summary>
+    private IEnumerable<int> StudentIdsOnLeave(int gradeId, DateTime day) => state.Collection("LeaveApplications").Values
+        .Where(l => Json.Int(Json.Property(l, "GradeId")) == gradeId
+            && (Json.String(l, "LeaveDatesString") ?? "").Split('#').Any(d => DateTime.TryParse(d, CultureInfo.InvariantCulture, out var date) && date.Date == day.Date))
+        .Select(l => Json.Int(Json.Property(l, "StudentId"))).OfType<int>().Distinct();
 
     private static string StudentName(JsonObject student) =>
         Json.Property(student, "PersonalDetail") is JsonObject person
