@@ -72,15 +72,14 @@ public class AttendanceAndClassTestTests : IClassFixture<HostSession>
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("tara.att@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
             "tap attendance_icon.png", "Analytics", "Grade 1 A", "Ok",
             "tap attendance_icon.png", "Normal", "Student Attendance", "Grade 1 A", "wait 1000", "tap mainAddModelImage", "wait 1000", "show",
-            $"pick mainDatePicker {DateTime.Today.AddDays(-1):yyyy-MM-dd}", "wait 500", $"pick mainDatePicker {today}", "wait 1000", "show",
             "tap SaveUpdateButton", "OK", "wait 1000", "back",
             "tap attendance_icon.png", "Analytics", "Grade 1 A", DateTime.Today.ToString("MMMM yyyy"), "wait 1000", "show", "tap Sam Shah", "wait 1000"]);
         Assert.Contains("[alert] Success: Data updated successfully.", parent);
 
         // Before any attendance is taken, the grade has no month to summarise.
         Assert.Contains("[alert] No Records: There are no attendance records for the selected Grade", output.Split("> Normal")[0]);
-        // The leave shows once the day is picked: Sam on leave, Lia present.
-        var day = output.Split($"> pick mainDatePicker {today}")[1].Split("> tap SaveUpdateButton")[0];
+        // The new form is today's, with the leave the server reports: Sam on leave, Lia present.
+        var day = output.Split("> tap mainAddModelImage")[1].Split("> tap SaveUpdateButton")[0];
         Assert.Matches("Label \"Sam Shah\"\\s+CheckBox \\[ \\]\\s+CheckBox \\[ \\]\\s+CheckBox \\[x\\]", day);
         Assert.Matches("Label \"Lia Shah\"\\s+CheckBox \\[x\\]\\s+CheckBox \\[ \\]\\s+CheckBox \\[ \\]", day);
         Assert.Contains("[alert] Success: Data updated successfully.", output);
