@@ -64,13 +64,17 @@ public class StaffTests : IClassFixture<HostSession>
     }
 
     [Fact]
-    public async Task AnAdministratorGivesATeacherAGradeThenTheSubjectAndRoleTheyHaveInIt()
+    public async Task AnAdministratorGivesATeacherAGradeThenTheSubjectAndRoleTheyHaveInItWhichTheTeacherSees()
     {
-        var output = await RunAsAdministrator("staffgrades@example.com", ["tap teacher_board_icon.png", "wait 800",
+        var staff = await SchoolData.PostForStaff(session.Address);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("staffgrades@example.com"), .. HostSession.ClaimCodes(staff.School.AdminCode),
+            "tap teacher_board_icon.png", "wait 800",
             "tap Tara Khan > Teacher", "wait 800", "tap EditDiscardButton", "tap Grade 2 > Switch", "tap SaveUpdateButton", "OK", "wait 1000",
             "tap Tara Khan > Teacher", "wait 800", "tap Grade 2", "wait 800",
             "tap Mathematics > CustomCheckBox", "tap Class Teacher > CustomCheckBox", "tap SaveButton", "OK", "wait 500",
             "tap Grade 2", "wait 800"]);
+        var teacher = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("tara.grades@example.com"), .. HostSession.ClaimCodes(staff.School.TeacherCode),
+            "tap blackboard.png", "wait 1000", "tap Grade 2", "wait 800"]);
 
         var first = output.Split("> tap Tara Khan > Teacher")[1];
         Assert.Contains("== StaffGradesModelViewPage \"Grades' Details\" (modal)", first);
@@ -87,6 +91,12 @@ public class StaffTests : IClassFixture<HostSession>
         Assert.Matches(@"CustomCheckBox \[x\]\s+Label ""Mathematics""", info);
         Assert.Matches(@"CustomCheckBox \[x\]\s+Label ""Class Teacher""", info);
         Assert.Matches(@"CustomCheckBox \[ \]\s+Label ""Subject Teacher""", info);
+        // The teacher's own "My Classes and Subjects" tile shows the same grade, subject and role.
+        var mine = teacher.Split("> tap blackboard.png")[1];
+        Assert.Contains("Label #StaffNameLabel \"Your Class/Subject Info\"", mine);
+        Assert.Matches(@"items\(1\)\s+\[0\]\s+CustomItemBorder \[tap\]\s+Button\s+Label ""Grade 2""", mine);
+        Assert.Contains("at this Class by you", mine);
+        Assert.Matches(@"CustomCheckBox \[x\]\s+Label ""Class Teacher""", mine.Split("> tap Grade 2")[1]);
     }
 
     [Fact]
