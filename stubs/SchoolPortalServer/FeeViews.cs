@@ -53,8 +53,8 @@ public partial class PortalApi
         }
         if (method == "GET" && route.Is("StaffMembers", "GetStudentsForBranch") && route.Ids.Count > 1)
         {
-            var grades = state.Collection("Grades");
-            return Ok(WithGrades(Listed("Students", s => grades.TryGetValue(Json.Int(Json.Property(s, "GradeId")) ?? 0, out var g) && Json.Int(Json.Property(g, "BranchId")) == route.Ids[1])));
+            var grades = GradesOf(route.Ids[1]).Select(g => g.Id).ToHashSet();
+            return Ok(WithGrades(Listed("Students", s => grades.Contains(Json.Int(Json.Property(s, "GradeId")) ?? 0))));
         }
         if (method == "POST" && (route.Is("Schools", "GetFeeVoucherTemplate") || route.Is("Schools", "PrintMultipleFeeVouchers")))
         {
@@ -78,7 +78,7 @@ public partial class PortalApi
         if (method == "GET" && route.Is("FeeVouchers", "GetFeeVouchersDateRangeForRoleWithCounts") && route.Segments.Count > 4 && int.TryParse(route.Segments[4], out int ofModel))
         {
             var months = state.Collection("FeeVouchers").Values.Where(v => OfModel(v, route.Segments[3], ofModel)).Select(VoucherMonth).OfType<string>()
-                .GroupBy(m => m).OrderByDescending(g => DateTime.ParseExact(g.Key, "MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture))
+                .GroupBy(m => m).OrderByDescending(g => MonthStart(g.Key))
                 .Select(g => (JsonNode?)new JsonObject { ["Item1"] = g.Key, ["Item2"] = g.Count() });
             return Ok(new JsonArray(months.ToArray()));
         }
@@ -89,9 +89,7 @@ public partial class PortalApi
             string? field = model.Equals("Student", StringComparison.OrdinalIgnoreCase) ? "StudentId" : model.Equals("Grade", StringComparison.OrdinalIgnoreCase) ? "GradeId" : null;
             var months = state.Collection("FeeVouchers").Values
                 .Where(v => field is null || Json.Int(Json.Property(v, field)) is int id && ids.Contains(id))
-                .Select(v => DateTime.TryParse(Json.String(v, "VoucherDate"), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var d) ? d : (DateTime?)null)
-                .OfType<DateTime>().Select(d => new DateTime(d.Year, d.Month, 1)).Distinct().OrderByDescending(d => d)
-                .Select(d => (JsonNode?)d.ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture));
+                .Select(VoucherMonth).OfType<string>().Distinct().OrderByDescending(MonthStart).Select(m => (JsonNode?)m);
             return Ok(new JsonArray(months.ToArray()));
         }
         var vouchers = state.Collection("FeeVouchers");
@@ -143,4 +141,6 @@ public partial class PortalApi
     private static string? VoucherMonth(JsonObject voucher) =>
         DateTime.TryParse(Json.String(voucher, "VoucherDate"), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var date)
             ? date.ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture) : null;
+
+    private static DateTime MonthStart(string voucherMonth) => DateTime.ParseExact(voucherMonth, "MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture);
 }

@@ -579,8 +579,7 @@ public partial class PortalApi
 
     // ---------------------------------------------------------------- grade fees
 
-    private IEnumerable<JsonObject> BranchGrades(int branchId) =>
-        state.Collection("Grades").Values.Where(g => Json.Int(Json.Property(g, "BranchId")) == branchId);
+    private IEnumerable<JsonObject> BranchGrades(int branchId) => GradesOf(branchId).Select(g => g.Record);
 
     /// <summary>The grade fee routes (see the top of this file); null for any other route.</summary>
     private Reply? GradeFeeReply(string method, Route route, JsonNode? body)
@@ -589,11 +588,11 @@ public partial class PortalApi
         if (method == "GET" && (route.Is("Grades", "GetGradesForFeeSetting") && route.Ids.Count > 0 || staffGrades))
         {
             int branchId = route.Ids[staffGrades ? 1 : 0];
-            return Ok(new JsonArray(state.Collection("Grades").Where(p => Json.Int(Json.Property(p.Value, "BranchId")) == branchId).Select(p =>
+            return Ok(new JsonArray(GradesOf(branchId).Select(p =>
             {
-                var grade = Answer(p.Value);
-                grade["ModelId"] = p.Key;
-                grade["GradeLevel"] = Json.String(p.Value, "Level");
+                var grade = Answer(p.Record);
+                grade["ModelId"] = p.Id;
+                grade["GradeLevel"] = Json.String(p.Record, "Level");
                 return (JsonNode?)grade;
             }).ToArray()));
         }
@@ -767,12 +766,11 @@ public partial class PortalApi
     /// <summary>The school views listed at the top (a branch with its grades, its students and staff); null for other routes.</summary>
     private Reply? SchoolView(Route route, Account caller)
     {
-        var grades = (int branchId) => state.Collection("Grades").Where(g => Json.Int(Json.Property(g.Value, "BranchId")) == branchId);
         if (route.Is("Students", "GetBranchDetail") && route.Ids.Count > 0)
         {
             if (!state.Collection("Branches").TryGetValue(route.Ids[0], out var branch)) return Plain(404, "No such branch on the stand-in.");
             var answer = WithReferences(Answer(branch), 1);
-            answer["Grades"] = new JsonArray(grades(route.Ids[0]).Select(g => (JsonNode?)Answer(g.Value)).ToArray());
+            answer["Grades"] = new JsonArray(GradesOf(route.Ids[0]).Select(g => (JsonNode?)Answer(g.Record)).ToArray());
             return Ok(answer);
         }
         if (route.Is("StaffMembers", "GetStaffDetailsForAdministratorUsingBranchId") && route.Ids.Count > 0)
@@ -807,7 +805,7 @@ public partial class PortalApi
                 school["Branches"] = new JsonArray(branches.Where(b => Json.Int(Json.Property(b, "SchoolId")) == s.Key).Select(b =>
                 {
                     var branch = Answer(b);
-                    branch["Grades"] = new JsonArray(grades(Json.RecordId(b)).Select(g => (JsonNode?)Answer(g.Value)).ToArray());
+                    branch["Grades"] = new JsonArray(GradesOf(Json.RecordId(b)).Select(g => (JsonNode?)Answer(g.Record)).ToArray());
                     return (JsonNode?)branch;
                 }).ToArray());
                 return (JsonNode?)school;

@@ -104,7 +104,9 @@ public partial class PortalApi
         .Select(l => Json.Int(Json.Property(l, "StudentId"))).OfType<int>().Distinct();
 
     private static string StudentName(JsonObject student) =>
-        Json.Property(student, "PersonalDetail") is JsonObject person
-            ? string.Join(" ", new[] { Json.String(person, "FirstName"), Json.String(person, "LastName") }.Where(s => !string.IsNullOrEmpty(s)))
-            : Json.String(student, "Name") ?? "";
+        Json.Property(student, "PersonalDetail") is JsonObject person ? FullName(person) : Json.String(student, "Name") ?? "";
+
+    /// <summary>A person's FirstName and LastName, the ones given, joined by a space.</summary>
+    private static string FullName(JsonObject person) =>
+        string.Join(" ", new[] { Json.String(person, "FirstName"), Json.String(person, "LastName") }.Where(s => !string.IsNullOrEmpty(s)));
 }

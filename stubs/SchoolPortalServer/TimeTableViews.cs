@@ -132,6 +132,5 @@ public partial class PortalApi
         };
     }
 
-    private string? TeacherName(int teacherId) => state.Collection("Teachers").GetValueOrDefault(teacherId) is { } teacher
-        ? string.Join(" ", new[] { Json.String(teacher, "FirstName"), Json.String(teacher, "LastName") }.Where(n => !string.IsNullOrEmpty(n))) : null;
+    private string? TeacherName(int teacherId) => state.Collection("Teachers").GetValueOrDefault(teacherId) is { } teacher ? FullName(teacher) : null;
 }
