@@ -53,7 +53,7 @@ public class FeesTests : IClassFixture<HostSession>
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("aziz.manage@example.com"), .. HostSession.ClaimCodes(data.AccountantCode),
             "tap fee_voucher_icon2.png", "Student Vouchers", "Grade 1 A", "1.) Sam Shah", "wait 800",
             "tap Unpaid", "wait 800", "tap dollar_note_icon.png", "wait 800", "tap ConfirmButton", "Ok", "type \"Enter Amount\" 1000", "tap ConfirmButton", "Ok", "wait 800",
-            "tap Unpaid", "wait 800", "tap EditDiscardButton", "wait 500", "type 200 300", "tap UploadButton", "OK", "wait 1000", "back",
+            "tap Unpaid", "wait 800", "tap EditDiscardButton", "wait 500", "type 200 300", "tap add_icon.png", "Annual Fee", "type \"[1] > Amount in Rs\" 3000", "tap UploadButton", "OK", "wait 1000", "back",
             "tap edit_history_icon.png", "wait 1000", "tap Unpaid", "wait 800", "tap DeleteButton", "Yes", "OK", "wait 1000", "back",
             "tap delete_history_icon.png", "wait 1000"]);
 
@@ -84,6 +84,8 @@ public class FeesTests : IClassFixture<HostSession>
             Assert.False(session.State.Collection("FeeVouchers").ContainsKey(data.UnpaidVoucherId));
             var gone = session.State.Collection("FeeVouchers/Deleted")[data.UnpaidVoucherId];
             Assert.Equal(300, (double?)Json.Property(gone, "LatePenalty"));
+            Assert.Contains((JsonArray)Json.Property(gone, "AdditionalFeeCharges")!, c => Json.Int(Json.Property((JsonObject)c!, "AdditionalFeeChargeType")) == (int)AdditionalFeeChargeTypes.AnnualFee
+                && (double?)Json.Property((JsonObject)c!, "Amount") == 3000);
         }
     }
 
@@ -135,6 +137,7 @@ public class FeesTests : IClassFixture<HostSession>
         Assert.Contains("== FeeVoucherModelViewPage \"FeeVoucher Details\"", loaded);
         Assert.Contains($"Label \"Voucher Number: {number}\"", loaded);
         Assert.Contains("Label \"Sam Shah\"", loaded);
+        Assert.Contains("[0]\n            Label \"Sibling Discount\"\n            Label \"Rs.500\"", loaded); // the voucher's additional charge
         var collection = output.Split($"> {number}")[1].Split("> tap dollar_note_icon.png")[1];
         Assert.Contains("== FeeVoucherAmountCollectionPage", collection);
         Assert.Contains("[alert] Success: Record updated successfully.", collection);

@@ -3,6 +3,7 @@ using ModelsSharedProject;
 using ModelsSharedProject.DataModels;
 using ModelsSharedProject.DataModels.Custom.Abstract;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels;
+using ModelsSharedProject.DataModels.Custom.Enums;
 
 namespace TalvoTec.Tests;
 
@@ -34,7 +35,7 @@ public static partial class SchoolData
     /// <summary>
     /// The fee school of <see cref="PostForFees"/> with a parent
     /// (Pam Shah) of two pupils of Grade 1 (Sam and Lia Shah), and Sam's vouchers as the accounts office's
-    /// generator leaves them: this month's unpaid (Rs.1500, late penalty Rs.200) and last month's paid.
+    /// generator leaves them: this month's unpaid (Rs.1500, late penalty Rs.200, a sibling discount of Rs.500) and last month's paid.
     /// </summary>
     public static async Task<Vouchers> PostVouchers(string address)
     {
@@ -65,7 +66,7 @@ public static partial class SchoolData
             {
                 StudentId = studentId, GradeId = gradeId, StudentName = "Sam Shah", GradeName = "Grade 1 A", BranchName = "Main Campus", BranchSchoolName = "Hill School",
                 VoucherNumber = $"{studentId}{month:yyyyMM}", DateTime = month.AddHours(9), CreationDateTime = month.AddHours(9), VoucherDate = month, DueDate = month.AddDays(9),
-                LatePenalty = 200, AdditionalFeeCharges = Array.Empty<object>(), Receivable = paid ? 0 : 1500, ReceivableBeforeDueDate = 1500, ReceivableAfterDueDate = 1700,
+                LatePenalty = 200, AdditionalFeeCharges = paid ? [] : new object[] { new { Amount = 500, AdditionalFeeChargeType = AdditionalFeeChargeTypes.SiblingDiscount } }, Receivable = paid ? 0 : 1500, ReceivableBeforeDueDate = 1500, ReceivableAfterDueDate = 1700,
                 LatePenaltyCharge = 200, AmountDue = 1500, ParentNames = new[] { "Pam Shah" }, Status = paid ? 1 : 0, IsNewModel = false,
             });
             if (!paid) unpaid = id;
