@@ -338,11 +338,13 @@ public partial class ProfessionalAccountPage : ContentPage
 
     private async void CameraButton_Clicked(object sender, EventArgs e)
     {
+        PersonalPhotoBytes = (await App.CurrentPlatform.TakePhoto(PhotoImage)).Item1;
         UpdateSubmitButtonStatus();
     }
 
     private async void IDCameraButton_Clicked(object sender, EventArgs e)
     {
+        IDPhotoBytes = (await App.CurrentPlatform.TakePhoto(IDPhotoImage)).Item1;
         UpdateSubmitButtonStatus();
     }
 
