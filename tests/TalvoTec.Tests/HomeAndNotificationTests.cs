@@ -75,10 +75,41 @@ public class HomeAndNotificationTests : IClassFixture<HostSession>
         Assert.Contains("read_mail.png", read.Split("> back")[1].Split("#mainListView")[1]);
         lock (session.State.Gate)
         {
-            var notification = Assert.Single(session.State.Collection("Notifications/ScheduleNotification"));
+            var notification = Assert.Single(session.State.Collection("Notifications/ScheduleNotification"),
+                n => SchoolPortalServer.Json.String((System.Text.Json.Nodes.JsonObject)n.Value["Notification"]!, "Title") == "Sports Day");
             Assert.Equal("Parent", SchoolPortalServer.Json.String((System.Text.Json.Nodes.JsonObject)notification.Value["Notification"]!, "TargetRoles"));
             Assert.Contains(session.State.Collection("Notifications/SetSeenStatus").Values,
                 m => SchoolPortalServer.Json.Int(m["NotificationId"]) == notification.Key);
         }
+    }
+
+    [Fact]
+    public async Task ANotificationThatArrivesWhileTheAppIsOpenIsListedAtTheNextTimedSync()
+    {
+        var school = await SchoolData.Post(session.Address);
+        var codes = await SchoolData.PostHomeRoles(session.Address, school);
+        string parentDevice = HostSession.NewDevice();
+        await session.Run(parentDevice, [.. HostSession.FirstUse("pam.open@example.com"), .. HostSession.ClaimCodes(codes.ParentCode)]);
+
+        var output = await session.Run(parentDevice, SentWhileOpen(school.TeacherCode).Append("tap Notifications"));
+
+        var list = output.Split("> tap Notifications")[1];
+        Assert.Contains("#TitleLabel \"Field Trip\"", list);
+        Assert.Contains("new_mail.png", list);
+    }
+
+    /// <summary>Once the parent's app has started (and synced silently), a teacher sends the parents a
+    /// notification from another device; then the parent's app stays open past its one-minute sync.</summary>
+    private IEnumerable<string> SentWhileOpen(string teacherCode)
+    {
+        yield return "wait 1000";
+        Thread.Sleep(10000);
+        Task.Run(() => session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("tara.open@example.com"), .. HostSession.ClaimCodes(teacherCode),
+            "tap speaker_icon.png", "wait 500", "pick AppNotificationTypePicker Selected Grades",
+            "tap choose_target_audience_icon.png", "tap Parents > CheckBox", "tap Confirm",
+            "tap choose_grade_icon.png", "wait 500", "tap Grade 1 > Switch", "tap ConfirmButton",
+            "type titleEntry Field Trip", "type detailsEditor The zoo trip is on Monday.",
+            "tap NotificationSendButton", "Ok", "wait 300"])).GetAwaiter().GetResult();
+        yield return "wait 65000";
     }
 }

@@ -183,6 +183,7 @@ namespace TalvoTec.Custom.AccountTemplates.Services
                         //First see if the server has a new notification which is not in the local notification DB, then if there include it in the schedule, else the schedule for it is already there for it
                         if (StaticReferences.DataBase.IsNewNotification(notification.Id))
                         {
+#if WINDOWS
                             if (!handleSilently)
                             {
                                 var audioManager = AudioManager.Current;
@@ -193,6 +194,7 @@ namespace TalvoTec.Custom.AccountTemplates.Services
                                 audioPlayer.Play();
                                 await Task.Delay(1000);
                             }
+#endif
 
 
                             //PickupReminder will be not be shwon on the grid (but to the user when paging in).
