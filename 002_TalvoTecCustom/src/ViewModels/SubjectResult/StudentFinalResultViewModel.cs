@@ -134,6 +134,21 @@ public class StudentFinalResultViewModel : StudentTermResultViewModel
     }
 
     /// <summary>
+    /// Cells follow ClassFinalResultHeaderView's headers: name, the marks of each term the student
+    /// has, marks with grade, then position.
+    /// </summary>
+    public override string GetHtmlForDisplay(List<string> targetColumns)
+    {
+        List<string> columns = [Name];
+        if (IsTerm1Result) columns.Add(Term1MarksAttained);
+        if (IsTerm2Result) columns.Add(Term2MarksAttained);
+        if (IsTerm3Result) columns.Add(Term3MarksAttained);
+        columns.Add(MarksAndGrade);
+        columns.Add(PositionAttained.ToString());
+        return "<tr>\n" + string.Concat(columns.Select(col => "\t<td>" + col + "</td>\n")) + "</tr>";
+    }
+
+    /// <summary>
     /// Compares nullable terms, so a null argument matches only results whose SchoolTerm is null.
     /// </summary>
     public bool ContainsTerm(SchoolTermNumber? term)
