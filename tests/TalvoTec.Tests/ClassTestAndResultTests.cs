@@ -49,12 +49,12 @@ public class ClassTestAndResultTests : IClassFixture<HostSession>
         Assert.Matches("Label \"Sara Noor\"\\s+Label \"12\"", marks);
     }
 
-    /// <summary>A graded Mathematics test (Ali Raza 17, Sara Noor 12 of 20), from the Class Tests tile, then back home.</summary>
-    private static readonly string[] GradedMathsTest =
+    /// <summary>A graded Mathematics test of the term (by default Ali Raza 17, Sara Noor 12 of 20), from the Class Tests tile, then back home.</summary>
+    private static string[] GradedMathsTest(string term = "First Term", int ali = 17, int sara = 12) =>
     [
-        "tap test_marking.png", "First Term", "Grade 1 A", "Mathematics", "wait 1000",
+        "tap test_marking.png", term, "Grade 1 A", "Mathematics", "wait 1000",
         "tap mainAddModelImage", "wait 1000", "type titleEntry 20", "type detailsEditor Chapter 1 quiz", "tap student_hat.png", "wait 1000",
-        "type \"Ali Raza > NumericKeyboardEntry\" 17", "type \"Sara Noor > NumericKeyboardEntry\" 12", "tap ConfirmButton", "wait 500",
+        $"type \"Ali Raza > NumericKeyboardEntry\" {ali}", $"type \"Sara Noor > NumericKeyboardEntry\" {sara}", "tap ConfirmButton", "wait 500",
         "tap SaveUpdateButton", "OK", "wait 1000", "back", "wait 500",
     ];
 
@@ -63,7 +63,7 @@ public class ClassTestAndResultTests : IClassFixture<HostSession>
     {
         var (school, parentCode) = await SchoolData.PostForResults(session.Address);
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("results@example.com"), .. HostSession.ClaimCodes(school.TeacherCode, parentCode),
-            .. GradedMathsTest,
+            .. GradedMathsTest(),
             "tap ClassResultsCustomButton", "Subject Results", "First Term", "Grade 1 A", "Term Result", "wait 1500",
             "tap mainAddModelImage", "English", "1) Using Class Tests for this subject", "Ok", "wait 500",
             "tap mainAddModelImage", "Mathematics", "1) Using Class Tests for this subject", "wait 1500",
@@ -124,11 +124,36 @@ public class ClassTestAndResultTests : IClassFixture<HostSession>
     }
 
     [Fact]
+    public async Task ATeacherAndAParentPrintTheClassFinalResultWithEachTermsMarks()
+    {
+        var (school, parentCode) = await SchoolData.PostForResults(session.Address);
+        string[] SubjectResult(string term) => ["tap ClassResultsCustomButton", "Subject Results", term, "Grade 1 A", "Term Result", "wait 1500",
+            "tap mainAddModelImage", "Mathematics", "1) Using Class Tests for this subject", "wait 1500",
+            "tap \"WT > CheckBox\"", "tap Create", "tap SaveUpdateButton", "OK", "wait 1500", "back", "wait 500"];
+        await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("finalprint@example.com"), .. HostSession.ClaimCodes(school.TeacherCode, parentCode),
+            .. GradedMathsTest(), .. GradedMathsTest("Second Term", 15, 18), .. SubjectResult("First Term"), .. SubjectResult("Second Term"),
+            "tap ClassResultsCustomButton", "Class Results", "Final Result", "Grade 1 A", "wait 1500", "tap PrinterImage", "wait 2500", "back", "wait 500",
+            "tap Switch Roles", "Parent", "wait 1000", "tap ClassResultsCustomButton", "Final Result", "Ali Raza", "wait 1500", "tap PrinterImage", "wait 2500"]);
+
+        // Under the headers Name, Term 1, Term 2, Overall and Rank: the name, each term's mark, the average and the place.
+        string Row(params string[] cells) => "<tr>\n" + string.Concat(cells.Select(c => $"\t<td>{c}</td>\n")) + "</tr>";
+        string ali = Row("Ali Raza", "85.00", "75.00", "80.00", "1"), sara = Row("Sara Noor", "60.00", "90.00", "75.00", "2");
+        const string headers = "<th>Name</th>\n<th>Term 1\n%</th>\n<th>Term 2\n%</th>\n<th>Overall\n%</th>\n<th>Rank</th>\n</tr>";
+        lock (session.State.Gate)
+        {
+            var pages = session.State.Files.Where(f => f.Key.StartsWith("Temp/") && f.Key.EndsWith(".html"))
+                .Select(f => System.Text.Encoding.UTF8.GetString(f.Value.Bytes)).ToList();
+            Assert.Contains(pages, page => page.Contains("<h2>Grade 1 A\nFinal Result</h2>") && page.Contains(headers + ali + "\n" + sara));
+            Assert.Contains(pages, page => page.Contains("<h2>Ali Raza\nFinal Result</h2>") && page.Contains(headers + ali + "\n</table>"));
+        }
+    }
+
+    [Fact]
     public async Task AStaffMembersStudentPerformanceOpensEachStudentsAssessmentAndAttendanceHistory()
     {
         var (school, _) = await SchoolData.PostForResults(session.Address);
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("performance@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
-            .. GradedMathsTest,
+            .. GradedMathsTest(),
             "tap attendance_icon.png", "Normal", "Student Attendance", "Grade 1 A", "wait 1000",
             "tap mainAddModelImage", "wait 1000", "tap Sara Noor > [ ]", "tap SaveUpdateButton", "OK", "wait 1000", "back", "wait 500",
             "tap AnalyticsCustomButton", "First Term", "Student Performance", "Grade 1 A", "wait 1500", "show",

@@ -9,8 +9,8 @@ namespace TalvoTec.Tests;
 /// What the subject and class result jobs need beyond a classroom (PostClassroom), posted through
 /// the stand-in's own API as a school's back office would: the branch's result categories (school
 /// master data the app only reads, SubjectResults/GetResultCategories), a second subject of the
-/// grade, English (with its test categories), which has no class test, and a parent whose child is Ali Raza. Returns the
-/// school and the parent's code.
+/// grade, English (with its test categories), which has no class test, a second term (Second Term) of the branch, and a
+/// parent whose child is Ali Raza. Returns the school and the parent's code.
 /// </summary>
 public static partial class SchoolData
 {
@@ -36,6 +36,9 @@ public static partial class SchoolData
         var grade = JObject.Parse((await comms.GetEntityAsJSON("Grades/" + gradeId, jwt)).Object);
         ((JArray)grade["SubjectIds"]).Add(english);
         await comms.PutEntity(grade, "Grades/" + gradeId, jwt);
+        var policy = (JObject)JArray.Parse((await comms.GetEntityAsJSON("AppPolicies", jwt)).Object).First(p => (int)p["BranchId"] == school.BranchId);
+        ((JArray)policy["TermTypeForBranches"]).Add(new JObject { ["SchoolTerm"] = "Term2", ["DisplayName"] = "Second Term", ["BranchId"] = school.BranchId });
+        await comms.PutEntity(policy, "AppPolicies/" + Id(policy), jwt);
 
         string parentCode = ModelsSharedProject.DataModels.Custom.Abstract.StaffMember.NewStaffAuthCode();
         int parentId = int.Parse(await (await comms.PostEntity(new { FirstName = "Pam", LastName = "Raza", ContactNumber = "03001234567", AuthCode = parentCode, BranchId = school.BranchId }, "Parents", jwt)).Content.ReadAsStringAsync());
