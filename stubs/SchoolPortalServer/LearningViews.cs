@@ -16,9 +16,13 @@
 //   GET  .../GetTutorials/{school}/{level}/{subject}/{topic}/{id}/{tutorial}
 //                                                            -> [{ImageSource: slide Url, Transcription: Transcript}]
 //   GET  .../GetLearningStructure/{school}/{grade}           -> the school's posted grades (all for grade -1)
-//   Any other learning action (UpdateContentStatus, GetAltSubjectNames, PurchaseLearningCredit, ...)
-//   is answered by the generic rules with the key segments dropped (e.g. UpdateContentStatus is kept
-//   in the side collection "Learning/UpdateContentStatus").
+//   The content offered (class levels down to slides, above) leaves out each node whose IsEnabled is false;
+//   GetLearningStructure (the content settings' tree) answers every node.
+//   POST .../UpdateContentStatus {Grade|Subject|Chapter|Series|Tutorial|Slide: {id: enabled}} (the content
+//        settings saved) -> sets IsEnabled of each posted node of that level and id; then kept as below.
+//   Any other learning action (GetAltSubjectNames, PurchaseLearningCredit, ...) is answered by the generic
+//   rules with the key segments dropped (e.g. UpdateContentStatus is kept in the side collection
+//   "Learning/UpdateContentStatus").
 
 using System.Text.Json.Nodes;
 
@@ -36,15 +40,29 @@ public partial class PortalApi
     }
 
     /// <summary>The learning content views; null for any other route.</summary>
-    private Reply? LearningReply(string method, Route route)
+    private Reply? LearningReply(string method, Route route, JsonNode? body)
     {
+        if (method == "POST" && route.Is("Learning", "UpdateContentStatus") && body is JsonObject changes)
+        {
+            var nodes = state.Collection("LearningGrades").Values.ToList();
+            foreach (var (level, field) in new[] { ("Grade", ""), ("Subject", "LearningSubjects"), ("Chapter", "LearningChapters"),
+                ("Series", "LearningSeries"), ("Tutorial", "LearningTutorials"), ("Slide", "LearningSlides") })
+            {
+                if (field != "") nodes = nodes.SelectMany(n => (Json.Property(n, field) as JsonArray ?? []).OfType<JsonObject>()).ToList();
+                foreach (var node in nodes)
+                    if (Json.Property(changes, level) is JsonObject saved && Json.Property(saved, Json.RecordId(node).ToString()) is { } enabled)
+                        node["IsEnabled"] = enabled.DeepClone();
+            }
+            return null;
+        }
         if (method != "GET" || !route.Is("Learning")) return null;
         var args = route.Segments.Skip(2).ToList();
         string Arg(int i) => i < args.Count ? args[i] : "";
         static bool Named(JsonNode? node, string field, string value) =>
             node is JsonObject o && string.Equals(Json.String(o, field), value, StringComparison.OrdinalIgnoreCase);
+        static bool Enabled(JsonObject node) => (bool?)Json.Property(node, "IsEnabled") != false;
         static IEnumerable<JsonObject> Children(JsonObject? node, string field) =>
-            (node is null ? null : Json.Property(node, field) as JsonArray)?.OfType<JsonObject>() ?? [];
+            ((node is null ? null : Json.Property(node, field) as JsonArray)?.OfType<JsonObject>() ?? []).Where(Enabled);
         static JsonArray Titles(IEnumerable<JsonObject> nodes) =>
             new(nodes.Select(n => Json.String(n, "Title")).Distinct().Select(t => (JsonNode?)t).ToArray());
 
@@ -59,7 +77,7 @@ public partial class PortalApi
             case "getschools":
                 return Ok(new JsonArray(state.Collection("LearningGrades").Values.Select(g => Json.String(g, "SchoolName"))
                     .Where(s => !string.IsNullOrEmpty(s)).Distinct().Select(s => (JsonNode?)s).ToArray()));
-            case "getclasslevels": return Ok(Titles(grades));
+            case "getclasslevels": return Ok(Titles(grades.Where(Enabled)));
             case "getsubjects": return Ok(Titles(Children(grade, "LearningSubjects")));
             case "gettopics": return Ok(Titles(Children(subject, "LearningChapters")));
             case "gettutorialoptions":

@@ -102,7 +102,6 @@
 //          AppPolicies BranchFullName ("School - Branch"), else its Branches Name}] of the branches of
 //          the caller's role records of that role.
 //     Views of what was posted (each record answered with ModelId = its id):
-//     GET  TimeTables/GetGradesForTimeTableAutomation/{branchId} -> the Grades whose BranchId is branchId.
 //     GET  Analytics/GetStudentsForGrade/{gradeId} -> the Students whose GradeId is gradeId, with the grade's
 //          GradeName, SectionName, GradeInitials and MonthlyFee (FeeViews.cs's WithGrades).
 //     GET  Teachers/GetGradesForTeacher -> the Grades of the branches of the caller's Teacher role
@@ -110,10 +109,10 @@
 //     GET  Users/GetAllowedModulesForNonBranchUsers -> the LogicalIds of the stored records of
 //          the collection AllowedModulesForNonBranchUsers (a school posts {"LogicalId": 19} there).
 //   Grade fees (the fields of a stored Grades record that the fee routes read and write):
-//     GET  Grades/GetGradesForFeeSetting/{branchId}, and StaffMembers/GetGradesForStaffMember/{staffId}/
-//          {branchId}/{role} -> the Grades records of that BranchId, each with ModelId = its id and
-//          GradeLevel = its Level (StaffGradeDTO's names); the staff member's own grades are not told
-//          apart (the stand-in keeps no teacher-grade links).
+//     GET  Grades/GetGradesForFeeSetting/{branchId}, TimeTables/GetGradesForTimeTableAutomation/{branchId},
+//          and StaffMembers/GetGradesForStaffMember/{staffId}/{branchId}/{role} -> the Grades records of that
+//          BranchId, each with ModelId = its id and GradeLevel = its Level (StaffGradeDTO's names); the staff
+//          member's own grades are not told apart (the stand-in keeps no teacher-grade links).
 //     POST Grades/SetGradeFees (FeeSetterDto {BranchId, GradeFeeList [{Item1 = level, Item2 = fee}]})
 //          -> sets MonthlyFee of the branch's Grades records of each level; also kept in the side
 //          collection Grades/SetGradeFees.
@@ -138,6 +137,8 @@
 //          posted ClassTestCategories entry as its category, SchoolTerms = the SchoolTerm of each of the branch's
 //          AppPolicies TermTypeForBranches.
 //     GET  ClassTests/GetStudentListForNewClassTest/{gradeId}/... -> [{StudentId, Name}] of the grade's Students.
+//     GET  ClassTests/GetExistingClassTests/{branchId}/{gradeId}/{subjectId}/{term}/{role} -> the stored ClassTests of that
+//          grade (GradeSelectionDTO.CurrentGradeId), SubjectId and SchoolTerm.
 //   Assignment views (AssignmentViews.cs): a new assignment form, a grade's assignments, one assignment.
 //   Result and attendance details (ResultViews.cs): a stored class test, attendance or subject result
 //     answered by its Detail route says IsNewModel = false.
@@ -161,9 +162,9 @@
 //          code, each with "Branches" = its branches, each with its "Grades".
 //     GET  Students/GetAllStudentsForStaff/{gradeId}/... -> the Students records with that GradeId.
 //     GET  StaffMembers/GetStaffDetailsForAdministratorUsingBranchId/{branchId} -> {Branches = [{BranchId,
-//          BranchName, SchoolName, StaffList}]}: StaffList = the role records of that branch as StaffDTO
-//          {ModelId = record id, FirstName, LastName, FullName, ContactNumber, Role, AuthCode, TagsList = [], TempUserId,
-//          UserId = the Users record of the account that claimed it, or null}.
+//          BranchName, SchoolName, StaffList}]}: StaffList = the staff role records (every role but Parent) of
+//          that branch as StaffDTO {ModelId = record id, FirstName, LastName, FullName, ContactNumber, Role,
+//          AuthCode, TagsList = [], TempUserId, UserId = the Users record of the account that claimed it, or null}.
 //     POST StaffMembers/AddStaffMember (StaffItemDetailPostDTO) -> each of its AddedStaffDTOsForThisMember
 //          is stored as a role record in "<Role>s" with the DTO's BranchId and its TempUserId; answers the first new id.
 //   Files (special):
@@ -192,7 +193,8 @@
 //     grades with subjects and Grades/RetrieveBundle.
 //   Fee voucher views (FeeViews.cs): a student's parents, a branch's students, a voucher by its number, edited and deleted vouchers.
 //   Attendance lists and monthly views (AttendanceViews.cs): a grade's and a branch's staff attendances, their months.
-//   Timetables (TimeTableViews.cs): a grade's or a teacher's posted timetable, a period's teacher options, period updates.
+//   Timetables (TimeTableViews.cs): a grade's or a teacher's posted timetable, a period's teacher options, period updates,
+//     the timetable groups the app created (listed, deleted) and the grade requirements of its automation.
 //   Learning content (LearningViews.cs): Learning/{apiKey}/... routes, read without the key segment.
 //   Module tutorial videos (TutorialViews.cs): Users/GetTutorialsStatus, Users/GetMultipleTutorialLinks/{id}.
 //   An assignment's learning slides (AssignmentContentViews.cs): Grades/GetGradeLevelFromId/{id}, Learning/.../GetLearningSlidesByIds.
@@ -414,7 +416,7 @@ public partial class PortalApi
             return AccountRoutes(ctx, method, route, body);
         if (route.Is("Users", "DeleteAccount") && method == "DELETE")
             return DeleteAccount(caller);
-        if (LearningReply(method, route = LearningRoute(route)) is { } learningReply)
+        if (LearningReply(method, route = LearningRoute(route), body) is { } learningReply)
             return learningReply;
         if (ShoppingReply(method, route, body) is { } shoppingReply)
             return shoppingReply;
@@ -444,8 +446,6 @@ public partial class PortalApi
             return attendanceView;
         if (caller is not null && NotificationReply(method, route, body, caller) is { } notificationReply)
             return notificationReply;
-        if (method == "GET" && route.Is("TimeTables", "GetGradesForTimeTableAutomation") && route.Ids.Count > 0)
-            return Ok(Listed("Grades", g => Json.Int(Json.Property(g, "BranchId")) == route.Ids[0]));
         if (method == "GET" && route.Is("Analytics", "GetStudentsForGrade") && route.Ids.Count > 0)
             return Ok(WithGrades(Listed("Students", s => Json.Int(Json.Property(s, "GradeId")) == route.Ids[0])));
         if (method == "GET" && route.Is("Teachers", "GetGradesForTeacher") && caller is not null)
@@ -585,7 +585,7 @@ public partial class PortalApi
     private Reply? GradeFeeReply(string method, Route route, JsonNode? body)
     {
         bool staffGrades = route.Is("StaffMembers", "GetGradesForStaffMember") && route.Ids.Count > 1;
-        if (method == "GET" && (route.Is("Grades", "GetGradesForFeeSetting") && route.Ids.Count > 0 || staffGrades))
+        if (method == "GET" && ((route.Is("Grades", "GetGradesForFeeSetting") || route.Is("TimeTables", "GetGradesForTimeTableAutomation")) && route.Ids.Count > 0 || staffGrades))
         {
             int branchId = route.Ids[staffGrades ? 1 : 0];
             return Ok(new JsonArray(GradesOf(branchId).Select(p =>
@@ -778,7 +778,7 @@ public partial class PortalApi
             int branchId = route.Ids[0];
             state.Collection("Branches").TryGetValue(branchId, out var branch);
             var school = branch is not null && Json.Int(Json.Property(branch, "SchoolId")) is int schoolId && state.Collection("Schools").TryGetValue(schoolId, out var s) ? s : null;
-            var staff = RoleRecords().Where(r => BranchIds(r.Record).Contains(branchId)).Select(r => (JsonNode?)new JsonObject
+            var staff = RoleRecords().Where(r => r.Role != "Parent" && BranchIds(r.Record).Contains(branchId)).Select(r => (JsonNode?)new JsonObject
             {
                 ["ModelId"] = r.Id, ["FirstName"] = Json.String(r.Record, "FirstName"), ["LastName"] = Json.String(r.Record, "LastName"),
                 ["FullName"] = $"{Json.String(r.Record, "FirstName")} {Json.String(r.Record, "LastName")}".Trim(),

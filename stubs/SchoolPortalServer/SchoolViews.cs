@@ -63,6 +63,12 @@ public partial class PortalApi
         {
             return Ok(new JsonArray(StudentsOf(route.Ids[0]).Select(x => (JsonNode?)new JsonObject { ["StudentId"] = x.Id, ["Name"] = StudentName(x.Record) }).ToArray()));
         }
+        if (method == "GET" && route.Is("ClassTests", "GetExistingClassTests") && route.Ids.Count > 2 && route.Segments.Count > 5)
+        {
+            int? term = TermIndex(JsonValue.Create(route.Segments[5]));
+            return Ok(new JsonArray(state.Collection("ClassTests").Values.Where(t => GradeOfTest(t) == route.Ids[1] && Json.Int(Json.Property(t, "SubjectId")) == route.Ids[2]
+                && TermIndex(Json.Property(t, "SchoolTerm")) == term).Select(t => (JsonNode?)Answer(t)).ToArray()));
+        }
         return null;
     }
 

@@ -19,6 +19,13 @@
 //   POST TimeTables/UpdatePeriods (TimeTableUpdateDto {UpdatedPeriods}) -> each TimeTablePeriods record named by
 //        TimeTablePeriodId gets the period's Duration, StartTime, PeriodType, TeacherId and SubjectId; answers {}
 //        (404 when a named period is not stored).
+//   GET  TimeTables/GetExistingTimeTableGroups/{branchId} -> [{Item1 = id, Item2 = TimeTableName}] of the automation requests the
+//        app stored from "Create New TimeTable" (side collection TimeTables/CreateAutomatedTimeTables) with that BranchId: a group each.
+//   DELETE TimeTables/DeleteTimeTableGroup/{id} -> removes that group and the TimeTables records whose TimeTableGroupId is id;
+//        404 when no such group.
+//   POST TimeTables/GetGradeRequirementsForTimeTableAutomation/{branchId} [grade levels] -> [TimeTableAutoGradeReqs {BranchId,
+//        GradeLevel, SubjectRequirements}], one a grade of the branch whose Level is one of those: SubjectRequirements = the grade's
+//        subjects (as the school views give them) as {SubjectId, SubjectName}, weekly periods left for the administrator to set.
 
 using System.Text.Json.Nodes;
 
@@ -91,6 +98,30 @@ public partial class PortalApi
                 return (JsonNode?)new JsonObject { ["TeacherId"] = t.Key, ["TeacherName"] = TeacherName(t.Key), ["Subjects"] = new JsonArray(subjects.ToArray()) };
             }).Append(new JsonObject { ["TeacherId"] = 0, ["TeacherName"] = "Free Period", ["Subjects"] = new JsonArray() });
             return Ok(new JsonObject { ["TeacherDtos"] = new JsonArray(teachers.ToArray()) });
+        }
+        if (method == "GET" && route.Is("TimeTables", "GetExistingTimeTableGroups") && route.Ids.Count > 0)
+        {
+            return Ok(new JsonArray(state.Collection("TimeTables/CreateAutomatedTimeTables").Where(g => Json.Int(Json.Property(g.Value, "BranchId")) == route.Ids[0])
+                .Select(g => (JsonNode?)new JsonObject { ["Item1"] = g.Key, ["Item2"] = Json.String(g.Value, "TimeTableName") }).ToArray()));
+        }
+        if (method == "DELETE" && route.Is("TimeTables", "DeleteTimeTableGroup") && route.Ids.Count > 0)
+        {
+            if (!state.Collection("TimeTables/CreateAutomatedTimeTables").Remove(route.Ids[0])) return Plain(404, "No such timetable group on the stand-in.");
+            foreach (var owned in state.Collection("TimeTables").Where(t => Json.Int(Json.Property(t.Value, "TimeTableGroupId")) == route.Ids[0]).Select(t => t.Key).ToList())
+                state.Collection("TimeTables").Remove(owned);
+            return Plain(200, "");
+        }
+        if (method == "POST" && route.Is("TimeTables", "GetGradeRequirementsForTimeTableAutomation") && route.Ids.Count > 0 && body is JsonArray levels)
+        {
+            var chosen = levels.Select(l => (string?)l).ToHashSet();
+            return Ok(new JsonArray(GradesOf(route.Ids[0]).Where(g => chosen.Contains(Json.String(g.Record, "Level"))).Select(g => (JsonNode?)new JsonObject
+            {
+                ["BranchId"] = route.Ids[0], ["GradeLevel"] = Json.String(g.Record, "Level"),
+                ["SubjectRequirements"] = new JsonArray(SubjectDtos(g.Record).OfType<JsonObject>().Select(s => (JsonNode?)new JsonObject
+                {
+                    ["SubjectId"] = Json.Int(Json.Property(s, "ModelId")), ["SubjectName"] = Json.String(s, "Name"),
+                }).ToArray()),
+            }).ToArray()));
         }
         if (method == "POST" && route.Is("TimeTables", "UpdatePeriods") && body is JsonObject update)
         {

@@ -63,7 +63,7 @@ public class ClassTestAndResultTests : IClassFixture<HostSession>
     {
         var (school, parentCode) = await SchoolData.PostForResults(session.Address);
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("results@example.com"), .. HostSession.ClaimCodes(school.TeacherCode, parentCode),
-            .. GradedMathsTest,
+            .. GradedMathsTest, "tap test_marking.png", "First Term", "Grade 1 A", "English", "wait 1000", "back", "wait 500",
             "tap ClassResultsCustomButton", "Subject Results", "First Term", "Grade 1 A", "Term Result", "wait 1500",
             "tap mainAddModelImage", "English", "1) Using Class Tests for this subject", "Ok", "wait 500",
             "tap mainAddModelImage", "Mathematics", "1) Using Class Tests for this subject", "wait 1500",
@@ -76,7 +76,9 @@ public class ClassTestAndResultTests : IClassFixture<HostSession>
             "tap Switch Roles", "Parent", "wait 1000", "tap ClassResultsCustomButton", "Interim Result", "Ali Raza", "First Term", "Term Result", "wait 1500",
             "back", "wait 300", "tap ClassResultsCustomButton", "Final Result", "Ali Raza", "wait 1500"]);
 
-        // A subject with no class test, and a result saved with no group, are refused.
+        // English's class tests list none (the Mathematics test is not one); a subject with no class test, and a result
+        // saved with no group, are refused.
+        Assert.Contains("#mainListView items(0)", output.Split("\"English Assessments - First Term\"")[1].Split("> back")[0]);
         Assert.Contains("[alert] Notice: Subject Result cannot be created because no tests/exams are available.", output);
         Assert.Contains("[alert] Test Groups Needed: Please create at least one group consisting of at least one test or exam before saving.", output);
         var form = output.Split("> tap SaveUpdateButton")[^2];

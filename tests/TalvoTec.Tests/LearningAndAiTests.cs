@@ -23,7 +23,8 @@ public class LearningAndAiTests : IClassFixture<HostSession>
 
         Assert.Contains("== LearningHomePage \"Learning Centre\"", output);
         Assert.Contains("[alert] No Topics Found: No topics found for revision for this subject in this class level.", output);
-        Assert.Contains("answer with: Counting to Ten | Counting Backwards | Cancel", output);
+        // Counting Backwards is switched off as posted, so it is not offered.
+        Assert.Contains("answer with: Counting to Ten | Cancel", output);
         Assert.Contains("== ImageCarouselPage \"Numbers\"", output);
         var slides = output.Split("> tap next_arrow.png")[1].Split("> back")[0];
         Assert.Contains("Label #ImageCounter \"2/2\"", slides);
@@ -34,10 +35,27 @@ public class LearningAndAiTests : IClassFixture<HostSession>
         Assert.Contains("[alert] Saved: Content settings saved.", settings);
         lock (session.State.Gate)
         {
-            var saved = Assert.Single(session.State.Collection("Learning/UpdateContentStatus").Values);
+            var saved = session.State.Collection("Learning/UpdateContentStatus").Values.Last();
             Assert.Equal("{\"9008\":true}", saved["Tutorial"]!.ToJsonString());
             Assert.Equal("{\"9009\":true}", saved["Slide"]!.ToJsonString());
         }
+    }
+
+    [Fact]
+    public async Task ASlideUntickedAndSavedInTheContentSettingsIsNoLongerOfferedToRevise()
+    {
+        var school = await SchoolData.Post(session.Address);
+        await SchoolData.PostLearning(session.Address, "untick@example.com");
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("untick@example.com"), .. HostSession.ClaimCodes(school.AdminCode),
+            "tap Learning", "wait 500", "tap check_uncheck_pad_icon.png", "wait 1500", "tap Grade-1", "tap Mathematics", "tap 1-Numbers", "tap Counting Series",
+            "tap Counting to Ten", "tap count-2.png > CheckBox", "tap Save", "Ok", "back", "wait 500",
+            "tap puzzle_icon.png", "Mathematics", "Counting to Ten", "wait 1000"]);
+
+        Assert.Contains("[alert] Saved: Content settings saved.", output);
+        var slides = output.Split("> Counting to Ten")[1];
+        Assert.Contains("== ImageCarouselPage \"Numbers\"", slides);
+        Assert.Contains("Label #ImageCounter \"1/1\"", slides);
+        Assert.DoesNotContain("count-2.png", slides);
     }
 
     [Fact]

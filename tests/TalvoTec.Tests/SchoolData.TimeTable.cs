@@ -50,6 +50,25 @@ public static partial class SchoolData
         return new PostedTimeTable(gradeId, timeTable, periods.ToArray(), tara, omar, omarCode);
     }
 
+    /// <summary>
+    /// A timetable group: an administrator's "Create New TimeTable" request as the app stores it
+    /// (TimeTables/CreateAutomatedTimeTables {BranchId, TimeTableName}), and a timetable of the branch's grade
+    /// that the real server built for it (TimeTableGroupId). Returns the group's and the timetable's ids.
+    /// </summary>
+    public static async Task<(int GroupId, int TimeTableId)> PostTimeTableGroup(string address, Posted school, string name)
+    {
+        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
+        string office = $"office-{Guid.NewGuid():N}@example.com";
+        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
+        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        async Task<int> Add(string route, object record) =>
+            int.Parse(await (await comms.PostEntity(record, route, jwt)).Content.ReadAsStringAsync());
+
+        int group = await Add("TimeTables/CreateAutomatedTimeTables", new { BranchId = school.BranchId, TimeTableName = name });
+        var grade = JArray.Parse((await comms.GetEntityAsJSON("Grades", jwt)).Object).First(g => (int)g["BranchId"] == school.BranchId);
+        return (group, await Add("TimeTables", new { GradeId = Id((JObject)grade), TimeTableGroupId = group, NumPeriodsPerDay = 3 }));
+    }
+
     private static object Period(int dayId, int day, int number, string start, int minutes, int periodType, int? teacherId, int? subjectId) => new
     {
         TimeTableDayId = dayId, PeriodDayNumber = day, Number = number, StartTime = start, Duration = minutes,

@@ -51,6 +51,7 @@ public class StaffTests : IClassFixture<HostSession>
         var list = output.Split("> show")[1].Split("> tap Yasmin Butt")[0];
         Assert.Contains("== StaffRegistrationAndInfoPage \"Staff Information\"", list);
         Assert.Contains("items(4)", list);
+        Assert.DoesNotContain("Pam Shah", list);
         Assert.Equal(2, list.Split("CustomLabel \"Yasmin Butt\"").Length - 1);
         Assert.DoesNotContain("Yara Butt", list);
 

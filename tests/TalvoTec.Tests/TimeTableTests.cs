@@ -4,8 +4,9 @@ using ModelsSharedProject.DataModels.DTOs.AppDTOs.TimeTable;
 namespace TalvoTec.Tests;
 
 /// <summary>
-/// Viewing a grade's and a teacher's timetable and editing a period, through the host against the
-/// stand-in, with the school's data and a timetable (SchoolData.PostTimeTable) posted first.
+/// Viewing a grade's and a teacher's timetable and editing a period, setting a new timetable's weekly
+/// periods and deleting a timetable group, through the host against the stand-in, with the school's data
+/// and a timetable (SchoolData.PostTimeTable) or a timetable group (SchoolData.PostTimeTableGroup) posted first.
 /// </summary>
 public class TimeTableTests : IClassFixture<HostSession>
 {
@@ -75,6 +76,50 @@ public class TimeTableTests : IClassFixture<HostSession>
         // A teacher's tap on a period opens no editing.
         Assert.Contains("== TimeTableDetailPage", output.Split("> show")[^1]);
         Assert.DoesNotContain("TimeTablePeriodEditPage", output);
+    }
+
+    [Fact]
+    public async Task AnAdministratorSetsTheWeeklyPeriodsOfTheChosenGradesSubjectsForANewTimetable()
+    {
+        var school = await SchoolData.Post(session.Address);
+        await SchoolData.PostTimeTable(session.Address, school);
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("ttnew@example.com"), .. HostSession.ClaimCodes(school.AdminCode),
+            "tap timetable_icon.png", "Create New TimeTable", "wait 1000", "tap SelectAllModelsCheckBox", "tap next_arrow.png", "wait 1500", "show",
+            "type \"Mathematics > Entry\" 18", "type \"English > Entry\" 15", "tap next_arrow.png", "Term Two", "Ok"]);
+
+        // The grade (level 1) is listed with its own subjects, their weekly periods left to set.
+        var options = output.Split("> show")[1].Split("> type")[0];
+        Assert.Contains("Label #TitleLabel \"Set the recess and period counts of each grade\"", options);
+        Assert.Contains("CollectionView #GradesCollectionView items(1)", options);
+        Assert.Contains("Total Periods Set = 0/33", options);
+        Assert.Matches("#SubjectCollectionView items\\(2\\)\\s+\\[0\\]\\s+Label \"Mathematics\"\\s+Entry \"0\"[\\s\\S]*Label \"English\"\\s+Entry \"0\"", options);
+        Assert.Contains("[alert] Success: TimeTables created successfully.", output);
+        lock (session.State.Gate)
+        {
+            var request = session.State.Collection("TimeTables/CreateAutomatedTimeTables").Values
+                .Single(t => SchoolPortalServer.Json.Int(SchoolPortalServer.Json.Property(t, "BranchId")) == school.BranchId);
+            var grade = Assert.Single(request["GradeGroups"]!.AsArray())!;
+            Assert.Equal("1", (string?)grade["GradeLevel"]);
+            Assert.Equal([("Mathematics", 18), ("English", 15)], grade["SubjectRequirements"]!.AsArray()
+                .Select(s => ((string)s!["SubjectName"]!, (int)s["TargetWeeklyPeriods"]!)));
+        }
+    }
+
+    [Fact]
+    public async Task AnAdministratorDeletesATimetableGroupWithTheTimetablesItOwns()
+    {
+        var school = await SchoolData.Post(session.Address);
+        var group = await SchoolData.PostTimeTableGroup(session.Address, school, "Term One");
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("ttdel@example.com"), .. HostSession.ClaimCodes(school.AdminCode),
+            "tap timetable_icon.png", "Delete TimeTables", "Term One", "yes", "Ok"]);
+
+        Assert.Contains("answer with: Term One | Cancel", output.Split("> Delete TimeTables")[1]);
+        Assert.Contains("[alert] Success: Successfully deleted TimeTable", output);
+        lock (session.State.Gate)
+        {
+            Assert.False(session.State.Collection("TimeTables/CreateAutomatedTimeTables").ContainsKey(group.GroupId));
+            Assert.False(session.State.Collection("TimeTables").ContainsKey(group.TimeTableId));
+        }
     }
 
     [Fact]
