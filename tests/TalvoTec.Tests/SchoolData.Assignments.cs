@@ -18,10 +18,7 @@ public static partial class SchoolData
     {
         var school = await Post(address);
         var codes = await PostHomeRoles(address, school);
-        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
-        string office = $"office-{Guid.NewGuid():N}@example.com";
-        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
-        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        var (comms, jwt) = await BackOffice(address);
 
         async Task<JArray> All(string collection) => JArray.Parse((await comms.GetEntityAsJSON(collection, jwt)).Object);
         int english = int.Parse(await (await comms.PostEntity(new { Name = "English", ShortName = "Eng" }, "Subjects", jwt)).Content.ReadAsStringAsync());
@@ -45,10 +42,7 @@ public static partial class SchoolData
     /// </summary>
     public static async Task AttachPhotoToAssignments(string address, int gradeId, string fileName)
     {
-        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
-        string office = $"office-{Guid.NewGuid():N}@example.com";
-        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
-        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        var (comms, jwt) = await BackOffice(address);
 
         using var http = new HttpClient();
         http.DefaultRequestHeaders.Authorization = new("Bearer", jwt);

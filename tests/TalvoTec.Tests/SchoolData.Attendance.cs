@@ -18,10 +18,7 @@ public static partial class SchoolData
     /// <summary>Returns the grade's id and the students' ids.</summary>
     public static async Task<(int GradeId, int[] StudentIds)> PostClassroom(string address, Posted school)
     {
-        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
-        string office = $"office-{Guid.NewGuid():N}@example.com";
-        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
-        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        var (comms, jwt) = await BackOffice(address);
 
         async Task<JArray> All(string collection) => JArray.Parse((await comms.GetEntityAsJSON(collection, jwt)).Object);
         var policy = (JObject)(await All("AppPolicies")).First(p => (int)p["BranchId"] == school.BranchId);

@@ -16,10 +16,7 @@ public static partial class SchoolData
 {
     public static async Task<int[]> PostStaffAttendances(string address, Posted school, bool editing = false)
     {
-        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
-        string office = $"office-{Guid.NewGuid():N}@example.com";
-        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
-        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        var (comms, jwt) = await BackOffice(address);
         async Task<JArray> All(string collection) => JArray.Parse((await comms.GetEntityAsJSON(collection, jwt)).Object);
 
         if (editing)

@@ -17,10 +17,7 @@ public static partial class SchoolData
     /// </summary>
     public static async Task<Family> PostFamily(string address, Posted school)
     {
-        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
-        string office = $"office-{Guid.NewGuid():N}@example.com";
-        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
-        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        var (comms, jwt) = await BackOffice(address);
         async Task<int> Add(string collection, object record) =>
             int.Parse(await (await comms.PostEntity(record, collection, jwt)).Content.ReadAsStringAsync());
 

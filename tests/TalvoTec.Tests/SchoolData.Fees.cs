@@ -16,10 +16,7 @@ public static partial class SchoolData
     public static async Task<(Posted School, string AccountantCode)> PostForFees(string address)
     {
         var school = await Post(address);
-        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
-        string office = $"office-{Guid.NewGuid():N}@example.com";
-        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
-        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        var (comms, jwt) = await BackOffice(address);
 
         var grade1 = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.Linq.JArray.Parse((await comms.GetEntityAsJSON("Grades", jwt)).Object).First(g => (int?)g["BranchId"] == school.BranchId);
         grade1["Initials"] = "G1";
@@ -40,10 +37,7 @@ public static partial class SchoolData
     public static async Task<Vouchers> PostVouchers(string address)
     {
         var (school, accountantCode) = await PostForFees(address);
-        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
-        string office = $"office-{Guid.NewGuid():N}@example.com";
-        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
-        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        var (comms, jwt) = await BackOffice(address);
         async Task<int> Add(string collection, object record) =>
             int.Parse(await (await comms.PostEntity(record, collection, jwt)).Content.ReadAsStringAsync());
 

@@ -15,10 +15,7 @@ public static partial class SchoolData
     /// </summary>
     public static async Task<HomeCodes> PostHomeRoles(string address, Posted school)
     {
-        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
-        string office = $"office-{Guid.NewGuid():N}@example.com";
-        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
-        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        var (comms, jwt) = await BackOffice(address);
         async Task Add(string collection, object record) => await comms.PostEntity(record, collection, jwt);
 
         var codes = new HomeCodes(StaffMember.NewStaffAuthCode(), StaffMember.NewStaffAuthCode(), StaffMember.NewStaffAuthCode());

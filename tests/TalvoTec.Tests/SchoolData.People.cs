@@ -19,10 +19,7 @@ public static partial class SchoolData
     public static async Task<PeoplePosted> PostForPeople(string address)
     {
         var school = await Post(address);
-        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
-        string office = $"office-{Guid.NewGuid():N}@example.com";
-        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
-        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        var (comms, jwt) = await BackOffice(address);
 
         var grade2 = await comms.PostEntity(new { Name = "Grade 2", SectionName = "B", Level = "2", BranchId = school.BranchId }, "Grades", jwt);
         await comms.PutEntity(new Branch { Id = school.BranchId, Name = "Main Campus", SchoolId = school.SchoolId, UnusedAppModules = [], ParentPinCode = ParentPinCode },

@@ -20,10 +20,7 @@ public static partial class SchoolData
     {
         var school = await Post(address);
         var (gradeId, studentIds) = await PostClassroom(address, school);
-        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
-        string office = $"office-{Guid.NewGuid():N}@example.com";
-        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
-        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        var (comms, jwt) = await BackOffice(address);
         foreach (var name in ResultCategories)
         {
             await comms.PostEntity(new { Name = name, BranchId = school.BranchId }, "ResultCategories", jwt);

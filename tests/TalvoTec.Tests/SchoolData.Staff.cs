@@ -15,10 +15,7 @@ public static partial class SchoolData
     public static async Task<PeoplePosted> PostForStaff(string address)
     {
         var people = await PostForPeople(address);
-        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
-        string office = $"office-{Guid.NewGuid():N}@example.com";
-        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
-        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        var (comms, jwt) = await BackOffice(address);
         foreach (var role in new[] { "ClassTeacher", "SubjectTeacher" })
             await comms.PostEntity(new { Name = role }, "TeacherRoles", jwt);
         await comms.PostEntity(new { FirstName = "Pam", LastName = "Shah", ContactNumber = "03001234567",

@@ -18,10 +18,7 @@ public static partial class SchoolData
 
     public static async Task<PostedTimeTable> PostTimeTable(string address, Posted school)
     {
-        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
-        string office = $"office-{Guid.NewGuid():N}@example.com";
-        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
-        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        var (comms, jwt) = await BackOffice(address);
         async Task<int> Add(string collection, object record) =>
             int.Parse(await (await comms.PostEntity(record, collection, jwt)).Content.ReadAsStringAsync());
         async Task<JArray> All(string collection) => JArray.Parse((await comms.GetEntityAsJSON(collection, jwt)).Object);
@@ -57,10 +54,7 @@ public static partial class SchoolData
     /// </summary>
     public static async Task<(int GroupId, int TimeTableId)> PostTimeTableGroup(string address, Posted school, string name)
     {
-        var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
-        string office = $"office-{Guid.NewGuid():N}@example.com";
-        await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
-        string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        var (comms, jwt) = await BackOffice(address);
         async Task<int> Add(string route, object record) =>
             int.Parse(await (await comms.PostEntity(record, route, jwt)).Content.ReadAsStringAsync());
 

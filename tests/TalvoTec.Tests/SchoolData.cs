@@ -18,12 +18,19 @@ public static partial class SchoolData
     /// <summary>The Accounts tiles (User Info, Add Roles, Orders, Log Off, Delete Account, Family Link, Payments) that users outside a branch may open.</summary>
     public static readonly int[] AccountModules = [18, 19, 20, 21, 22, 23, 36];
 
-    public static async Task<Posted> Post(string address, string teacherPhone = "03001234567")
+    /// <summary>An account registered for the school's back office, and its token.</summary>
+    private static async Task<(HttpComms Comms, string Jwt)> BackOffice(string address)
     {
         var comms = new HttpComms(address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
         string office = $"office-{Guid.NewGuid():N}@example.com";
         await comms.RegisterUser(new RegisterBindingModel { Username = office, Email = office, Password = "Office#1", ConfirmPassword = "Office#1" });
         string jwt = (await comms.GetNewToken(office, "Office#1")).Token;
+        return (comms, jwt);
+    }
+
+    public static async Task<Posted> Post(string address, string teacherPhone = "03001234567")
+    {
+        var (comms, jwt) = await BackOffice(address);
 
         async Task<int> Add<T>(string collection, T record) =>
             int.Parse(await (await comms.PostEntity(record, collection, jwt)).Content.ReadAsStringAsync());
