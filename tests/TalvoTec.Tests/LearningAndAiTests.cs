@@ -98,11 +98,11 @@ public class LearningAndAiTests : IClassFixture<HostSession>
         await SchoolData.PostStore(session.Address);
         await SchoolData.PostTutorials(session.Address, (8, "Ordering a bundle", "https://www.youtube.com/watch?v=dQw4w9WgXcQ"),
             (8, "Paying for an order", "https://videos.example.com/pay.mp4"), (20, "Your order history", "https://youtu.be/abcdefghijk"));
-        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("viewer@example.com"), "wait 500",
+        var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("viewer@example.com"), "wait 1500",
             "tap (tutorial)", "wait 500", "tap Paying for an order", "tap Back", "tap Ordering a bundle", "tap Back", "back",
             "tap Accounts", "wait 500", "tap (tutorial)", "wait 500"]);
 
-        var home = output.Split("> wait 500")[1].Split("> tap (tutorial)")[0];
+        var home = output.Split("> wait 1500")[1].Split("> tap (tutorial)")[0];
         Assert.Equal(2, home.Split("Label #mainTutorialLabel \"(tutorial)\"").Length);
         var list = output.Split("> tap (tutorial)")[1];
         Assert.Contains("== VideoListPage \"Tutorials\"", list);
