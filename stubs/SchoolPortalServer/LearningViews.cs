@@ -20,6 +20,8 @@
 //   GetLearningStructure (the content settings' tree) answers every node.
 //   POST .../UpdateContentStatus {Grade|Subject|Chapter|Series|Tutorial|Slide: {id: enabled}} (the content
 //        settings saved) -> sets IsEnabled of each posted node of that level and id; then kept as below.
+//        A level is read under either name of LearningContentNodeTypes (Chapter or LEARNING_CHAPTER, ...),
+//        as the app's Newtonsoft may write a key under the enum's other name.
 //   Any other learning action (GetAltSubjectNames, PurchaseLearningCredit, ...) is answered by the generic
 //   rules with the key segments dropped (e.g. UpdateContentStatus is kept in the side collection
 //   "Learning/UpdateContentStatus").
@@ -50,8 +52,9 @@ public partial class PortalApi
             {
                 if (field != "") nodes = nodes.SelectMany(n => (Json.Property(n, field) as JsonArray ?? []).OfType<JsonObject>()).ToList();
                 foreach (var node in nodes)
-                    if (Json.Property(changes, level) is JsonObject saved && Json.Property(saved, Json.RecordId(node).ToString()) is { } enabled)
-                        node["IsEnabled"] = enabled.DeepClone();
+                    foreach (var name in new[] { level, "LEARNING_" + level.ToUpperInvariant() })
+                        if (Json.Property(changes, name) is JsonObject saved && Json.Property(saved, Json.RecordId(node).ToString()) is { } enabled)
+                            node["IsEnabled"] = enabled.DeepClone();
             }
             return null;
         }

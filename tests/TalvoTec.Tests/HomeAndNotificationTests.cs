@@ -35,6 +35,7 @@ public class HomeAndNotificationTests : IClassFixture<HostSession>
         Assert.Contains("[action sheet] Choose Options for ISB-Campus", auditor);
         Assert.Contains("== BranchSummaryHomePage \"ISB-Campus Dashboard\" (stack 2)", auditor);
         Assert.Contains("== BranchSummaryHomePage \"Fee Collection Dashboard\" (stack 2)", auditor);
+        Assert.Contains("answer with: Heads | Teachers | Students | Domestic Staff | Campus Details | Admins | Coordinators | Principals | Cancel", auditor);
         Assert.Contains("== PersonnelPage \"Stakeholder Details RWP-Campus\"", auditor);
         Assert.Contains("\"Teachers at RWP-Campus\"", auditor);
         var person = auditor.Split("> tap [0] > Score")[1];

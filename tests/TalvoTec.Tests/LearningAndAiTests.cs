@@ -17,7 +17,7 @@ public class LearningAndAiTests : IClassFixture<HostSession>
         await SchoolData.PostLearning(session.Address, "head@example.com");
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("head@example.com"), .. HostSession.ClaimCodes(school.AdminCode),
             "tap Learning", "wait 500", "tap puzzle_icon.png", "English", "Ok",
-            "tap puzzle_icon.png", "Mathematics", "Counting to Ten", "wait 1000", "tap next_arrow.png", "back",
+            "tap puzzle_icon.png", "Mathematics", "1-Numbers", "Counting to Ten", "wait 1000", "tap next_arrow.png", "back",
             "tap check_uncheck_pad_icon.png", "wait 1500", "tap Grade-1", "tap Mathematics", "tap 1-Numbers", "tap Counting Series",
             "tap Counting Backwards", "tap Counting Backwards > CheckBox", "tap Save", "Ok"]);
 
@@ -42,16 +42,19 @@ public class LearningAndAiTests : IClassFixture<HostSession>
     }
 
     [Fact]
-    public async Task ASlideUntickedAndSavedInTheContentSettingsIsNoLongerOfferedToRevise()
+    public async Task ASlideAndAChapterUntickedAndSavedInTheContentSettingsAreNoLongerOfferedToRevise()
     {
         var school = await SchoolData.Post(session.Address);
         await SchoolData.PostLearning(session.Address, "untick@example.com");
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("untick@example.com"), .. HostSession.ClaimCodes(school.AdminCode),
-            "tap Learning", "wait 500", "tap check_uncheck_pad_icon.png", "wait 1500", "tap Grade-1", "tap Mathematics", "tap 1-Numbers", "tap Counting Series",
+            "tap Learning", "wait 500", "tap check_uncheck_pad_icon.png", "wait 1500", "tap Grade-1", "tap Mathematics", "tap 2-Shapes > CheckBox",
+            "tap 1-Numbers", "tap Counting Series",
             "tap Counting to Ten", "tap count-2.png > CheckBox", "tap Save", "Ok", "back", "wait 500",
             "tap puzzle_icon.png", "Mathematics", "Counting to Ten", "wait 1000"]);
 
         Assert.Contains("[alert] Saved: Content settings saved.", output);
+        // Only 1-Numbers is left in Mathematics, so the topic is taken without asking.
+        Assert.DoesNotContain("Choose Topic", output);
         var slides = output.Split("> Counting to Ten")[1];
         Assert.Contains("== ImageCarouselPage \"Numbers\"", slides);
         Assert.Contains("Label #ImageCounter \"1/1\"", slides);

@@ -29,7 +29,7 @@ public static partial class SchoolData
                 new
                 {
                     Id = 9002, Title = "Mathematics", IsEnabled = true,
-                    LearningChapters = new[] { new
+                    LearningChapters = new object[] { new
                     {
                         Id = 9003, Title = "1-Numbers", IsEnabled = true,
                         LearningSeries = new[] { new
@@ -48,7 +48,7 @@ public static partial class SchoolData
                                 } },
                             },
                         } },
-                    } },
+                    }, new { Id = 9011, Title = "2-Shapes", IsEnabled = true, LearningSeries = Array.Empty<object>() } },
                 },
                 new { Id = 9010, Title = "English", IsEnabled = true, LearningChapters = Array.Empty<object>() },
             },

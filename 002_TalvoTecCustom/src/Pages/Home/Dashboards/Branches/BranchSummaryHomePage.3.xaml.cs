@@ -95,9 +95,9 @@ public partial class BranchSummaryHomePage : ContentPage, INotificationStatusHom
                 var gauge = sender as SemiCircularGaugeWidget;
                 string tappedBranchName = (gauge?.BindingContext as BranchSummaryViewModel)?.MetricName ?? "Unknown Campus";
 
-                // Every StakeholderTypes value is offered by its display name, and the chosen text
+                // Every StakeholderTypes value is offered once by its display name, and the chosen text
                 // is mapped back to the enum.
-                List<string> localBranchMetrics = [.. ((StakeholderTypes[])(Enum.GetValues(typeof(StakeholderTypes)))).Cast<StakeholderTypes>().Select(d => d.GetDisplayNameFromEnumValue())];
+                List<string> localBranchMetrics = [.. ((StakeholderTypes[])(Enum.GetValues(typeof(StakeholderTypes)))).Cast<StakeholderTypes>().Distinct().Select(d => d.GetDisplayNameFromEnumValue())];
                 string response = await Shell.Current.DisplayActionSheet("Choose Type", "Cancel", null, [.. localBranchMetrics]);
                 StakeholderTypes stakeholderEnum = (StakeholderTypes)response.GetEnumFromDisplayName(typeof(StakeholderTypes));
                 if (stakeholderEnum == StakeholderTypes.Personnel)
