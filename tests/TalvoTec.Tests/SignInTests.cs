@@ -15,7 +15,7 @@ public class SignInTests : IClassFixture<HostSession>
             "tap NextButton", "tap nextArrowImage", "OK",
             "type EmailOrPhoneEntry bo@example.com", "tap nextArrowImage",
             "type PasswordEntry abc", "tap RegisterOrLoginButton", "OK",
-            "type PasswordEntry secret123", "type ConfirmPasswordEntry secret123", "tap RegisterOrLoginButton", "wait 3000");
+            "type PasswordEntry secret123", "type ConfirmPasswordEntry secret123", "tap RegisterOrLoginButton", "wait 3000", "Skip For Now", "wait 1500");
         Assert.Contains("[alert] Error: Please enter your phone number or email.", first);
         Assert.Contains("at least 6 characters", first);
         Assert.Contains("== GeneralUserHomePage", first);
@@ -29,7 +29,7 @@ public class SignInTests : IClassFixture<HostSession>
 
         var accepted = await session.Run(secondDevice,
             "tap NextButton", "type EmailOrPhoneEntry bo@example.com", "tap nextArrowImage",
-            "type PasswordEntry secret123", "tap RegisterOrLoginButton", "wait 3000");
+            "type PasswordEntry secret123", "tap RegisterOrLoginButton", "wait 3000", "Skip For Now", "wait 1500");
         Assert.Contains("== GeneralUserHomePage", accepted);
     }
 }

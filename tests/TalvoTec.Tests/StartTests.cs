@@ -21,7 +21,7 @@ public class StartTests : IClassFixture<HostSession>
 
         var firstUse = await session.Run(device,
             "tap NextButton", "type EmailOrPhoneEntry ann@example.com", "tap nextArrowImage",
-            "type PasswordEntry secret123", "type ConfirmPasswordEntry secret123", "tap RegisterOrLoginButton", "wait 3000");
+            "type PasswordEntry secret123", "type ConfirmPasswordEntry secret123", "tap RegisterOrLoginButton", "wait 3000", "Skip For Now", "wait 1500");
         Assert.Contains("== GeneralUserHomePage", firstUse);
 
         var again = await session.Run(device, "show");
