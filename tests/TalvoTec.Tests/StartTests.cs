@@ -19,9 +19,7 @@ public class StartTests : IClassFixture<HostSession>
         Assert.Contains("== WelcomePage", FirstScreen(fresh));
         Assert.Contains("This walkthrough will help you set up an account.", fresh);
 
-        var firstUse = await session.Run(device,
-            "tap NextButton", "type EmailOrPhoneEntry ann@example.com", "tap nextArrowImage",
-            "type PasswordEntry secret123", "type ConfirmPasswordEntry secret123", "tap RegisterOrLoginButton", "wait 3000", "Skip For Now", "wait 1500");
+        var firstUse = await session.Run(device, [.. HostSession.FirstUse("ann@example.com"), "wait 1500"]);
         Assert.Contains("== GeneralUserHomePage", firstUse);
 
         var again = await session.Run(device, "show");
