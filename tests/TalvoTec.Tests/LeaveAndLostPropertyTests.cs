@@ -44,7 +44,7 @@ public class LeaveAndLostPropertyTests : IClassFixture<HostSession>
             "tap Blue water bottle", "wait 800", "tap ClaimDisputeOrResolveButton", "wait 500", "pick mainPicker Sam Shah", "Ok", "wait 800",
             "tap Blue water bottle", "wait 800", "tap ClaimDisputeOrResolveButton", "wait 500", "pick mainPicker Sam Shah", "Ok", "tap BackImage", "wait 800",
             "tap add_icon.png", "wait 800", "pick StudentPicker Lia Shah", "type titleEntry Green lunch box", "tap UploadButton", "OK", "wait 800"]);
-        var resolved = await session.Run(teacher, ["wait 1500", .. LostItems, "tap Blue water bottle", "wait 800", "tap ClaimDisputeOrResolveButton", "Ok", "wait 1000"]);
+        var resolved = await session.Run(teacher, ["wait 3000", .. LostItems, "tap Blue water bottle", "wait 800", "tap ClaimDisputeOrResolveButton", "Ok", "wait 1000"]);
 
         Assert.Contains("== LostAndFoundRegistrationAndInfoPage \"Lost and Found\"", reported);
         Assert.Contains("Label #mainTitleLabel \"Found Items\"", reported);
