@@ -13,7 +13,7 @@ public sealed class HostDispatcher : IDispatcher, IDispatcherProvider
 {
     readonly Thread _thread = Thread.CurrentThread;
     readonly Queue<(Action Work, bool Counts)> _queue = new();
-    long _httpActive;
+    long _httpActive, _httpChanged;
 
     /// <summary>Where exceptions thrown by queued work go (the loop keeps going).</summary>
     public Action<Exception> OnError { get; set; } = e => Console.WriteLine("error: " + e.Message);
@@ -49,8 +49,8 @@ public sealed class HostDispatcher : IDispatcher, IDispatcherProvider
     }
 
     /// <summary>
-    /// Runs queued work until none has come for <paramref name="idleMs"/> and no HTTP request is
-    /// in flight, or <paramref name="maxMs"/> have passed.
+    /// Runs queued work until none has come, and no HTTP request has been in flight, for
+    /// <paramref name="idleMs"/>, or <paramref name="maxMs"/> have passed.
     /// </summary>
     public void RunUntilIdle(int idleMs, int maxMs)
     {
@@ -62,7 +62,8 @@ public sealed class HostDispatcher : IDispatcher, IDispatcherProvider
             lock (_queue)
             {
                 if (_queue.Count > 0) item = _queue.Dequeue();
-                else if (idle.ElapsedMilliseconds >= idleMs && Interlocked.Read(ref _httpActive) <= 0) return;
+                else if (idle.ElapsedMilliseconds >= idleMs && Interlocked.Read(ref _httpActive) <= 0
+                    && Stopwatch.GetElapsedTime(Interlocked.Read(ref _httpChanged)).TotalMilliseconds >= idleMs) return;
                 else { Monitor.Wait(_queue, 20); continue; }
             }
             try { item.Work(); }
@@ -71,7 +72,8 @@ public sealed class HostDispatcher : IDispatcher, IDispatcherProvider
         }
     }
 
-    // HttpClient reports its requests in flight ("http.client.active_requests"); the loop waits for them.
+    // HttpClient reports its requests in flight ("http.client.active_requests"); the loop waits for them,
+    // and for idleMs after the last one ends, as its continuation reaches the queue only after that.
     void WatchHttp()
     {
         var listener = new MeterListener
@@ -82,7 +84,11 @@ public sealed class HostDispatcher : IDispatcher, IDispatcherProvider
                     l.EnableMeasurementEvents(instrument);
             }
         };
-        listener.SetMeasurementEventCallback<long>((_, value, _, _) => Interlocked.Add(ref _httpActive, value));
+        listener.SetMeasurementEventCallback<long>((_, value, _, _) =>
+        {
+            Interlocked.Add(ref _httpActive, value);
+            Interlocked.Exchange(ref _httpChanged, Stopwatch.GetTimestamp());
+        });
         listener.Start();
     }
 }
