@@ -1,5 +1,6 @@
 using System.Reflection;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Animations;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Handlers;
 
@@ -71,6 +72,8 @@ public sealed class HeadlessHost
 
         Window = (Window)((IApplication)App).CreateWindow(new ActivationState(appContext));
         _context = new MauiContext(new HostServices(_mauiApp.Services.CreateScope().ServiceProvider, dialogs));
+        var ticker = _context.Services.GetRequiredService<IAnimationManager>().Ticker;
+        _dispatcher.Animating = () => ticker.IsRunning;
         SetHandler(Window, new HostWindowHandler(), _context);
         // The window subscribes its alerts when its page gets a handler; a new page must get one at once.
         Window.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(Window.Page)) EnsureHandler(Window.Page); };

@@ -13,10 +13,14 @@ public sealed class HostDispatcher : IDispatcher, IDispatcherProvider
 {
     readonly Thread _thread = Thread.CurrentThread;
     readonly Queue<(Action Work, bool Counts)> _queue = new();
+    readonly Stopwatch _animationRun = Stopwatch.StartNew();   // since the animation ticker was last seen stopped
     long _httpActive, _httpChanged;
 
     /// <summary>Where exceptions thrown by queued work go (the loop keeps going).</summary>
     public Action<Exception> OnError { get; set; } = e => Console.WriteLine("error: " + e.Message);
+
+    /// <summary>Whether an animation runs: its ticks come from a timer off the queue, yet the loop waits for its end.</summary>
+    public Func<bool> Animating { get; set; } = () => false;
 
     public static HostDispatcher Install()
     {
@@ -48,9 +52,14 @@ public sealed class HostDispatcher : IDispatcher, IDispatcherProvider
         return true;
     }
 
+    const int MaxAnimationMs = 1000;
+
     /// <summary>
     /// Runs queued work until none has come, and no HTTP request has been in flight, for
-    /// <paramref name="idleMs"/>, or <paramref name="maxMs"/> have passed.
+    /// <paramref name="idleMs"/> and no animation has run, or <paramref name="maxMs"/> have passed. Animations
+    /// are waited for in the first <see cref="MaxAnimationMs"/> of the run, and later while they have run for
+    /// under that without a stop: the app's effects end sooner, a spinner turns on while the app waits for
+    /// something else.
     /// </summary>
     public void RunUntilIdle(int idleMs, int maxMs)
     {
@@ -61,7 +70,17 @@ public sealed class HostDispatcher : IDispatcher, IDispatcherProvider
             (Action Work, bool Counts) item = default;
             lock (_queue)
             {
+                // A finished animation's continuation is queued before the ticker stops: a spinner's next turn
+                // starts from the queue, so the ticker counts as stopped only with nothing queued.
+                bool animating = _queue.Count == 0 && Animating();
+                if (_queue.Count == 0 && !animating) _animationRun.Restart();
                 if (_queue.Count > 0) item = _queue.Dequeue();
+                else if (animating && Math.Min(total.ElapsedMilliseconds, _animationRun.ElapsedMilliseconds) < MaxAnimationMs)
+                {
+                    idle.Restart();
+                    Monitor.Wait(_queue, 20);
+                    continue;
+                }
                 else if (idle.ElapsedMilliseconds >= idleMs && Interlocked.Read(ref _httpActive) <= 0
                     && Stopwatch.GetElapsedTime(Interlocked.Read(ref _httpChanged)).TotalMilliseconds >= idleMs) return;
                 else { Monitor.Wait(_queue, 20); continue; }

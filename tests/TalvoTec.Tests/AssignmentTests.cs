@@ -57,7 +57,7 @@ public class AssignmentTests : IClassFixture<HostSession>
         var posted = await SchoolData.PostForAssignments(session.Address, "Noor Shah");
         await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("set@example.com"), .. HostSession.ClaimCodes(posted.School.TeacherCode), .. MathsHomework]);
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("mum@example.com"), .. HostSession.ClaimCodes(posted.ParentCode),
-            "tap assignment_icon.png", "Cancel", "wait 500", "tap assignment_icon.png", "Noor Shah", "wait 1000",
+            "tap assignment_icon.png", "Cancel", "wait 500", "show", "tap assignment_icon.png", "Noor Shah", "wait 1000",
             "tap 1 - Subject(s)", "wait 300", "tap Mathematics", "wait 1000"]);
 
         Assert.Contains("[action sheet] Choose Student", output);
