@@ -70,12 +70,8 @@ public sealed class HostDispatcher : IDispatcher, IDispatcherProvider
             (Action Work, bool Counts) item = default;
             lock (_queue)
             {
-                // A finished animation's continuation is queued before the ticker stops: a spinner's next turn
-                // starts from the queue, so the ticker counts as stopped only with nothing queued.
-                bool animating = _queue.Count == 0 && Animating();
-                if (_queue.Count == 0 && !animating) _animationRun.Restart();
                 if (_queue.Count > 0) item = _queue.Dequeue();
-                else if (animating && Math.Min(total.ElapsedMilliseconds, _animationRun.ElapsedMilliseconds) < MaxAnimationMs)
+                else if (AnimationRuns() && Math.Min(total.ElapsedMilliseconds, _animationRun.ElapsedMilliseconds) < MaxAnimationMs)
                 {
                     idle.Restart();
                     Monitor.Wait(_queue, 20);
@@ -89,6 +85,15 @@ public sealed class HostDispatcher : IDispatcher, IDispatcherProvider
             catch (Exception e) { OnError(e); }
             if (item.Counts) idle.Restart();
         }
+    }
+
+    // Asked with nothing queued: a finished animation's continuation is queued before the ticker stops, so a
+    // spinner's next turn, started from the queue, does not count as a new run.
+    bool AnimationRuns()
+    {
+        if (Animating()) return true;
+        _animationRun.Restart();
+        return false;
     }
 
     // HttpClient reports its requests in flight ("http.client.active_requests"); the loop waits for them,
