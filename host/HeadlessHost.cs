@@ -66,6 +66,7 @@ public sealed class HeadlessHost
             ["Microsoft.Maui.Controls.DisplayActionSheet"] = new Func<Page, ActionSheetArguments, Task<string>>(ActionSheet),
             ["Microsoft.Maui.Controls.DisplayPrompt"] = new Func<Page, PromptArguments, Task<string>>(Prompt),
         };
+        new DeviceStandIns(this, _out).Install();
         var appContext = new MauiContext(new HostServices(_mauiApp.Services, dialogs));
         App = (Application)_mauiApp.Services.GetRequiredService<IApplication>();
         SetHandler(App, new HostAppHandler(), appContext);
@@ -136,11 +137,14 @@ public sealed class HeadlessHost
         Ask($"[prompt] {a.Title}: {a.Message}" + (a.Placeholder is { } p ? $" (placeholder: {p})" : ""),
             ["the text", a.Cancel], line => a.Cancel != null && line == a.Cancel ? null : line);
 
-    Task<T> Ask<T>(string text, IEnumerable<string> choices, Func<string, T> answer)
+    internal Task<T> Ask<T>(string text, IEnumerable<string> choices, Func<string, T> answer)
     {
         var result = new TaskCompletionSource<T>();
-        _dialogs.Enqueue((text + "\n  answer with: " + string.Join(" | ", choices.Where(c => c != null)),
-            line => result.TrySetResult(answer(line))));
+        _dialogs.Enqueue((text + "\n  answer with: " + string.Join(" | ", choices.Where(c => c != null)), line =>
+        {
+            try { result.TrySetResult(answer(line)); }
+            catch (Exception e) { result.TrySetException(e); }
+        }));
         return result.Task;
     }
 

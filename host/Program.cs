@@ -3,7 +3,8 @@
 //   HostDispatcher.cs - the UI thread: a dispatcher, a SynchronizationContext and timers over one queue;
 //   HeadlessHost.cs   - builds the app, creates its Window with plain handlers, starts it, answers
 //                       alerts, action sheets and prompts, and runs the input loop;
-//   TextScreen.cs     - the screen: prints the page shown and carries out the commands.
+//   TextScreen.cs     - the screen: prints the page shown and carries out the commands;
+//   DeviceStandIns.cs - the camera, file picker, GPS, speaker, clipboard, browser and launcher.
 // Commands, one a line on standard input:
 //   tap NAME-or-TEXT | type NAME TEXT | pick NAME ITEM | back | show | wait [MS] | quit
 // An alert, action sheet or prompt is answered by the next line. End of input quits.

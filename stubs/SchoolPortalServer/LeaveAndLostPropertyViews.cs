@@ -8,6 +8,8 @@
 //        ("Name SectionName"), SectionName, BranchId, BranchName, BranchSchoolName, FamilyId}] of the children.
 //   GET  Students/GetAllStudentsForParent -> the children's Students records, each with its Grade (and the
 //        Grade's Branch and School), as any single record.
+//   GET  Students/GetAllStudentsForParentSchoolPickup -> [ParentSchoolPickupDTO {StudentId, StudentFullname, GradeId,
+//        StudentGradeFullname (the grade's Fullname), Latitude, Longitude, PickupRadius (its branch's)}] of the children.
 // Lost property (records of "LostAndFounds", as the app posts them: LostAndFoundPostDTO):
 //   GET  LostAndFounds/GetNewLostAndFoundForm/{role}/{index} -> a new LostAndFoundDetailDTO {IsNewModel,
 //        ItemType (index 1 = Lost, else Found), Students = the caller's children (for a Parent), Branches =
@@ -63,6 +65,8 @@ public partial class PortalApi
             return Ok(new JsonArray(ChildrenOf(caller).Select(s => (JsonNode?)StudentInfo(s.Id, s.Record)).ToArray()));
         if (method == "GET" && route.Is("Students", "GetAllStudentsForParent"))
             return Ok(new JsonArray(ChildrenOf(caller).Select(s => { var copy = WithReferences(Answer(s.Record), 3); copy["Id"] = s.Id; return (JsonNode?)copy; }).ToArray()));
+        if (method == "GET" && route.Is("Students", "GetAllStudentsForParentSchoolPickup"))
+            return Ok(new JsonArray(ChildrenOf(caller).Select(s => (JsonNode?)PickupInfo(s.Id, s.Record)).ToArray()));
         if (route.Is("LeaveApplications") || route.Is("StaffLeaveApplications")) return method == "GET" ? LeaveReply(route, caller) : null;
         if (!route.Is("LostAndFounds")) return null;
 
@@ -262,6 +266,22 @@ public partial class PortalApi
             ["BranchName"] = branch is null ? null : Json.String(branch, "Name"),
             ["BranchSchoolName"] = branch is null ? null : NameOf("Schools", Json.Int(Json.Property(branch, "SchoolId")) ?? 0),
             ["FamilyId"] = Json.String(student, "FamilyId"),
+        };
+    }
+
+    /// <summary>A child as ParentSchoolPickupDTO: its grade's full name and its branch's pickup area.</summary>
+    private JsonObject PickupInfo(int id, JsonObject student)
+    {
+        var info = StudentInfo(id, student);
+        var grade = Json.Int(info["GradeId"]) is int gradeId ? state.Collection("Grades").GetValueOrDefault(gradeId) : null;
+        var branch = (Json.Int(info["BranchId"]) is int branchId ? state.Collection("Branches").GetValueOrDefault(branchId) : null) ?? new JsonObject();
+        return new JsonObject
+        {
+            ["StudentId"] = id, ["StudentFullname"] = StudentName(student), ["GradeId"] = info["GradeId"]?.DeepClone(),
+            ["StudentGradeFullname"] = grade is null ? null : Json.String(grade, "Fullname"),
+            ["Latitude"] = Json.Property(branch, "Latitude")?.DeepClone() ?? 0,
+            ["Longitude"] = Json.Property(branch, "Longitude")?.DeepClone() ?? 0,
+            ["PickupRadius"] = Json.Property(branch, "PickupRadius")?.DeepClone() ?? 0,
         };
     }
 

@@ -187,8 +187,9 @@
 //          POST /test/payments/{id}/paid marks one paid (404 when unknown).
 //   AI (no AI here): any AI/... route is answered from the request itself:
 //     .../SpeechToTextRevision/... -> RevisionAnswerCheck {Score 0, no key points} (nothing graded);
-//     anything else -> {Text: "<what was received>", empty lists}, which fits SpellCheck,
-//          ExamAnalysis (VerbatimTextPoint3 = the same text) and RevisionAssistant.
+//     anything else -> {Text: "<what was received>", one question and its answer (both that
+//          text), other lists empty}, which fits SpellCheck, ExamAnalysis (VerbatimTextPoint3 = the
+//          same text) and RevisionAssistant.
 //   Order detail and bundles (ShoppingViews.cs): Orders/GetOrderDetail/{id} as OrderDetailDTO, a school's
 //     grades with subjects and Grades/RetrieveBundle.
 //   Fee voucher views (FeeViews.cs): a student's parents, a branch's students, a voucher by its number, edited and deleted vouchers.
@@ -1124,8 +1125,8 @@ public partial class PortalApi
             ["VerbatimTextPoint3"] = text,
             ["SpellingErrors"] = new JsonArray(),
             ["GrammarErrors"] = new JsonArray(),
-            ["Questions"] = new JsonArray(),
-            ["Answers"] = new JsonArray(),
+            ["Questions"] = new JsonArray(text),
+            ["Answers"] = new JsonArray(text),
             ["Hints"] = new JsonArray(),
         });
     }

@@ -73,21 +73,21 @@ public class AssignmentTests : IClassFixture<HostSession>
     }
 
     [Fact]
-    public async Task AParentOpensTheSlidesATeacherAddedToAnAssignmentAndItsAttachedPhoto()
+    public async Task AParentOpensTheSlidesATeacherAddedToAnAssignmentAndTheFileAttachedWithItsPhoto()
     {
         var posted = await SchoolData.PostForAssignments(session.Address, "Noor Shah");
         await SchoolData.PostLearning(session.Address, "dad@example.com");
         var teacher = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("slides@example.com"), .. HostSession.ClaimCodes(posted.School.TeacherCode),
             "tap assignment_icon.png", "Grade 1 A", "wait 800", "tap NewAssignmentImage", "wait 800",
-            "type HomeworkDetailsEditor Count the pictures on page 4", "tap puzzleIconImage", "wait 1500",
+            "type HomeworkDetailsEditor Count the pictures on page 4", "tap camera_icon.png", HostSession.TestFile("photo.png"),
+            "tap page_icon.png", "tap Image10", HostSession.TestFile("note.txt"), "tap puzzleIconImage", "wait 1500",
             "tap Grade-1", "tap Mathematics", "tap 1-Numbers", "tap Counting Series", "tap Counting to Ten", "tap Counting to Ten > CheckBox",
             "tap Save", "wait 300", "tap UploadButton", "OK", "wait 1500",
             "tap NewAssignmentImage", "wait 800", "pick SubjectPicker English", "type HomeworkDetailsEditor Read page 2", "tap UploadButton", "OK", "wait 1500"]);
-        await SchoolData.AttachPhotoToAssignments(session.Address, posted.GradeId, "counting.png");
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("dad@example.com"), .. HostSession.ClaimCodes(posted.ParentCode),
             "tap assignment_icon.png", "Noor Shah", "wait 1000", "tap 2 - Subject(s)", "wait 300", "tap English", "wait 1000",
             "tap puzzleIconImage", "Ok", "back", "wait 300", "tap Mathematics", "wait 1000",
-            "tap mainImage", "wait 1000", "back", "wait 300", "tap puzzleIconImage", "wait 1500", "tap next_arrow.png"]);
+            "tap mainImage", "wait 1000", "tap note.txt", "wait 1000", "back", "wait 300", "tap puzzleIconImage", "wait 1500", "tap next_arrow.png"]);
 
         var picked = teacher.Split("> tap Counting Series")[1].Split("> tap Save")[0];
         Assert.Contains("== LearningContentControlPage \"Content Settings\"", picked);
@@ -102,11 +102,13 @@ public class AssignmentTests : IClassFixture<HostSession>
         Assert.Contains("Image #puzzleIconImage puzzle_icon.png", maths);
         var attachments = output.Split("> tap mainImage")[1].Split("> back")[0];
         Assert.Contains("== UploadsHandlerPage", attachments);
-        Assert.Contains("Label \"counting.png\"", attachments);
+        Assert.Contains("Label \"photo_resized.png\"", attachments);
+        Assert.Matches(@"\[launcher\] \S+note\.txt", attachments.Split("> tap note.txt")[1]);
         var slides = output.Split("> tap puzzleIconImage")[2];
         Assert.Contains("== ImageCarouselPage \"Revision\"", slides);
         Assert.Contains("Label #ImageCounter \"1/2\"", slides);
         Assert.Contains("slides/count-1.png", slides);
+        Assert.Contains("[speaker] Let us count from one to five.", slides);
         Assert.Contains("Label #ImageCounter \"2/2\"", slides.Split("> tap next_arrow.png")[1]);
         lock (session.State.Gate)
         {

@@ -103,6 +103,7 @@ public class ClassTestAndResultTests : IClassFixture<HostSession>
         Assert.Matches("Label \"Ali Raza\"[^>]*Label #OverallColumnLabel \"85.00 / 100\"\\s+Label \"85.00\"\\s+Label \"1\"", term);
         Assert.Matches("Label \"Sara Noor\"[^>]*Label #OverallColumnLabel \"60.00 / 100\"\\s+Label \"60.00\"\\s+Label \"2\"", term);
         // Printing stores the result as an HTML page on the server, which the platform's browser opens.
+        Assert.Matches(@"\[browser\] http://127\.0\.0\.1:\d+/+Temp/\S+\.html", output.Split("> tap PrinterImage")[1]);
         lock (session.State.Gate)
         {
             var pages = session.State.Files.Where(f => f.Key.StartsWith("Temp/") && f.Key.EndsWith(".html"))

@@ -106,7 +106,7 @@ public class FeesTests : IClassFixture<HostSession>
         Assert.Contains("Label \"Grade 2\"", choice);
         Assert.Contains($"[action sheet] Choose Voucher Month\n  answer with: {data.ThisMonth} | {data.LastMonth} | Cancel", choice);
 
-        // What the app sent to be printed; the document the server returns opens in the platform's browser (Browser.OpenAsync), which does nothing here.
+        // What the app sent to be printed; the document the server returns opens in the platform's browser (Browser.OpenAsync).
         lock (session.State.Gate)
         {
             var single = Assert.Single(session.State.Collection("Schools/GetFeeVoucherTemplate").Values,

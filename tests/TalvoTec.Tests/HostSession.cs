@@ -27,12 +27,18 @@ public sealed class HostSession : IAsyncLifetime
     public static string[] ClaimCodes(params string[] codes) =>
         ["tap Accounts", "tap Roles", "wait 500", .. codes.SelectMany(c => new[] { "tap add_icon.png", c, "Ok", "wait 300" }), "tap NextButton", "wait 1500"];
 
+    /// <summary>A file of the tests' data (Data/), as the camera or the file picker is answered with.</summary>
+    public static string TestFile(string name) => Path.Combine(AppContext.BaseDirectory, "Data", name);
+
     /// <summary>A new device: an empty HOME folder.</summary>
     public static string NewDevice() => Directory.CreateTempSubdirectory("talvotec-device-").FullName;
 
     /// <summary>Runs the program on the device with these command lines (taken one by one as they are written, so a
     /// lazy sequence may wait for what the app sent, e.g. a PIN in the outbox); returns all it printed.</summary>
-    public async Task<string> Run(string device, params IEnumerable<string> commands)
+    public Task<string> Run(string device, params IEnumerable<string> commands) => RunAt(null, device, commands);
+
+    /// <summary>Runs the program as Run does, on a device whose GPS reports this "latitude,longitude".</summary>
+    public async Task<string> RunAt(string location, string device, IEnumerable<string> commands)
     {
         var start = new ProcessStartInfo("dotnet", HostAssembly())
         {
@@ -43,6 +49,7 @@ public sealed class HostSession : IAsyncLifetime
         start.Environment["HOME"] = device;
         start.Environment["XDG_DATA_HOME"] = Path.Combine(device, ".local", "share");
         start.Environment["TALVOTEC_SERVER"] = Address.TrimEnd('/') + "/";
+        start.Environment["TALVOTEC_LOCATION"] = location;
         using var process = Process.Start(start)!;
         var output = process.StandardOutput.ReadToEndAsync();
         var errors = process.StandardError.ReadToEndAsync();

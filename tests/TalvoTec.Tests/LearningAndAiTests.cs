@@ -62,7 +62,7 @@ public class LearningAndAiTests : IClassFixture<HostSession>
     }
 
     [Fact]
-    public async Task AStoreManagerWithASchoolRoleOpensEachAssistantWhichAsksForPhotosFirst()
+    public async Task AStoreManagerWithASchoolRoleOpensEachAssistantWhichAsksForPhotosFirstAndRevisesFromAPhotoTaken()
     {
         var school = await SchoolData.Post(session.Address);
         await SchoolData.PostStore(session.Address, "coach@example.com");
@@ -71,7 +71,9 @@ public class LearningAndAiTests : IClassFixture<HostSession>
             "tap document_analysis.png", "Analyzer an Exam Solution", "back",
             "tap document_analysis.png", "Generate Questions for Revision", "MCQs", "back",
             "tap document_analysis.png", "Guide a Student", "back",
-            "tap document_analysis.png", "Generate Questions from Text", "QnA"]);
+            "tap document_analysis.png", "Generate Questions from Text", "QnA", "back",
+            "tap document_analysis.png", "Generate Questions for Revision", "QnA", "tap camera_icon.png", HostSession.TestFile("photo.png"),
+            "tap Submit", "wait 1000", "tap mainBorder"]);
 
         Assert.Contains("CustomImageButton #AIAssistantButton", output);
         Assert.Contains("answer with: Detect Spelling + Grammar errors | Analyzer an Exam Solution | Generate Questions for Revision | Guidance on Academic Writing | Guide a Student | Generate Questions from Text | Cancel", output);
@@ -81,6 +83,10 @@ public class LearningAndAiTests : IClassFixture<HostSession>
         Assert.Contains("== RevisionAssistantPage \"Revision Assistant (MCQs)\"", output);
         Assert.Contains("== ExerciseAssistantPage \"Exercise Assistant\"", output);
         Assert.Contains("== TestCreationPage \"Question Generator\"", output);
+        // The stand-in's plain answer names what it received: the photo, uploaded by the attachments panel.
+        var question = output.Split("> tap Submit")[^1];
+        Assert.Contains("== QuestionRevisionStoryBoardPage \"Revision\"", question);
+        Assert.Matches(@"\[speaker\] .*VisionRevision/QnA\. Received: Uploads/TempAI/\d+/photo_resized\.png\.", question.Split("> tap mainBorder")[1]);
     }
 
     [Fact]

@@ -65,36 +65,29 @@ public class PastoralTests : IClassFixture<HostSession>
     }
 
     [Fact]
-    public async Task ATeacherSeesAParentsPickupRequestForTheClassAndConfirmsTheHandover()
+    public async Task AParentAtTheBranchCallsAChildWhomTheTeacherSendsAndAParentFarAwaySeesNone()
     {
         var (school, pupils) = await School();
-        string hubUrl = session.Address.TrimEnd('/') + "/GeneralHub";
-        var comms = new HttpComms(session.Address.TrimEnd('/') + "/api/", AuthenticationTypes.VirtualUserRegistrationCode);
-        await comms.RegisterUser(new RegisterBindingModel { Username = "pam@example.com", Email = "pam@example.com", Password = "Parent#1", ConfirmPassword = "Parent#1" });
-        // The parent's device, as ParentSchoolPickupItemSubView does: joins the class group, listens
-        // under the student's name and calls the student under the class name.
-        var parent = new HubComms(hubUrl, (await comms.GetNewToken("pam@example.com", "Parent#1")).Token);
-        var confirmations = new List<string>();
-        parent.RegisterGenericListener(pupils.Names[0], m => { lock (confirmations) confirmations.Add(m); });
-        await parent.Connect();
-        await parent.AddUserToGroup("Grade3C");
+        string teacherDevice = HostSession.NewDevice(), parentDevice = HostSession.NewDevice();
+        await session.Run(teacherDevice, [.. HostSession.FirstUse("pick@example.com"), .. HostSession.ClaimCodes(school.TeacherCode)]);
+        await session.Run(parentDevice, [.. HostSession.FirstUse("pam.pick@example.com"), .. HostSession.ClaimCodes(pupils.ParentCode)]);
+        // Both devices at once: the teacher's queue listens for 20 s once the class is chosen; the parent
+        // calls after 12 s (once the teacher's page has joined the class's group) and looks 18 s later.
+        var teacher = session.Run(teacherDevice, "wait 1500", "tap school_bus.png", "pick mainGradePicker Grade 3", "tap Submit", "wait 20000",
+            "show", "tap send_message.png", "wait 1000");
+        var parent = await session.RunAt("33.6845,73.0480", parentDevice, ["wait 12000", "tap school_bus.png", "wait 2000", "tap phone_call.png", "wait 18000", "show"]);
+        var output = await teacher;
+        var far = await session.RunAt("31.5204,74.3587", parentDevice, ["wait 1500", "tap school_bus.png", "wait 2000"]);
 
-        var run = session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("pick@example.com"), .. HostSession.ClaimCodes(school.TeacherCode),
-            "tap school_bus.png", "pick mainGradePicker Grade 3", "tap Submit", "wait 4000", "tap send_message.png", "wait 1000"]);
-        while (!run.IsCompleted)
-        {
-            await parent.SendMessageToGenericListener("Grade3C", "Grade3C", pupils.Names[0], "Parent", "SendSecureMessageToAllClientsInTargetGroupForGenericListener");
-            await Task.WhenAny(run, Task.Delay(500));
-        }
-        var output = await run;
-        await parent.Disconnect();
-
+        Assert.Contains("== ParentSchoolPickupPage \"School Pickup\"", parent);
+        Assert.Matches("Label #NameLabel \"\\d+_Sam Shah\"", parent.Split("> tap school_bus.png")[1]);
         Assert.Contains("== TeacherSchoolPickupDialoguePage \"Choose Class\"", output);
-        var queue = output.Split("> wait 4000")[1];
+        var queue = output.Split("> show")[1];
         Assert.Contains("Send Students\\n(Grade 3)", queue);
-        Assert.Contains("Label #NameLabel \"Sam Shah\"", queue);
+        Assert.Matches("Label #NameLabel \"\\d+_Sam Shah\"", queue);
         Assert.Contains("green_tick.png", output.Split("> tap send_message.png")[1]);
-        lock (confirmations) Assert.Contains(AppConfig.TeacherConfirmationForStudentPickup, confirmations);
+        Assert.Contains($"Label #StatusLabel \"{AppConfig.TeacherConfirmationForStudentPickup}\"", parent.Split("> show")[1]);
+        Assert.Contains("[alert] Distance Alert: You are too far from the school branch", far);
     }
 
     [Fact]

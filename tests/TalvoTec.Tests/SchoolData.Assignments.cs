@@ -35,24 +35,4 @@ public static partial class SchoolData
         }
         return new AssignmentsPosted(school, codes.ParentCode, gradeId);
     }
-
-    /// <summary>
-    /// The photo a teacher attaches to the grade's assignments with the platform's picker (which throws on this
-    /// build): uploaded as the app's attachments are (Helper/StreamedFileUpload) and named in each assignment's UploadIds.
-    /// </summary>
-    public static async Task AttachPhotoToAssignments(string address, int gradeId, string fileName)
-    {
-        var (comms, jwt) = await BackOffice(address);
-
-        using var http = new HttpClient();
-        http.DefaultRequestHeaders.Authorization = new("Bearer", jwt);
-        var photo = new MultipartFormDataContent { { new ByteArrayContent([0x89, 0x50, 0x4E, 0x47]), "Assignments", fileName } };
-        var uploaded = await http.PostAsync(address.TrimEnd('/') + "/api/Helper/StreamedFileUpload", photo);
-        int uploadId = int.Parse(await uploaded.EnsureSuccessStatusCode().Content.ReadAsStringAsync());
-        foreach (var assignment in JArray.Parse((await comms.GetEntityAsJSON("Assignments", jwt)).Object).Cast<JObject>().Where(a => (int?)a["CurrentGradeId"] == gradeId))
-        {
-            assignment["UploadIds"] = new JArray(uploadId);
-            (await comms.PutEntity(assignment, "Assignments/" + Id(assignment), jwt)).EnsureSuccessStatusCode();
-        }
-    }
 }

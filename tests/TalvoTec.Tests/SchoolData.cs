@@ -36,7 +36,7 @@ public static partial class SchoolData
             int.Parse(await (await comms.PostEntity(record, collection, jwt)).Content.ReadAsStringAsync());
 
         int schoolId = await Add("Schools", new School { Name = "Hill School" });
-        int branchId = await Add("Branches", new Branch { Name = "Main Campus", SchoolId = schoolId, UnusedAppModules = [] });
+        int branchId = await Add("Branches", new Branch { Name = "Main Campus", SchoolId = schoolId, UnusedAppModules = [], Latitude = 33.6844, Longitude = 73.0479, PickupRadius = 500 });
         await Add("Grades", new { Name = "Grade 1", SectionName = "A", Level = "1", BranchId = branchId });
         await Add("Subjects", new Subject { Name = "Mathematics", ShortName = "Math" });
         await Add("AppPolicies", new AppPolicy { BranchId = branchId, BranchFullName = "Hill School - Main Campus" });

@@ -84,12 +84,17 @@ public class ShoppingAndTuitionTests : IClassFixture<HostSession>
     }
 
     [Fact]
-    public async Task FirstUseOffersTheProfessionalProfileWithThePostedProfessions()
+    public async Task FirstUseSetsUpTheProfessionalProfileFromThePostedProfessionsWithTwoPhotosTaken()
     {
         await SchoolData.PostStore(session.Address);
         string[] firstUse = HostSession.FirstUse("tutor@example.com");
+        string photo = HostSession.TestFile("photo.png");
         var output = await session.Run(HostSession.NewDevice(), [.. firstUse[..^1], "OK", "wait 300",
-            "tap NextButton", "tap AddProfessionButton", "wait 1000", "pick ProfessionPicker Tutor", "tap NextButton"]);
+            "tap NextButton", "tap AddProfessionButton", "wait 1000", "pick ProfessionPicker Tutor", "tap NextButton",
+            "type \"how many years of experience?\" 5", "type \"rate in Rs.\" 1500", "tap NextButton",
+            "type First5IDEntry 12345", "type Middle7IDEntry 1234567", "type Last1IDEntry 1", "tap NextButton",
+            "tap CameraButton", photo, "tap NextButton", "tap IDCameraButton", "Cancel", "tap IDCameraButton", photo,
+            "tap SubmitButton", "tap ConfirmButton", "wait 1500"]);
 
         Assert.Contains("[alert] Professional Profile Setup: This section will setup your professional profile.", output);
         Assert.Contains("Button #NextButton \"Next\" (disabled)", output);
@@ -97,6 +102,15 @@ public class ShoppingAndTuitionTests : IClassFixture<HostSession>
         Assert.Contains("Entry \"BSc Mathematics\"", professions);
         Assert.Contains("Entry \"MSc Physics\"", professions);
         Assert.Contains("Label \"Years Of Experience\"", professions.Split("> tap NextButton")[1]);
+        Assert.Contains("[camera] Take a photo", output);
+        Assert.Contains("Button #SubmitButton \"Submit\" (disabled)", output.Split("> tap CameraButton")[1].Split("> Cancel")[0]);
+        Assert.Contains("(screen unchanged)", output.Split("> Cancel")[1].Split("> tap IDCameraButton")[0]);
+        Assert.Contains("Label \"ID Number: 1234512345671\"", output.Split("> tap SubmitButton")[1]);
+        var home = output.Split("> tap ConfirmButton")[1];
+        Assert.Contains("Tutor Connect", home);
+        Assert.DoesNotContain("[alert]", home);
+        lock (session.State.Gate)
+            Assert.Contains(session.State.Collection("Professionals").Values, p => SchoolPortalServer.Json.String(p, "SecurityNumber") == "1234512345671");
     }
 
     [Fact]

@@ -32,9 +32,7 @@ public abstract class PlatformHelper {
     /// after the sentence with no separator.
     /// </summary>
     public static async Task CopyDetailsAndDisplayConfirmation(string text, string identifier, string appendedText = "") {
-#if WINDOWS
         await Clipboard.SetTextAsync(text);
-#endif
         await Shell.Current.DisplayAlert("Message", $"{identifier}: {text} has been copied.{appendedText}", "OK");
     }
 

@@ -147,9 +147,9 @@ public partial class UploadsHandlerPage : ContentPage
             await Permissions.RequestAsync<Permissions.StorageRead>();
 
         status = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
+#endif
 
         await Launcher.Default.OpenAsync(new OpenFileRequest(title, new ReadOnlyFile(fullFilePath)));
-#endif
     }
 
     protected async void DownloadAndPrompt(UploadItemViewModel vm)

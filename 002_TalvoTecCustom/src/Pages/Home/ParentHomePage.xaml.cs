@@ -99,9 +99,7 @@ public partial class ParentHomePage : ContentPage, INotificationStatusHomePage, 
                 var copyChoice = await Shell.Current.DisplayAlert("Student Data Validation Summary", printStr, "Copy", "Return");
                 if (copyChoice)
                 {
-#if WINDOWS
                     await Clipboard.Default.SetTextAsync(printStr);
-#endif
                     await Shell.Current.DisplayAlert("Confirmation", "Report Copied! You can now paste it.", "Ok");
                 }
                 return;

@@ -297,9 +297,7 @@ public partial class StaffRegistrationAndInfoPage : ContentPage
         var result = await Shell.Current.DisplayAlert("Staff Data Validation Summary", printStr, "Copy", "Return");
         if (result)
         {
-#if WINDOWS
             await Clipboard.Default.SetTextAsync(printStr);
-#endif
             await Shell.Current.DisplayAlert("Confirmation", "Report Copied! You can now paste it.", "Ok");
         }
     }

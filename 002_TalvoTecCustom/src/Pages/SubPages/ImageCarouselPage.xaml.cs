@@ -192,7 +192,6 @@ public partial class ImageCarouselPage : ContentPage
                         await Task.Delay(5, _ttsCts.Token);
                     }
 
-#if WINDOWS
                     await TextToSpeech.Default.SpeakAsync(
                         transcriptLine,
                         new SpeechOptions
@@ -203,7 +202,6 @@ public partial class ImageCarouselPage : ContentPage
                         },
                         _ttsCts.Token
                     );
-#endif
 
                     if (!_ttsCts.IsCancellationRequested)
                     {

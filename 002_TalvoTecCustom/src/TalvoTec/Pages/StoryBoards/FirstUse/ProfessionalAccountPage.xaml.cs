@@ -144,9 +144,9 @@ public partial class ProfessionalAccountPage : ContentPage
         // later Appearing events go on to the normal refresh.
         if (IsStartupSequence && !SkipOptionShown)
         {
+            SkipOptionShown = true;
             if (!await DisplayAlert("Professional Profile Setup", "This section will setup your professional profile.", "OK", "Skip For Now"))
             {
-                SkipOptionShown = true;
                 // go to the next page because the user doesnt need professional type
                 ProfessionalAccountCreationSkipped?.Invoke(this, null);
                 return;
