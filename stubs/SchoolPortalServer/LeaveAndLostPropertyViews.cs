@@ -254,10 +254,7 @@ public partial class PortalApi
     /// <summary>A student as StudentInfoDTO, with its grade, branch and school names.</summary>
     private JsonObject StudentInfo(int id, JsonObject student)
     {
-        int? gradeId = Json.Int(Json.Property(student, "GradeId"));
-        var grade = gradeId.HasValue ? state.Collection("Grades").GetValueOrDefault(gradeId.Value) : null;
-        int? branchId = grade is null ? Json.Int(Json.Property(student, "BranchId")) : Json.Int(Json.Property(grade, "BranchId"));
-        var branch = branchId.HasValue ? state.Collection("Branches").GetValueOrDefault(branchId.Value) : null;
+        var (gradeId, grade, branchId, branch) = PlaceOf(student);
         return new JsonObject
         {
             ["ModelId"] = id, ["Name"] = StudentName(student), ["ParentId"] = Json.Int(Json.Property(student, "ParentId")) ?? 0,
@@ -269,15 +266,23 @@ public partial class PortalApi
         };
     }
 
+    /// <summary>A student's grade (its GradeId) and branch (the grade's, else the student's BranchId).</summary>
+    private (int? GradeId, JsonObject? Grade, int? BranchId, JsonObject? Branch) PlaceOf(JsonObject student)
+    {
+        int? gradeId = Json.Int(Json.Property(student, "GradeId"));
+        var grade = gradeId.HasValue ? state.Collection("Grades").GetValueOrDefault(gradeId.Value) : null;
+        int? branchId = grade is null ? Json.Int(Json.Property(student, "BranchId")) : Json.Int(Json.Property(grade, "BranchId"));
+        return (gradeId, grade, branchId, branchId.HasValue ? state.Collection("Branches").GetValueOrDefault(branchId.Value) : null);
+    }
+
     /// <summary>A child as ParentSchoolPickupDTO: its grade's full name and its branch's pickup area.</summary>
     private JsonObject PickupInfo(int id, JsonObject student)
     {
-        var info = StudentInfo(id, student);
-        var grade = Json.Int(info["GradeId"]) is int gradeId ? state.Collection("Grades").GetValueOrDefault(gradeId) : null;
-        var branch = (Json.Int(info["BranchId"]) is int branchId ? state.Collection("Branches").GetValueOrDefault(branchId) : null) ?? new JsonObject();
+        var (gradeId, grade, _, place) = PlaceOf(student);
+        var branch = place ?? new JsonObject();
         return new JsonObject
         {
-            ["StudentId"] = id, ["StudentFullname"] = StudentName(student), ["GradeId"] = info["GradeId"]?.DeepClone(),
+            ["StudentId"] = id, ["StudentFullname"] = StudentName(student), ["GradeId"] = gradeId,
             ["StudentGradeFullname"] = grade is null ? null : Json.String(grade, "Fullname"),
             ["Latitude"] = Json.Property(branch, "Latitude")?.DeepClone() ?? 0,
             ["Longitude"] = Json.Property(branch, "Longitude")?.DeepClone() ?? 0,

@@ -1,4 +1,3 @@
-using ClientLibrariesNET;
 using ModelsSharedProject;
 using ModelsSharedProject.DataModels;
 
