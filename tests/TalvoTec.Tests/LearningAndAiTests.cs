@@ -72,8 +72,9 @@ public class LearningAndAiTests : IClassFixture<HostSession>
             "tap document_analysis.png", "Generate Questions for Revision", "MCQs", "back",
             "tap document_analysis.png", "Guide a Student", "back",
             "tap document_analysis.png", "Generate Questions from Text", "QnA", "back",
-            "tap document_analysis.png", "Generate Questions for Revision", "QnA", "tap camera_icon.png", HostSession.TestFile("photo.png"),
-            "tap Submit", "wait 1000", "tap mainBorder"]);
+            "tap document_analysis.png", "Generate Questions for Revision", "QnA", "tap camera_icon.png", "Cancel",
+            "tap camera_icon.png", HostSession.TestFile("photo.png"), "tap camera_icon.png", HostSession.TestFile("rotated.jpg"),
+            "tap Submit", "wait 1000", "tap mainBorder", "back", "Yes", "tap camera_icon.png", HostSession.TestFile("photo.png"), "tap Submit", "wait 1000", "tap mainBorder"]);
 
         Assert.Contains("CustomImageButton #AIAssistantButton", output);
         Assert.Contains("answer with: Detect Spelling + Grammar errors | Analyzer an Exam Solution | Generate Questions for Revision | Guidance on Academic Writing | Guide a Student | Generate Questions from Text | Cancel", output);
@@ -83,10 +84,12 @@ public class LearningAndAiTests : IClassFixture<HostSession>
         Assert.Contains("== RevisionAssistantPage \"Revision Assistant (MCQs)\"", output);
         Assert.Contains("== ExerciseAssistantPage \"Exercise Assistant\"", output);
         Assert.Contains("== TestCreationPage \"Question Generator\"", output);
-        // The stand-in's plain answer names what it received: the photo, uploaded by the attachments panel.
-        var question = output.Split("> tap Submit")[^1];
+        // The stand-in's plain answer names what it received: the photos uploaded by the attachments
+        // panel, each once (the cancelled capture none, the phone's photo turned upright), then only the new one.
+        var question = output.Split("> tap Submit")[^2];
         Assert.Contains("== QuestionRevisionStoryBoardPage \"Revision\"", question);
-        Assert.Matches(@"\[speaker\] .*VisionRevision/QnA\. Received: Uploads/TempAI/\d+/photo_resized\.png\.", question.Split("> tap mainBorder")[1]);
+        Assert.Matches(@"\[speaker\] .*VisionRevision/QnA\. Received: Uploads/TempAI/\d+/photo_resized\.png, Uploads/TempAI/\d+/rotated_resized_rotated\.jpg\.", question.Split("> tap mainBorder")[1]);
+        Assert.Matches(@"\[speaker\] .*VisionRevision/QnA\. Received: Uploads/TempAI/\d+/photo_resized\.png\.", output.Split("> tap mainBorder")[^1]);
     }
 
     [Fact]

@@ -110,7 +110,15 @@ public class ShoppingAndTuitionTests : IClassFixture<HostSession>
         Assert.Contains("Tutor Connect", home);
         Assert.DoesNotContain("[alert]", home);
         lock (session.State.Gate)
-            Assert.Contains(session.State.Collection("Professionals").Values, p => SchoolPortalServer.Json.String(p, "SecurityNumber") == "1234512345671");
+        {
+            var profile = Assert.Single(session.State.Collection("Professionals").Values, p => SchoolPortalServer.Json.String(p, "SecurityNumber") == "1234512345671");
+            // Each photo is an upload of its own, holding the picture taken.
+            foreach (var path in new[] { "PersonalPictureSavePath", "IDPictureSavePath" })
+            {
+                var upload = session.State.Uploads[int.Parse(SchoolPortalServer.Json.String(profile, path))];
+                Assert.Equal(File.ReadAllBytes(photo), session.State.Files[upload.Url].Bytes);
+            }
+        }
     }
 
     [Fact]

@@ -19,12 +19,18 @@ public static class UploadsHelper
         uploadsCollection.Add(GetUploadItemViewModel(pickedFile, isEditable, false));
     }
 
+    /// <summary>
+    /// The pickers hand over their whole PickedFiles list each time: it is emptied here, so each
+    /// file reaches the list once (a file already listed is not added again); an entry with no file
+    /// (a cancelled capture) is left out.
+    /// </summary>
     public static void AddFilesToAttachments(List<PickedFile> pickedFiles, ObservableCollection<UploadItemViewModel> uploadsCollection, bool isEditable)
     {
-        foreach (var pickedFile in pickedFiles)
+        foreach (var pickedFile in pickedFiles.Where(p => p.FileUrl != null && !uploadsCollection.Any(u => u.SourceUrl == p.FileUrl)))
         {
             AddLocalItemToCollection(pickedFile, uploadsCollection, isEditable);
         }
+        pickedFiles.Clear();
     }
 
     /// <summary>

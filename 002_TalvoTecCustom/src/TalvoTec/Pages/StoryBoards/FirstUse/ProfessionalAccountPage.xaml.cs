@@ -406,11 +406,14 @@ public class ProfessionalAccountConfirmationPage : ContentPage
 
     private readonly Professional Model;
     private readonly ActivityIndicator mainActivityIndicator = new();
+    private readonly (ImageSource Source, byte[] Bytes) PersonalPhoto, IDPhoto;
 
     public ProfessionalAccountConfirmationPage(Professional model, Profession profession, ImageSource personalPhoto, ImageSource idPhoto,
         byte[] personalPhotoBytes, byte[] idPhotoBytes, bool showConfirmButton)
     {
         Model = model;
+        PersonalPhoto = (personalPhoto, personalPhotoBytes);
+        IDPhoto = (idPhoto, idPhotoBytes);
         Title = "Confirm Profile";
 
         var confirmButton = new Button { Text = "Confirm", StyleId = "ConfirmButton", IsVisible = showConfirmButton };
@@ -439,7 +442,12 @@ public class ProfessionalAccountConfirmationPage : ContentPage
     {
         mainActivityIndicator.IsRunning = true;
         var userInfo = StaticReferences.DataBase.MainUserInfoAccount;
-        var response = await StaticReferences.HttpCommsObject.PostEntity(Model, "Professionals/AddProfessional", userInfo.JWTToken);
+        // Both photos are uploaded as the app's other files are, in a folder of their own; the
+        // profile names their uploads.
+        Model.PersonalPictureSavePath = await UploadPhoto(PersonalPhoto, userInfo.JWTToken);
+        Model.IDPictureSavePath = await UploadPhoto(IDPhoto, userInfo.JWTToken);
+        var response = Model.PersonalPictureSavePath == null || Model.IDPictureSavePath == null ? null
+            : await StaticReferences.HttpCommsObject.PostEntity(Model, "Professionals/AddProfessional", userInfo.JWTToken);
         mainActivityIndicator.IsRunning = false;
 
         if (response == null || !response.IsSuccessStatusCode)
@@ -451,5 +459,15 @@ public class ProfessionalAccountConfirmationPage : ContentPage
         await StaticReferences.DataBase.UpdateUserInfoAsync(userInfo);
         await Navigation.PopModalAsync();
         ProfessionalAccountCreated?.Invoke(this, null);
+    }
+
+    /// <summary>
+    /// Answers the upload's id, or null when the upload failed.
+    /// </summary>
+    private static async Task<string> UploadPhoto((ImageSource Source, byte[] Bytes) photo, string token)
+    {
+        string name = Path.GetFileName((photo.Source as FileImageSource)?.File ?? "photo.jpg");
+        var response = await StaticReferences.HttpCommsObject.PostFile(name, photo.Bytes, "Helper/StreamedFileUpload", "Professionals", token);
+        return response != null && response.IsSuccessStatusCode ? await response.Content.ReadAsStringAsync() : null;
     }
 }
