@@ -4,6 +4,10 @@
 // A parent's children: the stored Students records whose "ParentId" is the id of a Parents role
 // record linked to the caller (the school posts a student with its parent's record id, as the real
 // server's Parent.Students holds them).
+//   POST Students/AddStudent/ with a FatherPhoneNumber -> the student is stored with ParentId = its father: the Parents
+//        role record of the grade's branch whose ContactNumber is that number (spaces dropped), else a new one {FirstName,
+//        LastName (from FatherName), ContactNumber, BranchId, a new random 12-digit AuthCode}; answers that AuthCode as
+//        plain text (the code the app texts to the father; entered in Add Roles it links the record). Others as any record.
 //   GET  Students/GetStudentInfoForParent -> [StudentInfoDTO {ModelId, Name, ParentId, GradeId, GradeName
 //        ("Name SectionName"), SectionName, BranchId, BranchName, BranchSchoolName, FamilyId}] of the children.
 //   GET  Students/GetAllStudentsForParent -> the children's Students records, each with its Grade (and the
@@ -49,6 +53,7 @@
 //        BranchSchoolName (and StaffLeaveApplicationType: Personal when the caller applied, else Staff).
 
 using System.Globalization;
+using System.Security.Cryptography;
 using System.Text.Json.Nodes;
 
 namespace SchoolPortalServer;
@@ -67,6 +72,8 @@ public partial class PortalApi
             return Ok(new JsonArray(ChildrenOf(caller).Select(s => { var copy = WithReferences(Answer(s.Record), 3); copy["Id"] = s.Id; return (JsonNode?)copy; }).ToArray()));
         if (method == "GET" && route.Is("Students", "GetAllStudentsForParentSchoolPickup"))
             return Ok(new JsonArray(ChildrenOf(caller).Select(s => (JsonNode?)PickupInfo(s.Id, s.Record)).ToArray()));
+        if (method == "POST" && route.Is("Students", "AddStudent") && body is JsonObject newStudent && !string.IsNullOrEmpty(Json.String(newStudent, "FatherPhoneNumber")))
+            return Plain(200, AddStudentWithFather(newStudent));
         if (route.Is("LeaveApplications") || route.Is("StaffLeaveApplications")) return method == "GET" ? LeaveReply(route, caller) : null;
         if (!route.Is("LostAndFounds")) return null;
 
@@ -242,6 +249,31 @@ public partial class PortalApi
             ["StudentName"] = applicant is not null ? $"{Json.String(applicant, "FirstName")} {Json.String(applicant, "LastName")}" : info is null ? null : Json.String(info, "Name"),
             ["GradeName"] = info is null ? Json.String(record, "GradeName") : Json.String(info, "GradeName"),
         };
+    }
+
+    /// <summary>Stores a new student under its father's Parents record of the grade's branch (new when the number has none); its AuthCode.</summary>
+    private string AddStudentWithFather(JsonObject student)
+    {
+        string phone = Json.String(student, "FatherPhoneNumber")!.Replace(" ", "");
+        int branchId = PlaceOf(student).BranchId ?? 0;
+        var father = RoleRecords().FirstOrDefault(r => r.Collection == "Parents" && BranchIds(r.Record).Contains(branchId)
+            && Json.String(r.Record, "ContactNumber")?.Replace(" ", "") == phone).Record;
+        if (father is null)
+        {
+            string code;
+            do code = string.Concat(Enumerable.Range(0, 12).Select(_ => RandomNumberGenerator.GetInt32(10)));
+            while (RoleRecords().Any(r => Json.String(r.Record, "AuthCode") == code));
+            var name = (Json.String(student, "FatherName") ?? "").Split(' ', 2);
+            father = new JsonObject
+            {
+                ["FirstName"] = name[0], ["LastName"] = name.ElementAtOrDefault(1), ["ContactNumber"] = Json.String(student, "FatherPhoneNumber"),
+                ["AuthCode"] = code, ["BranchId"] = branchId,
+            };
+            state.Add("Parents", father);
+        }
+        student["ParentId"] = Json.RecordId(father);
+        state.Add("Students", student);
+        return Json.String(father, "AuthCode")!;
     }
 
     /// <summary>The Students whose ParentId is one of the caller's linked Parents role records.</summary>

@@ -121,7 +121,8 @@
 //     GET  FeeVouchers/CheckPendingGenerationRequestStatus/{branchId} -> {Item1 = false, 0, 0, 0}:
 //          the stand-in keeps no request running in the background.
 //   Staff records and staff grades (StaffViews.cs): StaffMembers/UpdateStaffMember, GetGradesForStaffMember,
-//     UpdateGradesForStaffMember, Grades/GetGradeInfo, Teachers/UpdateTeacherGradeInfo, Grades/GetGradeMapping, SetGradeMapping.
+//     UpdateGradesForStaffMember, Grades/GetGradeInfo, Teachers/UpdateTeacherGradeInfo, Grades/GetGradeMapping, SetGradeMapping,
+//     and the data sanity checks' listings Users/GetStaffInfo/{key}/Teachers/{branchId} and .../Students/{branchId}.
 //   School views (SchoolViews.cs; what the real server works out from the school's records):
 //     GET  ClassResults/GetGradesAndSubjectOption/{branchId}/... -> {Item1: [SubjectDTO], Item2: [GradeDTO]}:
 //          the Grades whose BranchId is branchId (GradeDTO Name = "Name SectionName") and their subjects
@@ -143,7 +144,7 @@
 //   Result and attendance details (ResultViews.cs): a stored class test, attendance or subject result
 //     answered by its Detail route says IsNewModel = false.
 //   Subject result views (ResultViews2.cs): result categories, a new subject result form, a grade's subject results.
-//   A parent's children, lost property and leave applications: see LeaveAndLostPropertyViews.cs.
+//   A parent's children (and a new student's father, whose code links them), lost property and leave applications: see LeaveAndLostPropertyViews.cs.
 //   Notifications (views the real server computes from school data):
 //     POST Notifications/ScheduleNotification (AppNotificationDTO {Notification, UploadIds}) is
 //          stored in the side collection "Notifications/ScheduleNotification", its Notification's

@@ -20,6 +20,14 @@
 //   GET  Grades/GetGradeMapping/{gradeId} -> the grade as GradeDTO (as the school views give it, with its GradeMaps);
 //        404 when no such grade.
 //   POST Grades/SetGradeMapping (GradeDTO {ModelId, GradeMaps}) -> sets GradeMaps of the stored grade; 404 when none.
+// The data sanity checks' listings (asked with no token; the key segment is not checked), one row per Teacher role record,
+// grade of the branch and subject of its "GradeInfo" (as above); a grade's full name is its Fullname, else "Name SectionName";
+// a teacher's email is the record's Email, else that of the account that claimed it:
+//   GET  Users/GetStaffInfo/{key}/Teachers/{branchId} -> [StaffWithSubjectsImportHelper {FirstName, LastName, Email,
+//        GradeId, GradeName = the grade's full name, SectionName, SubjectId, SubjectName}].
+//   GET  Users/GetStaffInfo/{key}/Students/{branchId} -> plain text, a row per gender among the grade's Students (their
+//        "Gender" field, else empty) as a line of nine tab-separated fields: the grade's Name, SectionName, SubjectName,
+//        teacher's "FirstName LastName", Gender, the grade's full name, the branch's Name, branchId, teacher's email.
 
 using System.Text.Json.Nodes;
 
@@ -98,6 +106,25 @@ public partial class PortalApi
                 ["SubjectIds"] = ids("Subjects", "ModelId"), ["TeacherRoleIds"] = ids("TeacherRoles", "TeacherRoleId"),
             };
             return Ok(new JsonObject());
+        }
+        if (method == "GET" && route.Is("Users", "GetStaffInfo") && route.Segments.Count > 4 && route.Ids.Count > 0)
+        {
+            int branchId = route.Ids[^1];
+            IEnumerable<int> Taught(JsonObject teacher, int gradeId) => (Json.Property((Json.Property(teacher, "GradeInfo") as JsonObject)?[gradeId.ToString()]
+                as JsonObject ?? [], "SubjectIds") as JsonArray ?? []).Select(Json.Int).OfType<int>();
+            var rows = GradesOf(branchId).SelectMany(g => RoleRecords().Where(r => r.Role == "Teacher").SelectMany(t => Taught(t.Record, g.Id).Select(subjectId => (
+                Grade: g.Record, GradeId: g.Id, Teacher: t.Record, SubjectId: subjectId, SubjectName: NameOf("Subjects", subjectId),
+                FullName: Json.String(g.Record, "Fullname") ?? Json.String(GradeDto(g.Id, g.Record), "Name"),
+                Email: Json.String(t.Record, "Email") ?? state.Accounts.Values.FirstOrDefault(a => a.ApplicationUserId == state.RoleLinks.GetValueOrDefault((t.Collection, t.Id)))?.Email)))).ToList();
+            if (route.Segments[3].Equals("Teachers", StringComparison.OrdinalIgnoreCase))
+                return Ok(new JsonArray(rows.Select(r => (JsonNode?)new JsonObject
+                {
+                    ["FirstName"] = Json.String(r.Teacher, "FirstName"), ["LastName"] = Json.String(r.Teacher, "LastName"), ["Email"] = r.Email, ["GradeId"] = r.GradeId,
+                    ["GradeName"] = r.FullName, ["SectionName"] = Json.String(r.Grade, "SectionName"), ["SubjectId"] = r.SubjectId, ["SubjectName"] = r.SubjectName,
+                }).ToArray()));
+            return Plain(200, string.Join('\n', rows.SelectMany(r => StudentsOf(r.GradeId).Select(s => Json.String(s.Record, "Gender") ?? "").Distinct()
+                .Select(gender => string.Join('\t', Json.String(r.Grade, "Name"), Json.String(r.Grade, "SectionName"), r.SubjectName, FullName(r.Teacher), gender,
+                    r.FullName, NameOf("Branches", branchId), branchId, r.Email)))));
         }
         if (method == "GET" && route.Is("Grades", "GetGradeMapping") && route.Ids.Count > 0)
         {

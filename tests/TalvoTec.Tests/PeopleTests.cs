@@ -39,7 +39,7 @@ public class PeopleTests : IClassFixture<HostSession>
     }
 
     [Fact]
-    public async Task AnAdministratorRegistersTwoStudentsInAGradeAfterAnEmptyFatherNameIsRefused()
+    public async Task AnAdministratorRegistersTwoStudentsInAGradeAfterAnEmptyFatherNameIsRefusedAndAFatherFindsHisChildByTheTextedCode()
     {
         var output = await RunAsAdministrator("reg@example.com", [.. StudentsOfGrade1,
             "tap add_icon.png", "wait 800", "type \"First Name\" Sara", "type \"Last Name\" Noor", "type \"Mobile Number\" 03001112222",
@@ -54,6 +54,14 @@ public class PeopleTests : IClassFixture<HostSession>
         Assert.Contains("\"Sara Noor\"", list);
         Assert.Contains("\"Ali Noor\"", list);
         Assert.Equal(["Sara", "Ali"], StoredStudents("Noor").Select(s => s.First));
+
+        string code;
+        lock (session.State.Gate) code = session.State.Outbox.Select(m => Json.String(m, "Message")!).Last(m => m.Contains("student Number for Ali")).Split(' ')[^1];
+        var father = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("imran@example.com"), .. HostSession.ClaimCodes(code), "tap student_hat.png", "wait 800"]);
+        var children = father.Split("> tap student_hat.png")[1];
+        Assert.Contains("== StudentRegistrationPage \"Children Information\"", children);
+        Assert.Contains("\"Ali Noor\"", children);
+        Assert.DoesNotContain("Sara Noor", children);
     }
 
     [Fact]

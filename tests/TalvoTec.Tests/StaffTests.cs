@@ -9,8 +9,8 @@ namespace TalvoTec.Tests;
 /// <summary>
 /// The staff jobs of an administrator through the host against the stand-in: a staff member's
 /// record (edit, add a role, delete), a teacher's grades by the role column and the subjects and
-/// roles taught in a grade, the percentage-to-grade mapping; and the roles page where a user
-/// enters the codes the school gave. Then the rules these pages rest on.
+/// roles taught in a grade (which the data sanity checks report), the percentage-to-grade mapping;
+/// and the roles page where a user enters the codes the school gave. Then the rules these pages rest on.
 /// </summary>
 public class StaffTests : IClassFixture<HostSession>
 {
@@ -50,7 +50,7 @@ public class StaffTests : IClassFixture<HostSession>
         Assert.Contains("[alert] Input Required: Please fill in the required fields before saving.", output.Split("> tap SaveUpdateButton")[^2]);
         var list = output.Split("> show")[1].Split("> tap Yasmin Butt")[0];
         Assert.Contains("== StaffRegistrationAndInfoPage \"Staff Information\"", list);
-        Assert.Contains("items(4)", list);
+        Assert.Contains("items(5)", list);
         Assert.DoesNotContain("Pam Shah", list);
         Assert.Equal(2, list.Split("CustomLabel \"Yasmin Butt\"").Length - 1);
         Assert.DoesNotContain("Yara Butt", list);
@@ -59,17 +59,17 @@ public class StaffTests : IClassFixture<HostSession>
         Assert.Contains("[alert] Delete Confirmation: Please confirm that you want to delete the record?", deleted);
         Assert.Contains("[alert] Success: Data updated successfully.", deleted);
         var after = deleted.Split("> OK")[1];
-        Assert.Contains("items(2)", after);
+        Assert.Contains("items(3)", after);
         Assert.DoesNotContain("Yasmin Butt", after);
         Assert.Empty(StoredStaff("Butt"));
     }
 
     [Fact]
-    public async Task AnAdministratorGivesATeacherAGradeThenTheSubjectAndRoleTheyHaveInItWhichTheTeacherSees()
+    public async Task AnAdministratorChecksTheBranchsSanityThenGivesATeacherAGradeThenTheSubjectAndRoleTheyHaveInItWhichTheTeacherSees()
     {
         var staff = await SchoolData.PostForStaff(session.Address);
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("staffgrades@example.com"), .. HostSession.ClaimCodes(staff.School.AdminCode),
-            "tap teacher_board_icon.png", "wait 800",
+            "tap student_hat.png", "Data Sanity Check", "Copy", "Ok", "tap teacher_board_icon.png", "wait 800", "tap Check Sanity", "Copy", "Ok",
             "tap Tara Khan > Teacher", "wait 800", "tap EditDiscardButton", "tap Grade 2 > Switch", "tap SaveUpdateButton", "OK", "wait 1000",
             "tap Tara Khan > Teacher", "wait 800", "tap Grade 2", "wait 800",
             "tap Mathematics > CustomCheckBox", "tap Class Teacher > CustomCheckBox", "tap SaveButton", "OK", "wait 500",
@@ -77,6 +77,14 @@ public class StaffTests : IClassFixture<HostSession>
         var teacher = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("tara.grades@example.com"), .. HostSession.ClaimCodes(staff.School.TeacherCode),
             "tap blackboard.png", "wait 1000", "tap Grade 2", "wait 800"]);
 
+        var students = output.Split("> Copy")[1];
+        Assert.Contains($"[clipboard] Grade 1*A*Mathematics*Tara Khan*Female*Grade 1 A*Main Campus*{staff.School.BranchId}**2\n", students);
+        Assert.Contains($"Grade 1*A*Mathematics*Omar Zaidi*Male*Grade 1 A*Main Campus*{staff.School.BranchId}**2\n", students);
+        Assert.Contains($"Grade 1*A*English*Omar Zaidi*Female*Grade 1 A*Main Campus*{staff.School.BranchId}**1\n", students);
+        var teachers = output.Split("> Copy")[2];
+        Assert.Contains("[clipboard] ******************MissingSubjects For Grades*******************\nGradeName\tMissingSubject\nGrade 1 C\tMathematics\n", teachers);
+        Assert.Contains("******* Grade 1 A *******\nMathematics\t2\nTara\tKhan\tOmar\tZaidi\n", teachers);
+        Assert.Contains("******* Grade 1 C *******\nMathematics\t0\n", teachers);
         var first = output.Split("> tap Tara Khan > Teacher")[1];
         Assert.Contains("== StaffGradesModelViewPage \"Grades' Details\" (modal)", first);
         Assert.Contains("items(0) empty: \"No grades found...\"", first.Split("> tap EditDiscardButton")[0]);
