@@ -83,14 +83,13 @@ public partial class PortalApi
         {
             if (!state.Collection("Grades").TryGetValue(route.Ids[0], out var grade)) return Plain(404, "No such grade on the stand-in.");
             var record = RoleRecords().Where(r => r.Id == route.Ids[1]).Select(r => r.Record).FirstOrDefault();
-            var kept = (Json.Property(record ?? new JsonObject(), "GradeInfo") as JsonObject)?[route.Ids[0].ToString()] as JsonObject ?? new JsonObject();
-            var keptIds = (string list) => (Json.Property(kept, list) as JsonArray ?? []).Select(Json.Int).ToHashSet();
+            var (keptSubjects, keptRoles) = (GradeInfoIds(record, route.Ids[0], "SubjectIds"), GradeInfoIds(record, route.Ids[0], "TeacherRoleIds"));
             var subjects = SubjectDtos(grade);
             foreach (var subject in subjects.OfType<JsonObject>())
-                subject["IsActive"] = keptIds("SubjectIds").Contains(Json.Int(Json.Property(subject, "ModelId")));
+                subject["IsActive"] = Json.Int(Json.Property(subject, "ModelId")) is int subjectId && keptSubjects.Contains(subjectId);
             var roles = state.Collection("TeacherRoles").Select(p => (JsonNode?)new JsonObject
             {
-                ["TeacherRoleId"] = p.Key, ["Name"] = Json.String(p.Value, "Name"), ["IsPresent"] = keptIds("TeacherRoleIds").Contains(p.Key),
+                ["TeacherRoleId"] = p.Key, ["Name"] = Json.String(p.Value, "Name"), ["IsPresent"] = keptRoles.Contains(p.Key),
             });
             return Ok(new JsonObject { ["Subjects"] = subjects, ["TeacherRoles"] = new JsonArray(roles.ToArray()) });
         }
@@ -110,9 +109,7 @@ public partial class PortalApi
         if (method == "GET" && route.Is("Users", "GetStaffInfo") && route.Segments.Count > 4 && route.Ids.Count > 0)
         {
             int branchId = route.Ids[^1];
-            IEnumerable<int> Taught(JsonObject teacher, int gradeId) => (Json.Property((Json.Property(teacher, "GradeInfo") as JsonObject)?[gradeId.ToString()]
-                as JsonObject ?? [], "SubjectIds") as JsonArray ?? []).Select(Json.Int).OfType<int>();
-            var rows = GradesOf(branchId).SelectMany(g => RoleRecords().Where(r => r.Role == "Teacher").SelectMany(t => Taught(t.Record, g.Id).Select(subjectId => (
+            var rows = GradesOf(branchId).SelectMany(g => RoleRecords().Where(r => r.Role == "Teacher").SelectMany(t => GradeInfoIds(t.Record, g.Id, "SubjectIds").Select(subjectId => (
                 Grade: g.Record, GradeId: g.Id, Teacher: t.Record, SubjectId: subjectId, SubjectName: NameOf("Subjects", subjectId),
                 FullName: Json.String(g.Record, "Fullname") ?? Json.String(GradeDto(g.Id, g.Record), "Name"),
                 Email: Json.String(t.Record, "Email") ?? state.Accounts.Values.FirstOrDefault(a => a.ApplicationUserId == state.RoleLinks.GetValueOrDefault((t.Collection, t.Id)))?.Email)))).ToList();
@@ -137,5 +134,12 @@ public partial class PortalApi
             return Ok(new JsonObject());
         }
         return null;
+    }
+
+    /// <summary>The ids a role record's "GradeInfo" keeps for a grade in one of its lists (SubjectIds, TeacherRoleIds); none when it keeps none.</summary>
+    private static HashSet<int> GradeInfoIds(JsonObject? record, int gradeId, string list)
+    {
+        var kept = Json.Property(Json.Property(record ?? new JsonObject(), "GradeInfo") as JsonObject ?? new JsonObject(), gradeId.ToString()) as JsonObject;
+        return (Json.Property(kept ?? new JsonObject(), list) as JsonArray ?? []).Select(Json.Int).OfType<int>().ToHashSet();
     }
 }

@@ -87,9 +87,8 @@ public partial class PortalApi
             int? branchId = grade is null ? null : Json.Int(Json.Property(grade, "BranchId"));
             var teachers = state.Collection("Teachers").Where(t => branchId is int b && BranchIds(t.Value).Contains(b)).Select(t =>
             {
-                var kept = Json.Property(Json.Property(t.Value, "GradeInfo") as JsonObject ?? new JsonObject(), gradeId.ToString()) is JsonObject info
-                    && Json.Property(info, "SubjectIds") is JsonArray ids && ids.Count > 0 ? ids.Select(Json.Int).ToHashSet() : null;
-                var subjects = SubjectDtos(grade).OfType<JsonObject>().Select(s => Json.Int(Json.Property(s, "ModelId"))).Where(id => kept is null || kept.Contains(id))
+                var kept = GradeInfoIds(t.Value, gradeId, "SubjectIds");
+                var subjects = SubjectDtos(grade).OfType<JsonObject>().Select(s => Json.Int(Json.Property(s, "ModelId"))).Where(id => kept.Count == 0 || id is int subjectId && kept.Contains(subjectId))
                     .Select(id => (JsonNode?)new JsonObject
                     {
                         ["SubjectId"] = id, ["SubjectName"] = NameOf("Subjects", id ?? 0),
