@@ -3,7 +3,8 @@
 // test posts them; edits and deletions are the app's own PUT and DELETE).
 //   GET    StaffMembers/GetStudentsForBranch/{staffId}/{branchId}/{role} -> the Students whose grade (GradeId) is of that
 //          branch, each with its grade's fields (WithGrades below).
-//   Students answered as StudentInfoDTO (this route and Analytics/GetStudentsForGrade) carry their stored grade's
+//   Students answered as StudentInfoDTO (this route and Analytics/GetStudentsForGrade) carry their Name (a registered
+//          student's PersonalDetail "FirstName LastName", else its own Name) and their stored grade's
 //          GradeName = its Name, SectionName, GradeInitials = its Initials (the Grade model's name) and MonthlyFee.
 //   GET    Students/GetAllParentsOfStudent/{studentId} -> [{Item1 = id, Item2 = "FirstName LastName"}] of the
 //          Parents record whose id is the student's ParentId ([] when there is none).
@@ -123,6 +124,8 @@ public partial class PortalApi
     private JsonArray WithGrades(JsonArray students)
     {
         foreach (var student in students.OfType<JsonObject>())
+        {
+            student["Name"] = StudentName(student);
             if (state.Collection("Grades").TryGetValue(Json.Int(Json.Property(student, "GradeId")) ?? 0, out var grade))
             {
                 student["GradeName"] = Json.String(grade, "Name");
@@ -130,6 +133,7 @@ public partial class PortalApi
                 student["GradeInitials"] = Json.String(grade, "Initials");
                 student["MonthlyFee"] = Json.Property(grade, "MonthlyFee")?.DeepClone();
             }
+        }
         return students;
     }
 

@@ -67,6 +67,10 @@
 //     PUT  collection/{id} or collection/Update*/.../{id} -> replaces the record whose id is the
 //          LAST id in the route (404 when there is none); other actions upsert into their side
 //          collection "collection/action".  Answers the stored record.
+//          An edit names only the attachments it changed: when the PUT's body has "UploadIds" or
+//          "RemovedUploadURLs", the new record's UploadIds are the replaced record's UploadIds whose
+//          upload's Url does not end an address in RemovedUploadURLs, then the PUT's own UploadIds
+//          (each id once).
 //     DELETE collection/.../{id} -> removes the record whose id is the LAST id in the route; 404
 //          when there is none.
 //     A record with "UploadIds" is answered with "Uploads": [{ModelId, Url}] for the uploads it names.
@@ -543,9 +547,23 @@ public partial class PortalApi
         if (body is not JsonObject record) return Ok(body?.DeepClone());
         int id = route.Ids[^1];
         bool main = route.Action is null || route.ActionStartsWith("Update");
-        if (main && !state.Collection(route.Collection).ContainsKey(id)) return Plain(404, "No such record on the stand-in.");
+        JsonObject? stored = null;
+        if (main && !state.Collection(route.Collection).TryGetValue(id, out stored)) return Plain(404, "No such record on the stand-in.");
+        if (stored is not null && (Json.Property(record, "UploadIds") is not null || Json.Property(record, "RemovedUploadURLs") is not null))
+            KeepUploads(stored, record);
         state.Put(main ? route.Collection : route.Collection + "/" + route.Action, id, record);
         return Ok(Answer(record));
+    }
+
+    /// <summary>An edit names only the uploads it added and removed: the stored ones not removed stay before them.</summary>
+    private void KeepUploads(JsonObject stored, JsonObject record)
+    {
+        var removed = (Json.Property(record, "RemovedUploadURLs") as JsonArray ?? []).Select(u => u?.ToString() ?? "").ToList();
+        var kept = (Json.Property(stored, "UploadIds") as JsonArray ?? []).Select(Json.Int)
+            .Where(i => !(i.HasValue && state.Uploads.TryGetValue(i.Value, out var upload) && removed.Any(r => r.EndsWith("/" + upload.Url, StringComparison.OrdinalIgnoreCase))));
+        var ids = kept.Concat((Json.Property(record, "UploadIds") as JsonArray ?? []).Select(Json.Int)).Where(i => i.HasValue).Distinct();
+        foreach (string key in record.Select(p => p.Key).Where(k => k.Equals("UploadIds", StringComparison.OrdinalIgnoreCase) || k.Equals("Uploads", StringComparison.OrdinalIgnoreCase)).ToList()) record.Remove(key);
+        record["UploadIds"] = new JsonArray(ids.Select(i => (JsonNode?)i!.Value).ToArray());
     }
 
     private Reply GenericDelete(Route route)

@@ -77,7 +77,8 @@ public class AssignmentTests : IClassFixture<HostSession>
     {
         var posted = await SchoolData.PostForAssignments(session.Address, "Noor Shah");
         await SchoolData.PostLearning(session.Address, "dad@example.com");
-        var teacher = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("slides@example.com"), .. HostSession.ClaimCodes(posted.School.TeacherCode),
+        string teacherDevice = HostSession.NewDevice();
+        var teacher = await session.Run(teacherDevice, [.. HostSession.FirstUse("slides@example.com"), .. HostSession.ClaimCodes(posted.School.TeacherCode),
             "tap assignment_icon.png", "Grade 1 A", "wait 800", "tap NewAssignmentImage", "wait 800",
             "type HomeworkDetailsEditor Count the pictures on page 4", "tap camera_icon.png", HostSession.TestFile("photo.png"),
             "tap page_icon.png", "tap Image10", HostSession.TestFile("note.txt"), "tap puzzleIconImage", "wait 1500",
@@ -114,6 +115,24 @@ public class AssignmentTests : IClassFixture<HostSession>
         {
             var stored = session.State.Collection("Assignments").Values.Where(a => Json.Int(Json.Property(a, "CurrentGradeId")) == posted.GradeId).ToList();
             Assert.Contains(stored, a => Json.Property(a, "LearningSlideIds")?.ToJsonString() == "[9006,9007]");
+        }
+
+        // Edits send only the attachments they changed: a text edit keeps both, then one is swapped for a photo.
+        string[] openMaths = ["tap 2 - Subject(s)", "wait 300", "tap Mathematics", "wait 1000", "tap EditDiscardButton", "wait 800"];
+        var edits = await session.Run(teacherDevice, ["tap assignment_icon.png", "Grade 1 A", "wait 800", .. openMaths,
+            "type HomeworkDetailsEditor Count the pictures on page 5", "tap UploadButton", "OK", "wait 1500", .. openMaths,
+            "tap mainAttachmentsHandler > mainImage", "wait 800", "tap note.txt > trash_can_simple.png", "tap BackArrow", "wait 300",
+            "tap camera_icon.png", HostSession.TestFile("rotated.jpg"), "tap UploadButton", "OK", "wait 1500"]);
+        var kept = edits.Split("> tap mainAttachmentsHandler > mainImage")[1].Split("> tap note.txt")[0];
+        Assert.Contains("Label \"photo_resized.png\"", kept);
+        Assert.Contains("Label \"note.txt\"", kept);
+        lock (session.State.Gate)
+        {
+            var edited = session.State.Collection("Assignments").Values.Single(a => Json.String(a, "AllAssignmentDetails")?.StartsWith("Count the pictures on page 5") == true);
+            var urls = Json.Property(edited, "UploadIds")!.AsArray().Select(i => session.State.Uploads[Json.Int(i)!.Value].Url).ToList();
+            Assert.Equal(2, urls.Count);
+            Assert.EndsWith("/photo_resized.png", urls[0]);
+            Assert.EndsWith("/rotated_resized_rotated.jpg", urls[1]);
         }
     }
 }
