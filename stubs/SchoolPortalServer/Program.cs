@@ -549,8 +549,7 @@ public partial class PortalApi
         bool main = route.Action is null || route.ActionStartsWith("Update");
         JsonObject? stored = null;
         if (main && !state.Collection(route.Collection).TryGetValue(id, out stored)) return Plain(404, "No such record on the stand-in.");
-        if (stored is not null && (Json.Property(record, "UploadIds") is not null || Json.Property(record, "RemovedUploadURLs") is not null))
-            KeepUploads(stored, record);
+        if (stored is not null) KeepUploads(stored, record);
         state.Put(main ? route.Collection : route.Collection + "/" + route.Action, id, record);
         return Ok(Answer(record));
     }
@@ -558,6 +557,7 @@ public partial class PortalApi
     /// <summary>An edit names only the uploads it added and removed: the stored ones not removed stay before them.</summary>
     private void KeepUploads(JsonObject stored, JsonObject record)
     {
+        if (Json.Property(record, "UploadIds") is null && Json.Property(record, "RemovedUploadURLs") is null) return;
         var removed = (Json.Property(record, "RemovedUploadURLs") as JsonArray ?? []).Select(u => u?.ToString() ?? "").ToList();
         var kept = (Json.Property(stored, "UploadIds") as JsonArray ?? []).Select(Json.Int)
             .Where(i => !(i.HasValue && state.Uploads.TryGetValue(i.Value, out var upload) && removed.Any(r => r.EndsWith("/" + upload.Url, StringComparison.OrdinalIgnoreCase))));
