@@ -559,11 +559,11 @@ public partial class PortalApi
     {
         if (Json.Property(record, "UploadIds") is null && Json.Property(record, "RemovedUploadURLs") is null) return;
         var removed = (Json.Property(record, "RemovedUploadURLs") as JsonArray ?? []).Select(u => u?.ToString() ?? "").ToList();
-        var kept = (Json.Property(stored, "UploadIds") as JsonArray ?? []).Select(Json.Int)
-            .Where(i => !(i.HasValue && state.Uploads.TryGetValue(i.Value, out var upload) && removed.Any(r => r.EndsWith("/" + upload.Url, StringComparison.OrdinalIgnoreCase))));
-        var ids = kept.Concat((Json.Property(record, "UploadIds") as JsonArray ?? []).Select(Json.Int)).Where(i => i.HasValue).Distinct();
+        var kept = (Json.Property(stored, "UploadIds") as JsonArray ?? []).Select(Json.Int).OfType<int>()
+            .Where(i => !(state.Uploads.TryGetValue(i, out var upload) && removed.Any(r => r.EndsWith("/" + upload.Url, StringComparison.OrdinalIgnoreCase))));
+        var ids = kept.Concat((Json.Property(record, "UploadIds") as JsonArray ?? []).Select(Json.Int).OfType<int>()).Distinct();
         foreach (string key in record.Select(p => p.Key).Where(k => k.Equals("UploadIds", StringComparison.OrdinalIgnoreCase) || k.Equals("Uploads", StringComparison.OrdinalIgnoreCase)).ToList()) record.Remove(key);
-        record["UploadIds"] = new JsonArray(ids.Select(i => (JsonNode?)i!.Value).ToArray());
+        record["UploadIds"] = new JsonArray(ids.Select(i => (JsonNode?)i).ToArray());
     }
 
     private Reply GenericDelete(Route route)
