@@ -28,7 +28,8 @@ public class PastoralTests : IClassFixture<HostSession>
             "type \"e.g. Bullying, Disruption\" Disruption", "type \"Low / Medium / High\" Low", "type \"Staff Name or ID\" Tara Khan",
             "type \"e.g. Warning, Suspension\" Warning", "tap Save Incident", "Ok",
             "tap AddIncidentButton", "Grade 3 C", "2.) Lia Shah", "type \"e.g. Bullying, Disruption\" Late homework", "tap Save Incident", "Ok",
-            "type \"Filter by student, type, date...\" lia"]);
+            "type \"Filter by student, type, date...\" lia",
+            "tap Lia Shah > pen.png", "tap camera_icon.png", HostSession.TestFile("photo.png"), "tap Save Incident", "Ok"]);
         var afterSecond = output.Split("> type \"e.g. Bullying, Disruption\" Late homework")[1];
         Assert.Contains("[alert] Success: Incident added successfully.", afterSecond);
         var listed = afterSecond.Split("> Ok")[1].Split("> type")[0];
@@ -37,7 +38,15 @@ public class PastoralTests : IClassFixture<HostSession>
         Assert.Contains("Label \"Disruption\"", listed);
         var filtered = output.Split("> type \"Filter by student, type, date...\" lia")[1];
         Assert.Contains("Label \"Lia Shah\"", filtered);
-        Assert.DoesNotContain("Label \"Sam Shah\"", filtered);
+        Assert.DoesNotContain("Label \"Sam Shah\"", filtered.Split("> tap Lia Shah")[0]);
+        Assert.Contains("[alert] Success: Incident updated successfully.", filtered);
+        lock (session.State.Gate)
+        {
+            // The photo taken while editing reaches the stored incident.
+            var edited = session.State.Collection("BehaviourIncident").Values.Single(i => SchoolPortalServer.Json.String(i, "Type") == "Late homework");
+            var ids = SchoolPortalServer.Json.Property(edited, "UploadIds")!.AsArray();
+            Assert.EndsWith("/photo_resized.png", session.State.Uploads[SchoolPortalServer.Json.Int(Assert.Single(ids))!.Value].Url);
+        }
     }
 
     [Fact]

@@ -144,6 +144,8 @@ namespace TalvoTec.Custom.ViewModels.BehaviourTracking
                 iIncident.Status = updated.Status;
                 iIncident.Notes = updated.Notes;
                 iIncident.IncidentGroupId = updated.IncidentGroupId;
+                iIncident.UploadIds = updated.UploadIds;
+                iIncident.RemovedUploadURLs = updated.RemovedUploadURLs;
 
                 var iResult = await StaticReferences.HttpCommsObject.PutEntity<BehaviourIncidentDto>(iIncident, $"{iRoute}/{iIncident.ModelId}", StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
                 if (iResult.IsSuccessStatusCode)
