@@ -87,12 +87,13 @@ public class PortalState
 
     /// <summary>
     /// Stores a posted record. Its Id / ModelId (whichever it has; "Id" is added when it has
-    /// neither) keeps a non-zero value it came with, or gets a fresh one. Returns the id.
+    /// neither) keeps a non-zero value it came with that the collection does not hold yet, or gets
+    /// a fresh one: a POST adds a record and never replaces one. Returns the id.
     /// </summary>
     public int Add(string collection, JsonObject record)
     {
         int id = Json.RecordId(record);
-        if (id <= 0) id = NextId();
+        if (id <= 0 || Collection(collection).ContainsKey(id)) id = NextId();
         lastId = Math.Max(lastId, id);
         Json.SetRecordId(record, id);
         Collection(collection)[id] = record;

@@ -43,7 +43,8 @@
 //   Generic records (everything else):
 //     POST collection[/Post*|/Add*][/...] with a JSON object -> stored in the collection; the answer
 //          is the record's id as plain text (the app reads e.g. Users/AddUser's body as the new PK).
-//          Id / ModelId: a non-zero one is kept, zero/missing gets a fresh id (one counter for all).
+//          Id / ModelId: a non-zero one the collection does not hold yet is kept; zero/missing, or
+//          one it already holds, gets a fresh id (one counter for all): a POST never replaces a record.
 //     POST collection/<other action> with a JSON object -> stored the same way, but in the side
 //          collection "collection/action", so e.g. FeeVouchers/CollectPayment is kept without
 //          showing up in the FeeVouchers lists.

@@ -29,7 +29,9 @@ public class PastoralTests : IClassFixture<HostSession>
             "type \"e.g. Warning, Suspension\" Warning", "tap Save Incident", "Ok",
             "tap AddIncidentButton", "Grade 3 C", "2.) Lia Shah", "type \"e.g. Bullying, Disruption\" Late homework", "tap Save Incident", "Ok",
             "type \"Filter by student, type, date...\" lia",
-            "tap Lia Shah > pen.png", "tap camera_icon.png", HostSession.TestFile("photo.png"), "tap Save Incident", "Ok"]);
+            "tap Lia Shah > pen.png", "tap camera_icon.png", HostSession.TestFile("photo.png"), "tap Save Incident", "Ok",
+            "type \"Filter by student, type, date...\" \"\"", "tap Disruption > trash_can_simple.png", "yes", "Ok",
+            "tap AddIncidentButton", "Grade 3 C", "1.) Sam Shah", "type \"e.g. Bullying, Disruption\" Bullying", "tap Save Incident", "Ok", "show"]);
         var afterSecond = output.Split("> type \"e.g. Bullying, Disruption\" Late homework")[1];
         Assert.Contains("[alert] Success: Incident added successfully.", afterSecond);
         var listed = afterSecond.Split("> Ok")[1].Split("> type")[0];
@@ -46,7 +48,14 @@ public class PastoralTests : IClassFixture<HostSession>
             var edited = session.State.Collection("BehaviourIncident").Values.Single(i => SchoolPortalServer.Json.String(i, "Type") == "Late homework");
             var ids = SchoolPortalServer.Json.Property(edited, "UploadIds")!.AsArray();
             Assert.EndsWith("/photo_resized.png", session.State.Uploads[SchoolPortalServer.Json.Int(Assert.Single(ids))!.Value].Url);
+            // An incident added after a deletion is added beside the others, replacing none.
+            var types = session.State.Collection("BehaviourIncident").Values.Select(i => SchoolPortalServer.Json.String(i, "Type"));
+            Assert.Equal(["Late homework", "Bullying"], types);
         }
+        var afterDeletion = output.Split("> show")[1];
+        Assert.Contains("Label \"Late homework\"", afterDeletion);
+        Assert.Contains("Label \"Bullying\"", afterDeletion);
+        Assert.DoesNotContain("Label \"Disruption\"", afterDeletion);
     }
 
     [Fact]

@@ -21,7 +21,7 @@ public static partial class SchoolData
 
         static object Slide(int id, string title, string url, string transcript, bool enabled) =>
             new { Id = id, Title = title, Url = url, Transcript = transcript, IsEnabled = enabled };
-        await Add("LearningGrades", new
+        var tree = new
         {
             Id = 9001, Title = "Grade-1", SchoolName = "Hill School", IsEnabled = true,
             LearningSubjects = new object[]
@@ -52,7 +52,11 @@ public static partial class SchoolData
                 },
                 new { Id = 9010, Title = "English", IsEnabled = true, LearningChapters = Array.Empty<object>() },
             },
-        });
+        };
+        // A second test on the same stand-in puts the tree back as posted (a POST would add another).
+        var putBack = await comms.PutEntity(tree, "LearningGrades/9001", jwt);
+        if (putBack.StatusCode == System.Net.HttpStatusCode.NotFound) await Add("LearningGrades", tree);
+        else putBack.EnsureSuccessStatusCode();
         foreach (string scholar in scholars) await Add("Users/ValidateReinforcementScholarRole", new { Username = scholar });
     }
 
