@@ -4,13 +4,16 @@
 //   HeadlessHost.cs   - builds the app, creates its Window with plain handlers, starts it, answers
 //                       alerts, action sheets and prompts, and runs the input loop;
 //   TextScreen.cs     - the screen: prints the page shown and carries out the commands;
-//   DeviceStandIns.cs - the camera, file picker, GPS, speaker, clipboard, browser and launcher.
+//   DeviceStandIns.cs - the camera, file picker, GPS, speaker, clipboard, browser and launcher;
+//   SystemBrowser.cs  - the system's browser that Process.Start opens an address with (--browse).
 // Commands, one a line on standard input:
 //   tap NAME-or-TEXT | type NAME TEXT | pick NAME ITEM | back | show | wait [MS] | quit
 // An alert, action sheet or prompt is answered by the next line. End of input quits.
 // Start: dotnet run --project host
 using TalvoTecHost;
 
+if (args is ["--browse", var address]) Environment.Exit(await SystemBrowser.Visit(address));
+SystemBrowser.PutFirstOnPath();
 var dispatcher = HostDispatcher.Install();
 DependencyService.Register<Microsoft.Maui.Controls.Internals.IFontNamedSizeService, HostFontNamedSizes>();
 try

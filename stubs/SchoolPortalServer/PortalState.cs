@@ -47,6 +47,12 @@ public class PortalState
     /// <summary>PIN codes sent, by the auth guid handed back with them.</summary>
     public Dictionary<string, string> Otps { get; } = new();
 
+    /// <summary>Sign-in service: by e-mail, the password made at that account's first sign-in with a provider.</summary>
+    public Dictionary<string, string> SignInPasswords { get; } = new(StringComparer.OrdinalIgnoreCase);
+
+    /// <summary>Sign-in service: by the app's session id, the e-mail signed in with.</summary>
+    public Dictionary<string, string> SignInSessions { get; } = new();
+
     /// <summary>Role records linked to accounts by their code: (collection, record id) to ApplicationUserId.</summary>
     public Dictionary<(string Collection, int Id), string> RoleLinks { get; } = new();
 

@@ -37,6 +37,12 @@
 //          There is no SMS or e-mail gateway: each message goes to the outbox, written to the
 //          console ("[outbox] to ...") and listed at GET /test/outbox (tests only).
 //     Any other Authorize/... or Account/... route -> 404 (no meeting service).
+//   Sign-in with Google, Microsoft, ... (a plain stand-in of the providers' sign-in service, no provider):
+//     GET  mobileauth/{app}/manual/start/{scheme}/{sessionId}?email=E (what the browser visits, signed in
+//          with the provider as E) -> the session is signed in as E, with E's password: a random one made
+//          at E's first sign-in and kept; a short plain text page. 400 without an e-mail.
+//     GET  mobileauth/{app}/RetrieveWindowsAuthResult/{sessionId} -> {"Item1": E, "Item2": password} once
+//          the session is signed in; 404 before that (the app keeps polling).
 //   Family link (a parent's family ID: the Family.FamilyGuid of the Users record the app posted):
 //     GET  Students/ShareFamilyLink/{contact} -> the caller's family ID goes to the outbox for the
 //          contact; 404 when the caller has no Users record with a family.
@@ -421,6 +427,8 @@ public partial class PortalApi
     {
         if (route.Is("Authorize") || route.Is("Account"))
             return AccountRoutes(ctx, method, route, body);
+        if (route.Is("mobileauth") && method == "GET")
+            return SignInService(ctx, route);
         if (route.Is("Users", "DeleteAccount") && method == "DELETE")
             return DeleteAccount(caller);
         if (LearningReply(method, route = LearningRoute(route), body) is { } learningReply)
@@ -912,6 +920,27 @@ public partial class PortalApi
             return Plain(200, "Sent.");
         }
         return Plain(404, "The stand-in has no such account service (no meetings).");
+    }
+
+    /// <summary>The providers' sign-in service (see the route list): a browser signs a session in, the app polls for it.</summary>
+    private Reply SignInService(HttpContext ctx, Route route)
+    {
+        var segments = route.Segments;
+        if (segments.Count == 6 && segments[2].Equals("manual", StringComparison.OrdinalIgnoreCase) && segments[3].Equals("start", StringComparison.OrdinalIgnoreCase))
+        {
+            string? email = ctx.Request.Query["email"].FirstOrDefault();
+            if (string.IsNullOrWhiteSpace(email)) return Plain(400, "Nobody signed in with the provider.");
+            if (!state.SignInPasswords.ContainsKey(email)) state.SignInPasswords[email] = Convert.ToHexString(RandomNumberGenerator.GetBytes(12));
+            state.SignInSessions[segments[5]] = email;
+            return Plain(200, $"Signed in with {segments[4]} as {email}. You can return to the app.");
+        }
+        if (segments.Count == 4 && segments[2].Equals("RetrieveWindowsAuthResult", StringComparison.OrdinalIgnoreCase))
+        {
+            return state.SignInSessions.TryGetValue(segments[3], out var email)
+                ? Ok(new JsonObject { ["Item1"] = email, ["Item2"] = state.SignInPasswords[email] })
+                : Plain(404, "Not signed in yet.");
+        }
+        return Plain(404, "The stand-in has no such sign-in route.");
     }
 
     /// <summary>

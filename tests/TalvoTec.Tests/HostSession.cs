@@ -37,8 +37,9 @@ public sealed class HostSession : IAsyncLifetime
     /// lazy sequence may wait for what the app sent, e.g. a PIN in the outbox); returns all it printed.</summary>
     public Task<string> Run(string device, params IEnumerable<string> commands) => RunAt(null, device, commands);
 
-    /// <summary>Runs the program as Run does, on a device whose GPS reports this "latitude,longitude".</summary>
-    public async Task<string> RunAt(string location, string device, IEnumerable<string> commands)
+    /// <summary>Runs the program as Run does, on a device whose GPS reports this "latitude,longitude", and whose
+    /// browser, when signIn names an account, is signed in with the providers as that account.</summary>
+    public async Task<string> RunAt(string location, string device, IEnumerable<string> commands, string signIn = null)
     {
         var start = new ProcessStartInfo("dotnet", HostAssembly())
         {
@@ -50,6 +51,7 @@ public sealed class HostSession : IAsyncLifetime
         start.Environment["XDG_DATA_HOME"] = Path.Combine(device, ".local", "share");
         start.Environment["TALVOTEC_SERVER"] = Address.TrimEnd('/') + "/";
         start.Environment["TALVOTEC_LOCATION"] = location;
+        start.Environment["TALVOTEC_SIGNIN"] = signIn;
         using var process = Process.Start(start)!;
         var output = process.StandardOutput.ReadToEndAsync();
         var errors = process.StandardError.ReadToEndAsync();

@@ -112,4 +112,30 @@ public class SignInMoreTests : IClassFixture<HostSession>
             Assert.Equal("Reed", Json.String((System.Text.Json.Nodes.JsonObject)Json.Property(user, "PersonalDetail"), "LastName"));
         }
     }
+
+    [Fact]
+    public async Task SigningInWithGoogleRegistersTheAccountAndAnotherDeviceSignsInWithMicrosoftOnTheLoginPage()
+    {
+        await SchoolData.Post(session.Address);
+        const string account = "gina@example.com";
+        string[] googleOnAccountOptions = ["tap NextButton", "tap Google", "wait 8000", "show", "Skip For Now"];
+        var first = await session.RunAt(null, HostSession.NewDevice(), googleOnAccountOptions, account);
+        string userId;
+        lock (session.State.Gate) userId = session.State.Accounts[account].ApplicationUserId;
+        var second = await session.RunAt(null, HostSession.NewDevice(), [.. googleOnAccountOptions,
+            "tap Accounts", "tap Log Off", "Yes", "wait 500", "tap Microsoft", "wait 8000", "show"], account);
+
+        Assert.Contains("/mobileauth/APP_ID_PLACEHOLDER/manual/start/Google/", first);
+        Assert.Contains("[alert] Professional Profile Setup", first);
+        Assert.Contains("== GeneralUserHomePage", first.Split("> Skip For Now")[1]);
+        var onTheLoginPage = second.Split("> tap Microsoft")[1];
+        Assert.Contains("/mobileauth/APP_ID_PLACEHOLDER/manual/start/Microsoft/", onTheLoginPage);
+        Assert.Contains("== GeneralUserHomePage", onTheLoginPage.Split("> show")[1]);
+        lock (session.State.Gate)
+        {
+            // One account and one user for both devices and both providers.
+            Assert.Equal(userId, session.State.Accounts[account].ApplicationUserId);
+            Assert.Single(session.State.Collection("Users").Values, u => Json.String(u, "ApplicationUserId") == userId);
+        }
+    }
 }
