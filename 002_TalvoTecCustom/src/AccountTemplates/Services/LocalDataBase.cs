@@ -80,8 +80,8 @@ namespace TalvoTec.Custom.AccountTemplates.Services
             var appStates = _MainDataBase.Table<AppState>().ToListAsync().Result;
             if (appStates.Count == 0)
             {
-                // Not awaited; a read straight after construction can still see no AppState row.
-                _MainDataBase.InsertAsync(new AppState() { IsLocalNotificationRegistered = false });
+                // Waited for, so a read straight after construction finds the AppState row.
+                _MainDataBase.InsertAsync(new AppState() { IsLocalNotificationRegistered = false }).Wait();
             }
         }
 
@@ -304,15 +304,15 @@ namespace TalvoTec.Custom.AccountTemplates.Services
             if (whereEntry == null)
             {
                 UserAccountInfo userInfo = new UserAccountInfo();
-                CreateUserInfoAsync(userInfo);
+                _MainDataBase.InsertAsync(userInfo).Wait();
                 whereEntry = userInfo;
             }
 
             MainUserInfoAccount = whereEntry;
 
             var AppSate = MainAppState;
-            // Id is set by SQLite on insert, so for a row created just above it may still be 0
-            // here because that insert is not awaited.
+            // Id is set by SQLite on insert; a row created just above has it because that insert
+            // is waited for.
             AppSate.LastLoggedInUserId = whereEntry.Id;
             await UpdateAppStateLocallyAsync(AppSate);
         }
