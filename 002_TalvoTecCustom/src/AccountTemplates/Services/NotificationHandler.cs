@@ -125,7 +125,14 @@ namespace TalvoTec.Custom.AccountTemplates.Services
             _timer.Elapsed += async (sender, e) =>
             {
                 // "-1" is passed as the id on each timed sync, with sound enabled.
-                await SyncNotificationsFromServer("-1", false);
+                try
+                {
+                    await SyncNotificationsFromServer("-1", false);
+                }
+                catch (Exception)
+                {
+                    // A failed sync is retried on the next tick.
+                }
             };
             _timer.Start();
 
