@@ -280,8 +280,14 @@ public class StaticReferences
         {
             //check if virtual user has been created and if not run registration steps
             IsVirtualUserVerificationInProgress = true;
-            HasVirtualUserBeenVerified = await Registration.RunNewVirtualUserRegistrationSequenceAsync();
-            IsVirtualUserVerificationInProgress = false;
+            try
+            {
+                HasVirtualUserBeenVerified = await Registration.RunNewVirtualUserRegistrationSequenceAsync();
+            }
+            finally
+            {
+                IsVirtualUserVerificationInProgress = false;
+            }
         }
 
 
@@ -291,9 +297,15 @@ public class StaticReferences
             // Runs even if user registration just failed, passing whatever virtual account the
             // database currently holds.
             IsVirtualUserTokenVerificationInProgress = true;
-            // run  database object check again, to ensure it is reloaded in case something changed
-            HasVirtualUserTokenBeenVerified = await Registration.RunUserJWTSequenceAsync(DataBase.VirtualUserInfoAccount, false);
-            IsVirtualUserTokenVerificationInProgress = false;
+            try
+            {
+                // run  database object check again, to ensure it is reloaded in case something changed
+                HasVirtualUserTokenBeenVerified = await Registration.RunUserJWTSequenceAsync(DataBase.VirtualUserInfoAccount, false);
+            }
+            finally
+            {
+                IsVirtualUserTokenVerificationInProgress = false;
+            }
         }
 
         // notify listeners once both the virtual user and its token have been verified
