@@ -272,9 +272,10 @@ public partial class CustomImageButton : ContentView
 
 	private async Task FetchAndDisplayMultipleTutorialVideos(object sender)
 	{
-        // The UI is unfrozen only on the last line, so an exception thrown before that leaves the
-        // home page frozen.
+        // The UI is unfrozen in the finally block, so it is unfrozen even when an exception is thrown.
         StaticReferences.CurrentHomePage.FreezeUI();
+        try
+        {
         await Animator.SpongeEffect(sender, AnimationSpeed.Fast);
 
 		var result = await StaticReferences.HttpCommsObject.GetEntity<List<VideoListItemDto>>($"Users/GetMultipleTutorialLinks/{LogicalId.ToString()}", StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
@@ -307,7 +308,11 @@ public partial class CustomImageButton : ContentView
 
             }
 		} 
+        }
+        finally
+        {
         StaticReferences.CurrentHomePage.UnFreezeUI();
+        }
 
     }
 
