@@ -81,11 +81,18 @@ public partial class CustomListView : CustomCommonView
                     originalList.Add(item);
                 }
             }
-            else if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Move)
+            else if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace)
             {
                 foreach (var item in e.OldItems.Cast<ListInfoAppViewModel>())
                 {
                     originalList.Remove(item);
+                }
+                if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace)
+                {
+                    foreach (var item in e.NewItems.Cast<ListInfoAppViewModel>())
+                    {
+                        originalList.Add(item);
+                    }
                 }
             }
             else if(e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
@@ -208,9 +215,22 @@ public partial class CustomListView : CustomCommonView
     ObservableCollection<ListInfoAppViewModel> currentCollection;
  
     public static readonly BindableProperty ItemsSourceProperty =
-        BindableProperty.Create(nameof(ItemsSource), typeof(ObservableCollection<ListInfoAppViewModel>), typeof(CustomListView), defaultBindingMode: BindingMode.TwoWay);
+        BindableProperty.Create(nameof(ItemsSource), typeof(ObservableCollection<ListInfoAppViewModel>), typeof(CustomListView), defaultBindingMode: BindingMode.TwoWay, propertyChanged: OnItemsSourceChanged);
     public static readonly BindableProperty SelectionModeProperty =
-        BindableProperty.Create(nameof(SelectionMode), typeof(SelectionMode), typeof(CustomListView), defaultBindingMode: BindingMode.TwoWay);
+        BindableProperty.Create(nameof(SelectionMode), typeof(SelectionMode), typeof(CustomListView), defaultBindingMode: BindingMode.TwoWay, propertyChanged: (b, o, n) => ((CustomListView)b).mainListView.SelectionMode = (SelectionMode)n);
+
+    private static void OnItemsSourceChanged(BindableObject bindable, object oldValue, object newValue)
+    {
+        var view = (CustomListView)bindable;
+        if (!view.collectionChangedSubscribed && newValue is ObservableCollection<ListInfoAppViewModel> value)
+        {
+            view.mainListView.ItemsSource = value;
+            view.currentCollection = value;
+            view.originalList.AddRange(value);
+            value.CollectionChanged += view.CustomListView_CollectionChanged;
+            view.collectionChangedSubscribed = true;
+        }
+    }
 	#endregion
 
     public CustomListView()
@@ -314,6 +334,7 @@ public partial class CustomListView : CustomCommonView
         // in None mode the tapped item is cleared too, so SelectedItems is left empty.
         if (SelectionMode == SelectionMode.Single || SelectionMode == SelectionMode.None)
         {
+            triggeredByTap = true;
             foreach (var item in SelectedItems)
             {
                 if (item.IsSelected)
@@ -324,6 +345,7 @@ public partial class CustomListView : CustomCommonView
                     }
                 }
             }
+            triggeredByTap = false;
             SelectedItems.Clear();
         }
         // A null model only clears selection state and records nothing.
