@@ -49,12 +49,16 @@ public partial class MainFlyoutPage : FlyoutPage
         if (item.TargetType == typeof(AccountAppPlaceholderHomePage))
         {
             var HomePage = StaticReferences.HomePageObject;
+            this.Detail = HomePage;
         }
         else if (item.TargetType == typeof(LoginPage) && LoginPage.IsLoggedIn == true)
         {
         }
         else
+        {
             item.ViewPage.Title = item.Title;
+            this.Detail = item.ViewPage;
+        }
 
         // Clearing the selection lets the same item be tapped again.
         flyoutPage.ListView.SelectedItem = null;
