@@ -14,7 +14,7 @@ namespace TalvoTec.Custom.AccountTemplates.Views.StoryBoards.FirstUse
 {
     /// <summary>
     /// First-run account step: pre-fills contact details from sign-in and records that the step was
-    /// passed before saving.
+    /// passed, undone when the save fails.
     /// </summary>
     public class InitialUserModelViewPage : UserModelViewPage, IStoryBoardPage
     {
@@ -75,13 +75,20 @@ namespace TalvoTec.Custom.AccountTemplates.Views.StoryBoards.FirstUse
         {
             var AppState = StaticReferences.DataBase.MainAppState;
 
-            // The flag is saved locally before the remote update, so it stays set even when
-            // UpdateRemoteModel returns false.
+            // The flag is saved locally before the remote update, which reads it once the save
+            // succeeds, and is cleared again when UpdateRemoteModel returns false.
             AppState.HasInitialAccountPageBeenCrossed = true;
 
             await StaticReferences.DataBase.UpdateAppStateLocallyAsync(AppState);
 
-            return await MVVM.UpdateRemoteModel();
+            if (!await MVVM.UpdateRemoteModel())
+            {
+                AppState.HasInitialAccountPageBeenCrossed = false;
+                await StaticReferences.DataBase.UpdateAppStateLocallyAsync(AppState);
+                return false;
+            } //EOIf
+
+            return true;
         } //EOMethod
 
         public async Task<bool> Back()
