@@ -21,10 +21,9 @@ namespace TalvoTec.Custom.AccountTemplates.Views.StoryBoards.FirstUse
         private InitialTeacherRegistrationPage InitialTeacherRegistrationPage;
         private InitialAdministratorRegistrationPage InitialAdministratorRegistrationPage;
         /// <summary>
-        /// Accountant and Auditor are not part of this check, so ticking only one of them does not
-        /// let Next go on.
+        /// True when any role check box is ticked, Accountant and Auditor included.
         /// </summary>
-        private bool IsAnyRoleSelected => ParentRoleCheckBox.IsChecked || TeacherRoleCheckBox.IsChecked || AdministratorRoleCheckBox.IsChecked || CoordinatorRoleCheckBox.IsChecked || DriverRoleCheckBox.IsChecked;
+        private bool IsAnyRoleSelected => ParentRoleCheckBox.IsChecked || TeacherRoleCheckBox.IsChecked || AdministratorRoleCheckBox.IsChecked || CoordinatorRoleCheckBox.IsChecked || DriverRoleCheckBox.IsChecked || AccountantRoleCheckBox.IsChecked || AuditorRoleCheckBox.IsChecked;
         /// <summary>
         /// RootView is the starting view of the page.
         /// </summary>
