@@ -31,8 +31,9 @@ public partial class StudentSubjectResultFooterView : ContentView, IHtmlHeaderDi
         TotalPercentage = studentTermResultViewModel.MarksAttained;
         // BindingContext is set only after all three totals are assigned, because these properties
         // raise no change notifications; bindings read the values once when the context is set, so
-        // a later ComputeStats call shows new totals only because BindingContext is assigned
-        // again.
+        // a later ComputeStats call shows new totals only because BindingContext is cleared and
+        // assigned again.
+        BindingContext = null;
         BindingContext = this;
     }
 
