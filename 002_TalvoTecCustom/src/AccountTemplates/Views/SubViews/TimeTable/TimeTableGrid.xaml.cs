@@ -11,6 +11,7 @@ public partial class TimeTableGrid : ContentView
     public void CreateTimeTableRows(List<TimeTablePeriodViewModel> organizedPeriods)
     {
         mainGrid.Children.Clear();
+        mainGrid.RowDefinitions.Clear();
 
         // Integer division drops any trailing periods that do not fill a whole row. With 23
         // periods there are 3 rows, and the last 2 periods are not shown.
@@ -18,8 +19,7 @@ public partial class TimeTableGrid : ContentView
         
         for (int row = 0; row < rowCount; row++)
         {
-            // Children are cleared but RowDefinitions are not, so each call adds rows on top of
-            // those from earlier calls.
+            // Children and RowDefinitions are cleared, so each call rebuilds the rows from scratch.
             mainGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
 
             for (int col = 0; col < 7; col++)
