@@ -24,8 +24,8 @@ namespace TalvoTec.Custom.Converters
             if (type == typeof(DateTime)) 
             {
                 var dateTime = (DateTime)value;
-                // The parameter must be set, since ToString is called on it directly.
-                return dateTime.ToString(parameter.ToString() == "True" ? AppConfig.DateTimeStringFormat : AppConfig.DateStringFormat, CultureInfo.InvariantCulture);
+                // A missing parameter selects the date-only format.
+                return dateTime.ToString(parameter?.ToString() == "True" ? AppConfig.DateTimeStringFormat : AppConfig.DateStringFormat, CultureInfo.InvariantCulture);
             }
             else if (type == typeof(DateTime?))
             {
@@ -34,7 +34,7 @@ namespace TalvoTec.Custom.Converters
                 {
                     return null;
                 }
-                return dateTime.Value.ToString(parameter.ToString() == "True" ? AppConfig.DateTimeStringFormat : AppConfig.DateStringFormat, CultureInfo.InvariantCulture);
+                return dateTime.Value.ToString(parameter?.ToString() == "True" ? AppConfig.DateTimeStringFormat : AppConfig.DateStringFormat, CultureInfo.InvariantCulture);
             }
 
             // Any other value type produces null instead of text.
