@@ -18,7 +18,7 @@ namespace TalvoTec.Custom.Converters
         };
         public object? Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
         {
-            if (String.IsNullOrEmpty(value.ToString()))
+            if (String.IsNullOrEmpty(value?.ToString()))
             {
                 // Reads "Primary" from the first merged resource dictionary only.
                 return App.Current.Resources.MergedDictionaries.First()["Primary"] as Microsoft.Maui.Graphics.Color;
