@@ -12,11 +12,11 @@ namespace TalvoTec.Custom.Converters
     {
         public object Convert(object? value, Type targetType, object parameter, CultureInfo culture)
         {
-            if(value.ToString() == "Numeric")
+            if(value?.ToString() == "Numeric")
             {
                 return Keyboard.Numeric;
             }
-            else if (value.ToString() == "Text")
+            else if (value?.ToString() == "Text")
             {
                 return Keyboard.Text;
             }
@@ -26,7 +26,7 @@ namespace TalvoTec.Custom.Converters
 
         public object? ConvertBack(object value, Type targetType, object? parameter, CultureInfo culture)
         {
-            return (value as Keyboard).ToString();
+            return (value as Keyboard)?.ToString();
         }
     }
 }
