@@ -117,7 +117,7 @@ namespace TalvoTec.Custom.Drawables
                 result = MaxValue - result;
             }
 
-            var color = GetGradientColor(result, Thresholds);
+            var color = GetGradientColor(result * 100 / MaxValue, Thresholds);
             DrawFilledArc(canvas, center.X - radius, center.Y - radius + minRadiusOffset, radius, color, 180 - end, 180);
         }
     }
