@@ -33,7 +33,8 @@
 //     GET  Authorize/GenerateAndSendOtpToDestination/{dest} (also ...ToRegisteredUser/{user}/{mode},
 //          RecoverUsernameViaEmail/{email}) -> a 6-digit PIN kept under a new auth guid (the answer);
 //     POST Authorize/ValidateOTP (TwoFADto {AuthGuid, OTP}) -> 200 for the right PIN, else 400.
-//     GET  Authorize/SendSmsOrEmail/{dest}/{message}, SendSmsOrEmailToDestination/{message}/{dest}.
+//     GET  Authorize/SendSmsOrEmail/{dest}/{message}, SendSmsOrEmailToDestination/{message}/{dest} (each
+//          escaped; a "/" comes as %2F).
 //          There is no SMS or e-mail gateway: each message goes to the outbox, written to the
 //          console ("[outbox] to ...") and listed at GET /test/outbox (tests only).
 //     Any other Authorize/... or Account/... route -> 404 (no meeting service).
@@ -911,12 +912,12 @@ public partial class PortalApi
         }
         if (method == "GET" && route.Is("Authorize", "SendSmsOrEmail") && route.Segments.Count > 3)
         {
-            Send(route.Segments[2], string.Join('/', route.Segments.Skip(3)));
+            Send(Uri.UnescapeDataString(route.Segments[2]), Uri.UnescapeDataString(string.Join('/', route.Segments.Skip(3))));
             return Plain(200, "Sent.");
         }
         if (method == "GET" && route.Is("Authorize", "SendSmsOrEmailToDestination") && route.Segments.Count > 3)
         {
-            Send(route.Segments[^1], string.Join('/', route.Segments.Skip(2).SkipLast(1)));
+            Send(Uri.UnescapeDataString(route.Segments[^1]), Uri.UnescapeDataString(string.Join('/', route.Segments.Skip(2).SkipLast(1))));
             return Plain(200, "Sent.");
         }
         return Plain(404, "The stand-in has no such account service (no meetings).");

@@ -28,11 +28,10 @@ namespace TalvoTec.Custom.Helpers
             if (AppHelper.IsValidPhoneNumber(emailOrPhoneNumber)) emailOrSms = "Sms";
             else emailOrSms = "Email";
 
-            // Contact and message go into the URL path, so characters such as "/" change the
-            // route.
+            // Contact and message go into the URL path, so they are escaped before sending.
             HttpResponseMessage response =
                 await StaticReferences.HttpCommsObject.GetEntity($"Authorize/SendSmsOrEmail/" +
-                $"{emailOrPhoneNumber}/{message}", StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
+                $"{Uri.EscapeDataString(emailOrPhoneNumber)}/{Uri.EscapeDataString(message)}", StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
 
             // The spinner stops before the alert, so it is not left running while the user reads
             // it.
@@ -54,7 +53,7 @@ namespace TalvoTec.Custom.Helpers
         public static async Task SendMessageToDestination(string message, string destination)
         {
             var response = await StaticReferences.HttpCommsObject.GetEntity($"Authorize/SendSmsOrEmailToDestination/" +
-                $"{message}/{destination}", StaticReferences.DataBase.VirtualUserInfoAccount.JWTToken);
+                $"{Uri.EscapeDataString(message)}/{Uri.EscapeDataString(destination)}", StaticReferences.DataBase.VirtualUserInfoAccount.JWTToken);
         }
 
         /// <summary>
