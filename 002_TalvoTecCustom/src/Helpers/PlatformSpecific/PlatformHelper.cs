@@ -77,6 +77,7 @@ public abstract class PlatformHelper {
             var files = await FilePicker.Default.PickMultipleAsync(options);
 
             foreach (var file in files) {
+                image = null;
                 if (file != null) {
                     localFilePath = file.FullPath;
                     if (file.FileName.EndsWith("jpg", StringComparison.OrdinalIgnoreCase) == true ||
@@ -195,9 +196,14 @@ public abstract class PlatformHelper {
             // Calculate the scaling ratio preserving the aspect ratio
             float widthRatio = (float)maxWidth / originalWidth;
             float heightRatio = (float)maxHeight / originalHeight;
-            float ratio = Math.Min(widthRatio, heightRatio);
+            // Capped at 1, so a picture already within the bounds keeps its size.
+            float ratio = Math.Min(1f, Math.Min(widthRatio, heightRatio));
 
+#if WINDOWS
+            var resizedImage = originalImage.Resize(originalWidth * ratio, originalHeight * ratio, ResizeMode.Fit, false);
+#else
             var resizedImage = originalImage;
+#endif
 
             // Save the image to the new file path
             using (var output = File.Create(newFilePath)) {
