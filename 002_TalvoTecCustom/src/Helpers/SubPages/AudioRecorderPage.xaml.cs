@@ -125,11 +125,15 @@ public partial class AudioRecorderPage : ContentPage, IPopupPage
 
     private void Recording_Tapped(object sender, EventArgs e)
     {
-        // This only acts while the record icon shows. A tap while the pause icon shows does
-        // nothing here.
+        // This starts or resumes while the record icon shows, and pauses while the pause icon
+        // shows.
         if (StartRecordingImage.Source == startRecordingIcon)
         {
             StartOrResumeRecording(false);
+        }
+        else
+        {
+            PauseRecording();
         }
     }
 
@@ -207,6 +211,10 @@ public partial class AudioRecorderPage : ContentPage, IPopupPage
         {
             // Reset the start time and paused count before recording begins, so the new clip's
             // duration starts from zero.
+            if (forceRestart)
+            {
+                App.CurrentPlatform.ResetRecording();
+            }
             StartRecordingTimer();
             App.CurrentPlatform.StartRecording();
         }
@@ -215,6 +223,7 @@ public partial class AudioRecorderPage : ContentPage, IPopupPage
             App.CurrentPlatform.ResumeRecording();
         }
         StopRecordingImage.Source = stopActiveIcon;
+        RetryRecordingImage.Source = retryActiveIcon;
     }
 
     private void StartRecordingTimer()
@@ -256,6 +265,9 @@ public partial class AudioRecorderPage : ContentPage, IPopupPage
             return;
         }
 
+        // Save any recording still in progress so it is included with the others.
+        StopRecording_Tapped(sender, e);
+
         if (RecordingsCollection.Count > 0)
         {
             // Raised only when there is at least one recording. Sender and args are always null,
@@ -271,6 +283,7 @@ public partial class AudioRecorderPage : ContentPage, IPopupPage
         // Stop any recording in progress. A null or empty path means nothing was being recorded,
         // so there is no file to delete.
         var fullName = App.CurrentPlatform.StopRecording();
+        StopRecordingTimer();
         if(!string.IsNullOrEmpty(fullName))
         {
             File.Delete(fullName);
@@ -301,6 +314,13 @@ public partial class AudioRecorderPage : ContentPage, IPopupPage
 
     protected override bool OnBackButtonPressed()
     {
+        // Leaving by the back button stops a recording in progress, as Cancel does.
+        var fullName = App.CurrentPlatform.StopRecording();
+        StopRecordingTimer();
+        if (!string.IsNullOrEmpty(fullName))
+        {
+            File.Delete(fullName);
+        }
         return base.OnBackButtonPressed();
     }
 }
