@@ -183,7 +183,8 @@ public partial class UploadsHandlerPage : ContentPage
 
             else if (vm.FileLocation == PickedFileLocation.Remote && GetType() == typeof(UploadsHandlerPage))
             {
-                DownloadAndPrompt(vm);
+                var localPath = await DownloadFile(vm.SourceUrl);
+                Prompt(vm, localPath);
             }
 
             else if (vm.FileLocation == PickedFileLocation.Local || vm.FileLocation == PickedFileLocation.LocalTemporary)
