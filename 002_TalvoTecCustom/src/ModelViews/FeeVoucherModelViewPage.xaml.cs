@@ -64,9 +64,10 @@ public class FeeVoucherModelViewPage : ModelViewPage
         // The flag passed in and the zone applied come from AppHelper; the month comparison below
         // is made against this date.
         var pakistanTime = AppHelper.GetPakistanDateTime(false);
-        // Year and month are compared separately, so a voucher for 2026-01 against a current
-        // 2025-06 fails the month test and is locked.
-        if (deserializedModel.VoucherDate.Year >= pakistanTime.Year && deserializedModel.VoucherDate.Month >= pakistanTime.Month
+        // Year and month are compared together, so a voucher for 2026-01 against a current
+        // 2025-06 counts as later and stays open.
+        if ((deserializedModel.VoucherDate.Year > pakistanTime.Year
+            || (deserializedModel.VoucherDate.Year == pakistanTime.Year && deserializedModel.VoucherDate.Month >= pakistanTime.Month))
             && deserializedModel.Status != ModelsSharedProject.DataModels.Custom.Enums.FeeVoucherStatus.Paid)
         {
             // This overrides the new-model branch above, which re-shows delete for new unpaid
