@@ -299,7 +299,7 @@ public abstract partial class ModelViewPage : ContentPage, IStandAloneAndStoryBo
         await MVVM.DeleteRemoteModel();
 
         BackButtonPressed?.Invoke(null, null);
-        await Shell.Current.Navigation.PopAsync();
+        await (Shell.Current.Navigation.ModalStack.Contains(this) ? Shell.Current.Navigation.PopModalAsync() : Shell.Current.Navigation.PopAsync());
         UnFreezeUI();
     }
 
@@ -320,7 +320,7 @@ public abstract partial class ModelViewPage : ContentPage, IStandAloneAndStoryBo
         {
             RestoreOrignalView();
             BackButtonPressed?.Invoke(null, null);
-            await Shell.Current.Navigation.PopAsync();
+            await (Shell.Current.Navigation.ModalStack.Contains(this) ? Shell.Current.Navigation.PopModalAsync() : Shell.Current.Navigation.PopAsync());
         }
         UnFreezeUI();
     }
