@@ -199,14 +199,14 @@ public class RolesController
                             new AudienceSelectionViewModel { Title = "Teachers", Role = "Teacher" },
                             ];
             }
-            else if (StaticReferences.ActiveUserRoles.Contains("SchoolCoordinator"))
+            else if (role == "SchoolCoordinator")
             {
                 return [new AudienceSelectionViewModel { Title = "Parents", Role = "Parent" },
                             new AudienceSelectionViewModel { Title = "Teachers", Role = "Teacher" },
                             new AudienceSelectionViewModel { Title = "Administrators", Role = "SchoolAdmin" },
                             ];
             }
-            else if (StaticReferences.ActiveUserRoles.Contains("Teacher"))
+            else if (role == "Teacher")
             {
                 return [new AudienceSelectionViewModel { Title = "Parents", Role = "Parent" },
                             new AudienceSelectionViewModel { Title = "Administrators", Role = "SchoolAdmin" },
