@@ -173,6 +173,12 @@ public partial class AccountantHomePage : ContentPage, INotificationStatusHomePa
     {
         GenericEntityDto<List<StaffGradeDTO>> grades = await StaticReferences.HttpCommsObject.GetEntity<List<StaffGradeDTO>>("Grades/GetGradesForFeeSetting/" + branchId.ToString(), StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
 
+        if (grades.Object == null)
+        {
+            await Shell.Current.DisplayAlert("System Error", "Please try again later.", "Ok");
+            return;
+        }
+
         FeeSetterPage feeSetterPage = new FeeSetterPage(new FeeSetterViewModel
         {
             BranchId = branchId,
