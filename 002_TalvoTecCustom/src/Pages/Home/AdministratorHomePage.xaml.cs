@@ -365,7 +365,7 @@ public partial class AdministratorHomePage : ContentPage, INotificationStatusHom
             var gradeChoicesRes = await StaticReferences.HttpCommsObject
                 .GetEntity<List<GradeDTO>>($"TimeTables/GetTimeTableChoices/{finalChoice}/{branchId}/{StaticReferences.CurrentRole}",
                     StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
-            if (gradeChoicesRes == null || gradeChoicesRes.Object.Count == 0)
+            if (gradeChoicesRes == null || gradeChoicesRes.Object == null || gradeChoicesRes.Object.Count == 0)
             {
                 await Shell.Current.DisplayAlert("Missing TimeTable", "No TimeTables available yet.", "Ok");
                 return;
@@ -1090,11 +1090,12 @@ public partial class AdministratorHomePage : ContentPage, INotificationStatusHom
             .Select(c => Tuple.Create(Grid.GetRow(c) * 3 + Grid.GetColumn(c), c))
             .OrderBy(c => c.Item1).ToList();
             
-        // Clearing the children also drops the activity indicator and the blocker layout, because
-        // neither is a CustomImageButton and neither is passed in. After any policy-based removal,
-        // FreezeUI and UnFreezeUI still set their properties, but those views are no longer in the
-        // grid.
-        mainGrid.Children.Clear();
+        // Only the kept tiles are taken out and re-added, so the activity indicator, the blocker
+        // layout and any other views stay in the grid.
+        foreach (var item in tuples)
+        {
+            mainGrid.Children.Remove(item.Item2);
+        }
         // Row definitions are rebuilt from zero so that no empty star rows are left below the last
         // tile. A new row is added only when the running counter first reaches it.
         mainGrid.RowDefinitions.Clear();
