@@ -56,7 +56,7 @@ public partial class BranchSummaryHomePage : ContentPage, INotificationStatusHom
 
             if (answer == null || answer == "Cancel") return; // No selection made
             // The busy indicator and blocking layout stay up until a page has been pushed, and are
-            // cleared again at the end of the handler or on a cancelled metric choice.
+            // cleared again at the end of the handler or on a cancelled metric or type choice.
             mainActivityIndicator.IsRunning = true;
             BlockerVerticalLayout.IsVisible = true;
 
@@ -99,6 +99,12 @@ public partial class BranchSummaryHomePage : ContentPage, INotificationStatusHom
                 // is mapped back to the enum.
                 List<string> localBranchMetrics = [.. ((StakeholderTypes[])(Enum.GetValues(typeof(StakeholderTypes)))).Cast<StakeholderTypes>().Distinct().Select(d => d.GetDisplayNameFromEnumValue())];
                 string response = await Shell.Current.DisplayActionSheet("Choose Type", "Cancel", null, [.. localBranchMetrics]);
+                if (response == null || response == "Cancel") // No selection made
+                {
+                    mainActivityIndicator.IsRunning = false;
+                    BlockerVerticalLayout.IsVisible = false;
+                    return;
+                }
                 StakeholderTypes stakeholderEnum = (StakeholderTypes)response.GetEnumFromDisplayName(typeof(StakeholderTypes));
                 if (stakeholderEnum == StakeholderTypes.Personnel)
                 {
