@@ -36,7 +36,7 @@ public partial class BranchSummaryHomePage : ContentPage, INotificationStatusHom
                 ThresholdSettings.Set("Threshold3", (int)ClientPageSettings.Threshold3);
             }
 
-            async void OnHubConnected()
+            async Task OnHubConnected()
             {
                 if (TwoThumbsRangeSlider.IsConnected == false)
                 {
@@ -79,17 +79,21 @@ public partial class BranchSummaryHomePage : ContentPage, INotificationStatusHom
                 {
                     while (isConnected == false)
                     {
-                        // This loop polls once per second and ends only when the hub reports
-                        // connected. The token is never cancelled, so the wait has no upper bound.
+                        // This loop waits one second, then runs the handler once. When the hub
+                        // is not connected, the handler makes the connection attempt itself.
                         await Task.Delay(1000, tokenSource.Token);
                         isConnected = TwoThumbsRangeSlider.IsConnected;
 
                         if (isConnected)
                         {
-                            // OnHubConnected is async void and not awaited. Its errors do not
-                            // reach the catch below, and HideGaugeIndicator runs before its steps
-                            // finish.
-                            OnHubConnected();
+                            // OnHubConnected is awaited. Its errors reach the catch below, and
+                            // HideGaugeIndicator runs after its steps finish.
+                            await OnHubConnected();
+                            break;
+                        }
+                        else
+                        {
+                            await OnHubConnected();
                             break;
                         }
                     }
