@@ -91,6 +91,7 @@ public partial class BranchSummaryHomePage : ContentPage, INotificationStatusHom
 		this.InitializeComponent();
 
         NavigatedTo += BranchSummaryHomePage_NavigatedTo;
+        NavigatedFrom += BranchSummaryHomePage_NavigatedFrom;
         NotificationCheckingTimer = new Timer(ActionOnTimerTick);
 
         // The overloaded constructors run this one first and then overwrite this title for their
@@ -143,9 +144,19 @@ public partial class BranchSummaryHomePage : ContentPage, INotificationStatusHom
     }
 
     /// <summary>
-    /// Static, so raising it notifies every page instance that subscribed in its constructor.
+    /// Static, so raising it notifies every page instance that subscribed in its constructor and
+    /// has not been popped since.
     /// </summary>
     public static event EventHandler OnFreshDataFetched;
+    private void BranchSummaryHomePage_NavigatedFrom(object sender, NavigatedFromEventArgs e)
+    {
+        // Released only when the page is popped; a page covered by another keeps listening, so it
+        // shows data fetched meanwhile when the user comes back.
+        if (e.NavigationType == NavigationType.Pop)
+        {
+            OnFreshDataFetched -= BranchSummaryHomePage_OnFreshDataFetched;
+        }
+    }
     private void BranchSummaryHomePage_OnFreshDataFetched(object sender, EventArgs e)
     {
         UpdateLocalNotificationStatus();
