@@ -227,7 +227,14 @@ public partial class LearningHomePage : ContentPage, INotificationStatusHomePage
         GenericEntityDto<Tuple<bool, string, List<ImageWithTranscription>>> res = await StaticReferences.HttpCommsObject!.GetEntity<Tuple<bool, string, List<ImageWithTranscription>>>(endpointPreFix + $"/{LearningController.RouteGetTutorialOptions}/{schoolChoice}/{classLevelChoice}/{subjectChoice}/{topicChoice}", DataBase!.MainUserInfoAccount!.JWTToken!);
         List<ImageWithTranscription> imageTranscriptions = null;
 
-        if (res.Object!.Item1)
+        if (res?.Object == null)
+        {
+            (sender as CustomImageButton)!.StopAnimation();
+            homePage.UnFreezeUI();
+            return false;
+        }
+
+        if (res.Object.Item1)
             imageTranscriptions = res.Object.Item3;
         else
         {
