@@ -79,6 +79,7 @@ namespace TalvoTec.Custom.Pages.Pickup
             if (!await gradePickerDialogue.PreLoadData())
             {
                 // Without preloaded data the picker is not shown.
+                gradePickerDialogue = null;
                 return;
             }
 
