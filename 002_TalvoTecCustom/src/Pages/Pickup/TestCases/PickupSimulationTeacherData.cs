@@ -10,6 +10,7 @@ namespace TalvoTec.Custom.Pages.Pickup.TestCases
     public class PickupSimulationTeacherData : PickupSimulationData
     {
         string GradeName;
+        int disbursing;
         /// <summary>
         /// A 5000 ms wait per student, which is 12 per minute.
         /// </summary>
@@ -47,7 +48,7 @@ namespace TalvoTec.Custom.Pages.Pickup.TestCases
             if(e.Action == NotifyCollectionChangedAction.Add)
             {
                 //Teacher simulation will start processing new students as soon as they come available
-                if (StudentList.Count == 1)
+                if (Interlocked.CompareExchange(ref disbursing, 1, 0) == 0)
                 {
                     StartDisbursement();
                 }
@@ -64,12 +65,17 @@ namespace TalvoTec.Custom.Pages.Pickup.TestCases
 
         protected override async Task StartDisbursement()
         {
-            //By now one of the student tasks might have started
-            while (StudentList.Count != 0)
+            do
             {
-                //Each iteration takes 5 seconds, so the sending rate is 12 students per minute, while the parents simulate arriving at 30 students per minute
-                await SendNextStudentToGate();
+                //By now one of the student tasks might have started
+                while (StudentList.Count != 0)
+                {
+                    //Each iteration takes 5 seconds, so the sending rate is 12 students per minute, while the parents simulate arriving at 30 students per minute
+                    await SendNextStudentToGate();
+                }
+                Interlocked.Exchange(ref disbursing, 0);
             }
+            while (StudentList.Count != 0 && Interlocked.CompareExchange(ref disbursing, 1, 0) == 0);
         }
 
         async Task SendNextStudentToGate()
@@ -82,7 +88,15 @@ namespace TalvoTec.Custom.Pages.Pickup.TestCases
             await Task.Delay(ProcessingTimePerStudent);
 
             //Wakes up the parents and says they can go, so not necessarily a message to the students but a message to the parent listener (The students have one per person)
-            await MainHub.SendMessageToGenericListener(GradeName, ParentListener, AppConfig.TeacherConfirmationForStudentPickup, "Teacher", "SendSecureMessageToAllClientsInTargetGroupForGenericListener");
+            try
+            {
+                await MainHub.SendMessageToGenericListener(GradeName, ParentListener, AppConfig.TeacherConfirmationForStudentPickup, "Teacher", "SendSecureMessageToAllClientsInTargetGroupForGenericListener");
+            }
+            catch (Exception)
+            {
+                // The head stays queued and is sent again on the next pass.
+                return;
+            }
 
             // Incremented before RemoveAt, so the Remove handler sees the updated count.
             totalStudentsDisbursed++;
