@@ -284,6 +284,10 @@ public partial class AssignmentRegistrationAndInfoPage : ContentPage, INotificat
             {
                 GradePicker.SelectedItem = GradePicker.ItemsSource.Cast<Tuple<string, string>>().Where(g => g.Item1 == lastSelectedGrade.Item1).FirstOrDefault();
             }
+            else
+            {
+                GradePicker.SelectedIndex = 0;
+            }
         }
     }
 
