@@ -62,13 +62,13 @@ public partial class PersonnelPage : ContentPage
 
                 { (SortOrder.Ascending, "Name"), p => (p as StakeholderModel).Name },
                 { (SortOrder.Ascending, "Designation"), p => (p as StakeholderModel).Designation },
-                { (SortOrder.Ascending, "Performance"), p => (p as StakeholderModel).Score },
+                { (SortOrder.Ascending, "Performance"), p => double.TryParse(Convert.ToString((p as StakeholderModel).Score)?.Trim().TrimEnd('%'), out var score) ? score : 0d },
 
 
 
                 { (SortOrder.Descending, "Name"), p => (p as StakeholderModel).Name },
                 { (SortOrder.Descending, "Designation"), p => (p as StakeholderModel).Designation },
-                { (SortOrder.Descending, "Performance"), p => (p as StakeholderModel).Score },
+                { (SortOrder.Descending, "Performance"), p => double.TryParse(Convert.ToString((p as StakeholderModel).Score)?.Trim().TrimEnd('%'), out var score) ? score : 0d },
             
 
                 { (SortOrder.Default, null), p => 0 },
