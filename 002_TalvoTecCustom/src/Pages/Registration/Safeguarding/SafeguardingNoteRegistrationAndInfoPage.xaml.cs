@@ -60,9 +60,8 @@ public partial class SafeguardingNoteRegistrationAndInfoPage : ContentPage
             Navigation,
             async (dto) =>
             {
-                // The new id is the count of all notes plus one, so with 12 notes it becomes 13;
-                // it assumes ids run without gaps and can repeat an existing id after a deletion.
-                dto.ModelId = ViewModel.AllNotes.Count + 1;
+                // The new id is the highest existing note id plus one, so it stays unique after deletions.
+                dto.ModelId = ViewModel.AllNotes.Select(n => n.ModelId).DefaultIfEmpty().Max() + 1;
 
                 if (string.IsNullOrEmpty(dto.NoteGroupId))
                     dto.NoteGroupId = "GRP" + dto.ModelId.ToString("D3");
