@@ -165,6 +165,7 @@ public static class StaffRegistrationHelper
     public static async Task<StudentInfoDTO> PresentBranchStudentOptions(int branchId, string role)
     {
         var studentList = await GetBranchStudents(-1, branchId, role);
+        if (studentList == null) return null;
         return await CreateAndPresentOptionsFromStudentList(studentList);
     }
 
