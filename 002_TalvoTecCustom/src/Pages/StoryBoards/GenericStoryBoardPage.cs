@@ -181,7 +181,8 @@ public partial class GenericStoryBoardPage : ContentPage, IFreezableView
         // Returning false on the first step lets the platform handle the back press as usual.
         if (PageCollection.First() == currentStoryBoardPage)
             return false;
-        return base.OnBackButtonPressed();
+        MoveToPreviousPage();
+        return true;
 
     }
     public async void BackButton_Clicked(object sender, EventArgs e)
