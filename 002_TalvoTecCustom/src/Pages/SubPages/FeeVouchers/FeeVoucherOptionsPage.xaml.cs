@@ -41,14 +41,18 @@ public partial class FeeVoucherOptionsPage : ContentPage, TalvoTec.Custom.Interf
             }
         }
 
-        // The post runs in the background and is not awaited, so the success alert and the page
-        // pop go ahead before the server has answered.
-        _ = Task.Run(async () =>
+        // The post is awaited, so the success alert and the page pop only follow once the server
+        // has answered.
+        // Set before posting so the value sent to the server carries the frozen flag.
+        _ViewModel.FreezeDueDateAutoAdjustment = true;
+        var response = await StaticReferences.HttpCommsObject.PostEntity(_ViewModel, "FeeVouchers/CreateFeeVouchers", StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
+        // PostEntity answers null instead of throwing when the request fails.
+        if (response == null || !response.IsSuccessStatusCode)
         {
-            // Set before posting so the value sent to the server carries the frozen flag.
-            _ViewModel.FreezeDueDateAutoAdjustment = true;
-            await StaticReferences.HttpCommsObject.PostEntity(_ViewModel, "FeeVouchers/CreateFeeVouchers", StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
-        });
+            await Shell.Current.DisplayAlert("System Error", "Please try again later.", "Ok");
+            _ViewModel.IsBusy = false;
+            return;
+        }
 
         await Shell.Current.DisplayAlert("Success", "Request submited successfully.", "Ok");
         _ViewModel.IsBusy = false;
