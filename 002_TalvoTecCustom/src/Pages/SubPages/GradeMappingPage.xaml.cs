@@ -219,6 +219,11 @@ public partial class GradeMappingPage : ContentPage
                 var backupModelId = res.Object.ModelId;
                 res = await StaticReferences.HttpCommsObject.GetEntity<GradeDTO>(
                     "Grades/GetGradeMapping/" + gradeId, Token: StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
+                if (res.Object is null)
+                {
+                    ModelViewPage.CurrentModalViewPage?.UnFreezeUI();
+                    return null;
+                }
                 res.Object.ModelId = backupModelId;
             }
 
