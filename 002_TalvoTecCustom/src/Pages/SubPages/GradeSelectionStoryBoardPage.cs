@@ -73,10 +73,17 @@ public class GradeSelectionStoryBoardPage : GradeSelectionPage, IStoryBoardPage
         base.Item_IsSelectedChanged(sender, e);
         // A sender that is not a GradeBookShoppingInfoDTO leaves this null, and the bundle handler
         // then fails when it sets BundleType.
-        gradeBookShoppingItem = sender as GradeBookShoppingInfoDTO;
-        bundleOptions = CreateBundleTypeOptions();
-        var bundleTypePopup = new CustomRadioButtonOrCheckBoxOptionsPage(bundleOptions, "Select Bundle Type", true);
-        bundleTypePopup.OptionsSelectedEvent += BundleTypeOptionsPage_OptionsSelectedEvent;
+        var item = sender as GradeBookShoppingInfoDTO;
+        var options = CreateBundleTypeOptions();
+        gradeBookShoppingItem = item;
+        bundleOptions = options;
+        var bundleTypePopup = new CustomRadioButtonOrCheckBoxOptionsPage(options, "Select Bundle Type", true);
+        bundleTypePopup.OptionsSelectedEvent += (s, args) =>
+        {
+            gradeBookShoppingItem = item;
+            bundleOptions = options;
+            BundleTypeOptionsPage_OptionsSelectedEvent(s, args);
+        };
         await Shell.Current.Navigation.PushModalAsync(bundleTypePopup);
     }
     private async void BundleTypeOptionsPage_OptionsSelectedEvent(object? sender, EventArgs e)
