@@ -260,6 +260,7 @@ public partial class ImageCarouselPage : ContentPage
             {
                 image.TtsCts?.Cancel();
                 image.TtsCts?.Dispose();
+                image.TtsCts = null;
             }
         }
 
