@@ -289,12 +289,14 @@ public partial class LearningContentControlPage : ContentPage, IFreezableView
         // ResetCollections(1), which clears the slide list, so it must run before SetupSlidesUI.
         if (items.Count == 1)
         {
+            tutorialLayout.IsVisible = true;
             items = (items.FirstOrDefault() as LearningSeries).LearningTutorials.Cast<ILearningRelated>().ToList();
             if (items.Count == 1)
             {
                 SetupTutotialsUI(items);
                 items = (items.FirstOrDefault() as LearningTutorial).LearningSlides.Cast<ILearningRelated>().ToList();
                 SetupSlidesUI(items);
+                slideLayout.IsVisible = true;
             }
             else
             {
