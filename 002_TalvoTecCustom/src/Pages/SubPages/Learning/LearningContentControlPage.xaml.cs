@@ -86,14 +86,15 @@ public partial class LearningContentControlPage : ContentPage, IFreezableView
        
         List<LearningGrade> finalList = new List<LearningGrade>();
 
-        if(contentControlMode == ContentControlModes.SelectedAssignment_QuestionCreator)
+        if(contentControlMode == ContentControlModes.SelectedAssignment_QuestionCreator && tmpResult.Object != null)
           finalList = await RemoveUnwantedGradesAndSubjects(tmpResult, finalList);
         else
           finalList = tmpResult.Object ?? new List<LearningGrade>();
 
         // The tracker is filled from the full response object. In question-creator mode that is
         // the same object graph that was pruned and re-enabled above, so it sees the pruned tree.
-        InitializeChangeTracker(tmpResult.Object);
+        // Without a response object it gets the empty list.
+        InitializeChangeTracker(tmpResult.Object ?? finalList);
 
         // Grades are sorted by the number after the first '-' in the title. A title with no '-'
         // throws inside the lambda and sorts as 0, the same as a part that is not a number.
@@ -262,10 +263,11 @@ public partial class LearningContentControlPage : ContentPage, IFreezableView
             }
 
             // If no subject matched, the grade still has all its subjects and is now disabled, but
-            // finalList stays empty. In that case the loop below walks every subject of the grade,
-            // and those subjects never had their parent links set here.
+            // finalList stays empty. In that case the grade is not added below, so the loop has no
+            // slides to walk, since those subjects never had their parent links set here.
             List<LearningGrade> collectionContent = new List<LearningGrade>();
-            collectionContent.Add(grade);
+            if (targetSubject != null)
+                collectionContent.Add(grade);
             List<LearningSlide> learningSlides = GetLearningSlidesFromContentStructure(collectionContent);
 
             //Enable the slides the assignment's questions are assigned to, and all their parents
