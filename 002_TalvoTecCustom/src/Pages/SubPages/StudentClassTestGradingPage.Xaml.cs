@@ -109,6 +109,18 @@ public partial class StudentClassTestGradingPage : ContentPage, IFreezableView
         await CheckAndIssueWarning(sender!);
     }
 
+    private void DetachMarkHandlers()
+    {
+        if (originalList == null)
+        {
+            return;
+        }
+        foreach (var item in originalList.Cast<StudentClassTestInfoDTO>())
+        {
+            item.MarksAttainedChanged -= StudentClassTestInfo_MarksAttainedChanged;
+        }
+    }
+
     /// <summary>
     /// Statuses are computed before the confirmation event fires, so listeners see the updated
     /// ViewModelRef.
@@ -122,6 +134,7 @@ public partial class StudentClassTestGradingPage : ContentPage, IFreezableView
         BlockerVerticalLayout.IsVisible = false;
         RaiseConfirmationEvent();
         KeyboardEntries.Clear();
+        DetachMarkHandlers();
         await Shell.Current.Navigation.PopModalAsync();
 
     }
@@ -138,6 +151,7 @@ public partial class StudentClassTestGradingPage : ContentPage, IFreezableView
     protected override bool OnBackButtonPressed()
     {
         KeyboardEntries.Clear();
+        DetachMarkHandlers();
         RaiseConfirmationEvent();
         return base.OnBackButtonPressed();
     }
@@ -175,7 +189,7 @@ public partial class StudentClassTestGradingPage : ContentPage, IFreezableView
     }
 
     /// <summary>
-    /// Null or "N/A" marks are never checked. Under GradedOutOf, non-numeric text or a value above
+    /// Null, empty or "N/A" marks are never checked. Under GradedOutOf, non-numeric text or a value above
     /// TotalMarks (e.g. 12 when TotalMarks is 10) shows an alert and clears the entry; a negative
     /// value passes. Other schemes accept any text.
     /// </summary>
@@ -184,7 +198,7 @@ public partial class StudentClassTestGradingPage : ContentPage, IFreezableView
         var dto = sender as StudentClassTestInfoDTO;
 
         bool errorState = false;
-        if (dto.MarksAttained == null || dto.MarksAttained == "N/A")
+        if (string.IsNullOrEmpty(dto.MarksAttained) || dto.MarksAttained == "N/A")
         {
             return;
         }
@@ -368,6 +382,7 @@ public partial class StudentClassTestGradingPage : ContentPage, IFreezableView
     protected void BackImage_Tapped(object sender, TappedEventArgs e)
     {
         KeyboardEntries.Clear();
+        DetachMarkHandlers();
         RaiseConfirmationEvent();
         
         // Pops from whichever stack holds this page. The pop is not awaited, so the method returns
