@@ -129,7 +129,7 @@ public class WebViewHtmlDisplayPage : WebViewPage
             grammarErrors.forEach(error => {
                 const escapedError = escapeHTML(error);
                 const regex = new RegExp(`(${escapeRegExp(escapedError)})`, 'gi');
-                text = text.replace(regex, () => `<mark class=""grammar-error"">${escapedError}</mark>`);
+                text = text.split(/(<[^>]*>)/).map(part => part.startsWith('<') ? part : part.replace(regex, () => `<mark class=""grammar-error"">${escapedError}</mark>`)).join('');
             });
 
             return text;
