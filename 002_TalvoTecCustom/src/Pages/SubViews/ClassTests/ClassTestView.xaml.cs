@@ -109,7 +109,7 @@ public partial class ClassTestView : ContentView, IFreezableView
     {
         // The match is on display text, not on the enum value. Letter grading hides total marks,
         // and any other scheme shows them.
-        if(GradingSchemePicker.SelectedItem.ToString() == AppEnums
+        if(GradingSchemePicker.SelectedItem?.ToString() == AppEnums
             .GetDisplayNameFromEnumValue(ClassTestGradeScheme.Alphabetic))
         {
             TotalMarksPanel.IsVisible = false;
