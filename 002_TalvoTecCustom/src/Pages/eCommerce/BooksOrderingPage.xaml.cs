@@ -42,8 +42,8 @@ public partial class BooksOrderingPage : ContentPage
                                    StaticReferences.DataBase.MainUserInfoAccount.JWTToken);
         if (result.Object is not null)
         {
-            // UnitPrice.Value throws if any book has no price, which aborts the whole list.
-            booksList = result.Object.Select(b => new eCommerceObjectViewModel()
+            // Books without a price are skipped so the rest of the list still loads.
+            booksList = result.Object.Where(b => b.UnitPrice is not null).Select(b => new eCommerceObjectViewModel()
                                                             {
                                                                 Id = b.Id,
                                                                 Title = b.Title,
