@@ -60,6 +60,8 @@ public partial class BundleSummaryPage : ContentPage, IStandAloneAndStoryBoardPa
         var numBundlesAdded = 0;
         // Each grade becomes one bundle in the cart. For example, books from two grades add two
         // bundles.
+        if (BooksList == null)
+            return;
         var groups = BooksList.GroupBy(b => b.GradeName);
         foreach (var grade in groups)
         {
