@@ -51,8 +51,13 @@ namespace TalvoTec.Custom.ViewModels.BehaviourTracking
 
 
         public bool IsBusyUploading { get; set; } = false;
+        private bool _isSaving;
         private async void Save()
         {
+            if (_isSaving)
+                return;
+            _isSaving = true;
+
             // Subscribers must set IsBusyUploading synchronously inside this handler, otherwise
             // the loop below sees false and saves before the upload starts.
             UploadOnSaveTapped?.Invoke(this, EventArgs.Empty);
