@@ -2,6 +2,7 @@ using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.Custom.Enums;
 using Microsoft.Maui.Graphics;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 namespace TalvoTec.Custom.ViewModels.Dashboards.Branches
 {
@@ -156,9 +157,8 @@ namespace TalvoTec.Custom.ViewModels.Dashboards.Branches
         var match = Regex.Match(input, @"-?\d+(\.\d+)?"); // matches integers and decimals
         if (!match.Success) return false;
 
-        // Parses with the current culture; the regex only captures a dot decimal, so cultures
-        // using a comma separator may read "12.5" differently.
-        return double.TryParse(match.Value, out value);
+        // Parses with the invariant culture because the regex only captures a dot decimal.
+        return double.TryParse(match.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
     }
 
         protected string GetColorByPercentage(string score)
