@@ -45,13 +45,14 @@ namespace TalvoTec.Custom.ViewModels.Safeguarding
         public string FilterText { get; set; } = string.Empty;
 
         /// <summary>
-        /// A null, empty or whitespace filter shows every note. FilterText is left as it was in
-        /// that case, so a later reload still applies the earlier filter.
+        /// A null, empty or whitespace filter shows every note. FilterText is cleared in
+        /// that case, so a later reload also shows every note.
         /// </summary>
         public void FilterNotes(string filter)
         {
             if (string.IsNullOrWhiteSpace(filter) || filter.Length == 0)
             {
+                FilterText = string.Empty;
                 ResetNoteCollection(AllNotes);
                 OnPropertyChanged(nameof(Notes));
                 return;
