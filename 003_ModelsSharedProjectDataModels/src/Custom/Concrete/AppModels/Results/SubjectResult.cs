@@ -145,9 +145,9 @@ namespace ModelsSharedProject.DataModels.Custom.Concrete.AppModels.Results
                 }
                 return false;
             }
-            // Otherwise the first class test decides. This throws if the first group has no
-            // ClassTests or that collection is empty.
-            return ClassTestResultGroups.FirstOrDefault().ClassTests.FirstOrDefault().IsInRecentAcademicYear(term, referenceDateTime);
+            // Otherwise the first class test decides. If the first group has no
+            // ClassTests or that collection is empty, the answer is false.
+            return ClassTestResultGroups.FirstOrDefault()?.ClassTests?.FirstOrDefault()?.IsInRecentAcademicYear(term, referenceDateTime) ?? false;
         }
 
         public override object GetStudentResult(int studentId)
