@@ -56,8 +56,8 @@ namespace ModelsSharedProject.DataModels.Custom.Concrete.AppModels.SchoolFee
 
             // ToDictionary throws on a duplicate key, so each voucher may hold at most one charge
             // of each type.
-            var refChargesDict = additionalFeeChargesRefList.ToDictionary(c => c.AdditionalFeeChargeType);
-            var testChargesDict = additionalFeeChargesTestList.ToDictionary(c => c.AdditionalFeeChargeType);
+            var refChargesDict = (additionalFeeChargesRefList ?? new List<AdditionalFeeCharge>()).Where(c => c.AdditionalFeeChargeType != null).ToDictionary(c => c.AdditionalFeeChargeType);
+            var testChargesDict = (additionalFeeChargesTestList ?? new List<AdditionalFeeCharge>()).Where(c => c.AdditionalFeeChargeType != null).ToDictionary(c => c.AdditionalFeeChargeType);
 
             // Charges whose type is missing from testVoucher are reported as removed; charges
             // whose amounts differ are reported as changed.
