@@ -38,8 +38,10 @@ namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.Attendance
         {
             get
             {
-                // The share of records marked present, from 0 to 100. Average throws if the list
-                // is empty, and a null list throws too. For example, 3 present out of 4 gives 75.
+                // The share of records marked present, from 0 to 100. An empty or null list
+                // gives 0. For example, 3 present out of 4 gives 75.
+                if (StudentAttendanceInfoDTOs == null || StudentAttendanceInfoDTOs.Count == 0)
+                    return 0;
                 return 100 * StudentAttendanceInfoDTOs.Select(s => s.IsPresent ? 1.0 : 0.0).Average();
             }
         }
