@@ -40,6 +40,7 @@ namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.Attendance
                         if (!IsOnLeave)
                         {
                             IsOnLeave = true;
+                            _AttendanceStatus = value;
                         }
                         break;
                 }
@@ -153,7 +154,9 @@ namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.Attendance
                 _IsOnLeave = value;
                 if (value)
                 {
-                    AttendanceStatus = StudentAttendanceStatus.OnLeave;
+                    // A status already shown as on leave, NotApplicable included, is kept.
+                    if (_AttendanceStatus == StudentAttendanceStatus.Present || _AttendanceStatus == StudentAttendanceStatus.Absent)
+                        AttendanceStatus = StudentAttendanceStatus.OnLeave;
                     this.IsAbsent = false;
                     IsPresent = false;
                 }
