@@ -44,14 +44,14 @@ namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.ClassTest
 
         /// <summary>
         /// Compares by EnumKey, not by reference, because the category may come from a different
-        /// EnumInfo instance. This throws if ClassTestCategory is null.
+        /// EnumInfo instance. A null ClassTestCategory is not a manual assessment.
         /// </summary>
         public bool IsManualAssessmentClassTest 
         {
             get
             {
                 EnumInfo manualAssessment = new EnumInfo() { ActualEnum = ClassTestGeneralCategories.ManualAssessment };
-                return ClassTestCategory.EnumKey == manualAssessment.EnumKey;
+                return ClassTestCategory?.EnumKey == manualAssessment.EnumKey;
             }
         }
 
@@ -143,7 +143,7 @@ namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.ClassTest
             // The subject's categories are refreshed before the current category is matched, so
             // the lookup runs against the new subject.
             this.SubjectSelectionDTO.UpdateCurrentSubjectTestCategories();
-            EnumInfo nextClassTestCategoryAsEnumInfo = this.SubjectSelectionDTO.CurrentSubjectTestCategories.Where(c => c.EnumKey == this.ClassTestCategory.EnumKey).FirstOrDefault();
+            EnumInfo nextClassTestCategoryAsEnumInfo = this.SubjectSelectionDTO.CurrentSubjectTestCategories.Where(c => c.EnumKey == this.ClassTestCategory?.EnumKey).FirstOrDefault();
             // The category is replaced only when the new subject has one with the same key.
             // Otherwise the old category stays as it is.
             if (nextClassTestCategoryAsEnumInfo != null)
