@@ -59,8 +59,7 @@ namespace ModelsSharedProject.DataModels.DTOs.AppDTOs
 
         public String GetMap()
         {
-            // A null Percentage gives "A_", which GetGradeMaps cannot parse back, because the
-            // empty part is dropped and gp[1] is then out of range.
+            // A null Percentage gives "A_", which GetGradeMaps parses back to a null Percentage.
             return Grade + "_" + Percentage.ToString();
         }
 
@@ -180,11 +179,11 @@ namespace ModelsSharedProject.DataModels.DTOs.AppDTOs
             List<String> gradeMapStrings = GradeMapping.Split(new string[] { "#" }, StringSplitOptions.RemoveEmptyEntries).ToList();
             return new List<GradeMap>(gradeMapStrings.Select(m =>
             {
-                String[] gp = m.Split(new string[] { "_" }, StringSplitOptions.RemoveEmptyEntries);
+                String[] gp = m.Split(new string[] { "_" }, StringSplitOptions.None);
                 return new GradeMap()
                 {
-                    Grade = gp[0],
-                    Percentage = Convert.ToDouble(gp[1])
+                    Grade = gp[0] == "" ? null : gp[0],
+                    Percentage = gp.Length < 2 || gp[1] == "" ? (double?)null : Convert.ToDouble(gp[1])
                 };
             }));
         }
