@@ -160,11 +160,18 @@ namespace TalvoTec
 
         /// <summary>
         /// Runs on a thread-pool thread from the timer, not the UI thread; as async void, an
-        /// exception thrown by the check is not observed by any caller.
+        /// exception thrown by the check is not observed by any caller, so it is caught here.
         /// </summary>
         private async void ValidateVirtualUser(object timer)
         {
-            await Custom.AccountTemplates.StaticReferences.VerifyVirtualUserAndVirtualToken();
+            try
+            {
+                await Custom.AccountTemplates.StaticReferences.VerifyVirtualUserAndVirtualToken();
+            }
+            catch (Exception)
+            {
+                // A failed check is retried on the next tick.
+            }
         }
 
         private async void LoginPage_LoginComplete(object sender, EventArgs e)
