@@ -43,9 +43,9 @@ public partial class BehaviourIncidentRegistrationAndInfoPage : ContentPage
 
         var formVm = new BehaviourIncidentFormViewModel(Navigation, dto =>
         {
-            // A new incident's local id is one more than the current count of all incidents, so
-            // with 6 incidents it becomes 7.
-            dto.ModelId = ViewModel.AllIncidents.Count + 1;
+            // A new incident's local id is one more than the highest existing incident id, so it
+            // stays unique after deletions.
+            dto.ModelId = ViewModel.AllIncidents.Select(i => i.ModelId).DefaultIfEmpty().Max() + 1;
             // Incidents without a group get their own group id, padded to three digits: id 7 gives
             // "GRP007", while 1234 gives "GRP1234".
             if (dto.IncidentGroupId == null)
