@@ -96,6 +96,8 @@ public partial class ClassTestViewReadOnly : ContentView
             "ClassTests/SetGradeMapping",
             ViewModel.GradeSelectionDTO.CurrentGradeId,
             ViewModel.ModelId);
+            // No page opens when the mapping could not be fetched.
+            if (grideMapperPage == null) return;
             // A new handler is attached on every tap, each to the page returned for that tap.
             grideMapperPage.GradeMapUpdated += GradeDTO_GradeMapUpdated;
 
