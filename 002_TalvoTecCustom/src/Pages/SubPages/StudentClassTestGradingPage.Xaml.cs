@@ -109,7 +109,7 @@ public partial class StudentClassTestGradingPage : ContentPage, IFreezableView
         await CheckAndIssueWarning(sender!);
     }
 
-    private void DetachMarkHandlers()
+    protected void DetachMarkHandlers()
     {
         if (originalList == null)
         {

@@ -78,6 +78,7 @@ public class StudentClassTestManualGradingPage : StudentClassTestGradingPage
 
         SchoolTerm = null;
 
+        DetachMarkHandlers();
         await Shell.Current.Navigation.PopModalAsync();
 
 
@@ -99,6 +100,7 @@ public class StudentClassTestManualGradingPage : StudentClassTestGradingPage
 
         SchoolTerm = null;
 
+        DetachMarkHandlers();
         await Shell.Current.Navigation.PopModalAsync();
     }
 
