@@ -75,7 +75,7 @@ public partial class BundleSummaryPage : ContentPage, IStandAloneAndStoryBoardPa
                 Title = title,
                 ImageUrl = "bundles_icon.png",
                 IsQtyOptionVisible = false,
-                eCommerceObjectCollection = new System.Collections.ObjectModel.ObservableCollection<eCommerceObjectViewModel>(grade.Select(
+                eCommerceObjectCollection = new System.Collections.ObjectModel.ObservableCollection<eCommerceObjectViewModel>(grade.Where(book => book.UnitPrice is not null).Select(
                                                                                             book =>
                                                                                             new eCommerceObjectViewModel
                                                                                             {
