@@ -41,8 +41,13 @@ namespace TalvoTec.Custom.ViewModels.Safeguarding
             // Raised once here because the dropdown depends on the group list set above.
             OnPropertyChanged(nameof(ShowGroupDropdown));
         }
+        private bool _isSaving;
         private async void Save()
         {
+            if (_isSaving)
+                return;
+            _isSaving = true;
+
             // Listeners start uploads and set IsBusyUploading; polling every 10 ms waits for it to
             // clear before the note is handed back and the page closes.
             UploadOnSaveTapped?.Invoke(this, EventArgs.Empty);
