@@ -145,5 +145,7 @@ public class AttendanceAndClassTestTests : IClassFixture<HostSession>
         Assert.Equal(50, attendance.PresentPercentage);
         attendance.StudentAttendanceInfoDTOs[1].IsPresent = true;
         Assert.Equal(75, attendance.PresentPercentage);
+        // A new attendance of a grade with no students yet is at 0.
+        Assert.Equal(0, new AttendanceDetailDTO { StudentAttendanceInfoDTOs = [] }.PresentPercentage);
     }
 }

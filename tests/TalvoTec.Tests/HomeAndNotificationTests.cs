@@ -19,6 +19,7 @@ public class HomeAndNotificationTests : IClassFixture<HostSession>
             "tap Switch Roles", "Accountant", "wait 500", "tap Switch Roles", "Auditor", "wait 1000",
             "tap [0]", "See Detailed metrics", "wait 300", "back",
             "tap [1]", "Compare with other Campuses", "Fee Collection", "wait 300", "back",
+            "tap [2]", "Inspect teachers, students etc", "Cancel", "wait 300",
             "tap [2]", "Inspect teachers, students etc", "Teachers", "wait 300", "tap [0] > Score", "wait 300", "back", "back",
             "tap settings_icon.png", "pick Threshold1Slider 40", "tap Reset"]);
 
@@ -36,6 +37,9 @@ public class HomeAndNotificationTests : IClassFixture<HostSession>
         Assert.Contains("== BranchSummaryHomePage \"ISB-Campus Dashboard\" (stack 2)", auditor);
         Assert.Contains("== BranchSummaryHomePage \"Fee Collection Dashboard\" (stack 2)", auditor);
         Assert.Contains("answer with: Heads | Teachers | Students | Domestic Staff | Campus Details | Admins | Coordinators | Principals | Cancel", auditor);
+        // Cancelling the type choice leaves the dashboard as it was.
+        var cancelled = auditor.Split("> Cancel")[1].Split("> tap [2]")[0];
+        Assert.DoesNotContain("error:", cancelled);
         Assert.Contains("== PersonnelPage \"Stakeholder Details RWP-Campus\"", auditor);
         Assert.Contains("\"Teachers at RWP-Campus\"", auditor);
         var person = auditor.Split("> tap [0] > Score")[1];

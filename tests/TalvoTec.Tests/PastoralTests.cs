@@ -51,6 +51,9 @@ public class PastoralTests : IClassFixture<HostSession>
             // An incident added after a deletion is added beside the others, replacing none.
             var types = session.State.Collection("BehaviourIncident").Values.Select(i => SchoolPortalServer.Json.String(i, "Type"));
             Assert.Equal(["Late homework", "Bullying"], types);
+            // ... and in a group of its own, not the remaining incident's.
+            var groups = session.State.Collection("BehaviourIncident").Values.Select(i => SchoolPortalServer.Json.String(i, "IncidentGroupId"));
+            Assert.Equal(["GRP002", "GRP003"], groups);
         }
         var afterDeletion = output.Split("> show")[1];
         Assert.Contains("Label \"Late homework\"", afterDeletion);

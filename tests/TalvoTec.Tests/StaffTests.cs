@@ -224,5 +224,8 @@ public class StaffTests : IClassFixture<HostSession>
         Assert.False(GradeMap.CheckPercentageLevel(Maps(("A", 70), ("B", 70))));
         Assert.True(GradeMap.CheckGradeUniqueness(Maps(("A", 80), ("B", 60))));
         Assert.False(GradeMap.CheckGradeUniqueness(Maps(("A", 80), ("A", 60))));
+        // A grade saved without a percentage is read back without one.
+        var stored = GradeMap.GetGradeMaps(GradeMap.SetGradeMapping([.. Maps(("A", 80), ("C", null))]));
+        Assert.Equal([("A", (double?)80), ("C", null)], stored.Select(m => (m.Grade, m.Percentage)));
     }
 }
