@@ -116,10 +116,12 @@ public class PastoralTests : IClassFixture<HostSession>
         var (school, _) = await School();
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("tt@example.com"), .. HostSession.ClaimCodes(school.AdminCode),
             "tap timetable_icon.png", "Create New TimeTable", "tap next_arrow.png", "Ok",
-            "tap \"Grade 3 > Switch\"", "tap next_arrow.png", "wait 1000", "type \"Mathematics > Entry\" 33", "tap next_arrow.png", "Cancel", "tap next_arrow.png", "Term One", "Ok",
+            "tap \"Grade 3 > Switch\"", "tap next_arrow.png", "wait 1000", "back", "tap \"Grade 3 > Switch\"", "tap next_arrow.png", "wait 1000", "type \"Mathematics > Entry\" 33", "tap next_arrow.png", "Cancel", "tap next_arrow.png", "Term One", "Ok",
             "tap timetable_icon.png", "See Individual Class TimeTables", "Subjects Assigned", "OK"]);
         Assert.Contains("[alert] Grade Selection Needed: Please choose one or more grades before proceeding.", output);
         Assert.Contains("Label #TitleLabel \"Set the recess and period counts of each grade\"", output);
+        // Back on the second step goes back to the grades, to be chosen again.
+        Assert.Contains("Label #TitleLabel \"Choose Grades for TimeTable\"", output.Split("> back")[1].Split("> tap")[0]);
         Assert.DoesNotContain("[alert] Success", output.Split("> Cancel")[1].Split("> Term One")[0]);
         Assert.Contains("[alert] Success: TimeTables created successfully.", output.Split("> Term One")[1]);
         // Viewing asks the server which grades have a timetable; only the real server builds them.
