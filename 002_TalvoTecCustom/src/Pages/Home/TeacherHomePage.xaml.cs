@@ -107,9 +107,9 @@ public partial class TeacherHomePage : ContentPage, INotificationStatusHomePage,
     /// </summary>
     public static async Task DisplayTeacherSchoolPickupPage()
     {
-        var TeacherSchoolintPage = new TeacherSchoolPickupPage();
-        await TeacherSchoolintPage.PreLoadData();
-        await Shell.Current.Navigation.PushAsync(TeacherSchoolintPage);
+        var teacherSchoolPickupPage = new TeacherSchoolPickupPage();
+        await teacherSchoolPickupPage.PreLoadData();
+        await Shell.Current.Navigation.PushAsync(teacherSchoolPickupPage);
     }
 
     private async void TeacherInfoLabel_Tapped(object sender, EventArgs e)

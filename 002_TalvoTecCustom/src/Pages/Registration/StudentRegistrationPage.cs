@@ -68,10 +68,10 @@ namespace TalvoTec.Custom.Pages.Registration
         {
             // The new student page inherits the host's branch and grade so the student is created
             // in the class being viewed.
-            var studageMvvmp = new StudentModelViewPage() { Title = "Add a Student" };
-            (studageMvvmp.MVVM as StudentViewModel).StudentBranch= StudentRegistrationViewModel.CurrentBranch;
-            (studageMvvmp.MVVM as StudentViewModel).CurrentGradeId= StudentRegistrationViewModel.GradeId;
-            return studageMvvmp;
+            var studentModelViewPage = new StudentModelViewPage() { Title = "Add a Student" };
+            (studentModelViewPage.MVVM as StudentViewModel).StudentBranch= StudentRegistrationViewModel.CurrentBranch;
+            (studentModelViewPage.MVVM as StudentViewModel).CurrentGradeId= StudentRegistrationViewModel.GradeId;
+            return studentModelViewPage;
         }
     }
 }

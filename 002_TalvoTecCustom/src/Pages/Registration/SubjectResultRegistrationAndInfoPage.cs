@@ -84,17 +84,17 @@ namespace TalvoTec.Custom.Pages.Registration
                     }
                     else
                     {
-                        var sts = subjectResultDetailDto.ManualAssessmentClassTestDTO.StudentClassTestInfoDTOs;
+                        var studentRows = subjectResultDetailDto.ManualAssessmentClassTestDTO.StudentClassTestInfoDTOs;
                         // Non-staff list items are expected to be
                         // SubjectResultItemForParentViewModel; the cast supplies the child whose
                         // rows are kept.
                         var currentStudentId = (model as SubjectResultItemForParentViewModel).StudentId;
-                        sts=sts.Where(s=>s.StudentId==currentStudentId).ToList();
-                        var cgrvp = new StudentClassTestGradingReadOnlyPage($"{selectedVM.Name} - Result", "StudentClassTestManualAssessmentReadOnlyDataTemplate",
+                        studentRows=studentRows.Where(s=>s.StudentId==currentStudentId).ToList();
+                        var manualAssessmentPage = new StudentClassTestGradingReadOnlyPage($"{selectedVM.Name} - Result", "StudentClassTestManualAssessmentReadOnlyDataTemplate",
                                 new Custom.AccountTemplates.Views.SubViews.StudentClassTestManualAssessmentReadOnlyItemSubView(), new Custom.AccountTemplates.Views.SubViews.StudentClassTestManualAssessmentHeaderView(), subjectResultDetailDto.GradeMapping);
-                        cgrvp.Disappearing += StudentManualAssessmentPage_Disappearing;
-                        cgrvp.InitializeUI(sts.OrderBy(s => s.Name).Cast<object>().ToList());
-                        await Shell.Current.Navigation.PushModalAsync(cgrvp);
+                        manualAssessmentPage.Disappearing += StudentManualAssessmentPage_Disappearing;
+                        manualAssessmentPage.InitializeUI(studentRows.OrderBy(s => s.Name).Cast<object>().ToList());
+                        await Shell.Current.Navigation.PushModalAsync(manualAssessmentPage);
                         
                     }
                 }

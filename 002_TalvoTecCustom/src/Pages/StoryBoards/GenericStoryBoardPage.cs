@@ -90,26 +90,26 @@ public partial class GenericStoryBoardPage : ContentPage, IFreezableView
 
     private void PageCollection_CollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
     {
-        IStoryBoardPage ISBP = null;
+        IStoryBoardPage changedStep = null;
         if (e.Action == NotifyCollectionChangedAction.Add)
         {
             // Only the first item of a change is handled; a change carrying several items updates
             // one view.
-            ISBP = e.NewItems[0] as IStoryBoardPage;
-            UpdateGridChildren(ISBP, true);
+            changedStep = e.NewItems[0] as IStoryBoardPage;
+            UpdateGridChildren(changedStep, true);
         }
         else if (e.Action == NotifyCollectionChangedAction.Remove)
         {
-            ISBP = e.OldItems[0] as IStoryBoardPage;
-            UpdateGridChildren(ISBP, false);
+            changedStep = e.OldItems[0] as IStoryBoardPage;
+            UpdateGridChildren(changedStep, false);
         }
         else if (e.Action == NotifyCollectionChangedAction.Replace)
         {
-            ISBP = e.OldItems[0] as IStoryBoardPage;
-            UpdateGridChildren(ISBP, false);
+            changedStep = e.OldItems[0] as IStoryBoardPage;
+            UpdateGridChildren(changedStep, false);
 
-            ISBP = e.NewItems[0] as IStoryBoardPage;
-            UpdateGridChildren(ISBP, true);
+            changedStep = e.NewItems[0] as IStoryBoardPage;
+            UpdateGridChildren(changedStep, true);
         }
 
         SetMainFrameContent();

@@ -21,14 +21,14 @@ namespace ModelsSharedProject.DataModels.Custom.Helpers
 
         public static string GetUploadsRelativeUrlForClient(string Url)
         {
-            String idek = "Uploads\\" + AppConfig.UploadFolderGUID + "\\";
-            return GetRelativeUrlForClient(Url, idek);
+            String uploadsFolderPrefix = "Uploads\\" + AppConfig.UploadFolderGUID + "\\";
+            return GetRelativeUrlForClient(Url, uploadsFolderPrefix);
         }
 
         public static string GetUploadsRelativeUrlForServer(string Url)
         {
-            String idek = "Uploads/" + AppConfig.UploadFolderGUID + "/";
-            return GetRelativeUrlForServer(Url, idek);
+            String uploadsFolderPrefix = "Uploads/" + AppConfig.UploadFolderGUID + "/";
+            return GetRelativeUrlForServer(Url, uploadsFolderPrefix);
         }
 
 
