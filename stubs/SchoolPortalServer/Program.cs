@@ -155,7 +155,7 @@
 //   Assignment views (AssignmentViews.cs): a new assignment form, a grade's assignments, one assignment.
 //   Result and attendance details (ResultViews.cs): a stored class test, attendance or subject result
 //     answered by its Detail route says IsNewModel = false.
-//   Subject result views (ResultViews2.cs): result categories, a new subject result form, a grade's subject results.
+//   Subject result views (SubjectResultViews.cs): result categories, a new subject result form, a grade's subject results.
 //   A parent's children (and a new student's father, whose code links them), lost property and leave applications: see LeaveAndLostPropertyViews.cs.
 //   Notifications (views the real server computes from school data):
 //     POST Notifications/ScheduleNotification (AppNotificationDTO {Notification, UploadIds}) is
@@ -448,8 +448,8 @@ public partial class PortalApi
             return assignmentView;
         if (ResultViewReply(method, route) is { } resultView)
             return resultView;
-        if (ResultView2Reply(method, route) is { } resultView2)
-            return resultView2;
+        if (SubjectResultViewReply(method, route) is { } subjectResultView)
+            return subjectResultView;
         if (LeaveAndLostPropertyReply(method, route, body, caller) is { } familyView)
             return familyView;
         if (StaffViewReply(method, route, body) is { } staffView)

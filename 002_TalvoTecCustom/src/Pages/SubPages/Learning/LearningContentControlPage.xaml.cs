@@ -6,6 +6,7 @@ using ModelsSharedProject.DataModels.DTOs;
 using ModelsSharedProject.DataModels.DTOs.AppDTOs;
 using ModelsSharedProject.DataModels.DTOs.Learning;
 using ModelsSharedProject.DataModels.Custom.Concrete.AppModels.ReinforcementLearning;
+using TalvoTec.Custom.Helpers;
 using TalvoTec.Custom.Interfaces;
 using Microsoft.AspNetCore.SignalR.Client;
 using TalvoTec.Custom.Pages.Home;

@@ -9,7 +9,7 @@ namespace TalvoTec.Custom.Pages.SubPages.Learning;
 
 public partial class LearningContentControlPage : ContentPage, IFreezableView
 {
-    // The code-built series template (.xaml.sg.cs) reaches the page's handlers through root.
+    // The code-built series template (LearningContentControlPage.SeriesTemplate.xaml.cs) reaches the page's handlers through root.
     private sealed partial class te
     {
         private readonly LearningContentControlPage root;

@@ -39,7 +39,7 @@ namespace SchoolPortalServer;
 public partial class PortalApi
 {
     /// <summary>The subject result views; null for any other route.</summary>
-    private Reply? ResultView2Reply(string method, Route route)
+    private Reply? SubjectResultViewReply(string method, Route route)
     {
         if (method != "GET") return null;
         if (route.Is("SubjectResults", "GetResultCategories") && route.Ids.Count > 0)
