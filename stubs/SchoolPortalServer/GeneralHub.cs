@@ -9,7 +9,7 @@
 // ApplicationUserId as its user id; a connection with an unknown token is refused (401) in
 // Program.cs before it reaches the hub; a connection with no token is anonymous.
 //
-// Methods the app invokes (001_ClientLibrariesNET/src/HubComms.cs, 002_TalvoTecCustom):
+// Methods the app invokes (ClientLibrariesNET/src/HubComms.cs, TalvoTec.Custom):
 //   AddToGroup(codedGroupName), RemoveFromGroup(codedGroupName),
 //   SendSecureMessageToAllClientsInTargetGroupForGenericListener(codedGroupName, message,
 //       senderName, codedListener)  -> Clients.Group(codedGroupName).SendAsync(codedListener, message)
