@@ -40,7 +40,6 @@ namespace ModelsSharedProject.DataModels.DTOs.AppDTOs.Attendance
                         if (!IsOnLeave)
                         {
                             IsOnLeave = true;
-                            _AttendanceStatus = value;
                         }
                         break;
                 }
