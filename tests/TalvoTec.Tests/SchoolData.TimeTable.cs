@@ -10,11 +10,11 @@ namespace TalvoTec.Tests;
 /// (the stand-in has no such algorithm): posted through the stand-in's own API as the models name
 /// it (TimeTables, TimeTableDays, TimeTablePeriods). Grade 1 A learns Mathematics (Tara Khan) and
 /// English (a second teacher, Omar Butt) in three periods a day, the second a break; Saturday and
-/// Sunday are free.
+/// Sunday are free. A third teacher of the branch, Zoe Ray, teaches Art, which the grade does not learn.
 /// </summary>
 public static partial class SchoolData
 {
-    public record PostedTimeTable(int GradeId, int TimeTableId, int[] PeriodIds, int TaraId, int OmarId, string OmarCode);
+    public record PostedTimeTable(int GradeId, int TimeTableId, int[] PeriodIds, int TaraId, int OmarId, string OmarCode, int ZoeId);
 
     public static async Task<PostedTimeTable> PostTimeTable(string address, Posted school)
     {
@@ -33,6 +33,10 @@ public static partial class SchoolData
         int tara = Id((JObject)(await All("Teachers")).First(t => (string)t["AuthCode"] == school.TeacherCode));
         string omarCode = ModelsSharedProject.DataModels.Custom.Abstract.StaffMember.NewStaffAuthCode();
         int omar = await Add("Teachers", new { FirstName = "Omar", LastName = "Butt", ContactNumber = "03007654321", AuthCode = omarCode, Branches = new[] { new { Id = school.BranchId } } });
+        int art = await Add("Subjects", new { Name = "Art", ShortName = "Art" });
+        int zoe = await Add("Teachers", new { FirstName = "Zoe", LastName = "Ray", ContactNumber = "03001112222",
+            AuthCode = ModelsSharedProject.DataModels.Custom.Abstract.StaffMember.NewStaffAuthCode(), Branches = new[] { new { Id = school.BranchId } } });
+        await comms.PostEntity(new { GradeId = gradeId, Subjects = new[] { new { ModelId = art } } }, $"Teachers/UpdateTeacherGradeInfo/{zoe}", jwt);
 
         int timeTable = await Add("TimeTables", new { GradeId = gradeId, NumPeriodsPerDay = 3 });
         var periods = new List<int>();
@@ -44,7 +48,7 @@ public static partial class SchoolData
             periods.Add(await Add("TimeTablePeriods", Period(dayId, day, 2, "08:40:00", 20, weekday ? 1 : 2, null, null)));
             periods.Add(await Add("TimeTablePeriods", Period(dayId, day, 3, "09:00:00", 40, weekday ? 0 : 2, weekday ? omar : null, weekday ? english : null)));
         }
-        return new PostedTimeTable(gradeId, timeTable, periods.ToArray(), tara, omar, omarCode);
+        return new PostedTimeTable(gradeId, timeTable, periods.ToArray(), tara, omar, omarCode, zoe);
     }
 
     /// <summary>

@@ -25,6 +25,7 @@ public class TimeTableTests : IClassFixture<HostSession>
         var table = await SchoolData.PostTimeTable(session.Address, school);
         var output = await session.Run(HostSession.NewDevice(), [.. HostSession.FirstUse("ttv@example.com"), .. HostSession.ClaimCodes(school.AdminCode),
             "tap timetable_icon.png", "See Individual Class TimeTables", "Teachers and Subjects Assigned", "Grade 1 A", "wait 1000",
+            "tap Eng", "wait 1000", "pick \"Select a Teacher\" \"Zoe Ray\"", "tap Save", "Ok", "wait 1000",
             "tap Math", "wait 1000", "pick \"Select a Teacher\" \"Omar Butt\"", "pick \"Select a Subject\" English", "type Entry 45", "tap Save", "Ok", "wait 1000", "show",
             "back", "tap timetable_icon.png", "See Individual Class TimeTables", "Teachers' Schedule", "1.) Tara Khan", "wait 1000", "show",
             "back", "tap timetable_icon.png", "See Individual Class TimeTables", "My Schedule", "Ok"]);
@@ -36,7 +37,7 @@ public class TimeTableTests : IClassFixture<HostSession>
             "Eng", "Eng", "Eng", "Eng", "Eng", "Free", "Free"], Cells(grade));
         var form = output.Split("> tap Math")[1].Split("> pick")[0];
         Assert.Contains("== TimeTablePeriodEditPage \"Edit Period\"", form);
-        Assert.Contains("Picker title=\"Select a Teacher\" selected=\"Tara Khan\" items: Tara Khan | Omar Butt | Free Period", form);
+        Assert.Contains("Picker title=\"Select a Teacher\" selected=\"Tara Khan\" items: Tara Khan | Omar Butt | Zoe Ray | Free Period", form);
         Assert.Contains("Picker title=\"Select a Subject\" selected=\"Mathematics\" items: Mathematics | English", form);
         Assert.Contains("[alert] Success: Period has been updated.", output);
 
@@ -51,6 +52,9 @@ public class TimeTableTests : IClassFixture<HostSession>
             Assert.Equal(table.OmarId, SchoolPortalServer.Json.Int(SchoolPortalServer.Json.Property(periods[table.PeriodIds[0]], "TeacherId")));
             Assert.Equal(45, SchoolPortalServer.Json.Int(SchoolPortalServer.Json.Property(periods[table.PeriodIds[0]], "Duration")));
             Assert.Equal("08:45:00", SchoolPortalServer.Json.String(periods[table.PeriodIds[1]], "StartTime"));
+            // Monday's English went to Zoe, who teaches none of the grade's subjects: the period keeps her with no subject.
+            Assert.Equal(table.ZoeId, SchoolPortalServer.Json.Int(SchoolPortalServer.Json.Property(periods[table.PeriodIds[2]], "TeacherId")));
+            Assert.Null(SchoolPortalServer.Json.Int(SchoolPortalServer.Json.Property(periods[table.PeriodIds[2]], "SubjectId")));
         }
 
         // Tara's schedule: her Monday period went to Omar, so only Tuesday to Friday keep her Mathematics.

@@ -17,9 +17,9 @@ namespace TalvoTec.Custom.ViewModels
     public class StudentViewModel : ModelViewViewModel
     {
         /// <summary>
-        /// Throws if StudentBranch is null; UpdateLocalModel reads it before its own null check.
+        /// Null when StudentBranch is null; UpdateLocalModel reads it before its own null check.
         /// </summary>
-        public string ParentBranchCode { get => StudentBranch.ParentPinCode; }
+        public string ParentBranchCode { get => StudentBranch?.ParentPinCode; }
         public Branch StudentBranch { get; set; }
         public Student StudentModel { get => Model as Student; }
         public int? CurrentGradeId { get; set; }

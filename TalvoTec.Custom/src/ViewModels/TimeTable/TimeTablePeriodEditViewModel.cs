@@ -321,12 +321,12 @@ namespace TalvoTec.Custom.ViewModels.TimeTable
             else
             {
                 period.TeacherId = SelectedTeacher.TeacherId;
-                // SelectedSubject is null when the teacher has no subjects, and reading it here
-                // then throws.
-                period.SubjectId = SelectedSubject.SubjectId;
+                // SelectedSubject is null when the teacher has no subjects: the period then keeps
+                // the teacher with no subject.
+                period.SubjectId = SelectedSubject?.SubjectId;
                 period.TeacherName = SelectedTeacher.TeacherName;
-                period.SubjectName = SelectedSubject.SubjectName;
-                period.ShortSubjectName = SelectedSubject.ShortSubjectName;
+                period.SubjectName = SelectedSubject?.SubjectName;
+                period.ShortSubjectName = SelectedSubject?.ShortSubjectName;
                 period.PeriodType = PeriodType.Normal;
             }
         }
